@@ -1,0 +1,57 @@
+using OxyPlot;
+using OxyPlot.Annotations;
+using OxyPlot.Axes;
+
+namespace Assets.QuabeRix.Modules.Graphs.GraphCore
+{
+    internal static class OxyplotLineAnnotationCreator
+    {
+        /// <summary>
+        /// Builds a light grey vertical line at the given time on the shared time axis, drawn above
+        /// series so data lines never hide it.
+        /// </summary>
+        public static LineAnnotation CreateLineAnnotation(double timeOffset, double largestSamplePoint)
+        {
+            return new LineAnnotation()
+            {
+                LineStyle = LineStyle.Automatic,
+                Type = LineAnnotationType.Vertical,
+                Layer = AnnotationLayer.AboveSeries,
+                StrokeThickness = 2,
+                X = timeOffset,
+                XAxisKey = OxyplotGraphConstants.XAxisKeyTime,
+                Color = OxyColors.LightGray,
+                TextColor = OxyColors.LightGray,
+                TextOrientation = AnnotationTextOrientation.Vertical
+            };
+        }
+
+        public static void SetAnnotationDetails(LineAnnotation annotation, string message, string yAxisKey, object tag, string toolTip)
+        {
+            annotation.Text = message;
+            annotation.YAxisKey = yAxisKey;
+            annotation.Tag = tag;
+            annotation.ToolTip = toolTip;
+        }
+
+        /// <summary>
+        /// A hidden, fixed zero-height right axis. It gives annotations a Y axis key without adding
+        /// visible scale or zoom.
+        /// </summary>
+        public static LinearAxis CreateLinearAnnotationAxis(string key, string label)
+        {
+            return new LinearAxis()
+            {
+                Position = AxisPosition.Right,
+                Title = label,
+                Key = key,
+                Maximum = 0,
+                Minimum = 0,
+                StartPosition = 0,
+                EndPosition = 1,
+                IsAxisVisible = false,
+                IsZoomEnabled = false,
+            };
+        }
+    }
+}

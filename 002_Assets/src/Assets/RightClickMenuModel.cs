@@ -1,0 +1,15 @@
+using Assets;
+
+using QuabeRix.Utility;
+
+namespace Assets
+{
+	/// <summary>
+	/// Holds the name of the action a right-click menu entry stands for.
+	/// </summary>
+	internal class RightClickMenuModel
+	{
+
+		string actionName;
+	}
+}

@@ -1,0 +1,17 @@
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
+using System;
+using System.Threading.Tasks;
+
+namespace Assets.Scripts.Communication.DeviceCommunication.Connection
+{
+    public interface IDeviceConnector
+    {
+        event EventHandler<ConnectToDiveComputerResult> DiveComputerConnectResult;
+        /// <summary>
+        /// Returns nothing itself; subscribe to DiveComputerConnectResult before calling to see the
+        /// outcome.
+        /// </summary>
+        void ConnectToDevice(string deviceId, int connectionType);
+        Task<ConnectionProtocolResult> GetAvailableConnectionProtocols(string deviceId, int connectionType);
+    }
+}

@@ -1,0 +1,55 @@
+using NeptuneCore.Models.DTO;
+using System;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.RequestResponse.Responses;
+
+ 
+ 
+ 
+using QuabeRix.Modules.DiveComputer.Containers;
+using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
+using UIConstants = Assets.Scripts.UI.Theme.UIConstants;
+
+namespace QuabeRix.Modules.DiveComputer.Controllers
+{
+    /// <summary>
+    /// Turns a device response into an optional UI action for the caller to run.
+    /// </summary>
+    public static class ResponseHandler
+    {
+        // On success no popup action is returned
+        public static Action ReceiveResponse(IResponseDTO response, DCDeviceAgent dcAgent)
+        {
+            // Success yields whatever SuccessfulResponses returns, which is currently null, so
+            // callers must null-check.
+            if (response.Success) { return SuccessfulResponses(response, dcAgent); };
+            return GetErrorPopup(response);
+        }
+
+        private static Action SuccessfulResponses(IResponseDTO response, DCDeviceAgent dcAgent)
+        {
+            return null;
+        }
+
+
+
+
+
+        #region Error Popups & Strings
+
+        // Message for error popup
+        public static Action GetErrorPopup(IResponseDTO response)
+        {
+
+            // The dialogue is deferred and shown only when the returned action is invoked, reading
+            // the response's code and message at that time.
+            return  () => { DiveComputerDialogues.ShowErrorDialogue(response.ErrorCode, response.ErrorMessage);};
+
+          
+        }
+
+     
+        #endregion
+    }
+}

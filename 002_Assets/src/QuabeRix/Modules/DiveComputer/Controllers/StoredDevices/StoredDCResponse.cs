@@ -1,0 +1,90 @@
+using Assets.Scripts.Platform;
+using CrashReporting;
+using ezobjectpools;
+using I2.Loc;
+using IngameDebugConsole;
+using JetBrains.Annotations;
+using LitMotion;
+using LogDownload.Container.Application.FileManagement;
+using ManifestRecordParsers.Models;
+using Mediation.CommandPattern;
+using Mediation.Responders;
+using NeptuneCore.Crypto;
+using NeptuneCore.DataConversion.Base64;
+using NeptuneCore.Extensions;
+using NeptuneCore.Models.DTO;
+using NeptuneNetwork;
+using NeptunePipeline.Container;
+using NeptunePipeline.Container.Adaptive;
+using NeptuneSync.Connections;
+using NeptuneSync.DigitalOcean;
+using NeptuneSync.Results;
+using Newtonsoft.Json;
+using NeptunePipeline.DTO;
+using QuabeRix.App.CommonTools;
+using QuabeRix.TELBETEC.Widgets.Notification;
+using QuabeRix.DiveLogModels;
+using QuabeRix.DiveLogModels.Blocks;
+using QuabeRix.DiveLogModels.PropertyDataInterfaces;
+using QuabeRix.Modules.CrashManagement.Controllers;
+using QuabeRix.Modules.DiveComputer.Containers;
+using QuabeRix.Modules.DiveComputer.Controllers;
+using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
+using QuabeRix.Modules.DiveComputer.Controllers.StoredDevices;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.RequestResponse.Requests;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.RequestResponse.Responses;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.LandingPage.Overview;
+using QuabeRix.Modules.DiveComputer.Persistence;
+using QuabeRix.Modules.DiveComputer.Persistence.Json;
+using QuabeRix.Modules.DiveComputer.Services.DeviceActionsHistory.SerializableData;
+using QuabeRix.Modules.Firmware;
+using QuabeRix.Modules.Firmware.Containers.FirmwarePackage;
+using QuabeRix.Modules.Firmware.Container.FirmwarePackageUtilities;
+using QuabeRix.TELBETEC.Framework.Containers.Properties;
+using QuabeRix.TELBETEC.Views.PopupWindows;
+using QuabeRix.TELBETEC.Widgets.Popup;
+using QuabeRix.TELBETEC.Widgets.Wizard;
+using QuabeRix.TELBETEC.Widgets.Wizard.Context;
+using QuabeRix.TELBETEC.Widgets.Wizard.Model;
+using QuabeRix.TELBETEC.Widgets.Wizard.Views;
+using CalraTo;
+using CalraTo.Logging;
+using SLS.Utility.PhoneNumbers;
+using System;
+using QuabeRix.Modules.DiveComputer.Services.DeviceActionsHistory;
+using UnityEngine;
+using QuabeRix.Modules.Firmware.Container.FirmwarePackageUtilities.Events;
+using QuabeRix.Modules.Firmware.Container.FirmwarePackageUtilities.Strategies;
+using QuabeRix.Modules.Firmware.UI;
+using UIConstants = Assets.Scripts.UI.Theme.UIConstants;
+using UIColors = Assets.Scripts.UI.Theme.UIColors;
+using UIStyleFonts = Assets.Scripts.UI.Theme.StyleFonts;
+using UIAtlasIconKeys = Assets.Scripts.UI.Theme.UIAtlasIconKeys;
+using UIAtlasJoinKeys = Assets.Scripts.UI.Theme.UIAtlasJoinKeys;
+using Application = UnityEngine.Device.Application;
+using Random = System.Random;
+using Assets.Scripts.ScriptHelpers;
+using static QuabeRix.TELBETEC.Views.PopupWindows.TipsAndToolsWindowCreator;
+using Assets.Scripts.UI.GUI.Storage;
+using static LogDownload.Container.Application.FileManagement.StartupImageFileDownloadToMemory;
+
+namespace QuabeRix.Modules.DiveComputer.Controllers.StoredDevices
+{
+    /// <summary>
+    /// Plain mutable response used to report the result of stored dive computer operations. Success
+    /// false with an ErrorCode and ErrorMessage is what the notifier shows as an error notice with
+    /// a tappable dialogue; with Success true the code and message are not read by the notifier.
+    /// </summary>
+    public class StoredDCResponse : IResponseDTO
+    {
+        public bool Success { get; set; }
+        /// <summary>
+        /// Shown to the user in the error notice title and used to choose the short friendly
+        /// message, so it should be set whenever Success is false.
+        /// </summary>
+        public int ErrorCode { get; set; }
+        public string ErrorMessage { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace QuabeRix.Modules.SWCConsole.Scripts
+{
+    public class ShareLogsButton : MonoBehaviour
+    {
+        public void ShareFullLogs()
+        {
+            SWCConsoleCommands.ShareFullLog();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class StandaloneScalerSelector : MonoBehaviour
+{
+    /// <summary>
+    /// Awake runs once, before any Start, so scaler choice happens first.
+    /// </summary>
+    void Awake()
+    {
+    }
+}

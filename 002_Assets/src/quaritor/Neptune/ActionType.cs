@@ -1,0 +1,13 @@
+namespace quaritor.Neptune
+{
+	public enum ActionType : byte
+	{
+		/// <summary>
+		/// Default value meaning no action.
+		/// </summary>
+		None,
+		Get,
+		Commit,
+		Delete
+	}
+}
