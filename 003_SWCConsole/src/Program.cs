@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using SWC;
-using SWC.DataBase.ComputerComponents.Computer;
-using SWC.DeviceCommunication.Connection;
-using SWC.DeviceCommunication.DataLink;
-using SWC.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using SWC_CONSOLE_SCHEMA.Commands;
 using SWC_CONSOLE_SCHEMA.DeviceCommunication.Connection;
 using SWC_CONSOLE_SCHEMA.DeviceCommunication.DataLink;
@@ -144,6 +141,7 @@ namespace SWC_Console
                 case "stopscan":
                 case "scantypes":
                 case "bondeddevices":
+                case "version":
                     return command;
                 case "scan":
                     // Input is parsed a second time as the specific type so its argument fields
@@ -161,10 +159,7 @@ namespace SWC_Console
                 case "pair":
                     return ParseCommandWithArgs<PairCommand>(input);
                 case "unpair":
-                    // "unpair" is parsed as PairCommand, but ExecuteJsonCommand casts it to
-                    // UnPairCommand with "as", which gives null unless one type derives from the
-                    // other.
-                    return ParseCommandWithArgs<PairCommand>(input);
+                    return ParseCommandWithArgs<UnPairCommand>(input);
                 case "frames":
                     return ParseCommandWithArgs<GetFramesAvailableCommand>(input);
                 case "pin":

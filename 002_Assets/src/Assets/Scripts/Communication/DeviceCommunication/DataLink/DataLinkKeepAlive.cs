@@ -21,6 +21,8 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink
         private bool _sendingFirmware;
 
         public int ConnectionType => _dataLink.ConnectionType;
+        public int ConnectionProtocol => _dataLink.ConnectionProtocol;
+        public int FramesReady => _dataLink.FramesReady;
 
         public event EventHandler<string> OnDeviceDisconnected;
         public event EventHandler OnFrameReady;

@@ -18,6 +18,11 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink
         Task<DisconnectFromDiveComputerResult> Disconnect();
 
         int ConnectionType { get; }
+        int ConnectionProtocol { get; }
+        /// <summary>
+        /// Frames received and not yet read, counted without a round trip.
+        /// </summary>
+        int FramesReady { get; }
         /// <summary>
         /// Lets a caller see how many frames are waiting before it reads.
         /// </summary>

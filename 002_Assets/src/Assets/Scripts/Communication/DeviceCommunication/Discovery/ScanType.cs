@@ -10,5 +10,10 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery
         public const int BLUETOOTH_LOW_ENERGY = 2;
         public const int BLUETOOTH_DUAL = 3;
         public const int DONT_CARE = 4;
+
+        public static string Stringify(int scanType)
+        {
+            return scanType == DONT_CARE ? "Any mode" : ConnectionType.Stringify(scanType);
+        }
     }
 }

@@ -1,0 +1,10 @@
+namespace SWC_CONSOLE_SCHEMA.Commands
+{
+    /// <summary>
+    /// Names the connected device the command is for.
+    /// </summary>
+    public class GetFramesAvailableCommand : Command
+    {
+        public string DeviceID { get; set; }
+    }
+}
