@@ -167,7 +167,7 @@ namespace SWC_Console
                 case "protocols":
                     return ParseCommandWithArgs<GetProtocolsCommand>(input);
                 default:
-                    System.Console.WriteLine(JsonConvert.SerializeObject(new CommandError { ErrorCode = 2, ErrorMessage = "Unknown command: " + command.CommandName }));
+                    EmitJsonResponse(command.ReceiptNumber, new CommandError { ErrorCode = 2, ErrorMessage = "Unknown command: " + command.CommandName });
                     return null;
             }
         }
@@ -277,7 +277,7 @@ namespace SWC_Console
 
                     if (!stopResult.Success)
                     {
-                        System.Console.WriteLine("Could not start scan:" + JsonConvert.SerializeObject(stopResult));
+                        System.Console.WriteLine("Could not stop scan:" + JsonConvert.SerializeObject(stopResult));
                     }
 
                     break;
@@ -635,9 +635,7 @@ namespace SWC_Console
                     var dcCommand = command as DisconnectCommand;
                     if (!_connectedComputers.ContainsKey(dcCommand.DeviceID))
                     {
-                        // This error is written without a receipt wrapper, so the driver cannot
-                        // match it to its command by ReceiptNumber.
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DisconnectFromDiveComputerResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DisconnectFromDiveComputerResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
                     var disconnectRes = await _connectedComputers[dcCommand.DeviceID].Disconnect();
@@ -647,7 +645,7 @@ namespace SWC_Console
                     var sendCommand = command as SendFrameCommand;
                     if (!_connectedComputers.ContainsKey(sendCommand.DeviceID))
                     {
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DataLinkSendResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DataLinkSendResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
                     var sendRes = await _connectedComputers[sendCommand.DeviceID].SendAsync(sendCommand.Data);
@@ -657,7 +655,7 @@ namespace SWC_Console
                     var readCommand = command as ReadFrameCommand;
                     if (!_connectedComputers.ContainsKey(readCommand.DeviceID))
                     {
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
 
@@ -668,7 +666,7 @@ namespace SWC_Console
                     var framesCommand = command as GetFramesAvailableCommand;
                     if (!_connectedComputers.ContainsKey(framesCommand.DeviceID))
                     {
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
 

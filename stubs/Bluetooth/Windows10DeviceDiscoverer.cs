@@ -71,28 +71,27 @@ namespace SWC_NET.DeviceCommunication.Discovery.Windows10
 
         private async Task RunScan(int scanType, CancellationToken token)
         {
-            var seen = new Dictionary<string, string>();
+            var seen = new Dictionary<string, DiscoveredDevice>();
             while (!token.IsCancellationRequested)
             {
                 SimulatedRadio.Refresh();
                 var inRange = SimulatedRadio.Devices().Where(d => d.InRange && Matches(d, scanType)).Select(d => d.ToDiscoveredDevice()).ToList();
                 foreach (var device in inRange)
                 {
-                    var state = $"{device.Name}|{device.SignalStrength}|{device.Bonded}|{device.Connected}";
                     if (!seen.TryGetValue(device.Id, out var last))
                     {
                         OnDeviceDiscovered?.Invoke(this, device);
                     }
-                    else if (last != state)
+                    else if (last.Name != device.Name || last.SignalStrength != device.SignalStrength || last.Bonded != device.Bonded || last.Connected != device.Connected)
                     {
                         OnDeviceUpdated?.Invoke(this, device);
                     }
-                    seen[device.Id] = state;
+                    seen[device.Id] = device;
                 }
-                foreach (var gone in seen.Keys.Where(id => inRange.All(d => d.Id != id)).ToList())
+                foreach (var gone in seen.Values.Where(s => inRange.All(d => d.Id != s.Id)).ToList())
                 {
-                    seen.Remove(gone);
-                    OnDeviceRemoved?.Invoke(this, new DiscoveredDevice { Id = gone });
+                    seen.Remove(gone.Id);
+                    OnDeviceRemoved?.Invoke(this, gone);
                 }
                 try
                 {
