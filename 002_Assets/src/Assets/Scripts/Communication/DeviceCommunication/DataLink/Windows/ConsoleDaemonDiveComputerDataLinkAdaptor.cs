@@ -67,6 +67,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows
         }
 
         public int ConnectionType { get; }
+        public int ConnectionProtocol { get; set; }
 
         public async Task<int> GetFramesAvailable()
         {
@@ -92,5 +93,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows
         {
             throw new NotSupportedException();
         }
+
+        public int FramesReady => throw new NotSupportedException();
     }
 }

@@ -1,3 +1,4 @@
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using SWC_CONSOLE_SCHEMA.DeviceCommunication.Connection;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon

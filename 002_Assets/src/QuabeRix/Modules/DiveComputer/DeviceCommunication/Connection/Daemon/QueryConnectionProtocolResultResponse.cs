@@ -1,6 +1,5 @@
 using SWC_CONSOLE_SCHEMA.DeviceCommunication.Connection;
-using SWC;
-using SWC.DeviceCommunication.Connection;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon
 {
