@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection
 {

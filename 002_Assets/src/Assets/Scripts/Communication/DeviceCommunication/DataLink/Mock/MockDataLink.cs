@@ -15,6 +15,8 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Mock
     public class MockDataLink : IDiveComputerDataLink
     {
         public int ConnectionType { get; }
+        public int ConnectionProtocol => 1;
+        public int FramesReady => _readQueue.Count;
         private MockDataLinkScript _script;
         public MockDataLink(int connectionType, MockDataLinkScript script)
         {
