@@ -1,0 +1,340 @@
+// Stand-in for the Unity engine: asset types (textures, sprites, materials, fonts, text assets) and Resources; a missing asset is a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using StbImageSharp;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    /// <summary>A texture whose pixels live in memory; PNG/JPEG load through StbImageSharp and PNG save is written here.</summary>
+    public sealed class Texture2D : Texture
+    {
+        Color32[] _pixels;
+        public TextureFormat format { get; private set; }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            format = textureFormat;
+            Reinitialize(width, height);
+        }
+
+        public override int width { get => base.width; set => base.width = value; }
+        public override int height { get => base.height; set => base.height = value; }
+
+        public bool Reinitialize(int width, int height)
+        {
+            base.width = Math.Max(0, width); base.height = Math.Max(0, height);
+            _pixels = new Color32[base.width * base.height];
+            return true;
+        }
+        public bool Resize(int width, int height) => Reinitialize(width, height);
+
+        public Color32[] GetPixels32() => (Color32[])_pixels.Clone();
+        public Color[] GetPixels() => _pixels.Select(p => (Color)p).ToArray();
+        public void SetPixels32(Color32[] colors) => Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
+        public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, _pixels.Length); i++) _pixels[i] = colors[i]; }
+        public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? (Color)_pixels[y * width + x] : Color.clear;
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+
+        /// <summary>Reads from RenderTexture.active; nothing is rendered, so the pixels are those the render texture holds (blank).</summary>
+        public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, false);
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            var rt = RenderTexture.active;
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                    SetPixel(destX + x, destY + y, rt != null ? rt.GetPixel((int)source.x + x, (int)source.y + y) : Color.clear);
+        }
+
+        /// <summary>Decodes PNG, JPEG, BMP, TGA or GIF bytes; the rows are stored bottom-up, as the engine stores them.</summary>
+        public bool LoadImage(byte[] data) => LoadImage(data, false);
+        public bool LoadImage(byte[] data, bool markNonReadable)
+        {
+            ImageResult img;
+            try { img = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha); }
+            catch (Exception) { return false; }
+            Reinitialize(img.Width, img.Height);
+            for (int y = 0; y < img.Height; y++)
+                for (int x = 0; x < img.Width; x++)
+                {
+                    int s = ((img.Height - 1 - y) * img.Width + x) * 4;
+                    _pixels[y * img.Width + x] = new Color32(img.Data[s], img.Data[s + 1], img.Data[s + 2], img.Data[s + 3]);
+                }
+            return true;
+        }
+
+        public byte[] EncodeToPNG()
+        {
+            using (var ms = new MemoryStream())
+            {
+                ms.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+                var ihdr = new byte[13];
+                WriteBE(ihdr, 0, (uint)width); WriteBE(ihdr, 4, (uint)height);
+                ihdr[8] = 8; ihdr[9] = 6;
+                Chunk(ms, "IHDR", ihdr);
+                using (var raw = new MemoryStream())
+                {
+                    using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
+                        for (int y = height - 1; y >= 0; y--)
+                        {
+                            z.WriteByte(0);
+                            for (int x = 0; x < width; x++) { var p = _pixels[y * width + x]; z.WriteByte(p.r); z.WriteByte(p.g); z.WriteByte(p.b); z.WriteByte(p.a); }
+                        }
+                    Chunk(ms, "IDAT", raw.ToArray());
+                }
+                Chunk(ms, "IEND", new byte[0]);
+                return ms.ToArray();
+            }
+        }
+
+        static void WriteBE(byte[] b, int o, uint v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            var head = new byte[8];
+            WriteBE(head, 0, (uint)data.Length);
+            for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
+            s.Write(head, 0, 8);
+            s.Write(data, 0, data.Length);
+            uint crc = 0xFFFFFFFF;
+            foreach (var b in head.Skip(4).Concat(data))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            var c = new byte[4]; WriteBE(c, 0, ~crc);
+            s.Write(c, 0, 4);
+        }
+
+        internal static Texture2D Blank() => new Texture2D(1, 1) { name = "placeholder" };
+    }
+
+    /// <summary>A render target; nothing draws into it, so it holds blank pixels.</summary>
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+        public RenderTextureFormat format { get; }
+        public int depth { get; set; }
+        public int antiAliasing { get; set; } = 1;
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; this.depth = depth; this.format = format; }
+        internal Color GetPixel(int x, int y) => Color.clear;
+        public bool Create() => true;
+        public void Release() { }
+        public bool IsCreated() => true;
+    }
+
+    public static class Graphics
+    {
+        public static void CopyTexture(Texture src, Texture dst)
+        {
+            if (src is Texture2D s && dst is Texture2D d) d.SetPixels32(s.GetPixels32());
+            else if (dst is Texture2D d2) d2.SetPixels32(new Color32[d2.width * d2.height]);
+        }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public Rect textureRect => rect;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
+            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
+
+        internal static Sprite Blank() { var t = Texture2D.Blank(); return Create(t, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f)); }
+    }
+
+    public enum SpriteMeshType { FullRect, Tight }
+
+    public sealed class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> _props = new Dictionary<string, object>();
+        public Shader shader { get; set; }
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source._props) _props[p.Key] = p.Value; }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public void SetFloat(string name, float value) => _props[name] = value;
+        public float GetFloat(string name) => _props.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetColor(string name, Color value) => _props[name] = value;
+        public Color GetColor(string name) => _props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
+        public void SetTexture(string name, Texture value) => _props[name] = value;
+        public Texture GetTexture(string name) => _props.TryGetValue(name, out var v) ? v as Texture : null;
+    }
+
+    public struct CharacterInfo
+    {
+        public int index, size;
+        public FontStyle style;
+        public int advance { get; set; }
+        public int glyphWidth { get; set; }
+        public int glyphHeight { get; set; }
+    }
+
+    /// <summary>A font; glyphs measure about half the font size wide, as the text stand-in lays them out.</summary>
+    public sealed class Font : Object
+    {
+        public int fontSize { get; private set; }
+        public Font() { }
+        public Font(string name) { this.name = name; }
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
+        {
+            int w = (int)UI.TextLayout.CharWidth(size);
+            info = new CharacterInfo { index = ch, size = size, advance = w, glyphWidth = w, glyphHeight = size };
+            return true;
+        }
+    }
+
+    /// <summary>Mesh data kept as given; nothing renders it.</summary>
+    public sealed class Mesh : Object
+    {
+        Vector3[] _vertices = new Vector3[0];
+        public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
+        public int[] triangles { get; set; } = new int[0];
+        public Color[] colors { get; set; } = new Color[0];
+        public Vector3[] normals { get; private set; } = new Vector3[0];
+        public Bounds bounds { get; private set; }
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[_vertices.Length];
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                var f = Vector3.Cross(_vertices[triangles[i + 1]] - _vertices[triangles[i]], _vertices[triangles[i + 2]] - _vertices[triangles[i]]);
+                n[triangles[i]] += f; n[triangles[i + 1]] += f; n[triangles[i + 2]] += f;
+            }
+            normals = n.Select(v => v.normalized).ToArray();
+        }
+        public void RecalculateBounds()
+        {
+            if (_vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
+            var min = _vertices.Aggregate(Vector3.Min); var max = _vertices.Aggregate(Vector3.Max);
+            bounds = new Bounds((min + max) / 2f, max - min);
+        }
+    }
+
+    public struct Bounds
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; }
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 extents => size / 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
+    }
+
+    public static class ImageConversion
+    {
+        public static byte[] EncodeToPNG(Texture2D tex) => tex.EncodeToPNG();
+        public static bool LoadImage(Texture2D tex, byte[] data) => tex.LoadImage(data);
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Vector2 size { get; set; } = Vector2.one;
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] _bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { _bytes = bytes; }
+        public string text => System.Text.Encoding.UTF8.GetString(_bytes);
+        public byte[] bytes => _bytes;
+        public long dataSize => _bytes.Length;
+        public override string ToString() => text;
+    }
+
+    /// <summary>
+    /// Loads from Application.ResourcesRoot: a text asset is the file of that name (any extension); a missing
+    /// sprite, texture, prefab or ScriptableObject is a blank placeholder; a missing text asset is null.
+    /// </summary>
+    public static class Resources
+    {
+        static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (loaded.TryGetValue((path, systemTypeInstance), out var o) && o) return o;
+            o = Create(path, systemTypeInstance);
+            if (o != null) { o.name = Path.GetFileName(path); loaded[(path, systemTypeInstance)] = o; }
+            return o;
+        }
+
+        static string FindFile(string path)
+        {
+            var full = Path.Combine(Application.ResourcesRoot, path);
+            var dir = Path.GetDirectoryName(full);
+            if (!Directory.Exists(dir)) return null;
+            return Directory.GetFiles(dir, Path.GetFileName(full) + ".*").Where(f => !f.EndsWith(".meta")).FirstOrDefault();
+        }
+
+        static Object Create(string path, Type type)
+        {
+            var file = FindFile(path);
+            if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
+                return file != null ? new TextAsset(File.ReadAllBytes(file)) : null;
+            if (type == typeof(Texture2D) || type == typeof(Texture))
+            {
+                var t = Texture2D.Blank();
+                if (file != null) t.LoadImage(File.ReadAllBytes(file));
+                return t;
+            }
+            if (type == typeof(Sprite))
+            {
+                if (file == null) return Sprite.Blank();
+                var t = new Texture2D(1, 1);
+                t.LoadImage(File.ReadAllBytes(file));
+                return Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), new Vector2(0.5f, 0.5f));
+            }
+            if (type == typeof(GameObject)) return GameObject.CreateAsset(Path.GetFileName(path));
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);
+            if (type == typeof(Material)) return new Material((Shader)null);
+            if (type == typeof(Font)) return new Font(Path.GetFileName(path));
+            return null;
+        }
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindAll(typeof(T), true).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfTypeAll(Type type) => Object.FindAll(type, true).ToArray();
+        public static void UnloadUnusedAssets() { }
+    }
+}

@@ -1,0 +1,107 @@
+// Stand-in for the Unity engine: what its serializer does for Instantiate (copy serialized fields) and for a scene (wire serialized references).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    internal static class Cloning
+    {
+        const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        /// <summary>Fields the engine serializes: public or [SerializeField], not static, readonly or [NonSerialized], declared below MonoBehaviour/ScriptableObject.</summary>
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(Flags))
+                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral && (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(SerializeReference), false)))
+                        yield return f;
+        }
+
+        internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+        {
+            foreach (var f in SerializedFields(src.GetType()))
+                f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        {
+            switch (v)
+            {
+                case null: return null;
+                case Object o: return map != null && map.TryGetValue(o, out var m) ? m : o;
+                case string _: return v;
+                case UnityEventBase e: return Activator.CreateInstance(e.GetType(), true);
+                case Array a:
+                {
+                    var copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
+                    return copy;
+                }
+            }
+            var t = v.GetType();
+            if (t.IsValueType || depth > 8) return v;
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(t);
+                foreach (var item in (IList)v) list.Add(CopyValue(item, map, depth + 1));
+                return list;
+            }
+            if (t.IsSerializable && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var copy = Activator.CreateInstance(t);
+                foreach (var f in SerializedFields(t)) f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
+                return copy;
+            }
+            return v;
+        }
+    }
+
+    /// <summary>
+    /// With EngineLoop.WireSerializedFields on, fills what a scene would have wired: a null serialized field of a
+    /// GameObject or Component type gets a new child object (named after the field) carrying that component;
+    /// null strings, arrays and lists get empty values, as the serializer leaves them.
+    /// </summary>
+    internal static class Wiring
+    {
+        [ThreadStatic] static List<Type> chain;
+
+        internal static void Wire(Component c)
+        {
+            if (!EngineLoop.WireSerializedFields) return;
+            chain = chain ?? new List<Type>();
+            if (chain.Count >= EngineLoop.WireDepth) return;
+            chain.Add(c.GetType());
+            try
+            {
+                foreach (var f in Cloning.SerializedFields(c.GetType()))
+                {
+                    if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+                    var value = f.GetValue(c);
+                    if (value != null && !(value is Object o && !o)) continue;
+                    var filled = Fill(c, f.FieldType, f.Name);
+                    if (filled != null) f.SetValue(c, filled);
+                }
+            }
+            finally { chain.RemoveAt(chain.Count - 1); }
+        }
+
+        static object Fill(Component owner, Type ft, string name)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            bool isGo = ft == typeof(GameObject);
+            if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters)) return null;
+            if (!isGo && chain.Any(ft.IsAssignableFrom)) return null;
+            var child = new GameObject(name);
+            child.transform.SetParent(owner.transform, false);
+            if (isGo) return child;
+            if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
+            return child.AddComponent(ft);
+        }
+    }
+}

@@ -1,0 +1,117 @@
+// Stand-in for the Unity engine: UnityEngine.SceneManagement; scenes have no files, a host fills a loaded scene from sceneLoaded.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene : IEquatable<Scene>
+    {
+        internal int handle;
+        public string name => SceneManager.NameOf(handle);
+        public string path => name;
+        public int buildIndex => handle - 1;
+        public bool isLoaded => SceneManager.IsLoaded(handle);
+        public bool IsValid() => handle > 0;
+        public GameObject[] GetRootGameObjects() { int h = handle; return GameObject.all.Where(g => g.transform.parent == null && g.sceneHandle == h && !g.destroyed).ToArray(); }
+        public bool Equals(Scene o) => handle == o.handle;
+        public override bool Equals(object o) => o is Scene s && Equals(s);
+        public override int GetHashCode() => handle;
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
+        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
+    }
+
+    public static class SceneManager
+    {
+        static readonly List<string> names = new List<string> { null, "Main" };
+        static readonly List<int> loaded = new List<int> { 1 };
+        static int active = 1;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        internal static string NameOf(int h) => h > 0 && h < names.Count ? names[h] : null;
+        internal static bool IsLoaded(int h) => loaded.Contains(h);
+        internal static int ActiveHandle => active;
+
+        public static int sceneCount => loaded.Count;
+        public static Scene GetActiveScene() => new Scene { handle = active };
+        public static Scene GetSceneAt(int index) => new Scene { handle = loaded[index] };
+        public static Scene GetSceneByName(string name) => new Scene { handle = loaded.FirstOrDefault(h => names[h] == name) };
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scene.isLoaded) return false;
+            var old = GetActiveScene();
+            active = scene.handle;
+            activeSceneChanged?.Invoke(old, scene);
+            return true;
+        }
+
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+                foreach (var h in loaded.ToArray()) Unload(h);
+            int handle = names.IndexOf(sceneName);
+            if (handle < 0) { names.Add(sceneName); handle = names.Count - 1; }
+            if (!loaded.Contains(handle)) loaded.Add(handle);
+            int previous = active;
+            active = handle;
+            try { sceneLoaded?.Invoke(new Scene { handle = handle }, mode); }
+            finally { if (mode == LoadSceneMode.Additive) active = previous; }
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation();
+            EngineLoop.PostEndOfFrame(() => { LoadScene(sceneName, mode); op.Complete(); });
+            return op;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            var op = new AsyncOperation();
+            EngineLoop.PostEndOfFrame(() => { Unload(scene.handle); op.Complete(); });
+            return op;
+        }
+
+        static void Unload(int handle)
+        {
+            if (!loaded.Contains(handle)) return;
+            foreach (var g in GameObject.all.Where(g => g.sceneHandle == handle && g.transform.parent == null && !g.dontDestroy).ToArray())
+                Object.DestroyImmediate(g);
+            loaded.Remove(handle);
+            if (active == handle) active = loaded.FirstOrDefault();
+            sceneUnloaded?.Invoke(new Scene { handle = handle });
+        }
+    }
+}
+
+namespace UnityEngine.Profiling
+{
+    public static class Profiler
+    {
+        public static void BeginSample(string name) { }
+        public static void EndSample() { }
+    }
+}
+
+namespace UnityEngine.Assertions
+{
+    public class AssertionException : Exception
+    {
+        public AssertionException(string message, string userMessage) : base(message + (userMessage == null ? "" : " " + userMessage)) { }
+    }
+
+    public static class Assert
+    {
+        public static void IsTrue(bool condition) => IsTrue(condition, null);
+        public static void IsTrue(bool condition, string message) { if (!condition) throw new AssertionException("Value was False", message); }
+    }
+}
