@@ -261,6 +261,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
+        public Material material { get; set; }
     }
 
     public sealed class SpriteRenderer : Renderer

@@ -72,6 +72,12 @@ namespace UnityEngine
         public UnityException(string message, Exception innerException) : base(message, innerException) { }
     }
 
+    public class MissingComponentException : Exception
+    {
+        public MissingComponentException() { }
+        public MissingComponentException(string message) : base(message) { }
+    }
+
     public class MissingReferenceException : Exception
     {
         public MissingReferenceException() { }

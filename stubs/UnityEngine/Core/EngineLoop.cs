@@ -90,7 +90,6 @@ namespace UnityEngine
             var eof = endOfFrame.ToArray();
             endOfFrame.Clear();
             foreach (var a in eof) Safe(a);
-            Time.frameCount++;
         }
 
         static void ForEachActive(string message)

@@ -111,6 +111,7 @@ namespace UnityEngine
     {
         public static Camera main => FindObjectOfType<Camera>();
         public RenderTexture targetTexture { get; set; }
+        public bool forceIntoRenderTexture { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; } = true;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -154,7 +155,10 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public float distance { get; set; }
         public Transform transform { get; set; }
+        public Collider collider { get; set; }
     }
+
+    public class Collider : Component { }
 
     /// <summary>There are no colliders: a ray hits nothing.</summary>
     public static class Physics

@@ -17,7 +17,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(Flags))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral && (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(SerializeReference), false)))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsLiteral && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         yield return f;
         }
 
@@ -50,7 +50,7 @@ namespace UnityEngine
                 foreach (var item in (IList)v) list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (t.IsSerializable && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
             {
                 var copy = Activator.CreateInstance(t);
                 foreach (var f in SerializedFields(t)) f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));

@@ -16,6 +16,7 @@ namespace UnityEngine
 
         internal static void Advance(float dt)
         {
+            frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;

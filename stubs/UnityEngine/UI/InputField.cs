@@ -208,5 +208,6 @@ namespace UnityEngine
         public static bool visible => false;
         public static bool hideInput { get; set; }
         public static bool isSupported => false;
+        public string text { get; set; } = "";
     }
 }

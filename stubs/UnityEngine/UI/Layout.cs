@@ -149,6 +149,8 @@ namespace UnityEngine
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public float planeDistance { get; set; } = 100f;
         public bool overrideSorting { get; set; }
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
         public Canvas rootCanvas { get { Canvas root = this; for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) root = c; } return root; } }

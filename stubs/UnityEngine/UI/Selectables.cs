@@ -240,6 +240,7 @@ namespace UnityEngine.UI
         }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
+        public void SetDirection(Direction direction, bool includeRectLayouts) => m_Direction = direction;
 
         protected virtual void Set(float input, bool sendCallback)
         {
