@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Persistence.LocalCache.Schema;
-using SQLite4Unity3d;
+using SQLite;
 using QuabeRix.Neptune.LocalCache;
 
 namespace Assets.Scripts.Persistence.LocalCache

@@ -1,5 +1,5 @@
 using QuabeRix.Utilities.NSQLite.Schemas;
-using SQLite4Unity3d;
+using SQLite;
 using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;
 using System;
 using Newtonsoft.Json;

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Assets.Scripts.Communication.Cloud;
+using Assets.Scripts.Persistence.LocalCache.LogData;
+using Assets.Scripts.Sync.SyncV3;
+
+namespace Assets.Scripts.Persistence.LocalCache
+{
+    /// <summary>
+    /// The dive database of one user (DataService): dives, samples, details and their sync
+    /// metadata in SQLite.
+    /// </summary>
+    public interface IDataService
+    {
+        SQLiteConnection Connection { get; }
+
+        void CloseConnection();
+        void SetDateTimeCallback(Func<DateTime> dateTimeCallback);
+        void BatchAndUpdateDiveLogsToMinVersion(string[] diveIds, uint timeStamp = 0);
+        bool DatabaseNeedsUpdating();
+        void DropDB();
+        int GetDBVersion();
+
+        Task<(List<DiveLog>, LoadDivesReport)> GetDiveLogsAsync(string[] ids, Action<int, int> progressCallback = null);
+        string[] GetAllIds();
+        DiveLog GetDiveLog(string diveId);
+        List<DiveLog> GetDiveLogsByIds(List<string> diveIds);
+        DiveLog GetDiveLogByIdWithRaw(string diveId);
+        List<DiveLogSample> GetDiveLogRecordsWithRaw(string diveId);
+        IEnumerable<CircuitModeCacheItem> GetCircuitModeByDiveId(string diveId);
+
+        void AddOrUpdateDiveLogAndDetailsWithUTCNow(DiveLog log);
+        void AddOrUpdateDiveLogDetails(DiveLogDetails details);
+        List<DiveLog> RemoveDiveLogsByIds(string[] diveIds);
+        void SetDeletes(List<SyncV3Metadata> diveDeletesSyncMetadatas);
+        LogDataSyncItem[] GetLogDataSyncInfo(string[] ids = null);
+    }
+}
