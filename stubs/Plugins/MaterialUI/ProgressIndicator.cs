@@ -1,0 +1,50 @@
+// Stand-in for MaterialUI's progress indicators: keeps the progress and shows it as a percentage text.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace MaterialUI
+{
+    public class ProgressIndicator : MonoBehaviour
+    {
+        private Text _label;
+
+        public float currentProgress { get; private set; }
+        public bool isIndeterminate { get; private set; }
+
+        private Text label
+        {
+            get
+            {
+                if (_label == null) _label = UiBuild.AddText(transform, "Progress", "");
+                return _label;
+            }
+        }
+
+        public void SetProgress(float progress, bool animated = true)
+        {
+            isIndeterminate = false;
+            currentProgress = Mathf.Clamp01(progress);
+            label.text = Mathf.RoundToInt(currentProgress * 100f) + "%";
+        }
+
+        public void StartIndeterminate()
+        {
+            isIndeterminate = true;
+            label.text = "...";
+        }
+
+        public void Show(bool startIndeterminate = true)
+        {
+            gameObject.SetActive(true);
+            if (startIndeterminate) StartIndeterminate();
+        }
+    }
+
+    public class LinearProgressIndicator : ProgressIndicator
+    {
+    }
+
+    public class CircularProgressIndicator : ProgressIndicator
+    {
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for MaterialUI's toggles (ToggleBase, MaterialSwitch, MaterialCheckbox): they drive the Toggle on their GameObject.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace MaterialUI
+{
+    public class ToggleBase : MonoBehaviour
+    {
+        private Toggle _toggle;
+        public Color onColor = Color.white;
+        public string toggleOnLabel;
+        public string toggleOffLabel;
+
+        public Toggle toggle
+        {
+            get
+            {
+                if (_toggle == null) _toggle = GetComponent<Toggle>() ?? gameObject.AddComponent<Toggle>();
+                return _toggle;
+            }
+        }
+
+        public Text labelText => GetComponentInChildren<Text>();
+
+        public void Toggle() => toggle.isOn = !toggle.isOn;
+        public void ToggleInstant() => Toggle();
+        public void TurnOn() => toggle.isOn = true;
+        public void TurnOnInstant() => TurnOn();
+        public void TurnOff() => toggle.isOn = false;
+    }
+
+    public class MaterialSwitch : ToggleBase
+    {
+    }
+
+    public class MaterialCheckbox : ToggleBase
+    {
+    }
+}
