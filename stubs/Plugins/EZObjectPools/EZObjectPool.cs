@@ -1,16 +1,17 @@
 // Stand-in for the EZObjectPools asset's EZObjectPool: a pool of inactive copies of a template GameObject.
 using System.Collections.Generic;
+using ezobjectpools;
 using UnityEngine;
 
 namespace EZObjectPools
 {
     public class EZObjectPool : MonoBehaviour
     {
-        public GameObject Template;
-        public string PoolName;
-        public int PoolSize;
+        public GameObject Template { get; private set; }
+        public string PoolName { get; private set; }
+        public int PoolSize { get; private set; }
         /// <summary>When no copy is free, a new one is made instead of failing.</summary>
-        public bool AutoResize;
+        public bool AutoResize { get; private set; }
         [System.NonSerialized] public List<GameObject> ObjectList = new List<GameObject>();
 
         public static EZObjectPool CreateObjectPool(GameObject template, string name, int size, bool populateOnCreation,
@@ -62,9 +63,7 @@ namespace EZObjectPools
 
         private GameObject AddCopy()
         {
-            var copy = Instantiate(Template, transform);
-            copy.name = Template.name;
-            copy.SetActive(false);
+            var copy = PoolCopies.Make(Template, transform);
             ObjectList.Add(copy);
             return copy;
         }

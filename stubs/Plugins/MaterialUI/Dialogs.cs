@@ -12,7 +12,7 @@ namespace MaterialUI
     {
         public DialogTitleSection titleSection;
         public DialogButtonSection buttonSection;
-        public Text bodyText;
+        public Text bodyText { get; private set; }
 
         internal virtual void Build()
         {
@@ -35,9 +35,9 @@ namespace MaterialUI
     public class DialogProgress : MaterialDialog
     {
         public DialogTitleSection titleSection;
-        public Text bodyText;
-        public ProgressIndicator progressIndicator;
-        public Button closeButton;
+        public Text bodyText { get; private set; }
+        public ProgressIndicator progressIndicator { get; private set; }
+        public Button closeButton { get; private set; }
 
         internal void Build(bool circular)
         {
@@ -190,7 +190,7 @@ namespace MaterialUI
     {
         public DialogTitleSection titleSection;
         public DialogButtonSection buttonSection;
-        public MaterialInputField firstInputField;
+        public MaterialInputField firstInputField { get; private set; }
 
         internal void Build()
         {
@@ -219,7 +219,7 @@ namespace MaterialUI
     {
         public DialogTitleSection titleSection;
         public DialogButtonSection buttonSection;
-        public InputField valueField;
+        public InputField valueField { get; private set; }
 
         internal void Initialize(DateTime value, string format, Action<DateTime> onAffirmativeClicked, Func<DateTime, DateTime, DateTime> combine)
         {

@@ -6,14 +6,32 @@ namespace MaterialUI
 {
     public class MaterialButton : MonoBehaviour
     {
-        public Button buttonObject;
-        public Text text;
-        public MaterialRipple materialRipple;
+        private Button _buttonObject;
+        private Text _text;
+        private MaterialRipple _materialRipple;
+
+        public Button buttonObject
+        {
+            get => _buttonObject != null ? _buttonObject : (_buttonObject = GetComponent<Button>() ?? gameObject.AddComponent<Button>());
+            set => _buttonObject = value;
+        }
+
+        public Text text
+        {
+            get => _text != null ? _text : (_text = GetComponentInChildren<Text>() ?? UiBuild.AddText(transform, "Text", ""));
+            set => _text = value;
+        }
+
+        public MaterialRipple materialRipple
+        {
+            get => _materialRipple != null ? _materialRipple : (_materialRipple = GetComponent<MaterialRipple>() ?? gameObject.AddComponent<MaterialRipple>());
+            set => _materialRipple = value;
+        }
 
         public bool interactable
         {
-            get => buttonObject == null || buttonObject.interactable;
-            set { if (buttonObject != null) buttonObject.interactable = value; }
+            get => buttonObject.interactable;
+            set => buttonObject.interactable = value;
         }
     }
 

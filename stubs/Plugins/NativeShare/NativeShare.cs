@@ -1,8 +1,6 @@
 // Stand-in for the NativeShare asset: Share writes what would be shared (texts and copies of the files) to a folder in the data folder and logs its path.
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
+using NativeShareNamespace;
 using UnityEngine;
 
 public class NativeShare
@@ -29,21 +27,10 @@ public class NativeShare
         return this;
     }
 
-    /// <summary>Makes Shared/&lt;time&gt;/ under the data folder with share.txt (title, subject, files) and a copy of each file.</summary>
+    /// <summary>Writes what would be shared to a new folder in the data folder and logs where.</summary>
     public void Share()
     {
-        var folder = Path.Combine(Application.persistentDataPath, "Shared", DateTime.Now.ToString("yyyyMMdd-HHmmss-fff"));
-        Directory.CreateDirectory(folder);
-        var summary = new StringBuilder();
-        summary.AppendLine("Title: " + _title).AppendLine("Subject: " + _subject);
-        foreach (var file in _files)
-        {
-            summary.AppendLine("File: " + file);
-            if (File.Exists(file))
-                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
-        }
-        var path = Path.Combine(folder, "share.txt");
-        File.WriteAllText(path, summary.ToString());
+        var path = ShareFolder.Write(_title, _subject, _files);
         Debug.Log("NativeShare: shared content written to " + path);
     }
 }

@@ -169,7 +169,7 @@ namespace SLS.Widgets.Table
         {
             if (!_started) return;
             DestroyDrawn();
-            _header = NewChild(transform, "Header");
+            _header = NewChild(transform, "Header").transform;
             foreach (var column in columns)
             {
                 var col = column;
@@ -178,7 +178,7 @@ namespace SLS.Widgets.Table
                 NewText(button.transform, "Text", label);
                 button.onClick.AddListener(() => _onHeaderClick?.Invoke(col, NewPointerEvent()));
             }
-            _rows = NewChild(transform, "Rows");
+            _rows = NewChild(transform, "Rows").transform;
             foreach (var datum in data)
             {
                 var row = datum;
