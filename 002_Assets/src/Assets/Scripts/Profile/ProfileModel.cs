@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Communication.Cloud;
+using RalbeVia;
 using UnityEngine;
 using Amazon.SecurityToken.Model;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;

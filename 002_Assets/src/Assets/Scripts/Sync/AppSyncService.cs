@@ -1,7 +1,7 @@
 using Amazon.Runtime;
 using Newtonsoft.Json;
 using RalbeVia;
-using Sylelia.AppSyncLite;
+using Sre.AppSyncLite;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

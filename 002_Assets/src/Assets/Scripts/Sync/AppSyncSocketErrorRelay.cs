@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using CalraTo;
-using Sylelia.AppSyncLite;
+using Sre.AppSyncLite;
 using System;
 using UnityEngine;
 

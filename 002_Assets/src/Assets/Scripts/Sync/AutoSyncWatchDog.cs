@@ -35,7 +35,7 @@ namespace Assets.Scripts.Sync
         private Action _promptSyncContinueAction;
         private bool _userHasConfirmedQuit;
 
-        public Sylelia.AppSyncLite.AppSyncSubscriber Subscriber
+        public Sre.AppSyncLite.AppSyncSubscriber Subscriber
         {
             get
             {

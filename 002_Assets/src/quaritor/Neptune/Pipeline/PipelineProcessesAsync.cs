@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
-using quaritor.Neptune.Demo;
 using UnityEngine;
 
 namespace quaritor.Neptune.Pipeline
