@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using quaritor.Neptune.Store;
-using quaritor.Neptune.Sync.Controller;
+using quaritor.Neptune.Stores;
+using quaritor.Neptune.Integrations.Sync;
 using QuabeRix.Neptune.Sync;
 using RalbeVia;
 using UnityEngine;
@@ -33,7 +33,7 @@ namespace Assets.Scripts.Sync
             UserSyncPersistentState.IncrementSyncChangeCount(model);
             triggerSyncTimer();
         }
-        private static void OnNeptuneSyncResult(quaritor.Neptune.Sync.Controller.SyncResult syncResult, Action<List<string>> invalidateLogs)
+        private static void OnNeptuneSyncResult(quaritor.Neptune.Integrations.Sync.SyncResult syncResult, Action<List<string>> invalidateLogs)
         {
             // Only dive site results invalidate logs, since the selected dives display site data
             // that may have changed.

@@ -1,4 +1,4 @@
-using quaritor.Neptune.Sync.Model;
+using quaritor.Neptune.Integrations.Sync;
 using System.Xml.Serialization;
 using Assets.Scripts.Sync.SyncV3;
 

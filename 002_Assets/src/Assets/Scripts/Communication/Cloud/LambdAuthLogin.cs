@@ -74,9 +74,8 @@ namespace Assets.Scripts.Communication.Cloud
                     onFailure?.Invoke(response);
                     return;
                 }
-                var credentials = new Credentials(response.accessKeyId, response.secretAccessKey, response.sessionToken, response.expiration);
                 if (isRefresh) OnSessionRefreshSuccess?.Invoke(response);
-                onSuccess?.Invoke(response.token, credentials, response.identityId);
+                onSuccess?.Invoke(response.token, response.TemporaryCredentials, response.identityId);
             }, reason =>
             {
                 var response = new LoginResponse { failureCode = LoginResponse.SERVER_CANNOT_BE_CONTACTED_ERROR_CODE, reason = reason };

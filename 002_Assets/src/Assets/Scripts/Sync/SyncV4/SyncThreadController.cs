@@ -11,7 +11,7 @@ using QuabeRix.App;
 using QuabeRix.Neptune.Sync;
 using RalbeVia;
 using CalraTo;
-using quaritor.Neptune.Sync.Model;
+using quaritor.Neptune.Integrations.Sync;
 using UnityEngine;
 using static Assets.Scripts.Sync.SyncV4.SyncThreadController;
 
@@ -158,6 +158,9 @@ namespace Assets.Scripts.Sync.SyncV4
             var result = await _sync.RunSyncProcess(processContext, _cloudService, DateTime.MinValue, processContext.Credentials).ConfigureAwait(false);
 
             processContext.SyncV3Result = result;
+            // The Neptune tables (dive sites) sync after the dives, with the same credentials.
+            if (result.StatusCode == 0)
+                processContext.NeptuneSyncResults = await _neptuneSync.Sync(processContext.Credentials).ConfigureAwait(false);
 
             // The report is written before the status is checked, so failed runs also leave a
             // report.

@@ -87,7 +87,7 @@ namespace Assets.Scripts.Sync.SyncV4
 
         public Dictionary<string, int> LogDataDTOHeaderModes;
 
-        public List<quaritor.Neptune.Sync.Controller.SyncResult> NeptuneSyncResults = new();
+        public List<quaritor.Neptune.Integrations.Sync.SyncResult> NeptuneSyncResults = new();
 
         public string NeptuneSyncReport;
         // -- helper functions

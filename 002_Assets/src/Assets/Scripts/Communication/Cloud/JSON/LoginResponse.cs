@@ -1,3 +1,5 @@
+using Amazon.SecurityToken.Model;
+
 namespace Assets.Scripts.Communication.Cloud.JSON
 {
     /// <summary>
@@ -13,9 +15,6 @@ namespace Assets.Scripts.Communication.Cloud.JSON
         public string reason;
         public string token;
         public string identityId;
-        public string accessKeyId;
-        public string secretAccessKey;
-        public string sessionToken;
-        public System.DateTime expiration;
+        public Credentials TemporaryCredentials;
     }
 }
