@@ -33,7 +33,12 @@ public class LogManager
 		DEBUG = 0,
 		GENERAL,
 		WARNING,
-		ERROR
+		ERROR,
+		// The level names newer callers use, each the same as one of the four above.
+		TRACE = DEBUG, VERBOSE = DEBUG, V = DEBUG,
+		INFO = GENERAL, MSG = GENERAL, Medium = GENERAL, TERIC = GENERAL,
+		WARN = WARNING, Warn = WARNING,
+		Error = ERROR, ERR = ERROR, EXCEPTION = ERROR, CRITICAL = ERROR, CRASH = ERROR
 	}
 
 	public static BUILDMODE BUILD_LEVEL
