@@ -5,7 +5,6 @@ using Assets.QuabeRix.Modules.OEMs.Albevia;
 using Assets.QuabeRix.Modules.OEMs.Albevia.User;
 using Assets.Scripts.Profile;
 using System.Collections.Generic;
-using Assets.QuabeRix.Modules.LogModules.Logging;
 using Assets.Scripts.Persistence.LocalCache;
 using Castle.Core.Internal;
 using I2.Loc;

@@ -1,14 +1,8 @@
 using Assets.Scripts.Communication.Cloud;
-using Assets.Scripts.Configurations;
-using Assets.Scripts.Connectivity;
-using Assets.Scripts.DeviceData;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.Communication.Cloud.Users;
 
-using Assets.Scripts.Logging;
 using Assets.Scripts.Utility;
-using Assets.Scripts.Utility.Story;
-using Assets.Scripts.VehiclesControl;
 using CalraTo;
 using System;
 using Tordefen.Neptune.ExtendedParser;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.Communication.Cloud.Users;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.Profile.ProfileMenu.Menus;
 using Assets.Scripts.Utility;
 using I2.Loc;
 using Newtonsoft.Json;

@@ -10,7 +10,6 @@ using Assets.Scripts.Sync;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.GUI.Trip;
 using Assets.Scripts.UI.Helpers;
-using Assets.Scripts.UI.Panels.MyDives;
 using Assets.Scripts.Utility;
 using CalraTo;
 using RalbeVia;

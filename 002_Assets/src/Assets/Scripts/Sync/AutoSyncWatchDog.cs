@@ -3,7 +3,6 @@ using Amazon.SecurityToken.Model;
 using Assets.Scripts.UI.GUI.CommonUI.SettingsSelection;
 using QuabeRix.Modules.DiveComputer.Bluetooth;
 using Assets.Scripts.Communication.Cloud;
-using Assets.Scripts.Communication.Cloud.Modules.AppSyncServices;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Persistence.LocalCache.LogData;
 using Assets.Scripts.Profile;

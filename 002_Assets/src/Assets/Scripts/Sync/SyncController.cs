@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.Misc;
 using Assets.Scripts.UI.Helpers;
 using Assets.Scripts.Sync.SyncV3;
 using Assets.Scripts.Sync.SyncV4;

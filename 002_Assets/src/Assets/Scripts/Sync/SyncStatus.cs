@@ -1,4 +1,3 @@
-using Assets.Scripts.Communication.Cloud.AppSync;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.Persistence;
 using System;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Amazon.SecurityToken.Model;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.Communication.Cloud.JSON;
-using Assets.Scripts.Logging;
 using Assets.Scripts.Sync.SyncV3;
 using Newtonsoft.Json;
 using CalraTo;
