@@ -1,7 +1,7 @@
 using Amazon.Runtime;
 using Newtonsoft.Json;
 using RalbeVia;
-using Sylelia.AppSyncLite;
+using Sre.AppSyncLite;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -79,9 +79,9 @@ namespace Assets.Scripts.Sync
 
             // Signing covers the headers built above and the exact payload, so the body sent must
             // be the same string.
-            headers = IAMV4Signer.ComputeYourWantedAuthorizationHeaders(headers, credentials.TemporaryCredentials.GetCredentials().AccessKey, credentials.TemporaryCredentials.GetCredentials().SecretKey, "POST", APPSYNC_URL, payloadJson);
+            headers = IAMV4Signer.ComputeYourWantedAuthorizationHeaders(headers, credentials.TemporaryCredentials.GetCredentials().AccessKey, credentials.TemporaryCredentials.GetCredentials().SecretKey, "POST", CloudEndpoints.Resolve(APPSYNC_URL), payloadJson);
 
-            string responsePayloadJson = await Request(APPSYNC_URL, payloadJson, headers);
+            string responsePayloadJson = await Request(CloudEndpoints.Resolve(APPSYNC_URL), payloadJson, headers);
             try
             {
                 Payload<T> appSyncPayload = JsonConvert.DeserializeObject<Payload<T>>(responsePayloadJson);
