@@ -10,7 +10,7 @@ using Assets.Scripts.UI.GUI.Desktop;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using DiveLogModels;
 using QuabeRix.Modules.DiveComputer.Persistence;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 using UnityEngine;
 using Object = System.Object;
 

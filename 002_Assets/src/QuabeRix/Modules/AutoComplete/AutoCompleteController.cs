@@ -49,7 +49,7 @@ namespace QuabeRix.Modules.AutoComplete
         public void BuildIndex(List<DiveLog> diveLogs)
         {
             // A full build replaces the existing index.
-            _luceneIntegrationController.OpenWriter(overwriteIfAlreadyExists: true);
+            _luceneIntegrationController.OpenWriter(createIndex: true);
 
             foreach (var divelog in diveLogs)
             {
@@ -67,7 +67,7 @@ namespace QuabeRix.Modules.AutoComplete
         {
             // A single edit opens the existing index without overwriting it, so other dives'
             // entries are kept.
-            _luceneIntegrationController.OpenWriter(overwriteIfAlreadyExists: false);
+            _luceneIntegrationController.OpenWriter(createIndex: false);
             AdOrUpdateField(field, node, diveId, diveDate);
             _luceneIntegrationController.CloseWriter();
         }

@@ -59,7 +59,7 @@ namespace Assets.Scripts.Autocomplete.Controller
         /// </summary>
         public void BuildIndex(List<DiveLog.DataModel.DiveLog> diveLogs)
         {
-            _luceneIntegrationController.OpenWriter(wipeAll: true);
+            _luceneIntegrationController.OpenWriter(createIndex: true);
             foreach (var detailsModel in diveLogs)
             {
                 AddOrUpdateDiveDetailsToIndex(detailsModel.DiveLogDetails);

@@ -13,8 +13,8 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
             document.Add(new Field(documentModel.FieldName, documentModel.Value, Field.Store.YES, Field.Index.ANALYZED));
             // DateTools strings sort as text in time order, which the string sort fields depend
             // on; edit time keeps seconds, dive date only minutes.
-            document.Add(new Field(LuceneIntegrationController.LAST_EDITED_DATETIME_SORT_FIELD_STRING, DateTools.DateToString(documentModel.LastEditedDateTime, DateTools.Resolution.SECOND), Field.Store.YES, Field.Index.NOT_ANALYZED));
-            document.Add(new Field(LuceneIntegrationController.DIVE_DATETIME_SORT_FIELD_STRING, DateTools.DateToString(documentModel.DiveDate, DateTools.Resolution.MINUTE), Field.Store.YES, Field.Index.NOT_ANALYZED));
+            document.Add(new Field(LuceneIntegrationController.LAST_EDITED_DATETIME_SORT_FIELD_STRING, DateTools.DateToString(documentModel.LastEditedDateTime, DateResolution.SECOND), Field.Store.YES, Field.Index.NOT_ANALYZED));
+            document.Add(new Field(LuceneIntegrationController.DIVE_DATETIME_SORT_FIELD_STRING, DateTools.DateToString(documentModel.DiveDate, DateResolution.MINUTE), Field.Store.YES, Field.Index.NOT_ANALYZED));
             return document;
         }
     }

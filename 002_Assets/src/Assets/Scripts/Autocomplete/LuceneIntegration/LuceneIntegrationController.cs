@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Directory = Lucene.Net.Store.Directory;
-using Version = Lucene.Net.Util.Version;
+using Version = Lucene.Net.Util.LuceneVersion;
 
 namespace Assets.Scripts.Autocomplete.LuceneIntegration
 {
@@ -17,7 +17,7 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
         public const string LAST_EDITED_DATETIME_SORT_FIELD_STRING = "LastEditedDateTime";
         public const string DIVE_DATETIME_SORT_FIELD_STRING = "DiveDate";
 
-        public const Version LUCENE_VERSION = Version.LUCENE_30;
+        public const Version LUCENE_VERSION = Version.LUCENE_48;
         readonly Analyzer _analyzer;
         readonly Directory _directory;
         IndexWriter _writer;
@@ -35,15 +35,15 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
         /// </summary>
         public List<string> PerformSearch(string field, string search, int maxHits, int maxResultSize)
         {
-            _searcher = new IndexSearcher(IndexReader.Open(_directory, readOnly: true));
+            _searcher = new IndexSearcher(DirectoryReader.Open(_directory));
             Query query = QueryFactory.BuildQuery(field, search, _analyzer, LUCENE_VERSION);
             Sort sort = SortFactory.BuildStandardSort(LAST_EDITED_DATETIME_SORT_FIELD_STRING, DIVE_DATETIME_SORT_FIELD_STRING);
             // At most maxHits documents are fetched; duplicates are removed afterwards, so fewer
             // than maxResultSize values may come back.
             ScoreDoc[] hits = _searcher.Search(query, null, maxHits, sort).ScoreDocs;
-            _searcher.Close();
-
-            return ParseHits(field, hits, maxResultSize, _searcher);
+            var result = ParseHits(field, hits, maxResultSize, _searcher);
+            _searcher.IndexReader.Dispose();
+            return result;
         }
         /// <summary>
         /// Collects the field values of the hits in sort order, keeps the first occurrence of each
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
         /// </summary>
         public void OpenWriter(bool createIndex)
         {
-            _writer = new IndexWriter(_directory, _analyzer, createIndex, IndexWriter.MaxFieldLength.UNLIMITED);
+            _writer = new IndexWriter(_directory, new IndexWriterConfig(LUCENE_VERSION, _analyzer) { OpenMode = createIndex ? OpenMode.CREATE : OpenMode.CREATE_OR_APPEND });
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
         /// </summary>
         public void CloseWriter()
         {
-            _writer.Optimize();
+            _writer.ForceMerge(1);
             _writer.Commit();
             _writer.Dispose();
         }

@@ -1,5 +1,5 @@
 using Lucene.Net.Analysis;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
 using Lucene.Net.Util;
 
@@ -10,7 +10,7 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
         /// <summary>
         /// Like BuildQuery, but each ignore string is added as a prohibited phrase.
         /// </summary>
-        public static Query BuildQueryWithIgnoredFields(string field, string search, string[] ignoreArray, Analyzer analyzer, Version version)
+        public static Query BuildQueryWithIgnoredFields(string field, string search, string[] ignoreArray, Analyzer analyzer, LuceneVersion version)
         {
             var parser = new QueryParser(version, field, analyzer);
             parser.AllowLeadingWildcard = true;
@@ -37,7 +37,7 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
             return parser.Parse(fuzzyFilterString ?? "");
         }
 
-        public static Query BuildQuery(string field, string search, Analyzer analyzer, Version version)
+        public static Query BuildQuery(string field, string search, Analyzer analyzer, LuceneVersion version)
         {
             var parser = new QueryParser(version, field, analyzer);
             parser.AllowLeadingWildcard = true;

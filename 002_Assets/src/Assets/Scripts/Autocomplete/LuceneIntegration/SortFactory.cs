@@ -10,8 +10,8 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
             // newest first.
             return new Sort(
                 SortField.FIELD_SCORE,
-                new SortField(lastEditedDateTimeField, SortField.STRING, reverse: true),
-                new SortField(diveDatetimeField, SortField.STRING, reverse: true));
+                new SortField(lastEditedDateTimeField, SortFieldType.STRING, reverse: true),
+                new SortField(diveDatetimeField, SortFieldType.STRING, reverse: true));
         }
     }
 }

@@ -5,7 +5,7 @@ using Assets.Scripts.UI.Helpers;
 using Assets.Scripts.Utility;
 using UnityEngine;
 using CalraTo;
-using Settings = Assets.Scripts.UI.Helpers.Settings;
+using Settings = global::Settings;
 
 namespace Assets.Scripts.UI.GUI
 {

@@ -10,7 +10,7 @@ using Assets.Scripts.Utility;
 using DiveLogModels;
 using MaterialUI;
 using CalraTo;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 using SLS.Widgets.Table;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,0 +1,9 @@
+namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards
+{
+    /// <summary>
+    /// The data behind one card of the dive feed; CardDataType tells the kinds apart.
+    /// </summary>
+    public interface ICardData
+    {
+    }
+}
