@@ -1,4 +1,4 @@
-namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards
+namespace Assets.QuabeRix.Modules.CardFeedDiveLogs
 {
     /// <summary>
     /// The data behind one card of the dive feed; CardDataType tells the kinds apart.
