@@ -14,5 +14,6 @@ namespace Assets.QuabeRix.Modules.GraphRender
     public Vectrosity.Joins Joins;
     public float Width;
     public Color Colour;
+    public double[] dashes;
   }
 }

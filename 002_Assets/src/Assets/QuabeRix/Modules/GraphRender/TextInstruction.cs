@@ -12,6 +12,7 @@ namespace Assets.QuabeRix.Modules.GraphRender
     public Color Color;
     public TextAnchor Alignment;
     public int FontSize;
+    public int FontWeight;
     public System.Numerics.Vector2 ScreenPoint;
     public float Rotation;
   }

@@ -1,5 +1,6 @@
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using OxyPlot;
 using OxyPlot.Series;

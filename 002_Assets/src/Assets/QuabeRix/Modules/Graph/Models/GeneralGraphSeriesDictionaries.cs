@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler;
 using Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers;
 

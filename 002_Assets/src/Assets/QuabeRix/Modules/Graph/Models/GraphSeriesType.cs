@@ -1,9 +1,10 @@
-namespace Assets.QuabeRix.Modules.Graph.Models
+namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels
 {
   /// <summary>
   /// Bit flags, one bit each, so values can be combined. For example, Depth plus Temperature is 2 +
   /// 8 = 10.
   /// </summary>
+  [System.Flags]
   public enum GraphSeriesType
   {
     None = 0,
@@ -23,6 +24,16 @@ namespace Assets.QuabeRix.Modules.Graph.Models
     Events = 8192,
     XCCR = 16384,
     GasDensity = 32768,
-    CO2 = 65536
+    CO2 = 65536,
+    CCR = 131072,
+    NDL = 262144,
+    PressureRate = 524288,
+    GasSwitches = 1048576,
+    Milestones = 2097152,
+    AlbeviaBuoyancy = 4194304,
+    AlbeviaPercentAir = 8388608,
+    AlbeviaPumpingStatus = 16777216,
+    AlbeviaRMV = 33554432,
+    Unknown = 67108864
   }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.Scripts.DiveLog.DataModel;
 
 namespace Assets.QuabeRix.Modules.Graph.Models

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using I2.Loc;
 using Assets.Scripts.Graph.Styles.Scriptables;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 
 namespace Assets.QuabeRix.Modules.Graph.Views
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using Assets.Scripts.Graph.Style;
 using Assets.Scripts.VectrocityOxyplot.PlotView;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using Assets.QuabeRix.Modules.GraphRender;
 using Assets.QuabeRix.Modules.GraphRender.GraphScriptSO;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 
 namespace Assets.QuabeRix.Modules.Graph.Views
 {

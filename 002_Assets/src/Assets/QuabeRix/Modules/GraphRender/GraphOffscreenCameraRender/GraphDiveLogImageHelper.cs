@@ -8,6 +8,7 @@ using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using Assets.QuabeRix.Modules.CardFeedDiveLogs.View;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender;
 using UnityEngine;
 using UnityRenderingDecorator = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext.UnityRenderingDecorator;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.QuabeRix.Modules.Graph.Controllers;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using Assets.QuabeRix.Utility;
 using OxyPlot;

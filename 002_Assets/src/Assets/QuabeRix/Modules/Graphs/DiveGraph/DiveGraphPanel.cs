@@ -9,6 +9,7 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.QuabeRix.TELBETEC.ControlBar;
 using Castle.Core.Internal;
+using ValidSeriesMapRetriever = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.ValidSeriesMapRetriever;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph
 {

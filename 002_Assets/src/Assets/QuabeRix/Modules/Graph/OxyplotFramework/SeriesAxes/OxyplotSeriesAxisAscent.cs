@@ -1,6 +1,7 @@
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
 using Assets.Scripts.Graph.Helpers;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using OxyPlot;
 using OxyPlot.Axes;

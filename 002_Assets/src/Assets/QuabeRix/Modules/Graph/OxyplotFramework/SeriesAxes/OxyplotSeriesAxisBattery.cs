@@ -1,5 +1,6 @@
 using Assets.QuabeRix.Modules.Graph.Controllers;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using OxyPlot;
 

@@ -2,6 +2,7 @@ using Assets.Scripts.Graph;
 using Assets.Scripts.Graph.Style;
 using Assets.QuabeRix.Modules.Graph.Controllers;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using Assets.QuabeRix.Modules.GraphRender;
 using OxyPlot;

@@ -1,5 +1,6 @@
 using Assets.Scripts.Graph.Helpers;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using OxyPlot;
 using OxyPlot.Annotations;

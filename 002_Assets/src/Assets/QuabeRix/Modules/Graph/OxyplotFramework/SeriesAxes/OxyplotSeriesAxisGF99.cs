@@ -1,6 +1,7 @@
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
 using Assets.QuabeRix.Modules.Graph.Controllers;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using OxyPlot;
 using UnityEngine;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
 using Assets.QuabeRix.Modules.Graph.Controllers;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using OxyPlot;
 using OxyPlot.Axes;

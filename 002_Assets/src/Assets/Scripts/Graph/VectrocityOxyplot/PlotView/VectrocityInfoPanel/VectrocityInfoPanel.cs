@@ -10,6 +10,7 @@ using Assets.Scripts.Source.OxyPlot.Models.GraphSeriesDictionaries;
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.Scripts.UI;
 using Assets.Scripts.Utility;
 using Assets.Scripts.Utility.Printer;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Vectrosity;
 using UnityEngine;
+using VectrosityLineBatchData = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext.VectrosityLineBatchData;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.InstructionModels
 {

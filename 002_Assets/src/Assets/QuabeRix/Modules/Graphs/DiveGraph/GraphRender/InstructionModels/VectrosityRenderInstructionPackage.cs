@@ -1,5 +1,9 @@
 using Vectrosity;
 using UnityEngine;
+using VectrocityLineInstruction = Assets.QuabeRix.Modules.GraphRender.LineInstruction;
+using VectrocityPolygonInstruction = Assets.QuabeRix.Modules.GraphRender.PolygonInstruction;
+using VectrocityTextInstruction = Assets.QuabeRix.Modules.GraphRender.TextInstruction;
+using VectrosityLineBatchData = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext.VectrosityLineBatchData;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.InstructionModels
 {

@@ -3,6 +3,9 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.InstructionModels;
 using UnityEngine;
 using Vectrosity;
 using Vector2 = UnityEngine.Vector2;
+using VectrocityLineInstruction = Assets.QuabeRix.Modules.GraphRender.LineInstruction;
+using VectrocityPolygonInstruction = Assets.QuabeRix.Modules.GraphRender.PolygonInstruction;
+using VectrocityTextInstruction = Assets.QuabeRix.Modules.GraphRender.TextInstruction;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetails
 {
