@@ -5,6 +5,7 @@ using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using EZObjectPools;
 using Vectrosity;
 using UnityEngine;
+using VectrocityLineInstruction = Assets.QuabeRix.Modules.GraphRender.LineInstruction;
 
 
 namespace Assets.QuabeRix.Modules.Graph.DiveGraph.GraphRender.Renderers

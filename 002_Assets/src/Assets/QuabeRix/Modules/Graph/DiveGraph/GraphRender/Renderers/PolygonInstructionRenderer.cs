@@ -3,6 +3,7 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetai
 using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using EZObjectPools;
 using UnityEngine;
+using VectrocityPolygonInstruction = Assets.QuabeRix.Modules.GraphRender.PolygonInstruction;
 
 
 namespace Assets.QuabeRix.Modules.Graph.DiveGraph.GraphRender.Renderers

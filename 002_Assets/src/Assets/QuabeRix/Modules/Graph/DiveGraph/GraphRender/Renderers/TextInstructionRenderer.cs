@@ -3,6 +3,7 @@ using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using EZObjectPools;
 using UnityEngine;
 using UnityEngine.UI;
+using VectrocityTextInstruction = Assets.QuabeRix.Modules.GraphRender.TextInstruction;
 
 
 namespace Assets.QuabeRix.Modules.Graph.DiveGraph.GraphRender.Renderers

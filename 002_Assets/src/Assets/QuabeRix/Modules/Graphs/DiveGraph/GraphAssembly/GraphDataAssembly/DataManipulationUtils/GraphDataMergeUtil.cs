@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels;
-using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.AiLineSeries;
+using static Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.AiLineSeries;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels;
 using UnityEngine;
 using Castle.Core.Internal;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DiveLogModels;
-using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.AiLineSeries;
+using static Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.AiLineSeries;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels;
 using CalraTo;
 using UnityEngine;
