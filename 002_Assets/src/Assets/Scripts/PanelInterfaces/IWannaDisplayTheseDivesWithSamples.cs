@@ -9,7 +9,7 @@ namespace Assets.Scripts.PanelInterfaces
     public interface IWannaDisplayTheseDivesWithSamples
     {
         void InitDisplayPanel();
-        void DisplayDives(List<DiveLogModels.DiveLog> diveLogList, List<List<DiveLogModels.DiveLogSample>> diveLogSampleList);
+        void DisplayDives(List<DiveLog> diveLogList, List<List<DiveLogSample>> diveLogSampleList);
         void HideDisplay();
         void SetLoadingDives();
     }
