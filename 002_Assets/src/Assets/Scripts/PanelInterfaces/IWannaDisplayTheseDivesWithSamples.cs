@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+<<<<<<< HEAD
 using DiveLogModels;
 
 namespace Assets.Scripts.PanelInterfaces
@@ -14,4 +15,20 @@ namespace Assets.Scripts.PanelInterfaces
     void DisplayDives(List<DiveLog> diveLogList, List<List<DiveLogSample>> diveLogSampleList);
     void HideDisplay();
   }
+=======
+
+namespace Assets.Scripts.PanelInterfaces
+{
+    /// <summary>
+    /// A panel that shows the selected dives together with their samples, loaded after the dives
+    /// themselves.
+    /// </summary>
+    public interface IWannaDisplayTheseDivesWithSamples
+    {
+        void InitDisplayPanel();
+        void DisplayDives(List<DiveLog> diveLogList, List<List<DiveLogSample>> diveLogSampleList);
+        void HideDisplay();
+        void SetLoadingDives();
+    }
+>>>>>>> graphs
 }
