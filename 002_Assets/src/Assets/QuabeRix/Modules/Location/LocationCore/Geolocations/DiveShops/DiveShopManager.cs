@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Runtime.ExceptionServices;
-using Assets.QuabeRix.Modules.Location.ModuleLocation.Providers.GeocodingServices;
 
 namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveShops
 {

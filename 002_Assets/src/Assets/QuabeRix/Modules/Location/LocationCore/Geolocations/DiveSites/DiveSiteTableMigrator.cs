@@ -3,7 +3,6 @@ using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persi
 using Assets.QuabeRix.Modules.Location.LocationCore.Models;
 using Castle.Core.Internal;
 using DiveLogModels;
-using QuabeRixXMLValues;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Serialization;
 using Assets.QuabeRix.Modules.Location.LocationCore.Models;
 using Assets.QuabeRix.Modules.Location.LocationCore.Util;
 using Assets.Scripts.Profile;
