@@ -27,8 +27,8 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Util
 
             var convertedCoordinate = coordinate.Replace(",", ".");
             // A failed parse leaves result at 0.0, which callers cannot tell apart from a real
-            // zero.
-            double.TryParse(convertedCoordinate, out result);
+            // zero. The "." forced above is read the same in every device culture.
+            double.TryParse(convertedCoordinate, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
 
             return ClampDoubleLength(result);
         }
@@ -161,8 +161,9 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Util
         }
 
         /// <summary>
-        /// Commas count as separators only in the any-separator test; the split itself runs on the
-        /// original input and splits on spaces only. Empty pieces from repeated spaces are dropped.
+        /// Input with spaces splits on them, and a comma that ends a piece ("12.5, 34.2") is its
+        /// separator; input without spaces splits on its comma ("12.5,34.2"). A comma inside a
+        /// piece stays a decimal mark ("12,5 34,2"). Empty pieces from repeated spaces are dropped.
         /// </summary>
         private static List<string> GetCoordinatesAsDecimalNumbers(string input)
         {
@@ -171,7 +172,7 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Util
             List<string> coordinateStrings = new List<string>();
             if (comaFreeInput.Any(char.IsSeparator))
             {
-                coordinateStrings = input.Split(' ').ToList();
+                coordinateStrings = (input.Contains(' ') ? input : comaFreeInput).Split(' ').Select(value => value.Trim(',')).ToList();
                 coordinateStrings = coordinateStrings.Where(value => !value.IsNullOrEmpty()).ToList();
             }
 

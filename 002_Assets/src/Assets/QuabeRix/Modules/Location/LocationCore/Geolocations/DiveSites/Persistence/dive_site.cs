@@ -1,7 +1,7 @@
 using Assets.Scripts.Persistence;
 using QuabeRix.Neptune.Sync;
 using quaritor.Neptune;
-using quaritor.Neptune.Sync;
+using quaritor.Neptune.Integrations.Sync;
 using Newtonsoft.Json;
 
 namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence

@@ -22,7 +22,8 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.GeocodingSe
     class PositionStackFramework : IWantAGeolocation
     {
         private readonly string _apiKey = "YOUR_POSITIONSTACK_API_KEY";
-        private readonly string _positionStackAPIURL = "https://api.positionstack.com/v1";
+        // The SWC_GEOCODING_URL setting points the search at another server, such as the local one.
+        private readonly string _positionStackAPIURL = Environment.GetEnvironmentVariable("SWC_GEOCODING_URL") ?? "https://api.positionstack.com/v1";
         private readonly int _queryLimit = 4;
 
         private readonly CultureInfo SearchCulture = new CultureInfo("en-US");

@@ -8,9 +8,10 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
     internal class OsmTileUrlResolver : IResolveTileUrls
     {
         /// <summary>
-        /// {0} and {1} are the tile column and row and {2} the zoom, giving the zoom/x/y path.
+        /// {0} and {1} are the tile column and row and {2} the zoom, giving the zoom/x/y path. The
+        /// SWC_MAP_TILE_URL setting gives another server's template in the same form.
         /// </summary>
-        private string _streetTileServerURL = "https://b.tile.openstreetmap.org/{2}/{0}/{1}.png";
+        private string _streetTileServerURL = System.Environment.GetEnvironmentVariable("SWC_MAP_TILE_URL") ?? "https://b.tile.openstreetmap.org/{2}/{0}/{1}.png";
         private float _minZoom = 3.5f;
         private float _maxZoom = 19.9f;
 
