@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-<<<<<<< HEAD
 using DiveLogModels;
 
 namespace Assets.Scripts.PanelInterfaces
@@ -15,20 +14,4 @@ namespace Assets.Scripts.PanelInterfaces
     void DisplayDives(List<DiveLog> diveLogList, List<List<DiveLogSample>> diveLogSampleList);
     void HideDisplay();
   }
-=======
-
-namespace Assets.Scripts.PanelInterfaces
-{
-    /// <summary>
-    /// A panel that shows the selected dives together with their samples, loaded after the dives
-    /// themselves.
-    /// </summary>
-    public interface IWannaDisplayTheseDivesWithSamples
-    {
-        void InitDisplayPanel();
-        void DisplayDives(List<DiveLog> diveLogList, List<List<DiveLogSample>> diveLogSampleList);
-        void HideDisplay();
-        void SetLoadingDives();
-    }
->>>>>>> graphs
 }
