@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using Com.Tordefen.AppSupport;
 using QuabeRix.Mediation.CommandPattern;
-using QuabeRix.Serialization.Yaml;
 
 namespace QuabeRix.App
 {
