@@ -9,8 +9,6 @@ using Assets.Scripts.Profile;
 using QuabeRix.Neptune.Sync;
 using Assets.Scripts.Sync.SyncV4;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.GUI.CommonUI.SettingsSelection.AutoSyncLocalChangeDelayOption;
-using Assets.Scripts.UI.GUI.CommonUI.SettingsSelection.AutoSyncSaveDelayOption;
 using Assets.Scripts.Utility;
 using System.Linq;
 using RalbeVia;

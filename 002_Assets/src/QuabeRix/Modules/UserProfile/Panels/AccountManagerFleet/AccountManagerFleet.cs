@@ -10,6 +10,8 @@ using UnityEngine.UI;
 
 namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
 {
+    // The sibling namespace Panels.UserAccount would hide the account class.
+    using UserAccount = RalbeVia.UserAccount;
     public class AccountManagerFleet : MonoBehaviour
     {
         [SerializeField] Button _registerButton = null!;

@@ -16,6 +16,8 @@ using Assets.QuabeRix.Modules.UserProfile.Persistence.ConsentPolicy;
 
 namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
 {
+    // The sibling namespace Panels.UserAccount would hide the account class.
+    using UserAccount = RalbeVia.UserAccount;
     /// <summary>
     /// Sign-in panel. It checks the password locally, logs in through ProfileController, merges the
     /// returned account into the known accounts and records analytics consent before reporting

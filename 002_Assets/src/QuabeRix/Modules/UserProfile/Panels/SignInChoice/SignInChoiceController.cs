@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace QuabeRix.Modules.UserProfile.Panels.SignInChoice
 {
+    // The sibling namespace Panels.UserAccount would hide the account class.
+    using UserAccount = RalbeVia.UserAccount;
     /// <summary>
     /// Gives a choice between signing in with a known account and adding one through log-in; both
     /// routes end in the same sign-in callback.

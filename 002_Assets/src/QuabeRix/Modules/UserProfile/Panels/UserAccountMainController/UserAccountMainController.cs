@@ -21,6 +21,8 @@ using UnityEngine;
 
 namespace QuabeRix.Modules.UserProfile.Panels.UserAccountMainController
 {
+    // The sibling namespace Panels.UserAccount would hide the account class.
+    using UserAccount = RalbeVia.UserAccount;
     /// <summary>
     /// Coordinates the account screens: starts the last active account or the landing screen,
     /// reacts to active-user switches, and routes sync, corrupt-data and sign-in errors to the
