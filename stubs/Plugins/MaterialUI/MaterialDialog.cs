@@ -11,6 +11,14 @@ namespace MaterialUI
         public bool destroyOnHide = true;
         public Action callbackHideAnimationOver;
 
+        public RectTransform rectTransform => GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
+
+        /// <summary>Readies a dialog built in the scene: it starts hidden until Show.</summary>
+        public void Initialize()
+        {
+            gameObject.SetActive(false);
+        }
+
         public void Show()
         {
             gameObject.SetActive(true);

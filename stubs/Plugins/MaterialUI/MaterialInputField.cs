@@ -57,7 +57,16 @@ namespace MaterialUI
             }
         }
 
-        public Text inputText => inputField.textComponent;
+        /// <summary>The Text that shows the field's value (made on first use when the scene gave none).</summary>
+        public Text inputText
+        {
+            get
+            {
+                if (inputField.textComponent == null)
+                    inputField.textComponent = UiBuild.AddText(inputField.transform, "Text", inputField.text);
+                return inputField.textComponent;
+            }
+        }
 
         public Text validationText
         {

@@ -31,7 +31,12 @@ namespace MaterialUI
 
     }
 
-    public class VectorImageSize : MonoBehaviour
+    /// <summary>An icon chosen by glyph name.</summary>
+    public class VectorImageSize : Text
     {
+        public void ChangeIcon(string iconName)
+        {
+            text = iconName ?? "";
+        }
     }
 }
