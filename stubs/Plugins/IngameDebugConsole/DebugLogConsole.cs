@@ -52,6 +52,8 @@ namespace IngameDebugConsole
             var words = SplitLine(command);
             if (words.Count == 0) return false;
             if (!Commands.TryGetValue(words[0], out var methods))
+                _commands = FindCommands(); // assemblies loaded since the last search may hold it
+            if (!Commands.TryGetValue(words[0], out methods))
             {
                 Debug.LogWarning("Can't find command: " + words[0]);
                 return false;
