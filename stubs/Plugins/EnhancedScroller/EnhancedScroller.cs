@@ -1,5 +1,6 @@
 // Stand-in for EnhancedUI's EnhancedScroller: asks its delegate for the count, sizes and cell views, recycles cells by identifier.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -104,8 +105,12 @@ namespace EnhancedUI.EnhancedScroller
         /// <summary>Destroys every cell, active and recycled.</summary>
         public void ClearAll()
         {
-            foreach (var cellView in _activeCellViews) if (cellView != null) Destroy(cellView.gameObject);
-            foreach (var cellView in _recycledCellViews) if (cellView != null) Destroy(cellView.gameObject);
+            foreach (var cellView in _activeCellViews.Concat(_recycledCellViews))
+            {
+                if (cellView == null) continue;
+                cellView.gameObject.SetActive(false);
+                Destroy(cellView.gameObject);
+            }
             _activeCellViews.Clear();
             _recycledCellViews.Clear();
             _cellViewSizes.Clear();

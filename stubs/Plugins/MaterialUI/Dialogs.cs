@@ -50,10 +50,9 @@ namespace MaterialUI
                 : indicator.AddComponent<LinearProgressIndicator>();
             closeButton = UiBuild.AddButton(transform, "CloseButton", "X").buttonObject;
             closeButton.onClick.AddListener(Hide);
-            closeButton.gameObject.SetActive(false);
         }
 
-        /// <summary>A close button shows only when onClose is given; it calls onClose and hides the dialog.</summary>
+        /// <summary>The close button shows only when onClose is given; it calls onClose and hides the dialog.</summary>
         public void Initialize(string bodyText, string titleText, ImageData icon, bool startStationaryAtZero = true, Action onClose = null)
         {
             Build(false);
@@ -69,8 +68,8 @@ namespace MaterialUI
                     onClose();
                     Hide();
                 });
-                closeButton.gameObject.SetActive(true);
             }
+            closeButton.gameObject.SetActive(onClose != null);
         }
 
         public void SetBodyText(string text)
@@ -97,7 +96,11 @@ namespace MaterialUI
         protected void ClearList()
         {
             for (int i = listRoot.childCount - 1; i >= 0; i--)
-                Destroy(listRoot.GetChild(i).gameObject);
+            {
+                var row = listRoot.GetChild(i).gameObject;
+                row.SetActive(false);
+                Destroy(row);
+            }
         }
     }
 

@@ -47,7 +47,11 @@ namespace MaterialUI
         public void Show()
         {
             foreach (var item in listItems)
-                if (item.gameObject != null) Destroy(item.gameObject);
+            {
+                if (item.gameObject == null) continue;
+                item.gameObject.SetActive(false);
+                Destroy(item.gameObject);
+            }
             listItems.Clear();
             for (int i = 0; i < optionDataList.options.Count; i++)
             {

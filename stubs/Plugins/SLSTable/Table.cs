@@ -192,8 +192,12 @@ namespace SLS.Widgets.Table
 
         private void DestroyDrawn()
         {
-            if (_header != null) Destroy(_header.gameObject);
-            if (_rows != null) Destroy(_rows.gameObject);
+            foreach (var drawn in new[] { _header, _rows })
+            {
+                if (drawn == null) continue;
+                drawn.gameObject.SetActive(false);
+                Destroy(drawn.gameObject);
+            }
             _header = null;
             _rows = null;
         }
