@@ -30,13 +30,19 @@ namespace EnhancedUI.EnhancedScroller
         private readonly List<EnhancedScrollerCellView> _recycledCellViews = new List<EnhancedScrollerCellView>();
         private readonly List<float> _cellViewSizes = new List<float>();
         private ScrollRect _scrollRect;
+        private bool _reloadData;
 
         public CellViewInstantiated cellViewInstantiated;
 
+        /// <summary>A new delegate's cells are loaded on the next frame unless ReloadData runs first.</summary>
         public IEnhancedScrollerDelegate Delegate
         {
             get => _delegate;
-            set => _delegate = value;
+            set
+            {
+                _delegate = value;
+                _reloadData = true;
+            }
         }
 
         public ScrollRect ScrollRect
@@ -56,6 +62,7 @@ namespace EnhancedUI.EnhancedScroller
         /// <summary>Recycles every cell, then asks the delegate for the count, each size and each cell view in data order, and stacks the cells by their sizes.</summary>
         public void ReloadData(float scrollPositionFactor = 0)
         {
+            _reloadData = false;
             RecycleAll();
             _cellViewSizes.Clear();
             NormalizedScrollPosition = Mathf.Clamp01(scrollPositionFactor);
@@ -114,6 +121,12 @@ namespace EnhancedUI.EnhancedScroller
             _activeCellViews.Clear();
             _recycledCellViews.Clear();
             _cellViewSizes.Clear();
+        }
+
+        private void Update()
+        {
+            if (_reloadData && _delegate != null)
+                ReloadData(NormalizedScrollPosition);
         }
 
         private void RecycleAll()

@@ -49,6 +49,7 @@ namespace MaterialUI
         internal DialogTitleSection(Transform parent)
         {
             vectorImageData = UiBuild.Child(parent, "TitleIcon").AddComponent<VectorImage>();
+            vectorImageData.gameObject.SetActive(false);
             text = UiBuild.AddText(parent, "Title", "");
         }
 
@@ -72,7 +73,8 @@ namespace MaterialUI
         {
             var section = UiBuild.Child(parent, "Buttons").transform;
             neutralButton = UiBuild.AddButton(section, "NeutralButton", "");
-            dismissiveButton = UiBuild.AddButton(section, "DismissiveButton", "");
+            neutralButton.gameObject.SetActive(false);
+            dismissiveButton = UiBuild.AddButton(section, "DismissiveButton", "Cancel");
             affirmativeButton = UiBuild.AddButton(section, "AffirmativeButton", "OK");
         }
 
