@@ -5,6 +5,7 @@ using Assets.QuabeRix.Modules.GraphRender;
 using OxyPlot;
 using System.Collections.Generic;
 using UnityEngine;
+using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
 {

@@ -12,6 +12,7 @@ using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.Gra
 using Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender;
 using UnityEngine;
 using UnityRenderingDecorator = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext.UnityRenderingDecorator;
+using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {

@@ -11,6 +11,7 @@ using ThirdParty.Utils.Hierarchy;
 using UnityEngine;
 using UnityEngine.UI;
 using OxyPlotVectorcityRenderContext = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext;
+using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {

@@ -6,6 +6,7 @@ using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.Gra
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using Assets.QuabeRix.Utility;
 using OxyPlot;
+using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {

@@ -1,6 +1,7 @@
 using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using OxyPlot;
 using OxyPlot.Series;
+using FormattedLineSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.FormattedLineSeries;
 
 namespace Assets.QuabeRix.Modules.Graphs.GraphCore
 {

@@ -1,9 +1,7 @@
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
-using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphSchema;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.DataSelection;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphUserInput;
-using Assets.QuabeRix.Modules.Graphs.DiveGraph.Key;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.Style;
 using Assets.QuabeRix.TELBETEC.ControlBar;
 using Assets.QuabeRix.TELBETEC.Helpers;

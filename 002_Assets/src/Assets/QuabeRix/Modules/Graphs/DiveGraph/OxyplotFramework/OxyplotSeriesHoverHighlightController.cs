@@ -8,6 +8,7 @@ using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using CalraTo;
+using FormattedLineSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.FormattedLineSeries;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework
 {

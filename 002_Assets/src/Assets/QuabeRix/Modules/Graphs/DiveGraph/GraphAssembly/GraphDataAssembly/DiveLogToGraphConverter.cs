@@ -5,7 +5,6 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.S
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
-using Assets.QuabeRix.Modules.Graphs.GraphCore.CanvasDrawing.CustomDraw;
 using DiveLogModels;
 using ExtendedCoreParserUtilities;
 using CalraTo;

@@ -1,8 +1,6 @@
 using DiveLogModels;
 using UnityEngine;
-using Assets.QuabeRix.Modules.Graphs.GraphCore.CanvasDrawing.CustomDraw;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels;
-using Assets.QuabeRix.Modules.Graphs.GraphCore.GraphRender;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly
 {

@@ -5,6 +5,7 @@ using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using OxyPlot;
 using OxyPlot.Series;
 using UnityEngine;
+using FormattedLineSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.FormattedLineSeries;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.OxyplotUtils
 {
@@ -30,7 +31,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.OxyplotUtils
         /// Only the four custom series types shown get dashes. Any other type keeps its dashes but
         /// still gets the icon prefix, coloured white.
         /// </summary>
-        public static void SetSeriesDashes(OxyPlot.Series.Series series, int seriesIndex)
+        public static void SetSeriesDashes(global::OxyPlot.Series.Series series, int seriesIndex)
         {
             OxyColor currentSeriesColour = OxyColors.White;
             double[] targetDashArray = GetLineStyleDashArray(seriesIndex);

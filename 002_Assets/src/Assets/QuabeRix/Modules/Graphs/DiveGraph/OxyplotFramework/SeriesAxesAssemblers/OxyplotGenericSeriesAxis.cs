@@ -7,6 +7,7 @@ using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels;
 using OxyPlot;
 using OxyPlot.Axes;
+using FormattedLineSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.FormattedLineSeries;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAssemblers
 {

@@ -8,6 +8,7 @@ using Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels;
 using Castle.Core.Internal;
 using OxyPlot;
 using OxyPlot.Axes;
+using FormattedLineSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.FormattedLineSeries;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAssemblers
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DiveLogModels;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.SeriesSampleAssemblers
 {
@@ -15,5 +14,10 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
         /// Joins the sample objects of several dives, made by this assembler, into one.
         /// </summary>
         object MergeDataSets(List<object> dataObjectList);
+
+        /// <summary>
+        /// Moves the sample object's time points later by offsetBy seconds.
+        /// </summary>
+        object OffsetDataSetTime(object dataObject, float offsetBy);
     }
 }

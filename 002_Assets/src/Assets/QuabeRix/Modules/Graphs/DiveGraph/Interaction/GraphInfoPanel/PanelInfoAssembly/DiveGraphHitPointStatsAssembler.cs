@@ -9,6 +9,7 @@ using Castle.Core.Internal;
 using I2.Loc;
 using OxyPlot;
 using OxyPlot.Series;
+using FormattedLineSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.FormattedLineSeries;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.PanelInfoAssembly
 {

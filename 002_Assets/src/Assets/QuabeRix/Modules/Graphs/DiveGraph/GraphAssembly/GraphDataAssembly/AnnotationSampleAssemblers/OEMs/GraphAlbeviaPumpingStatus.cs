@@ -1,7 +1,6 @@
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.DataManipulationUtils;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.SeriesSampleAssemblers;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
-using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.Consts;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels;
 using System.Collections.Generic;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
