@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using SWC;
-using SWC.DataBase.ComputerComponents.Computer;
-using SWC.DeviceCommunication.Connection;
-using SWC.DeviceCommunication.DataLink;
-using SWC.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using SWC_CONSOLE_SCHEMA.Commands;
 using SWC_CONSOLE_SCHEMA.DeviceCommunication.Connection;
 using SWC_CONSOLE_SCHEMA.DeviceCommunication.DataLink;
@@ -144,6 +141,7 @@ namespace SWC_Console
                 case "stopscan":
                 case "scantypes":
                 case "bondeddevices":
+                case "version":
                     return command;
                 case "scan":
                     // Input is parsed a second time as the specific type so its argument fields
@@ -161,10 +159,7 @@ namespace SWC_Console
                 case "pair":
                     return ParseCommandWithArgs<PairCommand>(input);
                 case "unpair":
-                    // "unpair" is parsed as PairCommand, but ExecuteJsonCommand casts it to
-                    // UnPairCommand with "as", which gives null unless one type derives from the
-                    // other.
-                    return ParseCommandWithArgs<PairCommand>(input);
+                    return ParseCommandWithArgs<UnPairCommand>(input);
                 case "frames":
                     return ParseCommandWithArgs<GetFramesAvailableCommand>(input);
                 case "pin":
@@ -172,7 +167,7 @@ namespace SWC_Console
                 case "protocols":
                     return ParseCommandWithArgs<GetProtocolsCommand>(input);
                 default:
-                    System.Console.WriteLine(JsonConvert.SerializeObject(new CommandError { ErrorCode = 2, ErrorMessage = "Unknown command: " + command.CommandName }));
+                    EmitJsonResponse(command.ReceiptNumber, new CommandError { ErrorCode = 2, ErrorMessage = "Unknown command: " + command.CommandName });
                     return null;
             }
         }
@@ -282,7 +277,7 @@ namespace SWC_Console
 
                     if (!stopResult.Success)
                     {
-                        System.Console.WriteLine("Could not start scan:" + JsonConvert.SerializeObject(stopResult));
+                        System.Console.WriteLine("Could not stop scan:" + JsonConvert.SerializeObject(stopResult));
                     }
 
                     break;
@@ -640,9 +635,7 @@ namespace SWC_Console
                     var dcCommand = command as DisconnectCommand;
                     if (!_connectedComputers.ContainsKey(dcCommand.DeviceID))
                     {
-                        // This error is written without a receipt wrapper, so the driver cannot
-                        // match it to its command by ReceiptNumber.
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DisconnectFromDiveComputerResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DisconnectFromDiveComputerResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
                     var disconnectRes = await _connectedComputers[dcCommand.DeviceID].Disconnect();
@@ -652,7 +645,7 @@ namespace SWC_Console
                     var sendCommand = command as SendFrameCommand;
                     if (!_connectedComputers.ContainsKey(sendCommand.DeviceID))
                     {
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DataLinkSendResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DataLinkSendResult { ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
                     var sendRes = await _connectedComputers[sendCommand.DeviceID].SendAsync(sendCommand.Data);
@@ -662,7 +655,7 @@ namespace SWC_Console
                     var readCommand = command as ReadFrameCommand;
                     if (!_connectedComputers.ContainsKey(readCommand.DeviceID))
                     {
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
 
@@ -673,7 +666,7 @@ namespace SWC_Console
                     var framesCommand = command as GetFramesAvailableCommand;
                     if (!_connectedComputers.ContainsKey(framesCommand.DeviceID))
                     {
-                        System.Console.WriteLine(JsonConvert.SerializeObject(new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919}));
+                        EmitJsonResponse(command.ReceiptNumber, new DataLinkSendResult {ErrorMessage = "Device is not in the list of connected dive computers",Success = false, ErrorCode = -4919});
                         break;
                     }
 
