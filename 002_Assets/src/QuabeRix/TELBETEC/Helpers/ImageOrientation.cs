@@ -1,4 +1,3 @@
-using Shearwater;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using Assets.Scripts.Core.AppSettings.Models;
-using Assets.Scripts.Core.Social;
 using NativeShareNamespace;
 using TMPro;
 using UnityEngine;

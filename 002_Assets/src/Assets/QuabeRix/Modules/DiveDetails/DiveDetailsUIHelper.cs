@@ -1,4 +1,3 @@
-using BaseProject.Core.UtilsMono;
 using QuabeRix.Modules.AutoComplete;
 using System.Collections.Generic;
 using System;

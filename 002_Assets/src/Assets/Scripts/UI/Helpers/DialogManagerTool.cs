@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MaterialUI;
-using Shearwater;
 using UnityEngine;
-using ApplicationException = Shearwater.ApplicationException;
 
 namespace Assets.Scripts.UI.Helpers
 {

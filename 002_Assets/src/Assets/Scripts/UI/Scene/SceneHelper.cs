@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using I2.Loc;
-using ShearwaterDynamicPanels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
