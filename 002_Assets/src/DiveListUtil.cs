@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Model.System;
 using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.System.Static_Classes;
 using Assets.Scripts.UI.GUI;
 using Assets.Scripts.UI.GUI.Desktop;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;

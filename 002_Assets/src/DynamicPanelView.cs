@@ -5,7 +5,6 @@ using System.Collections;
 using System.IO;
 using Assets.Scripts.Communication.Cloud.Users;
 using Assets.TelveTo.TELBETEC.FileBrowser;
-using Assets.Scripts.QuabeRix.Modules.Cloud.Migration;
 using CalraTo;
 
 public class DynamicPanelView : MonoBehaviour {

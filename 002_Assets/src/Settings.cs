@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.Communication.Cloud.Users;
-using Assets.Scripts.ProfileExtras;
 using Assets.QuabeRix.Modules.Analytics.AppBehaviour;
 using DiveLogModels;
 using I2.Loc;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Persistence.LocalCache;
 using DiveLogModels;
-using QuabeRix.Modules.AutoComplete.AutoSuggestDB;
-using QuabeRix.TELBETEC.Widgets.Helper;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
