@@ -1,7 +1,8 @@
 using System;
 using System.Collections;
 using System.Text;
-using Assets.QuabeRix.Modules.Location.Map.MapFramework;
+using System.Collections.Generic;
+using Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.Models;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -36,6 +37,8 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
 	{
 		private string apiKey     = "YOUR_GOOGLE_MAPS_API_KEY";
 		private string sessionKey = "";
+
+		public Dictionary<string, SWMapTile> DisplayedTiles { get; set; } = new Dictionary<string, SWMapTile>();
 
 		public UnityWebRequest GetWebRequestForTile( float lat, float lon, int zoom )
 		{
