@@ -37,7 +37,7 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
         DiveLogLocationPanelController _diveLogLocationPanelController;
 
         /// <summary>
-        /// While this is true, DisplayDives returns at once and the legacy section is never set up.
+        /// While this is true, the legacy section is never set up.
         /// </summary>
         readonly bool DisableForNow = true;
 
@@ -100,11 +100,6 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
 
         public void DisplayDives(List<DiveLog> diveLogList)
         {
-            if(DisableForNow)
-            {
-                return;
-            }
-
             if (diveLogList.IsNullOrEmpty())
             {
                 return;
@@ -150,6 +145,11 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
 
         void RefreshDisplayedDiveSiteSummary()
         {
+            // Nothing to show before the first dives are displayed.
+            if (_waypointContainer == null)
+            {
+                return;
+            }
             List<MapWaypoint> waypoints = _waypointContainer.GetWaypoints(_diveSiteRepository);
             _summaryWaypointPool.PopulateWaypointInfo(waypoints);
         }

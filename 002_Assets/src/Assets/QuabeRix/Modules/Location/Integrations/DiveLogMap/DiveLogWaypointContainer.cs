@@ -44,17 +44,18 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
                 if (DiveLogWaypointUtils.GnssEntryNeedsUpdating(dive))
                 {
                     // Builds the entry from the header GNSS fix and the exit from the footer fix,
-                    // but only when the utility reports that an update is needed.
+                    // but only when the utility reports that an update is needed, and stores each
+                    // in its own dive only.
                     MapWaypoint entryWaypoint = new(new GPSCoordinates(dive.DiveLogHeader.GnssLatitude, dive.DiveLogHeader.GnssLongitude));
                     entryWaypoint.MapWaypointInfo.MapWaypointType = MapWaypointType.DiveEntry;
-                    SaveWaypoint(entryWaypoint);
+                    DiveLogWaypointPersistenceHelper.AddOrUpdateWaypointInDivelog(dive, entryWaypoint);
                 }
 
                 if (DiveLogWaypointUtils.GnssExitNeedsUpdating(dive))
                 {
                     MapWaypoint exitWaypoint = new(new GPSCoordinates(dive.DiveLogFooter.GnssLatitude, dive.DiveLogFooter.GnssLongitude));
                     exitWaypoint.MapWaypointInfo.MapWaypointType = MapWaypointType.DiveExit;
-                    SaveWaypoint(exitWaypoint);
+                    DiveLogWaypointPersistenceHelper.AddOrUpdateWaypointInDivelog(dive, exitWaypoint);
                 }
             }
         }
@@ -70,16 +71,17 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
                 MapWaypoint wp = DiveLogWaypointUtils.GetEntryWaypoint(_diveLogList[i]);
                 if(wp != null && wp.LinkRefID.IsNullOrEmpty())
                 {
-                    UpdateDiveSiteForWaypoint(wp, waypointDiveSiteGenerator);
+                    UpdateDiveSiteForWaypoint(_diveLogList[i], wp, waypointDiveSiteGenerator);
                 }
             } 
         }
 
-        async Task UpdateDiveSiteForWaypoint(MapWaypoint waypoint, WaypointDiveSiteGenerator waypointDiveSiteGenerator)
+        async Task UpdateDiveSiteForWaypoint(DiveLog dive, MapWaypoint waypoint, WaypointDiveSiteGenerator waypointDiveSiteGenerator)
         {
-            // The returned waypoint is saved again once the dive site has been added.
+            // The returned waypoint is saved again, into the dive it came from, once the dive site
+            // has been added.
             waypoint = await waypointDiveSiteGenerator.AddDiveSiteToWaypoint(waypoint);
-            SaveWaypoint(waypoint);
+            DiveLogWaypointPersistenceHelper.AddOrUpdateWaypointInDivelog(dive, waypoint);
             _refreshAction?.Invoke();
         }
 

@@ -126,6 +126,8 @@ namespace Assets.QuabeRix.Modules.Location.MapUI.Menus
             diveSite.Location = _mapWaypointToEdit.MapWaypointInfo.SiteInfo.Location;
             diveSite.Latitude = _mapWaypointToEdit.Latitude;
             diveSite.Longitude = _mapWaypointToEdit.Longitude;
+            // The geohash follows the moved site, so searches near its new place find it.
+            diveSite.GeoHash = LocationCore.GeoHashing.GeoHasher.Encode(diveSite.Latitude, diveSite.Longitude, 7);
             _diveSiteRepository.InsertOrUpdateDiveSite(diveSite);
             _refreshAction?.Invoke();
             // Refilling from the updated waypoint makes the fields match it, so the save button
