@@ -1,3 +1,5 @@
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+
 namespace QuabeRix.Mediation.CommandPattern
 {
 	public class CommandResponse : IResponseDTO
