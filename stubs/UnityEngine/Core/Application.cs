@@ -4,9 +4,8 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, Unknown = 43 }
 
     public static class Application
     {
@@ -35,18 +34,11 @@ namespace UnityEngine
         /// <summary>Host setting: the platform the app believes it runs on (desktop by default).</summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
+        public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static string version { get; set; } = "1.0.0";
-        public static string productName { get; set; } = "App";
-        public static string companyName { get; set; } = "Company";
-        public static string identifier { get; set; } = "com.company.app";
-        public static string unityVersion => "2022.3.0f1";
-        public static string absoluteURL => "";
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         /// <summary>Host setting: whether the app believes it is online.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -67,8 +59,7 @@ namespace UnityEngine
         /// <summary>Hands a URL to the host: it is logged, as a desktop would open it in a browser.</summary>
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
+        public static void Quit()
         {
             if (wantsToQuit != null)
                 foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;

@@ -8,29 +8,23 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>A texture whose pixels live in memory; PNG/JPEG load through StbImageSharp and PNG save is written here.</summary>
     public sealed class Texture2D : Texture
     {
         Color32[] _pixels;
-        public TextureFormat format { get; private set; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
             Reinitialize(width, height);
         }
 
@@ -46,14 +40,10 @@ namespace UnityEngine
         public bool Resize(int width, int height) => Reinitialize(width, height);
 
         public Color32[] GetPixels32() => (Color32[])_pixels.Clone();
-        public Color[] GetPixels() => _pixels.Select(p => (Color)p).ToArray();
-        public void SetPixels32(Color32[] colors) => Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
-        public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, _pixels.Length); i++) _pixels[i] = colors[i]; }
-        public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? (Color)_pixels[y * width + x] : Color.clear;
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
+        internal void SetPixels32(Color32[] colors) => Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
+        void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         /// <summary>Reads from RenderTexture.active; nothing is rendered, so the pixels are those the render texture holds (blank).</summary>
         public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, false);
@@ -66,8 +56,7 @@ namespace UnityEngine
         }
 
         /// <summary>Decodes PNG, JPEG, BMP, TGA or GIF bytes; the rows are stored bottom-up, as the engine stores them.</summary>
-        public bool LoadImage(byte[] data) => LoadImage(data, false);
-        public bool LoadImage(byte[] data, bool markNonReadable)
+        public bool LoadImage(byte[] data)
         {
             ImageResult img;
             try { img = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha); }
@@ -131,15 +120,12 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public RenderTextureFormat format { get; }
-        public int depth { get; set; }
         public int antiAliasing { get; set; } = 1;
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; this.depth = depth; this.format = format; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
         internal Color GetPixel(int x, int y) => Color.clear;
         public bool Create() => true;
         public void Release() { }
-        public bool IsCreated() => true;
     }
 
     public static class Graphics
@@ -154,14 +140,10 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Rect textureRect => rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            new Sprite { texture = texture, name = texture != null ? texture.name : "" };
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
 
         internal static Sprite Blank() { var t = Texture2D.Blank(); return Create(t, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f)); }
@@ -180,82 +162,43 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source._props) _props[p.Key] = p.Value; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Color color { get => _props.TryGetValue("_Color", out var v) ? (Color)v : Color.white; set => SetColor("_Color", value); }
+        public Texture mainTexture { get => _props.TryGetValue("_MainTex", out var v) ? v as Texture : null; set => _props["_MainTex"] = value; }
         public void SetFloat(string name, float value) => _props[name] = value;
-        public float GetFloat(string name) => _props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetColor(string name, Color value) => _props[name] = value;
-        public Color GetColor(string name) => _props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
-        public void SetTexture(string name, Texture value) => _props[name] = value;
-        public Texture GetTexture(string name) => _props.TryGetValue(name, out var v) ? v as Texture : null;
     }
 
     public struct CharacterInfo
     {
-        public int index, size;
-        public FontStyle style;
         public int advance { get; set; }
-        public int glyphWidth { get; set; }
-        public int glyphHeight { get; set; }
     }
 
     /// <summary>A font; glyphs measure about half the font size wide, as the text stand-in lays them out.</summary>
     public sealed class Font : Object
     {
-        public int fontSize { get; private set; }
-        public Font() { }
-        public Font(string name) { this.name = name; }
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font { name = fontname };
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
         {
-            int w = (int)UI.TextLayout.CharWidth(size);
-            info = new CharacterInfo { index = ch, size = size, advance = w, glyphWidth = w, glyphHeight = size };
+            info = new CharacterInfo { advance = (int)UI.TextLayout.CharWidth(size) };
             return true;
         }
     }
 
-    /// <summary>Mesh data kept as given; nothing renders it.</summary>
+    /// <summary>Mesh data kept as given; nothing renders it, so the normals and bounds the engine derives are not kept.</summary>
     public sealed class Mesh : Object
     {
         Vector3[] _vertices = new Vector3[0];
         public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
         public int[] triangles { get; set; } = new int[0];
         public Color[] colors { get; set; } = new Color[0];
-        public Vector3[] normals { get; private set; } = new Vector3[0];
-        public Bounds bounds { get; private set; }
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[_vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                var f = Vector3.Cross(_vertices[triangles[i + 1]] - _vertices[triangles[i]], _vertices[triangles[i + 2]] - _vertices[triangles[i]]);
-                n[triangles[i]] += f; n[triangles[i + 1]] += f; n[triangles[i + 2]] += f;
-            }
-            normals = n.Select(v => v.normalized).ToArray();
-        }
-        public void RecalculateBounds()
-        {
-            if (_vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-            var min = _vertices.Aggregate(Vector3.Min); var max = _vertices.Aggregate(Vector3.Max);
-            bounds = new Bounds((min + max) / 2f, max - min);
-        }
-    }
-
-    public struct Bounds
-    {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; }
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size / 2f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
+        public void RecalculateNormals() { }
+        public void RecalculateBounds() { }
     }
 
     public static class ImageConversion
     {
         public static byte[] EncodeToPNG(Texture2D tex) => tex.EncodeToPNG();
-        public static bool LoadImage(Texture2D tex, byte[] data) => tex.LoadImage(data);
     }
 
     public class Renderer : Component
@@ -274,13 +217,9 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] _bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(_bytes);
         public byte[] bytes => _bytes;
-        public long dataSize => _bytes.Length;
-        public override string ToString() => text;
     }
 
     /// <summary>
@@ -330,12 +269,10 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return GameObject.CreateAsset(Path.GetFileName(path));
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);
             if (type == typeof(Material)) return new Material((Shader)null);
-            if (type == typeof(Font)) return new Font(Path.GetFileName(path));
+            if (type == typeof(Font)) return new Font();
             return null;
         }
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindAll(typeof(T), true).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfTypeAll(Type type) => Object.FindAll(type, true).ToArray();
-        public static void UnloadUnusedAssets() { }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         object waitingOn;
         int yieldFrame;
         float resumeAt;
-        double resumeAtReal;
 
         internal Coroutine(IEnumerator routine, MonoBehaviour owner)
         {
@@ -31,7 +30,6 @@ namespace UnityEngine
             {
                 case WaitForEndOfFrame _: return endOfFramePhase;
                 case WaitForSeconds w: return !endOfFramePhase && Time.time >= resumeAt;
-                case WaitForSecondsRealtime w: return !endOfFramePhase && Time.realtimeSinceStartup >= resumeAtReal;
                 case CustomYieldInstruction c: return !endOfFramePhase && !c.keepWaiting;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
@@ -58,7 +56,6 @@ namespace UnityEngine
                 waitingOn = y;
                 yieldFrame = Time.frameCount;
                 if (y is WaitForSeconds w) resumeAt = Time.time + w.m_Seconds;
-                if (y is WaitForSecondsRealtime wr) resumeAtReal = Time.realtimeSinceStartup + wr.waitTime;
                 return;
             }
             done = true;
@@ -72,7 +69,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -80,23 +76,6 @@ namespace UnityEngine
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float _until = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_until < 0f) _until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < _until) return true;
-                _until = -1f;
-                return false;
-            }
-        }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -119,7 +98,6 @@ namespace UnityEngine
         Action<AsyncOperation> _completed;
         public bool isDone => _isDone;
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
@@ -134,11 +112,5 @@ namespace UnityEngine
             if (EngineLoop.IsMainThread) Finish();
             else EngineLoop.MainThreadSynchronizationContext.Post(_ => Finish(), null);
         }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        public Object asset => m_asset;
     }
 }

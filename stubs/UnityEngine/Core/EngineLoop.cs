@@ -38,7 +38,7 @@ namespace UnityEngine
         static readonly List<Timer> timers = new List<Timer>();
         static double lastFrameReal;
 
-        sealed class Timer { public MonoBehaviour owner; public string name; public float due, repeat; public Action action; }
+        sealed class Timer { public MonoBehaviour owner; public float due; public Action action; }
 
         public static SynchronizationContext MainThreadSynchronizationContext { get { EnsureInit(); return context; } }
         public static bool IsMainThread => Thread.CurrentThread.ManagedThreadId == mainThreadId;
@@ -109,7 +109,7 @@ namespace UnityEngine
         {
             behaviours.Remove(c);
             pendingStart.Remove(c);
-            if (c is MonoBehaviour mb) { StopCoroutines(mb, null); CancelTimers(mb, null); }
+            if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelTimers(mb); }
         }
 
         /// <summary>Calls OnApplicationQuit on every live behaviour.</summary>
@@ -120,12 +120,11 @@ namespace UnityEngine
         }
 
         internal static void PostEndOfFrame(Action a) => endOfFrame.Add(a);
-        internal static void Delay(float seconds, Action a) => timers.Add(new Timer { due = Time.time + seconds, repeat = -1f, action = a });
+        internal static void Delay(float seconds, Action a) => timers.Add(new Timer { due = Time.time + seconds, action = a });
 
-        internal static void AddTimer(MonoBehaviour owner, string name, float time, float repeat, Action a) =>
-            timers.Add(new Timer { owner = owner, name = name, due = Time.time + time, repeat = repeat, action = a });
-        internal static void CancelTimers(MonoBehaviour owner, string name) => timers.RemoveAll(t => t.owner == (object)owner && (name == null || t.name == name));
-        internal static bool HasTimer(MonoBehaviour owner, string name) => timers.Any(t => t.owner == (object)owner && (name == null || t.name == name));
+        internal static void AddTimer(MonoBehaviour owner, float time, Action a) =>
+            timers.Add(new Timer { owner = owner, due = Time.time + time, action = a });
+        internal static void CancelTimers(MonoBehaviour owner) => timers.RemoveAll(t => t.owner == (object)owner);
 
         static void RunTimers()
         {
@@ -133,7 +132,7 @@ namespace UnityEngine
             {
                 if (Time.time < t.due || !timers.Contains(t)) continue;
                 if (t.owner is object && (t.owner.destroyed || !t.owner.isActiveAndEnabled)) { if (t.owner.destroyed) timers.Remove(t); continue; }
-                if (t.repeat > 0f) t.due += t.repeat; else timers.Remove(t);
+                timers.Remove(t);
                 Safe(t.action);
             }
         }
@@ -157,14 +156,9 @@ namespace UnityEngine
             co.done = true;
             coroutines.Remove(co);
         }
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var co in coroutines.Where(c => c.owner == (object)owner && c.root == routine).ToArray()) StopCoroutine(co);
-        }
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
-        {
-            foreach (var co in coroutines.Where(c => c.owner == (object)owner && (methodName == null || c.root.GetType().Name.Contains("<" + methodName + ">"))).ToArray())
-                StopCoroutine(co);
+            foreach (var co in coroutines.Where(c => c.owner == (object)owner).ToArray()) StopCoroutine(co);
         }
         internal static void StopCoroutinesOf(GameObject go)
         {

@@ -31,12 +31,10 @@ namespace UnityEngine
         public Transform transform => _transform;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && !destroyed && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
         public GameObject gameObject => this;
         public Scene scene => new Scene { handle = dontDestroy ? -1 : sceneHandle };
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -133,11 +131,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 
         IEnumerable<Component> InChildren(bool includeInactive)
         {
@@ -160,30 +155,8 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(includeInactive).FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(includeInactive).OfType<T>().ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(includeInactive).Where(type.IsInstanceOfType).ToArray();
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParents(includeInactive).FirstOrDefault(typeof(T).IsInstanceOfType);
-        public Component GetComponentInParent(Type type) => InParents(false).FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => InParents(includeInactive).OfType<T>().ToArray();
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool found = false;
-            foreach (var c in components.ToArray())
-                if (c is MonoBehaviour) found |= Lifecycle.CallWith(c, methodName, value);
-            if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in InChildren(false).ToArray())
-                if (c is MonoBehaviour) Lifecycle.CallWith(c, methodName, parameter);
-        }
 
         public static GameObject Find(string name)
         {
@@ -199,9 +172,7 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => !g.destroyed && !g.pendingDestroy && g.activeInHierarchy && g.tag == tag).ToArray();
+        public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => !g.destroyed && !g.pendingDestroy && g.activeInHierarchy && g.tag == tag);
         /// <summary>A prefab-like object outside the scene: searches don't see it; Instantiate clones it into the scene.</summary>
         internal static GameObject CreateAsset(string name)
         {
@@ -209,9 +180,5 @@ namespace UnityEngine
             all.Remove(g);
             return g;
         }
-
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

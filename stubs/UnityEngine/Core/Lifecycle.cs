@@ -34,14 +34,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static bool CallWith(Object c, string name, object arg)
-        {
-            var m = FindMethod(c.GetType(), name, 1) ?? FindMethod(c.GetType(), name, 0);
-            if (m == null) return false;
-            Invoke(c, m, m.GetParameters().Length == 1 ? new[] { arg } : null);
-            return true;
-        }
-
         static void Invoke(Object c, MethodInfo m, object[] args)
         {
             try

@@ -13,8 +13,7 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+        public override string ToString() => width + " x " + height;
     }
 
     public static class Screen
@@ -26,7 +25,7 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = -2;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = width, height = height };
     }
 
     public static class SleepTimeout
@@ -46,28 +45,20 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>No keyboard, mouse or touch screen is attached: nothing is ever pressed.</summary>
     public static class Input
     {
         public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
         public static Touch[] touches => new Touch[0];
         public static int touchCount => 0;
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
         public static bool GetKeyUp(KeyCode key) => false;
@@ -75,13 +66,11 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
         public static float GetAxis(string axisName) => 0f;
-        public static Touch GetTouch(int index) => throw new IndexOutOfRangeException("No touch " + index);
     }
 
     public static class SystemInfo
     {
         public static string deviceModel => RuntimeInformation.OSDescription;
-        public static string deviceName => Environment.MachineName;
         public static string deviceUniqueIdentifier => Environment.MachineName;
         public static string operatingSystem => RuntimeInformation.OSDescription;
         public static OperatingSystemFamily operatingSystemFamily =>
@@ -89,13 +78,11 @@ namespace UnityEngine
             RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? OperatingSystemFamily.Windows :
             RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? OperatingSystemFamily.Linux : OperatingSystemFamily.Other;
         public static string graphicsDeviceVersion => "None (no renderer)";
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
     }
 
     public static class Cursor
     {
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
-        public static bool visible { get; set; } = true;
     }
 
     public static class GUIUtility
@@ -104,8 +91,6 @@ namespace UnityEngine
         public static string systemCopyBuffer { get; set; } = "";
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     /// <summary>A camera that maps screen pixels to world units one to one (orthographic, centred on its position); it renders nothing.</summary>
     public sealed class Camera : Behaviour
     {
@@ -113,17 +98,10 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
         public bool forceIntoRenderTexture { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public Rect pixelRect => new Rect(0f, 0f, pixelWidth, pixelHeight);
 
         float UnitsPerPixel => pixelHeight > 0 ? orthographicSize * 2f / pixelHeight : 1f;
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -147,14 +125,10 @@ namespace UnityEngine
         public Vector3 origin { get; set; }
         public Vector3 direction { get; set; }
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
-        public Transform transform { get; set; }
         public Collider collider { get; set; }
     }
 
@@ -164,8 +138,6 @@ namespace UnityEngine
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
     }
 
     public struct LayerMask
@@ -173,8 +145,6 @@ namespace UnityEngine
         public int value { get; set; }
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
-        public static int GetMask(params string[] layerNames) => 0;
-        public static int NameToLayer(string layerName) => -1;
     }
 
     public static class RectTransformUtility

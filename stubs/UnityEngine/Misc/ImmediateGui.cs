@@ -37,9 +37,5 @@ namespace UnityEngine
 namespace UnityEngine.Device
 {
     /// <summary>Named by the project only through `using Application = UnityEngine.Device.Application`.</summary>
-    public static class Application
-    {
-        public static string persistentDataPath => UnityEngine.Application.persistentDataPath;
-        public static RuntimePlatform platform => UnityEngine.Application.platform;
-    }
+    public static class Application { }
 }

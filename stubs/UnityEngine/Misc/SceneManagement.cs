@@ -8,20 +8,12 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal int handle;
         public string name => SceneManager.NameOf(handle);
-        public string path => name;
-        public int buildIndex => handle - 1;
         public bool isLoaded => SceneManager.IsLoaded(handle);
-        public bool IsValid() => handle > 0;
         public GameObject[] GetRootGameObjects() { int h = handle; return GameObject.all.Where(g => g.transform.parent == null && g.sceneHandle == h && !g.destroyed).ToArray(); }
-        public bool Equals(Scene o) => handle == o.handle;
-        public override bool Equals(object o) => o is Scene s && Equals(s);
-        public override int GetHashCode() => handle;
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
     }
 
     public static class SceneManager
@@ -30,9 +22,8 @@ namespace UnityEngine.SceneManagement
         static readonly List<int> loaded = new List<int> { 1 };
         static int active = 1;
 
+        /// <summary>Raised when a scene loads: scenes have no files here, so a host builds a scene's objects from this event.</summary>
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         internal static string NameOf(int h) => h > 0 && h < names.Count ? names[h] : null;
         internal static bool IsLoaded(int h) => loaded.Contains(h);
@@ -45,9 +36,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded) return false;
-            var old = GetActiveScene();
             active = scene.handle;
-            activeSceneChanged?.Invoke(old, scene);
             return true;
         }
 
@@ -65,7 +54,6 @@ namespace UnityEngine.SceneManagement
             finally { if (mode == LoadSceneMode.Additive) active = previous; }
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
@@ -73,11 +61,10 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
-            EngineLoop.PostEndOfFrame(() => { Unload(scene.handle); op.Complete(); });
+            EngineLoop.PostEndOfFrame(() => { Unload(GetSceneByName(sceneName).handle); op.Complete(); });
             return op;
         }
 
@@ -88,30 +75,18 @@ namespace UnityEngine.SceneManagement
                 Object.DestroyImmediate(g);
             loaded.Remove(handle);
             if (active == handle) active = loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(new Scene { handle = handle });
         }
     }
 }
 
 namespace UnityEngine.Profiling
 {
-    public static class Profiler
-    {
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
-    }
+    /// <summary>Named by the project only through `using UnityEngine.Profiling`.</summary>
+    public static class Profiler { }
 }
 
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception
-    {
-        public AssertionException(string message, string userMessage) : base(message + (userMessage == null ? "" : " " + userMessage)) { }
-    }
-
-    public static class Assert
-    {
-        public static void IsTrue(bool condition) => IsTrue(condition, null);
-        public static void IsTrue(bool condition, string message) { if (!condition) throw new AssertionException("Value was False", message); }
-    }
+    /// <summary>Named by the project only through `using UnityEngine.Assertions`.</summary>
+    public static class Assert { }
 }

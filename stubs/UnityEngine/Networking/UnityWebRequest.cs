@@ -14,7 +14,6 @@ namespace UnityEngine.Networking
         internal byte[] received;
         public byte[] data => received;
         public string text => received == null ? "" : Encoding.UTF8.GetString(received);
-        public bool isDone { get; internal set; }
         public virtual void Dispose() { }
     }
 
@@ -41,16 +40,13 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbCREATE = "CREATE", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET";
 
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         readonly System.Collections.Generic.Dictionary<string, string> _headers = new System.Collections.Generic.Dictionary<string, string>();
-        System.Collections.Generic.Dictionary<string, string> _responseHeaders;
         CancellationTokenSource _cts;
         UnityWebRequestAsyncOperation _op;
 
-        public UnityWebRequest() { method = kHttpVerbGET; }
-        public UnityWebRequest(string url) : this() { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -66,25 +62,13 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public bool isDone => result != Result.InProgress;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
-        public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
-        public static UnityWebRequest Post(string uri, string postData, string contentType) =>
-            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = contentType });
 
         public static string EscapeURL(string s) => s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+");
-        public static string UnEscapeURL(string s) => s == null ? null : Uri.UnescapeDataString(s.Replace("+", " "));
 
         public void SetRequestHeader(string name, string value) => _headers[name] = value;
         public string GetRequestHeader(string name) => _headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => _responseHeaders != null && _responseHeaders.TryGetValue(name.ToLowerInvariant(), out var v) ? v : null;
-        public System.Collections.Generic.Dictionary<string, string> GetResponseHeaders() => _responseHeaders;
 
         /// <summary>Starts the request; the operation completes on the main thread once the response is read.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -119,8 +103,7 @@ namespace UnityEngine.Networking
                     {
                         var body = await resp.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
                         responseCode = (long)resp.StatusCode;
-                        _responseHeaders = resp.Headers.Concat(resp.Content.Headers).ToDictionary(h => h.Key.ToLowerInvariant(), h => string.Join(", ", h.Value));
-                        if (downloadHandler != null) { downloadHandler.received = body; downloadHandler.isDone = true; }
+                        if (downloadHandler != null) downloadHandler.received = body;
                         if (resp.IsSuccessStatusCode) result = Result.Success;
                         else { result = Result.ProtocolError; error = "HTTP/1.1 " + responseCode + " " + resp.ReasonPhrase; }
                     }

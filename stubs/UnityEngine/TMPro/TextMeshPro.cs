@@ -9,71 +9,24 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028 }
-    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64 }
-    public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
-
-    public class TMP_FontAsset : UnityEngine.Object { }
-
     public abstract class TMP_Text : MaskableGraphic
     {
-        [SerializeField] protected string m_text = "";
+        [SerializeField] string m_text = "";
         [SerializeField] float m_fontSize = 36f;
-        [SerializeField] FontStyles m_fontStyle;
-        [SerializeField] TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
-        [SerializeField] bool m_enableWordWrapping = true, m_isRichText = true, m_enableAutoSizing;
-        [SerializeField] TextOverflowModes m_overflowMode;
-        [SerializeField] TMP_FontAsset m_fontAsset;
 
-        public virtual string text
-        {
-            get => m_text;
-            set { m_text = value ?? ""; SetVerticesDirty(); }
-        }
+        public virtual string text { get => m_text; set => m_text = value ?? ""; }
         public void SetText(string sourceText) => text = sourceText;
-        public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
-        public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0);
-        public void SetText(string sourceText, float arg0, float arg1) => text = Format(sourceText, arg0, arg1);
-        public void SetText(string sourceText, float arg0, float arg1, float arg2) => text = Format(sourceText, arg0, arg1, arg2);
-
-        /// <summary>TextMesh Pro's format: {0}, {0:2} (two decimals), for float arguments.</summary>
-        static string Format(string source, params float[] args)
-        {
-            return System.Text.RegularExpressions.Regex.Replace(source ?? "", @"\{(\d+)(?::(\d+))?\}", m =>
-            {
-                int i = int.Parse(m.Groups[1].Value);
-                if (i >= args.Length) return m.Value;
-                return m.Groups[2].Success ? args[i].ToString("F" + m.Groups[2].Value) : args[i].ToString();
-            });
-        }
-
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-        public FontStyles fontStyle { get => m_fontStyle; set => m_fontStyle = value; }
-        public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
-        public bool enableWordWrapping { get => m_enableWordWrapping; set => m_enableWordWrapping = value; }
-        public bool richText { get => m_isRichText; set => m_isRichText = value; }
-        public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
-        public TextOverflowModes overflowMode { get => m_overflowMode; set => m_overflowMode = value; }
-        public TMP_FontAsset font { get => m_fontAsset; set => m_fontAsset = value; }
-        public virtual float preferredWidth => TextLayoutMetrics.Width(m_text, m_fontSize);
-        public virtual float preferredHeight => TextLayoutMetrics.Height(m_text, m_fontSize);
-        public void ForceMeshUpdate() { }
-        public void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { }
-    }
-
-    internal static class TextLayoutMetrics
-    {
-        internal static float Width(string text, float size) { int longest = 0; foreach (var l in (text ?? "").Split('\n')) longest = Math.Max(longest, l.Length); return longest * size * 0.5f; }
-        internal static float Height(string text, float size) => (string.IsNullOrEmpty(text) ? 1 : text.Split('\n').Length) * size * 1.2f;
+        public virtual float preferredWidth => TextLayout.Width(m_text, m_fontSize);
+        public virtual float preferredHeight => TextLayout.Height(m_text, m_fontSize);
     }
 
     public class TextMeshProUGUI : TMP_Text { }
     public class TextMeshPro : TMP_Text { }
 
-    public class TMP_InputField : Selectable, IUpdateSelectedHandler, ISubmitHandler, IPointerClickHandler
+    public class TMP_InputField : Selectable, ISubmitHandler, IPointerClickHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum InputType { Standard, AutoCorrect, Password }
         public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
@@ -81,57 +34,43 @@ namespace TMPro
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
 
-        [SerializeField] protected TMP_Text m_TextComponent;
-        [SerializeField] protected Graphic m_Placeholder;
+        [SerializeField] TMP_Text m_TextComponent;
+        [SerializeField] Graphic m_Placeholder;
         [SerializeField] ContentType m_ContentType;
-        [SerializeField] InputType m_InputType;
         [SerializeField] LineType m_LineType;
         [SerializeField] CharacterValidation m_CharacterValidation;
         [SerializeField] int m_CharacterLimit;
         [SerializeField] bool m_ReadOnly, m_HideSoftKeyboard;
-        [SerializeField] TouchScreenKeyboardType m_KeyboardType;
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent(), m_OnSubmit = new SubmitEvent();
-        [SerializeField] SelectionEvent m_OnSelect = new SelectionEvent(), m_OnDeselect = new SelectionEvent();
+        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] SelectionEvent m_OnSelect = new SelectionEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] protected string m_Text = "";
+        [SerializeField] string m_Text = "";
         OnValidateInput m_OnValidateInput;
         bool _focused;
         int _caret, _anchor;
 
-        public TMP_Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
+        public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
+        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
         public ContentType contentType { get => m_ContentType; set => m_ContentType = value; }
-        public InputType inputType { get => m_InputType; set => m_InputType = value; }
         public LineType lineType { get => m_LineType; set => m_LineType = value; }
-        public bool multiLine => m_LineType != LineType.SingleLine;
         public CharacterValidation characterValidation { get => m_CharacterValidation; set => m_CharacterValidation = value; }
         public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
         public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
         public bool shouldHideSoftKeyboard { get => m_HideSoftKeyboard; set => m_HideSoftKeyboard = value; }
-        public TouchScreenKeyboardType keyboardType { get => m_KeyboardType; set => m_KeyboardType = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
         public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
-        public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public OnValidateInput onValidateInput { get => m_OnValidateInput; set => m_OnValidateInput = value; }
         public bool isFocused => _focused;
         public int caretPosition { get => _caret; set { _caret = Mathf.Clamp(value, 0, m_Text.Length); _anchor = _caret; } }
         public int selectionAnchorPosition { get => _anchor; set => _anchor = Mathf.Clamp(value, 0, m_Text.Length); }
-        public int selectionFocusPosition { get => _caret; set => _caret = Mathf.Clamp(value, 0, m_Text.Length); }
-        public int stringPosition { get => _caret; set => caretPosition = value; }
-        public float pointSize { get => m_TextComponent != null ? m_TextComponent.fontSize : 0f; set { if (m_TextComponent != null) m_TextComponent.fontSize = value; } }
 
         public string text { get => m_Text; set => SetText(value, true); }
         public void SetTextWithoutNotify(string input) => SetText(input, false);
 
-        protected virtual void SetText(string value, bool sendCallback)
+        void SetText(string value, bool sendCallback)
         {
-            value = value ?? "";
-            if (m_LineType == LineType.SingleLine) value = value.Replace("\0", "").Replace("\n", "").Replace("\t", "");
-            if (m_CharacterValidation != CharacterValidation.None)
-                value = new string(value.Where((ch, i) => Valid(value.Substring(0, i), ch)).ToArray());
-            if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
+            value = TextInput.Filter(value, m_LineType == LineType.SingleLine, c => Valid(c), m_CharacterLimit);
             if (m_Text == value) return;
             m_Text = value;
             _caret = _anchor = Math.Min(_caret, m_Text.Length);
@@ -139,100 +78,77 @@ namespace TMPro
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
         }
 
-        bool Valid(string before, char ch)
+        bool Valid((string before, char ch) c)
         {
             switch (m_CharacterValidation)
             {
-                case CharacterValidation.Digit: return char.IsDigit(ch);
-                case CharacterValidation.Integer: return char.IsDigit(ch) || (ch == '-' && before.Length == 0);
-                case CharacterValidation.Decimal: return char.IsDigit(ch) || (ch == '-' && before.Length == 0) || ((ch == '.' || ch == ',') && !before.Contains('.') && !before.Contains(','));
-                case CharacterValidation.Alphanumeric: return char.IsLetterOrDigit(ch);
-                case CharacterValidation.Name: return char.IsLetter(ch) || ch == ' ' || ch == '\'' || ch == '-';
-                case CharacterValidation.EmailAddress: return char.IsLetterOrDigit(ch) || "@.-_+!#$%&'*/=?^`{|}~".IndexOf(ch) >= 0;
+                case CharacterValidation.Digit: return char.IsDigit(c.ch);
+                case CharacterValidation.Integer: return TextInput.Valid(TextInput.Validation.Integer, c.before, c.ch);
+                case CharacterValidation.Decimal: return TextInput.Valid(TextInput.Validation.Decimal, c.before, c.ch);
+                case CharacterValidation.Alphanumeric: return TextInput.Valid(TextInput.Validation.Alphanumeric, c.before, c.ch);
+                case CharacterValidation.Name: return TextInput.Valid(TextInput.Validation.Name, c.before, c.ch);
+                case CharacterValidation.EmailAddress: return TextInput.Valid(TextInput.Validation.EmailAddress, c.before, c.ch);
                 default: return true;
             }
         }
 
-        public void ForceLabelUpdate() => UpdateLabel();
         void UpdateLabel()
         {
             if (m_TextComponent != null)
-                m_TextComponent.text = m_InputType == InputType.Password || m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
+                m_TextComponent.text = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
 
-        /// <summary>Types characters as a keyboard would: each passes onValidateInput, the validation and the limit.</summary>
+        /// <summary>Types characters as a keyboard would (host entry): each passes onValidateInput, the validation and the limit.</summary>
         public void Append(string input)
         {
             if (m_ReadOnly) return;
             foreach (var c0 in input ?? "")
             {
                 var c = m_OnValidateInput != null ? m_OnValidateInput(m_Text, m_Text.Length, c0) : c0;
-                if (c == 0 || !Valid(m_Text, c) || (m_LineType == LineType.SingleLine && (c == '\n' || c == '\t'))) continue;
-                if (m_CharacterLimit > 0 && m_Text.Length >= m_CharacterLimit) break;
+                if (c == 0) continue;
                 SetText(m_Text + c, true);
                 _caret = _anchor = m_Text.Length;
             }
         }
 
         public void ActivateInputField() { if (IsActive() && IsInteractable() && !_focused) { _focused = true; Select(); } }
-        public void DeactivateInputField(bool clearSelection = false)
+        public void DeactivateInputField()
         {
             if (!_focused) return;
             _focused = false;
             m_OnEndEdit.Invoke(m_Text);
         }
-        public void MoveTextEnd(bool shift) { _caret = m_Text.Length; if (!shift) _anchor = _caret; }
-        public void MoveTextStart(bool shift) { _caret = 0; if (!shift) _anchor = 0; }
 
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); m_OnSelect.Invoke(m_Text); ActivateInputField(); }
-        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); m_OnDeselect.Invoke(m_Text); base.OnDeselect(eventData); }
+        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
         public virtual void OnPointerClick(PointerEventData eventData) => ActivateInputField();
-        public virtual void OnUpdateSelected(BaseEventData eventData) { }
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            if (_focused) { m_OnSubmit.Invoke(m_Text); DeactivateInputField(); }
-            else ActivateInputField();
-        }
+        public virtual void OnSubmit(BaseEventData eventData) { if (_focused) DeactivateInputField(); else ActivateInputField(); }
 
         protected override void OnEnable() { base.OnEnable(); UpdateLabel(); }
         protected override void OnDisable() { _focused = false; base.OnDisable(); }
     }
 
-    public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
+    public class TMP_Dropdown : Selectable
     {
         [Serializable]
         public class OptionData
         {
             [SerializeField] string m_Text;
             [SerializeField] Sprite m_Image;
-            public OptionData() { }
             public OptionData(string text) { m_Text = text; }
-            public OptionData(Sprite image) { m_Image = image; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
             public string text { get => m_Text; set => m_Text = value; }
             public Sprite image { get => m_Image; set => m_Image = value; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] RectTransform m_Template;
-        [SerializeField] TMP_Text m_CaptionText, m_ItemText;
-        [SerializeField] Image m_CaptionImage, m_ItemImage;
         [SerializeField] int m_Value;
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
-        bool _expanded;
 
-        public RectTransform template { get => m_Template; set => m_Template = value; }
-        public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
-        public TMP_Text itemText { get => m_ItemText; set => m_ItemText = value; }
-        public Image itemImage { get => m_ItemImage; set => m_ItemImage = value; }
-        public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
+        public List<OptionData> options { get => m_Options; set => m_Options = value; }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public int value { get => m_Value; set => Set(value, true); }
-        public bool IsExpanded => _expanded;
         public void SetValueWithoutNotify(int input) => Set(input, false);
 
         void Set(int v, bool sendCallback)
@@ -240,26 +156,11 @@ namespace TMPro
             v = Mathf.Clamp(v, 0, Math.Max(0, m_Options.Count - 1));
             if (m_Value == v) return;
             m_Value = v;
-            RefreshShownValue();
             if (sendCallback) m_OnValueChanged.Invoke(m_Value);
         }
 
-        public void RefreshShownValue()
-        {
-            var data = m_Options.Count > 0 && m_Value < m_Options.Count ? m_Options[m_Value] : new OptionData();
-            if (m_CaptionText != null) m_CaptionText.text = data.text ?? "";
-            if (m_CaptionImage != null) { m_CaptionImage.sprite = data.image; m_CaptionImage.enabled = data.image != null; }
-        }
-
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
-
-        public void Show() { if (IsActive() && IsInteractable()) _expanded = true; }
-        public void Hide() => _expanded = false;
-        public virtual void OnPointerClick(PointerEventData eventData) => Show();
-        public virtual void OnSubmit(BaseEventData eventData) => Show();
-        protected override void Start() { base.Start(); RefreshShownValue(); }
+        public void AddOptions(List<OptionData> options) => m_Options.AddRange(options);
+        public void AddOptions(List<string> options) => m_Options.AddRange(options.Select(o => new OptionData(o)));
+        public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
     }
 }
