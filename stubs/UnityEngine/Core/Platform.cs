@@ -94,7 +94,8 @@ namespace UnityEngine
     /// <summary>A camera that maps screen pixels to world units one to one (orthographic, centred on its position); it renders nothing.</summary>
     public sealed class Camera : Behaviour
     {
-        public static Camera main => FindObjectOfType<Camera>();
+        /// <summary>The first enabled camera tagged MainCamera, as in the engine.</summary>
+        public static Camera main => System.Linq.Enumerable.FirstOrDefault(FindObjectsOfType<Camera>(), c => c.enabled && c.gameObject.tag == "MainCamera");
         public RenderTexture targetTexture { get; set; }
         public bool forceIntoRenderTexture { get; set; }
         public float orthographicSize { get; set; } = 5f;

@@ -63,7 +63,7 @@ namespace UnityEngine
     /// <summary>
     /// With EngineLoop.WireSerializedFields on, fills what a scene would have wired: a null serialized field of a
     /// GameObject or Component type gets a new child object (named after the field) carrying that component;
-    /// null strings, arrays and lists get empty values, as the serializer leaves them.
+    /// null strings, arrays, lists and [Serializable] objects get empty values, as the serializer leaves them.
     /// </summary>
     internal static class Wiring
     {
@@ -94,6 +94,8 @@ namespace UnityEngine
             if (ft == typeof(string)) return "";
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (!typeof(Object).IsAssignableFrom(ft) && ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+                return Activator.CreateInstance(ft);
             bool isGo = ft == typeof(GameObject);
             if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters)) return null;
             if (!isGo && chain.Any(ft.IsAssignableFrom)) return null;
