@@ -112,6 +112,20 @@ namespace UnityEngine
             if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelTimers(mb); }
         }
 
+        /// <summary>Destroys every object (OnDisable/OnDestroy run) and drops pending coroutines, timers and posted work, so a host or test starts from an empty scene.</summary>
+        public static void Reset()
+        {
+            EnsureInit();
+            foreach (var g in GameObject.all.Where(g => g.transform.parent == null).ToArray()) Object.DestroyImmediate(g);
+            coroutines.Clear();
+            timers.Clear();
+            endOfFrame.Clear();
+            pendingStart.Clear();
+            behaviours.Clear();
+            QuitRequested = false;
+            SceneManagement.SceneManager.Reset();
+        }
+
         /// <summary>Calls OnApplicationQuit on every live behaviour.</summary>
         public static void Quit()
         {

@@ -68,6 +68,14 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
+        internal static void Reset()
+        {
+            names.RemoveRange(2, names.Count - 2);
+            loaded.Clear();
+            loaded.Add(1);
+            active = 1;
+        }
+
         static void Unload(int handle)
         {
             if (!loaded.Contains(handle)) return;
