@@ -13,8 +13,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
     /// <summary>A texture whose pixels live in memory; PNG/JPEG load through StbImageSharp and PNG save is written here.</summary>
@@ -28,13 +28,10 @@ namespace UnityEngine
             Reinitialize(width, height);
         }
 
-        public override int width { get => base.width; set => base.width = value; }
-        public override int height { get => base.height; set => base.height = value; }
-
         public bool Reinitialize(int width, int height)
         {
-            base.width = Math.Max(0, width); base.height = Math.Max(0, height);
-            _pixels = new Color32[base.width * base.height];
+            this.width = Math.Max(0, width); this.height = Math.Max(0, height);
+            _pixels = new Color32[this.width * this.height];
             return true;
         }
         public bool Resize(int width, int height) => Reinitialize(width, height);

@@ -112,7 +112,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelTimers(mb); }
         }
 
-        /// <summary>Destroys every object (OnDisable/OnDestroy run) and drops pending coroutines, timers and posted work, so a host or test starts from an empty scene.</summary>
+        /// <summary>Destroys every object (OnDisable/OnDestroy run) and drops pending coroutines, timers and end-of-frame work, so a host or test starts from an empty scene.</summary>
         public static void Reset()
         {
             EnsureInit();

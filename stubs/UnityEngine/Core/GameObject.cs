@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -65,7 +64,8 @@ namespace UnityEngine
         internal void RemoveComponent(Component c)
         {
             if (c is Transform || c.destroyed) return;
-            if (activeInHierarchy) { Lifecycle.Disable(c); if (c.awakened) Lifecycle.Call(c, "OnDestroy"); }
+            Lifecycle.Disable(c);
+            if (c.awakened) Lifecycle.Call(c, "OnDestroy");
             c.destroyed = true;
             components.Remove(c);
             EngineLoop.Forget(c);
@@ -80,13 +80,13 @@ namespace UnityEngine
             foreach (var g in list)
                 foreach (var c in g.components.ToArray())
                     if (c.awakened && !(c is Transform)) Lifecycle.Call(c, "OnDestroy");
-            _transform.SetParent(null, false);
             foreach (var g in list)
             {
                 g.destroyed = true;
                 foreach (var c in g.components) { c.destroyed = true; EngineLoop.Forget(c); }
                 all.Remove(g);
             }
+            _transform.SetParent(null, false);
         }
 
         internal void Collect(List<GameObject> list)

@@ -87,8 +87,7 @@ namespace UnityEngine
                 }
                 default:
                 {
-                    var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                    Cloning.CopyFields(original, copy, null);
+                    var copy = (Object)original.MemberwiseClone();
                     copy.name = original.name + "(Clone)";
                     return copy;
                 }
