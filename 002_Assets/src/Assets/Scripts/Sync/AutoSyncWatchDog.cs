@@ -3,15 +3,12 @@ using Amazon.SecurityToken.Model;
 using Assets.Scripts.UI.GUI.CommonUI.SettingsSelection;
 using QuabeRix.Modules.DiveComputer.Bluetooth;
 using Assets.Scripts.Communication.Cloud;
-using Assets.Scripts.Communication.Cloud.Modules.AppSyncServices;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Persistence.LocalCache.LogData;
 using Assets.Scripts.Profile;
 using QuabeRix.Neptune.Sync;
 using Assets.Scripts.Sync.SyncV4;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.GUI.CommonUI.SettingsSelection.AutoSyncLocalChangeDelayOption;
-using Assets.Scripts.UI.GUI.CommonUI.SettingsSelection.AutoSyncSaveDelayOption;
 using Assets.Scripts.Utility;
 using System.Linq;
 using RalbeVia;
@@ -35,7 +32,7 @@ namespace Assets.Scripts.Sync
         private Action _promptSyncContinueAction;
         private bool _userHasConfirmedQuit;
 
-        public Sylelia.AppSyncLite.AppSyncSubscriber Subscriber
+        public Sre.AppSyncLite.AppSyncSubscriber Subscriber
         {
             get
             {

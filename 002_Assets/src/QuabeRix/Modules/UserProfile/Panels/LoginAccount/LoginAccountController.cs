@@ -3,9 +3,7 @@ using QuabeRix.Modules.UserProfile.Panels.RecoverPassword;
 using QuabeRix.Modules.UserProfile.View;
 using Assets.QuabeRix.Modules.CommonTools.Ui;
 using Assets.Scripts.Communication.Cloud.JSON;
-using Assets.Scripts.Dive.DiveLog;
 using Assets.Scripts.Profile;
-using Assets.Scripts.Profile.ViewModels;
 using MaterialUI;
 using RalbeVia;
 using CalraTo;
@@ -18,6 +16,8 @@ using Assets.QuabeRix.Modules.UserProfile.Persistence.ConsentPolicy;
 
 namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
 {
+    // The sibling namespace Panels.UserAccount would hide the account class.
+    using UserAccount = RalbeVia.UserAccount;
     /// <summary>
     /// Sign-in panel. It checks the password locally, logs in through ProfileController, merges the
     /// returned account into the known accounts and records analytics consent before reporting
