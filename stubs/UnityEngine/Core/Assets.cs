@@ -38,7 +38,20 @@ namespace UnityEngine
 
         public Color32[] GetPixels32() => (Color32[])_pixels.Clone();
         internal void SetPixels32(Color32[] colors) => Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
-        void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
+        Color Pixel(int x, int y) => _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+
+        /// <summary>The colour at normalized (u, v), blended from the four nearest pixels (edges clamped).</summary>
+        public Color GetPixelBilinear(float u, float v)
+        {
+            if (width == 0 || height == 0) return new Color(0f, 0f, 0f, 0f);
+            float fx = u * width - 0.5f, fy = v * height - 0.5f;
+            int x0 = (int)Math.Floor(fx), y0 = (int)Math.Floor(fy);
+            float tx = fx - x0, ty = fy - y0;
+            Color a = Pixel(x0, y0), b = Pixel(x0 + 1, y0), c = Pixel(x0, y0 + 1), d = Pixel(x0 + 1, y0 + 1);
+            Color Mix(Color p, Color q, float t) => new Color(p.r + (q.r - p.r) * t, p.g + (q.g - p.g) * t, p.b + (q.b - p.b) * t, p.a + (q.a - p.a) * t);
+            return Mix(Mix(a, b, tx), Mix(c, d, tx), ty);
+        }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
 

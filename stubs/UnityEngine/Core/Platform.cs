@@ -55,6 +55,7 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition => Vector3.zero;
+        public static Vector2 mouseScrollDelta => Vector2.zero;
         public static Touch[] touches => new Touch[0];
         public static int touchCount => 0;
         public static bool simulateMouseWithTouches { get; set; } = true;

@@ -9,6 +9,7 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
+        public static readonly float Epsilon = float.Epsilon;
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int v) => Math.Abs(v);
         public static float Max(float a, float b) => a > b ? a : b;
@@ -19,6 +20,9 @@ namespace UnityEngine
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Sin(float f) => (float)Math.Sin(f);
     }
 
     [Serializable]

@@ -60,7 +60,10 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class ContentSizeFitter : UIBehaviour { }
-    public class Mask : UIBehaviour { }
+    public class Mask : UIBehaviour
+    {
+        public RectTransform rectTransform => (RectTransform)transform;
+    }
 
     /// <summary>No layout pass runs: sizes stay as set.</summary>
     public static class LayoutRebuilder
