@@ -61,8 +61,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// With EngineLoop.WireSerializedFields on, fills what a scene would have wired: a null serialized field of a
-    /// GameObject or Component type gets a new child object (named after the field) carrying that component;
+    /// With EngineLoop.WireSerializedFields on, fills what a scene would have wired: a null serialized field of one of
+    /// the project's component types gets the component on a top-level scene object when one exists (the objects a host
+    /// creates for the scene); otherwise a GameObject or Component field gets a new child object (named after the field)
+    /// carrying that component;
     /// null strings, arrays, lists and [Serializable] objects get empty values, as the serializer leaves them.
     /// </summary>
     internal static class Wiring
@@ -97,8 +99,14 @@ namespace UnityEngine
             if (!typeof(Object).IsAssignableFrom(ft) && ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
                 return Activator.CreateInstance(ft);
             bool isGo = ft == typeof(GameObject);
-            if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters)) return null;
-            if (!isGo && chain.Any(ft.IsAssignableFrom)) return null;
+            if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.ContainsGenericParameters)) return null;
+            if (!isGo && ft.Assembly != typeof(Object).Assembly)
+            {
+                var sceneObject = GameObject.all.Where(g => g.transform.parent == null && !g.destroyed)
+                    .SelectMany(g => g.components).FirstOrDefault(c => !c.destroyed && c != owner && ft.IsInstanceOfType(c));
+                if (sceneObject != null) return sceneObject;
+            }
+            if (!isGo && (ft.IsAbstract || chain.Any(ft.IsAssignableFrom))) return null;
             var child = new GameObject(name);
             child.transform.SetParent(owner.transform, false);
             if (isGo) return child;
