@@ -83,7 +83,7 @@ namespace LitMotion
             handle.SetCompleted();
         }
 
-        private float Evaluate(float t) => _ease == Ease.InOutSine ? -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f : t;
+        private float Evaluate(float t) => _ease == Ease.InOutSine ? -((float)System.Math.Cos(System.Math.PI * t) - 1f) / 2f : t;
     }
 
     /// <summary>A running motion; awaiting it waits for its end.</summary>

@@ -24,7 +24,7 @@ namespace MaterialUI
         {
             isIndeterminate = false;
             currentProgress = Mathf.Clamp01(progress);
-            label.text = Mathf.RoundToInt(currentProgress * 100f) + "%";
+            label.text = (int)System.Math.Round(currentProgress * 100f) + "%";
         }
 
         public void StartIndeterminate()
