@@ -40,7 +40,6 @@ namespace MaterialUI
         }
     }
 
-    [Serializable]
     public class DialogTitleSection
     {
         public Text text;
@@ -62,7 +61,6 @@ namespace MaterialUI
     }
 
     /// <summary>Affirmative, dismissive and neutral buttons; each runs its action and then hides the dialog (a neutral one may keep it open).</summary>
-    [Serializable]
     public class DialogButtonSection
     {
         public MaterialButton affirmativeButton;
