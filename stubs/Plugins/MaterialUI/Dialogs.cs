@@ -126,7 +126,7 @@ namespace MaterialUI
             ClearList();
             _toggles.Clear();
             for (int i = 0; i < options.Length; i++)
-                _toggles.Add(UiBuild.AddToggle(listRoot, "Option " + i, options[i], false));
+                _toggles.Add(UiBuild.AddToggle(listRoot, "Option" + i, options[i], false));
         }
     }
 
@@ -147,7 +147,7 @@ namespace MaterialUI
             for (int i = 0; i < options.Length; i++)
             {
                 int index = i;
-                var toggle = UiBuild.AddToggle(listRoot, "Option " + i, options[i], i == selectedIndexStart);
+                var toggle = UiBuild.AddToggle(listRoot, "Option" + i, options[i], i == selectedIndexStart);
                 toggle.onValueChanged.AddListener(isOn => OnToggle(index, isOn));
                 _toggles.Add(toggle);
             }
@@ -176,7 +176,7 @@ namespace MaterialUI
             {
                 int index = i;
                 var option = optionDataList.options[i];
-                var button = UiBuild.AddButton(listRoot, "Option " + i, option.text);
+                var button = UiBuild.AddButton(listRoot, "Option" + i, option.text);
                 button.buttonObject.onClick.AddListener(() =>
                 {
                     option.onOptionSelected?.Invoke();
@@ -194,11 +194,13 @@ namespace MaterialUI
         public DialogTitleSection titleSection;
         public DialogButtonSection buttonSection;
         public MaterialInputField firstInputField { get; private set; }
+        private Text fieldName;
 
         internal void Build()
         {
             if (titleSection != null) return;
             titleSection = new DialogTitleSection(transform);
+            fieldName = UiBuild.AddText(transform, "FieldName", "");
             var field = UiBuild.Child(transform, "FirstInputField");
             field.AddComponent<InputField>();
             firstInputField = field.AddComponent<MaterialInputField>();
@@ -211,7 +213,7 @@ namespace MaterialUI
         {
             Build();
             titleSection.SetTitle(titleText, icon);
-            firstInputField.gameObject.name = "FirstInputField " + firstFieldName;
+            fieldName.text = firstFieldName ?? "";
             buttonSection.SetButtons(this, () => onAffirmativeButtonClicked?.Invoke(firstInputField.inputField.text),
                 affirmativeButtonText, onDismissiveButtonClicked, dismissiveButtonText);
         }

@@ -58,7 +58,7 @@ namespace MaterialUI
                 int index = i;
                 var label = optionDataList.options[i].text;
                 if (highlightCurrentlySelected && i == currentlySelected) label = "> " + label;
-                var button = UiBuild.AddButton(transform, "Option " + i, label);
+                var button = UiBuild.AddButton(transform, "Option" + i, label);
                 button.buttonObject.onClick.AddListener(() => Select(index));
                 listItems.Add(new DropdownListItem { gameObject = button.gameObject, text = button.text });
             }

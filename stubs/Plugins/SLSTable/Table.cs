@@ -174,7 +174,7 @@ namespace SLS.Widgets.Table
             {
                 var col = column;
                 var label = string.IsNullOrEmpty(column.headerIcon) ? column.headerValue : column.headerValue + " " + column.headerIcon;
-                var button = NewChild(_header, "Column " + column.idx).AddComponent<Button>();
+                var button = NewChild(_header, "Column" + column.idx).AddComponent<Button>();
                 NewText(button.transform, "Text", label);
                 button.onClick.AddListener(() => _onHeaderClick?.Invoke(col, NewPointerEvent()));
             }
@@ -182,10 +182,10 @@ namespace SLS.Widgets.Table
             foreach (var datum in data)
             {
                 var row = datum;
-                var button = NewChild(_rows, "Row " + datum.uid).AddComponent<Button>();
+                var button = NewChild(_rows, "Row" + datum.uid).AddComponent<Button>();
                 NewText(button.transform, "Selected", _selected.Contains(datum.uid) ? "*" : "");
                 for (int i = 0; i < datum.elements.Count; i++)
-                    NewText(button.transform, "Cell " + i, datum.elements[i]);
+                    NewText(button.transform, "Cell" + i, datum.elements[i]);
                 button.onClick.AddListener(() => _onCellSelected?.Invoke(NewPointerEvent(), row, columns.Count > 0 ? columns[0] : null));
             }
         }
