@@ -21,7 +21,7 @@ namespace Crosstales.FB
             cb?.Invoke(SaveFile(title, directory, defaultName, extensions));
         }
 
-        /// <summary>The chosen paths, or an empty array on cancel.</summary>
+        /// <summary>The chosen paths, or null on cancel.</summary>
         public string[] OpenFiles(string title, string directory, string defaultName, params string[] extensions)
         {
             return Ask(true, title, directory, Join(extensions));
@@ -45,9 +45,9 @@ namespace Crosstales.FB
 
         private static string[] Ask(bool many, string title, string directory, string extensions)
         {
-            if (many) return FileBrowserConsolePrompt.AskMany(title, directory, extensions) ?? new string[0];
+            if (many) return FileBrowserConsolePrompt.AskMany(title, directory, extensions);
             var path = FileBrowserConsolePrompt.Ask(title, directory, extensions);
-            return path == null ? new string[0] : new[] { path };
+            return path == null ? null : new[] { path };
         }
 
         private static string Join(string[] extensions) => extensions == null ? null : string.Join(",", extensions);
