@@ -27,6 +27,7 @@ namespace MaterialUI
         public void TurnOn() => toggle.isOn = true;
         public void TurnOnInstant() => TurnOn();
         public void TurnOff() => toggle.isOn = false;
+        public void TurnOffInstant() => TurnOff();
     }
 
     public class MaterialSwitch : ToggleBase
