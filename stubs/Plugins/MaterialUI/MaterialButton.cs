@@ -22,6 +22,13 @@ namespace MaterialUI
             set => _text = value;
         }
 
+        /// <summary>The label's text.</summary>
+        public string textText
+        {
+            get => text.text;
+            set => text.text = value;
+        }
+
         public MaterialRipple materialRipple
         {
             get => _materialRipple != null ? _materialRipple : (_materialRipple = GetComponent<MaterialRipple>() ?? gameObject.AddComponent<MaterialRipple>());
