@@ -1,16 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Model.System;
 using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.System.Static_Classes;
 using Assets.Scripts.UI.GUI;
 using Assets.Scripts.UI.GUI.Desktop;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using DiveLogModels;
 using QuabeRix.Modules.DiveComputer.Persistence;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 using UnityEngine;
 using Object = System.Object;
 

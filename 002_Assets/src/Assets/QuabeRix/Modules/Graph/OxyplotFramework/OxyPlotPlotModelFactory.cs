@@ -1,9 +1,11 @@
 using Assets.QuabeRix.Modules.Graph.Models;
+using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes;
 using Assets.QuabeRix.Modules.GraphRender;
 using OxyPlot;
 using System.Collections.Generic;
 using UnityEngine;
+using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
 {
