@@ -1,4 +1,5 @@
-// Stand-in for IngameDebugConsole's DebugLogManager: collects every log message of the run for GetAllLogs.
+// Stand-in for IngameDebugConsole's DebugLogManager: every log message of the run, collected from the moment the plugins load, for GetAllLogs.
+using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace IngameDebugConsole
     public class DebugLogManager : MonoBehaviour
     {
         private static DebugLogManager _instance;
-        private readonly StringBuilder _logs = new StringBuilder();
+        private static readonly StringBuilder _logs = new StringBuilder();
 
         /// <summary>The manager in the scene; one is made on first use when the scene holds none.</summary>
         public static DebugLogManager Instance
@@ -20,20 +21,16 @@ namespace IngameDebugConsole
             }
         }
 
-        private void Awake()
+        /// <summary>The console sits in the first scene, so it hears the run from its start: collection begins when this assembly loads.</summary>
+#pragma warning disable CA2255 // a plug-in assembly that starts with the app, as the console starts with the first scene
+        [ModuleInitializer]
+        internal static void StartCollecting()
         {
-            if (_instance == null) _instance = this;
-            Application.logMessageReceived -= OnLogMessage;
-            Application.logMessageReceived += OnLogMessage;
+            Application.logMessageReceivedThreaded += OnLogMessage;
         }
+#pragma warning restore CA2255
 
-        private void OnDestroy()
-        {
-            Application.logMessageReceived -= OnLogMessage;
-            if (_instance == this) _instance = null;
-        }
-
-        private void OnLogMessage(string condition, string stackTrace, LogType type)
+        private static void OnLogMessage(string condition, string stackTrace, LogType type)
         {
             lock (_logs)
             {
@@ -43,7 +40,7 @@ namespace IngameDebugConsole
             }
         }
 
-        /// <summary>Every message since the manager started, one "Type: message" a line.</summary>
+        /// <summary>Every message since the start, one "Type: message" a line (errors with their stack trace).</summary>
         public string GetAllLogs()
         {
             lock (_logs) return _logs.ToString();
