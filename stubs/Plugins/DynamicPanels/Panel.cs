@@ -5,7 +5,7 @@ namespace DynamicPanels
 {
     public class DynamicPanelsCanvas : MonoBehaviour
     {
-        public Panel[] Panels => GetComponentsInChildren<Panel>(true);
+        internal Panel[] Panels => GetComponentsInChildren<Panel>(true);
     }
 
     public class PanelHeader : MonoBehaviour
@@ -23,7 +23,7 @@ namespace DynamicPanels
     {
         private int _activeTab;
 
-        public PanelTab[] Tabs => GetComponentsInChildren<PanelTab>(true);
+        internal PanelTab[] Tabs => GetComponentsInChildren<PanelTab>(true);
         public int NumberOfTabs => Tabs.Length;
 
         public PanelTab this[int tabIndex]

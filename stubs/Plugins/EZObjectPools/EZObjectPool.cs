@@ -8,10 +8,10 @@ namespace EZObjectPools
     public class EZObjectPool : MonoBehaviour
     {
         public GameObject Template { get; private set; }
-        public string PoolName { get; private set; }
-        public int PoolSize { get; private set; }
+        private string PoolName;
+        private int PoolSize;
         /// <summary>When no copy is free, a new one is made instead of failing.</summary>
-        public bool AutoResize { get; private set; }
+        private bool AutoResize;
         [System.NonSerialized] public List<GameObject> ObjectList = new List<GameObject>();
 
         public static EZObjectPool CreateObjectPool(GameObject template, string name, int size, bool populateOnCreation,

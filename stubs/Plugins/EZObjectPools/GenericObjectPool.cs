@@ -9,9 +9,9 @@ namespace EZObjectPools
         private Func<T> _create;
         private Func<T, bool> _enable;
         private Func<T, bool> _isDisabled;
-        public string PoolName;
-        public int PoolSize;
-        public bool AutoResize;
+        private string PoolName;
+        private int PoolSize;
+        private bool AutoResize;
         public List<T> ObjectList = new List<T>();
 
         public static GenericObjectPool<T> CreateObjectPool(Func<T> createObjectFunc, Func<T, bool> enableObjectFunc,

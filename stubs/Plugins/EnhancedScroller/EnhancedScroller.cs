@@ -18,9 +18,9 @@ namespace EnhancedUI.EnhancedScroller
     public class EnhancedScrollerCellView : MonoBehaviour
     {
         public string cellIdentifier;
-        [System.NonSerialized] public int cellIndex;
-        [System.NonSerialized] public int dataIndex;
-        [System.NonSerialized] public bool active;
+        internal int cellIndex;
+        internal int dataIndex;
+        internal bool active;
     }
 
     public class EnhancedScroller : MonoBehaviour

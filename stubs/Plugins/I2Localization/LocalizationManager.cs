@@ -13,9 +13,9 @@ namespace I2.Loc
     public static class LocalizationManager
     {
         /// <summary>File with one row a term: Key, then one column a language (header row names the languages).</summary>
-        public const string LanguagesFileName = "I2Languages.csv";
+        private const string LanguagesFileName = "I2Languages.csv";
         /// <summary>PlayerPrefs key that keeps the chosen language between runs.</summary>
-        public const string LanguagePrefsKey = "I2 Language";
+        private const string LanguagePrefsKey = "I2 Language";
 
         public static List<LanguageSourceData> Sources = new List<LanguageSourceData>();
         public static event OnLocalizeCallback OnLocalizeEvent;
@@ -151,7 +151,7 @@ namespace I2.Loc
         }
 
         /// <summary>Tells every listener and every Localize component that the language changed.</summary>
-        public static void LocalizeAll()
+        private static void LocalizeAll()
         {
             OnLocalizeEvent?.Invoke();
             foreach (var localize in Localize.Active.ToArray())

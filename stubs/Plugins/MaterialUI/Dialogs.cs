@@ -133,7 +133,7 @@ namespace MaterialUI
     public class DialogRadioList : DialogList
     {
         private readonly List<Toggle> _toggles = new List<Toggle>();
-        public int selectedIndex { get; private set; }
+        private int selectedIndex;
 
         /// <summary>One Toggle a option; turning one on turns the others off.</summary>
         public void Initialize(string[] options, Action<int> onAffirmativeButtonClicked, string affirmativeButtonText,

@@ -8,8 +8,7 @@ namespace MaterialUI
     {
         private Text _label;
 
-        public float currentProgress { get; private set; }
-        public bool isIndeterminate { get; private set; }
+        private float _progress;
 
         private Text label
         {
@@ -22,14 +21,12 @@ namespace MaterialUI
 
         public void SetProgress(float progress, bool animated = true)
         {
-            isIndeterminate = false;
-            currentProgress = Mathf.Clamp01(progress);
-            label.text = (int)System.Math.Round(currentProgress * 100f) + "%";
+            _progress = Mathf.Clamp01(progress);
+            label.text = (int)System.Math.Round(_progress * 100f) + "%";
         }
 
         public void StartIndeterminate()
         {
-            isIndeterminate = true;
             label.text = "...";
         }
 
