@@ -27,7 +27,7 @@ namespace Assets.Scripts.Profile
     /// Switches the active diver profile and its database, drives online login, and raises
     /// OnProfileSwitch to listeners when profile state changes.
     /// </summary>
-    public class ProfileController
+    public partial class ProfileController
     {
         #region Error Messages
         public const string EXCEPTION_PARSING_RESULT_RESPONSE = "Exception in result parse";

@@ -73,4 +73,15 @@ namespace Assets.Scripts.Profile
             }
         }
     }
+
+    public partial class ProfileController
+    {
+        /// <summary>
+        /// Activates the account with no one to tell: an empty name closes the active database.
+        /// </summary>
+        public void SetActiveAccount(string accountName)
+        {
+            SetActiveAccount(accountName, account => { }, (code, reason) => { });
+        }
+    }
 }
