@@ -20,6 +20,7 @@ using Assets.Scripts.Printing.Controller;
 
 namespace Assets.Scripts.ImportExport
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Exports selected dives to files through the exporter chosen for a format, reporting progress
     /// and results through callbacks.

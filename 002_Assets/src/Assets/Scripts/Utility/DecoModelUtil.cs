@@ -3,6 +3,7 @@ using I2.Loc;
 
 namespace Assets.Scripts.Utility
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public static class DecoModelUtil
     {
         private const string DECO_MODE_GF = "GF";

@@ -8,6 +8,7 @@ using CalraTo;
 
 namespace Assets.Scripts.Utility
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>Helper class with gas and depth formulas.</summary>
     public class GasUtil
     {

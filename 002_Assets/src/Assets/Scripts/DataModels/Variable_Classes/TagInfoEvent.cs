@@ -1,4 +1,3 @@
-using Assets.Scripts.FileFormats.Import.DiveLogParser.Variable_Classes;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using System;
 using I2.Loc;

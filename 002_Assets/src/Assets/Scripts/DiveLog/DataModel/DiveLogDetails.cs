@@ -80,5 +80,15 @@ namespace Assets.Scripts.DiveLog.DataModel
         {
             DiveID = diveId;
         }
+
+        /// <summary>
+        /// Stamps the details as changed at the given time; the time counts as reliable when the
+        /// server's clock is known.
+        /// </summary>
+        public void UpdateMainTimestamp(DateTime timestamp)
+        {
+            Timestamp = timestamp;
+            MainTimestampReliable = QUARITOR.RemoteTime.RemoteDateTime.GetOffsetMs() == 0 ? "false" : "true";
+        }
     }
 }

@@ -7,6 +7,22 @@ namespace Assets.Scripts.DiveLog.DataModel
     /// </summary>
     public class DiveLogHeader
     {
+        /// <summary>
+        /// Values of AI_Mode.
+        /// </summary>
+        public enum AiMode
+        {
+            ai_off = 0
+        }
+
+        /// <summary>
+        /// Values of Oem: 0 is the maker's own brand, NORMOXIC the first partner brand.
+        /// </summary>
+        public enum OEM_TYPE
+        {
+            NORMOXIC = 1
+        }
+
         public int DiveAutoIncValue;
         public int DiveNumber;
         public int SurfaceTime;

@@ -1,6 +1,6 @@
 using System;
 using Assets.Scripts.DataModels.Variable_Classes;
-using Assets.Scripts.DataModels.Extensions;
+using ExtendedCoreParserUtilities;
 namespace Assets.Scripts.DiveLog.DataModel
 {
     /// <summary>

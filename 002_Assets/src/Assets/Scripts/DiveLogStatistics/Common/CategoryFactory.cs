@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public static class CategoryFactory
     {
 

@@ -8,6 +8,7 @@ using CalraTo;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public static class DiveLogAggregatorFactory
     {
         /// <summary>

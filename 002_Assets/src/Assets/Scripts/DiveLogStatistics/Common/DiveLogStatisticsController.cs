@@ -7,6 +7,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public class DiveLogStatisticsController
     {
         private IDiveLogStatisticsView _statisticsView;

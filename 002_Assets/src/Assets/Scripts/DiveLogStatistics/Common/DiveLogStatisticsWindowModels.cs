@@ -4,6 +4,7 @@ using Assets.Scripts.Utility;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// ColumnHeaders[i] labels DiveLogsByCategory[i]; the two lists must stay the same length.
     /// </summary>

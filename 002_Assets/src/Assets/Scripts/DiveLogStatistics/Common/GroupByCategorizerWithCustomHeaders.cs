@@ -5,6 +5,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     class GroupByCategorizerWithCustomHeaders : ICategorizer
     {
         public string AllResultsHeading;

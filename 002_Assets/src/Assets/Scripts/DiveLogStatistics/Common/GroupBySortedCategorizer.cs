@@ -5,6 +5,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     class GroupBySortedCategorizer : ICategorizer
     {
         public string AllResultsHeading;

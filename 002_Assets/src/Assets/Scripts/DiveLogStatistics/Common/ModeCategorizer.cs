@@ -3,6 +3,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     class ModeCategorizer : ICategorizer
     {
 

@@ -11,6 +11,7 @@ using CalraTo;
 
 namespace Assets.Scripts.FileFormats.Export
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public class DiveLogToCsv
     {
         /// <summary>

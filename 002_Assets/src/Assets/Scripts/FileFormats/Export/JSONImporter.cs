@@ -7,6 +7,7 @@ using CalraTo;
 
 namespace Assets.Scripts.FileFormats.Export
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public class JSONImporter : IDiveImport
     {
         /// <summary>

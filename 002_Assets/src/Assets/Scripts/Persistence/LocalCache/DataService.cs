@@ -24,6 +24,7 @@ using LogManager = CalraTo.LogManager;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public class DataService : IDataService, ISyncDataService, IProgressProvider
     {
         public static uint CURRENT_DB_VERSION = 12;

@@ -6,6 +6,7 @@ using ExtendedCoreParserUtilities;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public class DiveListCache
     {
         private Dictionary<string, DiveLog?> _cache = new Dictionary<string, DiveLog?>();

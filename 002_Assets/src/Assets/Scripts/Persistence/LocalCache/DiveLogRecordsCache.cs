@@ -7,6 +7,7 @@ using ExtendedCoreParserUtilities;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Least-recently-used cache of raw dive samples, keyed by dive ID.
     /// </summary>

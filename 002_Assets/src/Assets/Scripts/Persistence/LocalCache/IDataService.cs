@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.Persistence.LocalCache.LogData;
-using Assets.Scripts.Sync.SyncV3;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
     /// <summary>
     /// The dive database of one user (DataService): dives, samples, details and their sync
     /// metadata in SQLite.
@@ -33,7 +34,6 @@ namespace Assets.Scripts.Persistence.LocalCache
         void AddOrUpdateDiveLogAndDetailsWithUTCNow(DiveLog log);
         void AddOrUpdateDiveLogDetails(DiveLogDetails details);
         List<DiveLog> RemoveDiveLogsByIds(string[] diveIds);
-        void SetDeletes(List<SyncV3Metadata> diveDeletesSyncMetadatas);
         LogDataSyncItem[] GetLogDataSyncInfo(string[] ids = null);
     }
 }

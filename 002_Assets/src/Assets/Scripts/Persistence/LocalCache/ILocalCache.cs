@@ -4,6 +4,8 @@ using Assets.Scripts.Persistence.LocalCache.Schema;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
     /// <summary>
     /// The app's in-memory view of the active user's dive database: the dive list, samples and
     /// details, with events when dives change or finish loading.

@@ -20,6 +20,7 @@ using static CalraTo.SettingDefinitions;
 
 namespace Assets.Scripts.Printing.Model
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Builds the text and image fields of a printable dive log sheet from one dive and its
     /// samples. Every field goes into the model's dictionaries with Add, so each key may be written

@@ -3,6 +3,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.Sync.SyncV3
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// ErrorCode, FailureMessage and UnprocessedIds carry a partial or failed fetch alongside
     /// whatever details were returned.

@@ -17,6 +17,7 @@ using static Assets.Scripts.Sync.SyncV4.SyncThreadController;
 
 namespace Assets.Scripts.Sync.SyncV4
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// One set of metadata and data lists for one side or stage of a sync.
     /// </summary>

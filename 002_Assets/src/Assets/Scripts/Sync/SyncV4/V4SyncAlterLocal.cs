@@ -19,6 +19,7 @@ using Assets.Scripts.DiveLogs.Utils.Gases;
 
 namespace Assets.Scripts.Sync.SyncV4
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
 	/// <summary>
 	/// Applies one cloud sync's downloaded changes to the local store in a fixed order: details,
 	/// dive logs, raw log data, then deletes. Each step returns null on success or a report

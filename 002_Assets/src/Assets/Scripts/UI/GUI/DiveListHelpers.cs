@@ -16,6 +16,7 @@ using Settings = Assets.Scripts.UI.Helpers.Settings;
 
 namespace Assets.Scripts.UI.GUI
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public class DiveListTableData
     {
         public string Id { get; set; }

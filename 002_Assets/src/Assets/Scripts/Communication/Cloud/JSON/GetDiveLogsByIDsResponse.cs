@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Communication.Cloud.JSON
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public class GetDiveLogsByIDsResponse
     {
         public class AWSResponse

@@ -7,6 +7,7 @@ using Assets.QuabeRix.Modules.OEMs.Albevia;
 
 namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Static helpers that copy figures derived from a dive's sample list onto the log's
     /// interpreted data.

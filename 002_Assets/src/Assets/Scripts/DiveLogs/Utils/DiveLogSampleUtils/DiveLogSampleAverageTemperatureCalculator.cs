@@ -6,6 +6,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Calculates the average temperature during a dive based on sample temperature readings.
     /// </summary>

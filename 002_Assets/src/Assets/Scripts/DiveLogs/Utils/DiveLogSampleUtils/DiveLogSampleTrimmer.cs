@@ -6,6 +6,7 @@ using CalraTo;
 
 namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public static class DiveLogSampleTrimmer
     {
         /// <summary>
@@ -91,7 +92,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
             return preTrimmed.Take(expectedNumberOfDiveSamples).ToList();
         }
 
-        private static int GetExpectedNumberOfDiveSamples(DiveLog diveLog, List<DiveLogSample> records)
+        public static int GetExpectedNumberOfDiveSamples(this DiveLog diveLog, List<DiveLogSample> records)
         {
             int diveTimeInSeconds = diveLog.DiveLogFooter.DiveTimeInSeconds;
             int sampleRateMs = diveLog.DiveLogHeader.SampleRateMs;

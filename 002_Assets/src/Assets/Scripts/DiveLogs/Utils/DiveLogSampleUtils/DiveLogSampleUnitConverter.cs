@@ -4,6 +4,7 @@ using CalraTo;
 
 namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     public static class DiveLogSampleUnitConverter
     {
         public static DiveLogSample ToSIUnits(DiveLogSample sample, DiveLog divelog)

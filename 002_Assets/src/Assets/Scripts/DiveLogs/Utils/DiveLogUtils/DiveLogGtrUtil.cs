@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Decodes the GTR mode bit mask into tank indexes.
     /// </summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace Assets.Scripts.DiveLogs.Utils.Gases
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Builds one transmitter model per header slot T1 to T4, whether or not that transmitter is
     /// on.

@@ -8,6 +8,7 @@ using CalraTo;
 
 namespace Assets.Scripts.Persistence.LocalCache.Extensions
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     using System.Collections.Generic;
 
     /// <summary>

@@ -11,6 +11,7 @@ using UnityEngine;
 /// If we can't guarantee the values, we don't add anything.
 /// </summary>
 namespace Assets.Scripts.Persistence.LocalCache.Helpers {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Repairs dives whose details date fell in the given year by rebuilding the details from the
     /// header and footer.

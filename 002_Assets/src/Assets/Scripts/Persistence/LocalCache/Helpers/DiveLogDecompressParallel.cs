@@ -14,6 +14,7 @@ using CalraTo;
 using log_data = Assets.Scripts.Persistence.LocalCache.LogData.log_data;
 
 namespace Assets.Scripts.Persistence.LocalCache.Helpers {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Decodes stored logs on parallel tasks, one per batch, keeping a placeholder entry for every
     /// log that fails.

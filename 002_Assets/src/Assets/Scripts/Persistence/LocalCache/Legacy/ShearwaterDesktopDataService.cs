@@ -12,6 +12,7 @@ using dive_log_records = Assets.Scripts.Persistence.LocalCache.Schema.dive_log_r
 using dive_logs = Assets.Scripts.Persistence.LocalCache.Schema.shearwaterDesktop.dive_logs;
 
 namespace Assets.Scripts.Persistence.LocalCache.Legacy {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Reads dives and their samples from a desktop logbook SQLite file opened read-only, so this
     /// service never writes to it.

@@ -1,5 +1,7 @@
 namespace Assets.Scripts.Persistence.LocalCache.LogData
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
     /// <summary>
     /// Reads and writes the log_data rows of one source format (LogDataDiscriminator picks it by
     /// the row's format).

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Persistence.LocalCache.LogData
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Rebuilds dives, samples and details from stored records through each record's format
     /// handler.

@@ -13,6 +13,7 @@ using Assets.Scripts.DataTools.FrequentCache;
 
 namespace Assets.Scripts.Persistence.LocalCache.LogData
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Handles logs stored as compressed exchange-format XML in data_bytes_1; only the first dive
     /// of the first profile data block is ever read.

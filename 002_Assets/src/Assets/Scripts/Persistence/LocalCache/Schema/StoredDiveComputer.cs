@@ -1,3 +1,5 @@
+using SQLite;
+
 namespace Assets.Scripts.Persistence.LocalCache.Schema
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+using SQLite;
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;

@@ -1,3 +1,4 @@
+using SQLite;
 using System;
 using Assets.Scripts.Sync.SyncV3;
 

@@ -23,6 +23,7 @@ using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 
 namespace Assets.Scripts.UI.GUI.Desktop
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Table view of the diver's logs; Initialize must run before OnEnable does anything, and it
     /// subscribes to cache, settings, filter and selection events so every change rebuilds or

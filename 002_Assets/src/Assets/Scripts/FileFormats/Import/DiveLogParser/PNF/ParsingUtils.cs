@@ -1,5 +1,4 @@
 using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.FileFormats.PNF;
 
 namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 {

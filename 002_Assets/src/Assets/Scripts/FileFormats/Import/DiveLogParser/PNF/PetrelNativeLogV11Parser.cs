@@ -969,7 +969,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
         {
             var diveLogSample = new DiveLogSample();
             diveLogSample.Time = time;
-            diveLogSample.DiveSampleIdentifier = DIVE_SAMPLE_IDENTIFIER_OFFSET;
+            diveLogSample.DiveSampleIdentifier = (int)DIVE_SAMPLE_IDENTIFIER_OFFSET;
             // Depth is in tenths of the sample's unit. For example, 0x01 0x2C = 300 gives 30.0.
             diveLogSample.Depth = Convert.ToInt32(logData[offset + DEPTH_1ST_BYTE_OFFSET] << 8 | logData[offset + DEPTH_2ND_BYTE_OFFSET]) * .1f;
             diveLogSample.NextStopDepth = Convert.ToInt32(logData[offset + NEXTSTOPDEPTH_1ST_BYTE_OFFSET] << 8 | logData[offset + NEXTSTOPDEPTH_2ND_BYTE_OFFSET]);

@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using QUARITOR.RemoteTime;
 using CalraTo;
+using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;
 using Newtonsoft.Json;
 
 namespace Assets.Scripts.Persistence.Legacy.XMLRecords.Records

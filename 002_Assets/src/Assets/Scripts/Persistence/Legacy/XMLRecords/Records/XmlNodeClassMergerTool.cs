@@ -23,7 +23,7 @@ namespace Assets.Scripts.Persistence.Legacy.XMLRecords.Records
             public int SourceBChanged = 0;
         }
         
-        public static string MergeXMLNodeToTarget(DiveLogModels.XMLNode nodeA, DiveLogModels.XMLNode nodeB, DiveLogModels.XMLNode target, bool diagnostic)
+        public static string MergeXMLNodeToTarget(XMLNode nodeA, XMLNode nodeB, XMLNode target, bool diagnostic)
         {
             var action = nodeA.Timestamp >= nodeB.Timestamp ? MergeAction.Mine : MergeAction.Theirs;
             action = nodeA.Timestamp == nodeB.Timestamp ? MergeAction.NoChange : action;
@@ -49,9 +49,9 @@ namespace Assets.Scripts.Persistence.Legacy.XMLRecords.Records
             foreach (var fieldInfo in
                 sourceA.GetType().GetFields().Where(x => x.FieldType.ToString().Contains("XMLNode")).ToList())
             {
-                var xA = (DiveLogModels.XMLNode) fieldInfo.GetValue(sourceA);
-                var xB = (DiveLogModels.XMLNode) fieldInfo.GetValue(sourceB);
-                var target = (DiveLogModels.XMLNode) fieldInfo.GetValue(targetData);
+                var xA = (XMLNode) fieldInfo.GetValue(sourceA);
+                var xB = (XMLNode) fieldInfo.GetValue(sourceB);
+                var target = (XMLNode) fieldInfo.GetValue(targetData);
                 // Value details are only built into the report when a report list is supplied.
                 var result = MergeXMLNodeToTarget(xA, xB, target, report != null);
 

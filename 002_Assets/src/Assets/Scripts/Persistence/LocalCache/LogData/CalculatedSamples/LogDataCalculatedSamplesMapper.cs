@@ -1,6 +1,7 @@
 using DiveLogModels;
 
 namespace Assets.Scripts.Persistence.LocalCache.LogData.CalculatedSamples {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Copies the statistics computed from a dive's samples to and from a flat model so they can be
     /// cached as JSON instead of recomputed.

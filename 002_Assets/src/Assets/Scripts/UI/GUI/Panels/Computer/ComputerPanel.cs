@@ -28,6 +28,7 @@ using System;
 
 namespace Assets.Scripts.UI.GUI.Panels.Computer
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Shows the first dive of a selection across six sections. Labels are built on init and
     /// rebuilt on every language change, while values are rebuilt on each selection.

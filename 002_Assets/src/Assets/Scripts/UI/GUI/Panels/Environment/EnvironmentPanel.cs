@@ -18,6 +18,7 @@ using Assets.Scripts.PanelInterfaces;
 
 namespace Assets.Scripts.UI.GUI.Panels.Environment
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Shows environment data for the selected dives and writes edits back to every dive in
     /// _diveLogs; values shown are always taken from the first dive.

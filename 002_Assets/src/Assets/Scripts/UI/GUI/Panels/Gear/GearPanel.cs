@@ -13,6 +13,7 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.GUI.Panels.Gear
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
 	public class GearPanel : MonoBehaviour, IWannaDisplayTheseDives
 	{
 		[SerializeField] private TMP_Dropdown _dressDropdown;

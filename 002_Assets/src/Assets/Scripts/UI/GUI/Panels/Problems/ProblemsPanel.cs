@@ -12,6 +12,7 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.GUI.Panels.Problems
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
 	public class ProblemsPanel : MonoBehaviour, IWannaDisplayTheseDives
 	{
 		[SerializeField] private TMP_Dropdown _thermalComfortDropdown;

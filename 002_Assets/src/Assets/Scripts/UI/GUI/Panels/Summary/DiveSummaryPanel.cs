@@ -25,6 +25,7 @@ using Assets.Scripts.Persistence.LocalCache.LogData;
 
 namespace Assets.Scripts.UI.GUI.Panels.Summary
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Shows depth and time summary for the selected dives; edits and date or time changes apply to
     /// all of them, while displayed values come from the first.

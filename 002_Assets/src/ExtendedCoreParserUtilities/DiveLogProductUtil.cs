@@ -1,0 +1,33 @@
+using System;
+
+namespace ExtendedCoreParserUtilities
+{
+    /// <summary>
+    /// Product names of dive computers. The firmware data (FirmwareDataSupport) sets the lookups
+    /// once it is loaded.
+    /// </summary>
+    public static class DiveLogProductUtil
+    {
+        public const string UNKNOWN_PRODUCT_NAME = "Tordefen Device";
+
+        public static Func<int, string> RetrieveFriendlyProductName = productId => UNKNOWN_PRODUCT_NAME;
+
+        /// <summary>
+        /// -1 where the hardware type is unknown.
+        /// </summary>
+        public static Func<string, int> RetrieveProductFromHardwareType = hardwareType => -1;
+
+        public static string FriendlyProductName(this int productId)
+        {
+            return RetrieveFriendlyProductName(productId) ?? UNKNOWN_PRODUCT_NAME;
+        }
+
+        /// <summary>
+        /// A negative product marks a computer outside the product list, named in OtherProductName.
+        /// </summary>
+        public static string FriendlyProductName(FinalLog finalLog)
+        {
+            return finalLog.Product < 0 ? finalLog.OtherProductName : finalLog.Product.FriendlyProductName();
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+
+namespace ExtendedCoreParserUtilities
+{
+    /// <summary>
+    /// The computer serial number of a dive and the dive id made from it.
+    /// </summary>
+    public static class DiveLogSerialNumberUtil
+    {
+        /// <summary>
+        /// The id of a dive: the computer's serial number and the dive's start time, both in
+        /// decimal. It is kept in DiveLog.DiveID once made, so an id read from storage stands.
+        /// </summary>
+        public static string GetDiveID(this DiveLog diveLog)
+        {
+            if (string.IsNullOrEmpty(diveLog.DiveID))
+            {
+                diveLog.DiveID = GetSerialNumber(diveLog).ToString() + diveLog.DiveLogHeader.Timestamp.ToString();
+            }
+            return diveLog.DiveID;
+        }
+
+        /// <summary>
+        /// The header's serial number; logs whose header holds none take the final log's.
+        /// </summary>
+        public static uint GetSerialNumber(this DiveLog diveLog)
+        {
+            if (diveLog.DiveLogHeader.ComputerSerialNumber > 0)
+            {
+                return (uint)diveLog.DiveLogHeader.ComputerSerialNumber;
+            }
+#pragma warning disable 618
+            return diveLog.FinalLog.ComputerSerialNum;
+#pragma warning restore 618
+        }
+
+        /// <summary>
+        /// Upper-case hex, as in file names ("Predator[44B72B2E]#1 ...").
+        /// </summary>
+        public static string GetSerialString(this DiveLog diveLog)
+        {
+            return GetSerialNumber(diveLog).ToString("X");
+        }
+
+        public static string GetSerialNumberToHex(this DiveLog diveLog)
+        {
+            return GetSerialNumber(diveLog).ToString("X8");
+        }
+
+        /// <summary>
+        /// The serial with its four bytes in the opposite order.
+        /// </summary>
+        public static uint ReverseSerial(uint serial)
+        {
+            return ((serial & 0xFF) << 24) | ((serial & 0xFF00) << 8) | ((serial & 0xFF0000) >> 8) | ((serial & 0xFF000000) >> 24);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
+
+namespace ExtendedCoreParserUtilities
+{
+    /// <summary>
+    /// DiveLogUtil's log decompression, under the name newer callers use.
+    /// </summary>
+    public class DiveLogByteDecompression : DiveLogUtil
+    {
+    }
+
+    /// <summary>
+    /// DiveLogUtil's file names, under the name newer callers use.
+    /// </summary>
+    public class DiveLogFileNameUtils : DiveLogUtil
+    {
+    }
+}
