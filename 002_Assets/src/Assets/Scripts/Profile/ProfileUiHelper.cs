@@ -5,7 +5,6 @@ using Assets.Scripts.Communication.Cloud.Users;
 using Assets.Scripts.Utility;
 using CalraTo;
 using System;
-using Tordefen.Neptune.ExtendedParser;
 using RalbeVia;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Sync;

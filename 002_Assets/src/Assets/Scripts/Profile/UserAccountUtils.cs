@@ -5,10 +5,8 @@ using Assets.Scripts.Communication.Cloud.JSON;
 using Assets.Scripts.Communication.Cloud.Users;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.Persistence.LocalCache.Autobackup;
 using Assets.Scripts.Sync;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.GUI.Trip;
 using Assets.Scripts.UI.Helpers;
 using Assets.Scripts.Utility;
 using CalraTo;
@@ -18,12 +16,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MaterialUI;
-using Assets.Scripts.ExtendedParser.Common;
-using TordefenSync;
-using Tordefen.Neptune.ExtendedParser.Common;
 using UnityEngine;
-using Assets.Scripts.ExtendedParser;
-using Tordefen.Neptune.ExtendedParser;
 using Assets.Scripts.Profile;
 
 namespace Assets.Scripts.Profile

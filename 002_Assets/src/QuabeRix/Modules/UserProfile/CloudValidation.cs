@@ -17,10 +17,10 @@ namespace QuabeRix.Modules.UserProfile
       /// </summary>
       public static string ValidatePasswordMessage(string password, string confirmPassword)
       {
-         // Only the first password is trimmed; the confirmation is not, so "Abc1!xyz " and
-         // "Abc1!xyz " still differ after trimming and fail the equality check.
+         // Both are trimmed, as the password is when it is registered, so "Abc1!xyz " typed twice
+         // is the same password.
          var trimmedPassword = password.Trim();
-         return ValidatePasswordMessageRobust(trimmedPassword, confirmPassword);
+         return ValidatePasswordMessageRobust(trimmedPassword, confirmPassword.Trim());
       }
       
       /// <summary>

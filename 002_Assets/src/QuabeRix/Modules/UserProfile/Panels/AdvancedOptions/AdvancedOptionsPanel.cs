@@ -4,7 +4,6 @@ using Assets.Scripts.UI.GUI.CommonUI;
 using Assets.Scripts.Utility;
 using I2.Loc;
 using MaterialUI;
-using QuabeRix.Modules.DiveComputer.Communication.Firmware;
 using RalbeVia;
 using CalraTo;
 using QuabeRix.TELBETEC.Buttons;

@@ -10,7 +10,7 @@ using MaterialUI;
 using QuabeRix.Modules.UserProfile.View;
 using System.Threading.Tasks;
 using QuabeRix.TELBETEC.Frames;
-using QuabeRix.Modules.Analytics.AppBehaviour;
+using Assets.QuabeRix.Modules.Analytics.AppBehaviour;
 using Assets.QuabeRix.Modules.Analytics.AppBehaviour;
 using Assets.QuabeRix.Modules.UserProfile.Panels.UserAccountMainController;
 using QuabeRix.App;
