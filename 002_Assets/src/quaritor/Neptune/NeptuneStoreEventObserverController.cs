@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DiveLogModels;
 #nullable enable
 
 namespace quaritor.Neptune

@@ -1,4 +1,5 @@
 using Assets.Scripts.Persistence;
+using SQLite;
 using Newtonsoft.Json;
 using quaritor.Neptune.Integrations.Sync;
 
