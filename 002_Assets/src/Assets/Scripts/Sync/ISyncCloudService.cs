@@ -7,6 +7,8 @@ using RalbeVia;
 
 namespace Assets.Scripts.Sync
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
     /// <summary>
     /// The cloud side of a sync: the server's sync metadata, dives and details by id, and their
     /// writes. The metadata call with credentials sets the user for the calls that follow.

@@ -15,6 +15,8 @@ using RalbeVia;
 
 namespace Assets.Scripts.Communication.Cloud
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
     /// <summary>
     /// The sync back end reached through its functions: sync metadata (dive logs, details,
     /// deletes) since a time, dives and details by id, their writes, the metadata repair and the
