@@ -1,4 +1,6 @@
 using Assets.Scripts.DataModels.Variable_Classes;
+using DiveComputer = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer;
+using ManifestRecordParsers;
 
 namespace Assets.Scripts.DataManagers {
     public interface ICommandManager {

@@ -1,4 +1,4 @@
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Hardware;
+using Assets.Scripts.Communication.DeviceCommunication.Hardware;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Hardware.Mock;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication

@@ -1,6 +1,9 @@
 using System;
 using Newtonsoft.Json;
 using Assets.Scripts.Persistence;
+using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
+using UniqueAttribute = SQLite.UniqueAttribute;
+using SQLiteException = SQLite.SQLiteException;
 
 namespace QuabeRix.Modules.DiveComputer.Persistence {
     public class CustomDiveComputer {

@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using CalraTo;
 using Assets.Scripts.Persistence;
-using QuabeRix.Neptune.NSQLLite;
+using quaritor.Neptune.Stores.Database.SQLLite;
 using QuabeRix.Modules.DiveComputer;
+using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
+using UniqueAttribute = SQLite.UniqueAttribute;
+using SQLiteException = SQLite.SQLiteException;
 
 namespace QuabeRix.Modules.DiveComputer.Persistence
 {

@@ -4,7 +4,10 @@ using System.Linq;
 using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using CalraTo;
-using QuabeRix.Neptune.NSQLLite;
+using quaritor.Neptune.Stores.Database.SQLLite;
+using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
+using UniqueAttribute = SQLite.UniqueAttribute;
+using SQLiteException = SQLite.SQLiteException;
 
 
 namespace QuabeRix.Modules.DiveComputer.Persistence

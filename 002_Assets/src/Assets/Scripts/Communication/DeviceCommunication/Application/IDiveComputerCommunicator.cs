@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
 using Assets.Scripts.UI.DeviceCommunication;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Firmware;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Application
 {
@@ -29,7 +31,6 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Application
 
         Task<DiveComputerResponse<string>> GetModelNameAsync();
 
-        Task<DiveComputerResponse<bool>> GetMultiLanguageFirmwareSupportedAsync();
         Task<DiveComputerResponse<int>> GetCurrentFirmwareVersionAsync();
         Task<DiveComputerResponse<string>> GetCurrentFirmwareVersionStringAsync();
         Task<DiveComputerResponse<int>> GetCurrentFirmwareLanguageAsync();
@@ -37,7 +38,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Application
         Task<DiveComputerResponse<bool>> SendUpdateStartupTextAsync(string line1, string line2);
         Task<DiveComputerResponse<bool>> SendRevertStartupImageAsync();
         Task<DiveComputerResponse<bool>> SendStartupImageAsync(byte[] imageBytes);
-        Task<DiveComputerResponse<bool>> SendFirmwareUpdateAsync(byte[] firmwareBytes);
+        Task<UploadFirmwareResult> SendFirmwareUpdateAsync(byte[] firmwareBytes, Action<int, int> progressBar = null);
         Task<DiveComputerResponse<bool>> SendSpeedBoostAsync();
         Task<DiveComputerResponse<bool>> SendSetTimeAsync(DateTime dateTime);
         Task<DiveComputerResponse<bool>> SendEnableAiAsync();

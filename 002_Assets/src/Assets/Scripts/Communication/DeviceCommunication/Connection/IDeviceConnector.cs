@@ -1,6 +1,7 @@
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using System;
 using System.Threading.Tasks;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Connection
 {
@@ -11,7 +12,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Connection
         /// Returns nothing itself; subscribe to DiveComputerConnectResult before calling to see the
         /// outcome.
         /// </summary>
-        void ConnectToDevice(string deviceId, int connectionType);
+        void ConnectToDevice(string deviceId, int connectionType, string broadcastName = null);
         Task<ConnectionProtocolResult> GetAvailableConnectionProtocols(string deviceId, int connectionType);
     }
 }

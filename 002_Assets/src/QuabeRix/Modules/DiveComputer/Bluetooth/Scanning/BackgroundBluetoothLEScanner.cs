@@ -2,7 +2,8 @@ using System;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Connection;
 using QuabeRix.Modules.DiveComputer.Controllers;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 

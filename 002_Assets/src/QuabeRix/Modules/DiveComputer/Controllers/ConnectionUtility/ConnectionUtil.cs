@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.Bluetooth;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using UnityEngine;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.ConnectionUtility

@@ -4,6 +4,7 @@ using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentCompone
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentComponents.Diagnostic;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareData;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using UnityEngine;

@@ -4,6 +4,7 @@ using ManifestRecordParsers;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs;
 using QuabeRix.Modules.DiveComputer.DataStructures;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,6 +4,7 @@ using System.Linq;
 using QuabeRix.Communications.Messages;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Firmware;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 using QuabeRix.Modules.DiveComputer.Firmware;

@@ -11,6 +11,7 @@ using ExtendedCoreParserUtilities;
 using Newtonsoft.Json;
 using QuabeRix.Modules.DiveComputer.Controllers.ManifestLib;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 using QuabeRix.Modules.DiveComputer.Legacy;
 using QuabeRix.Modules.DiveComputer.Persistence;

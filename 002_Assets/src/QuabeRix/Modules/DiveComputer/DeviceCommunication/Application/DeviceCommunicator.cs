@@ -4,9 +4,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareData;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using QuabeRix.Modules.DiveComputer.Legacy;
 using CalraTo;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application
 {

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection
 {

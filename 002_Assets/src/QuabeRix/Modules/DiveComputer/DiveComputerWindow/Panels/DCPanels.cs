@@ -7,7 +7,7 @@ using QuabeRix.Modules.DiveComputer.Controllers.Customize;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using QuabeRix.Modules.DiveComputer.Controllers.Firmware;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.Firmware;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.TELBETEC.Frames;

@@ -1,7 +1,7 @@
 using MaterialUI;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Connection;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using QuabeRix.Util;
 using CalraTo;
 using System.Collections.Generic;
 using System.IO;

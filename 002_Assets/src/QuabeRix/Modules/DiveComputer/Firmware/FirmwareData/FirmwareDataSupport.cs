@@ -1,8 +1,7 @@
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.Legacy;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
-using ExtendedCoreParserUtilities;
-using NeptuneCore.Utilities;
 
 namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareData
 {

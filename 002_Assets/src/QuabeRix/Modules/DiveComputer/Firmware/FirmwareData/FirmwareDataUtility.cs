@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Newtonsoft.Json;
-using NeptuneCore.Utilities;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 using CalraTo;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Application.Mock
 {

@@ -1,7 +1,7 @@
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
-using DiveCANNetwork.SLIP;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

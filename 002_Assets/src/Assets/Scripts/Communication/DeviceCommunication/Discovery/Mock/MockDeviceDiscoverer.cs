@@ -6,6 +6,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Application.Mock;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.Extensions;
 using UnityEngine;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Mock
 {

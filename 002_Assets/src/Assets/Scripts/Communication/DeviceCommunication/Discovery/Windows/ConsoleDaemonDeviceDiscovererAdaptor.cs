@@ -28,7 +28,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Windows
         {
             _logAction = logAction;
             // logAction must not be null; it is called here before anything else.
-            _logAction("Windows10DeviceDiscovererAdaptor(" + Assets.Scripts.Extensions.ObjectExtensions.ToJson(daemon) + ",logAction");
+            _logAction("Windows10DeviceDiscovererAdaptor(" + CalraTo.ObjectExtensions.ToJson(daemon) + ",logAction");
 
             _daemon = daemon;
             // These handlers read the adaptor's events when the daemon raises them, so subscribers

@@ -2,6 +2,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.Commands;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.mobile;
 using Assets.Scripts.DataModels.Variable_Classes;
+using DiveComputer = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer;
 using System;
 
 namespace Assets.Scripts.Communication.Legacy.DeviceConnector.mobile

@@ -5,25 +5,19 @@ using System.Text;
 using System.Threading.Tasks;
 using DiveCANNetwork.UDS;
 using Castle.Core.Internal;
-using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.CommandManager;
-using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector;
-using QuabeRix.Modules.DiveComputer.LogDownloader;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
-using QuabeRix.Modules.DiveComputer.ExtensionMethods;
 using CalraTo;
-using CoreParserUtilities;
-using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.UI;
-using QuabeRix.Modules.DiveComputer.Applications.Status.AM1;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.UDS;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Firmware;
-using QuabeRix.Modules.DiveComputer.LogDownload;
-using QuabeRix.Modules.DiveComputer.Applications.Configuration.AM2;
 using QuabeRix.Modules.DiveComputer.Controllers;
-using QuabeRix.Modules.DiveComputer.Dive;
 using Newtonsoft.Json;
 using UnityEngine;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN;
+using Assets.Scripts.UI.DeviceCommunication;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN
 {

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Communication.DeviceCommunication.Application.Mock;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Mock;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Mock;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock
 {

@@ -1,4 +1,5 @@
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using UnityEngine;
 using CalraTo;
 

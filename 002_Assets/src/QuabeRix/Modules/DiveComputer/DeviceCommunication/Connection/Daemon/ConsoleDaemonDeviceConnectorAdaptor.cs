@@ -1,11 +1,11 @@
 using System;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using CalraTo;
 using SWC_CONSOLE_SCHEMA.DeviceCommunication.Connection;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Daemon;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.PlatformHelpers.Daemon;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows;
+using Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windows10;
 using SWC_CONSOLE_SCHEMA.Commands;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon

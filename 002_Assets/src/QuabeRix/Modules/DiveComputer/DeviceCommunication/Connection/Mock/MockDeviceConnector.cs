@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Mock;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Mock;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using CalraTo;
 using Assets.Scripts.Persistence.LocalCache;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Mock
 {

@@ -1,4 +1,4 @@
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Mock
 {

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
+using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using UnityEngine;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android

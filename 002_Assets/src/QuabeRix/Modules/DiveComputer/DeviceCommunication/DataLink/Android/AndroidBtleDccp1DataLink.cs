@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
+using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
 using QUARAREL.Device.Communication.DataLink;
 using QUARAREL.Device.Communication.Discovery;

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using UnityEngine;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android

@@ -17,7 +17,7 @@ using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs;
 using QuabeRix.Modules.DiveComputer.Controllers.StoredDevices;
 using QuabeRix.Modules.DiveComputer.Controllers.Customize;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Dialogs;
 using QuabeRix.Modules.DiveComputer.Firmware;

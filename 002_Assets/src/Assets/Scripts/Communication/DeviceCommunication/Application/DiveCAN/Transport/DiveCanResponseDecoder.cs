@@ -1,4 +1,5 @@
-using DiveCANNetwork.SLIP;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.Transport
 {

@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.DataModels.Variable_Classes;
+using DiveComputer = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS
 {

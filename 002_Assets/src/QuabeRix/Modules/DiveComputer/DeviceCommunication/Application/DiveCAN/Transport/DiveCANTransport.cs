@@ -3,11 +3,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using CalraTo;
 using LogManager = CalraTo.LogManager;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using DiveCANNetwork.DiveCAN;
-using DiveCANNetwork.SLIP;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
 using DiveCANNetwork.UDS;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.Transport;
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport
 {
     public class DiveCANTransport

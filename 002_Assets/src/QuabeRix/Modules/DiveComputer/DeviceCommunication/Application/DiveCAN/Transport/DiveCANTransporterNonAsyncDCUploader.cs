@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
-using DiveCAN.UDS;
 using DiveCANNetwork;
 using DiveCANNetwork.DiveCAN;
-using DiveCANNetwork.SLIP;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
 using DiveCANNetwork.UDS;
 using Newtonsoft.Json;
-using SebaLab.Tools;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.UDS;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using CalraTo;
 using UnityEngine;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.Transport;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport
 {
