@@ -145,7 +145,7 @@ public class VectrocityRenderContext : RenderContextBase
 
     public override void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness = 1, double[] dashArray = null, LineJoin lineJoin = LineJoin.Miter, bool aliased = false)
     {
-		List<Vector2> vectors = points.Select(point => new Vector2((float)point.x, (float)point.y)).ToList();
+		List<Vector2> vectors = points.Select(point => new Vector2((float)point.X, (float)point.Y)).ToList();
 
         VectorLine lineObject;
         // When the pool yields no line, this line is logged and skipped, and drawing continues.
@@ -181,8 +181,8 @@ public class VectrocityRenderContext : RenderContextBase
 	    for (int i = 0; i < points.Count; i++)
 	    {
 		    _unityLineSegmentedVector2s[i].Set(
-                (float)points[i].x, 
-                (float)points[i].y);
+                (float)points[i].X, 
+                (float)points[i].Y);
 	    }
 
 	    // Points are consumed in pairs (0,1), (2,3) and so on. An odd trailing point is dropped: 5
@@ -272,7 +272,7 @@ public class VectrocityRenderContext : RenderContextBase
 			float x;
 			float y;
 
-			x = (float)point.x + xOffset;
+			x = (float)point.X + xOffset;
 			if (x > xMax)
 			{
 				x = xMax;
@@ -286,7 +286,7 @@ public class VectrocityRenderContext : RenderContextBase
 				xMin -= 0.01f;
 			}
 
-			y = (float)point.y + yOffset;
+			y = (float)point.Y + yOffset;
 			if (y > yMax)
 			{
 				y = yMax;
@@ -316,10 +316,10 @@ public class VectrocityRenderContext : RenderContextBase
 		// rectangle width. Example: Left 10, Width 20, Top 50, Bottom 150 gives a 20-wide line
 		// from (20 - maskX, 50) to (20 - maskX, 150). Only x is shifted into mask space, and
 		// stroke and thickness are ignored.
-		_cacheRectLines[0].x = (float) rectangle.Center.x - _maskRectTransform.anchoredPosition.x;
+		_cacheRectLines[0].x = (float) rectangle.Center.X - _maskRectTransform.anchoredPosition.x;
 		_cacheRectLines[0].y = (float) rectangle.Top;
 
-		_cacheRectLines[1].x = (float) rectangle.Center.x - _maskRectTransform.anchoredPosition.x;
+		_cacheRectLines[1].x = (float) rectangle.Center.X - _maskRectTransform.anchoredPosition.x;
 		_cacheRectLines[1].y = (float) rectangle.Bottom;
 
 		_rectLineBatchData.Colours.Add(VectrocityRenderContextUtility.GetColorFromOxyColor(fill));
@@ -359,7 +359,7 @@ public class VectrocityRenderContext : RenderContextBase
         // Rotating about -Z turns the label clockwise for positive angles.
         textObject.transform.Rotate(Vector3.back * (float)rotation, Space.Self);
 
-	    rectTransform.anchoredPosition = new Vector2((float)p.x, (float)p.y);
+	    rectTransform.anchoredPosition = new Vector2((float)p.X, (float)p.Y);
 	    rectTransform.anchorMax = Vector2.zero;
 	    rectTransform.anchorMin = Vector2.zero;
 		rectTransform.sizeDelta = new Vector2( 1f, (float)fontSize * 2f );

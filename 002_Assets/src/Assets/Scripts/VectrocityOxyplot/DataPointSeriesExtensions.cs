@@ -40,8 +40,8 @@ namespace Assets.Scripts.VectrocityOxyplot
                     continue;
                 }
 
-                var sp = series.XAxis.Transform(p.x, p.y, series.YAxis);
-                var dist = Math.Abs(sp.x - point.x);
+                var sp = series.XAxis.Transform(p.X, p.Y, series.YAxis);
+                var dist = Math.Abs(sp.X - point.X);
                 // With a strict less-than, when two points are equally close the first one wins.
                 if (dist < distance)
                 {
@@ -104,8 +104,8 @@ namespace Assets.Scripts.VectrocityOxyplot
 
                 // Both Ys are set to 0 so the projection depends only on X, which keeps the match
                 // horizontal.
-                sp1.y = 0;
-                sp2.y = 0;
+                sp1 = new ScreenPoint(sp1.X, 0);
+                sp2 = new ScreenPoint(sp2.X, 0);
 
                 var sp = ScreenPointHelper.FindPointOnLine(point, sp1, sp2);
                 if (ScreenPoint.IsUndefined(sp))

@@ -48,7 +48,7 @@ namespace Assets.OxyPlot.Scripts.VectrocityOxyplot.Series
 			if (LineLegendPosition != LineLegendPosition.None && !string.IsNullOrEmpty(Title))
 			{
 				// only draw the custom legend if a title is specified
-				RenderLegendOnLine(rc);
+				RenderLegendOnLine(rc, orc);
 			}
 		}
 
@@ -70,7 +70,7 @@ namespace Assets.OxyPlot.Scripts.VectrocityOxyplot.Series
 				}
 
 				var spt = XAxis.Transform(pt.X, point.Y, YAxis);
-				var dist = System.Math.Abs(spt.x - point.x);
+				var dist = System.Math.Abs(spt.X - point.X);
 				if (dist < aiMessageDist)
 				{
 					closestAiMessage = pt;
@@ -89,8 +89,8 @@ namespace Assets.OxyPlot.Scripts.VectrocityOxyplot.Series
 						continue;
 					}
 
-					var spt = XAxis.Transform(dp.x, dp.y, YAxis);
-					var dist = System.Math.Abs(spt.x - point.x);
+					var spt = XAxis.Transform(dp.X, dp.Y, YAxis);
+					var dist = System.Math.Abs(spt.X - point.X);
 					if (dist < dpDist)
 					{
 						closestDp = dp;

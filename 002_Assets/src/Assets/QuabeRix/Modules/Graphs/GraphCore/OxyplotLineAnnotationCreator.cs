@@ -1,6 +1,8 @@
 using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Axes;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 
 namespace Assets.QuabeRix.Modules.Graphs.GraphCore
 {
@@ -32,6 +34,15 @@ namespace Assets.QuabeRix.Modules.Graphs.GraphCore
             annotation.YAxisKey = yAxisKey;
             annotation.Tag = tag;
             annotation.ToolTip = toolTip;
+        }
+
+        /// <summary>
+        /// The series type's graph key is the Y axis key and the tag; the dive number is the
+        /// tooltip.
+        /// </summary>
+        public static void SetAnnotationDetails(this LineAnnotation annotation, GraphSeriesType seriesType, string message, string diveNumber)
+        {
+            SetAnnotationDetails(annotation, message, GraphSeriesDictionaries.GraphKeys[seriesType], seriesType, diveNumber);
         }
 
         /// <summary>

@@ -96,10 +96,10 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender
         /// </summary>
         private OxyRect ConvertRectToUnitySpaceRect(OxyRect rect)
         {
-            _point1.x = rect.Center.x - rect.Width / 2;
-            _point1.y = rect.Center.y - rect.Height / 2;
-            _point2.x = rect.Center.x + rect.Width / 2;
-            _point2.y = rect.Center.y + rect.Height / 2;
+            _point1 = new ScreenPoint(rect.Center.X - rect.Width / 2, _point1.Y);
+            _point1 = new ScreenPoint(_point1.X, rect.Center.Y - rect.Height / 2);
+            _point2 = new ScreenPoint(rect.Center.X + rect.Width / 2, _point2.Y);
+            _point2 = new ScreenPoint(_point2.X, rect.Center.Y + rect.Height / 2);
             return new OxyRect(
                 FlipPointVerticalMask(_point1),
                 FlipPointVerticalMask(_point2)
@@ -142,14 +142,14 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender
         private ScreenPoint FlipPointVertical(ScreenPoint point)
         {
             float canvasHeight = _canvasHeight;
-            point.y = canvasHeight - point.y;
+            point = new ScreenPoint(point.X, canvasHeight - point.Y);
             return point;
         }
 
         private ScreenPoint FlipPointVerticalMask(ScreenPoint point)
         {
             float canvasHeight = _maskHeight;
-            point.y = canvasHeight - point.y;
+            point = new ScreenPoint(point.X, canvasHeight - point.Y);
             return point;
         }
     }

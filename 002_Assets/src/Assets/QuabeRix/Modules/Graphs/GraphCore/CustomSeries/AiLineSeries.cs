@@ -56,7 +56,7 @@ namespace Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries
 
             if (this.LineLegendPosition != LineLegendPosition.None && !string.IsNullOrEmpty(this.Title))
             {
-                this.RenderLegendOnLine(rc);
+                this.RenderLegendOnLine(rc, clippingRect);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries
             {
                 if (this.IsValidPoint(iaMessagePoint.TimePoint, point.Y))
                 {
-                    double num2 = Math.Abs(this.XAxis.Transform(iaMessagePoint.TimePoint, point.Y, this.YAxis).x - point.x);
+                    double num2 = Math.Abs(this.XAxis.Transform(iaMessagePoint.TimePoint, point.Y, this.YAxis).X - point.X);
                     if (num2 < num1)
                     {
                         point1 = iaMessagePoint;
@@ -90,7 +90,7 @@ namespace Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries
                 {
                     if (this.IsValidPoint(dataPoint))
                     {
-                        double num2 = Math.Abs(this.XAxis.Transform(dataPoint.x, dataPoint.y, this.YAxis).x - point.x);
+                        double num2 = Math.Abs(this.XAxis.Transform(dataPoint.X, dataPoint.Y, this.YAxis).X - point.X);
                         if (num2 < num3)
                             num3 = num2;
                     }

@@ -5,6 +5,7 @@ using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using EZObjectPools;
 using Vectrosity;
 using UnityEngine;
+using VectorLineObjectPoolFactory = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.Renderers.VectorLineObjectPoolFactory;
 using VectrocityLineInstruction = Assets.QuabeRix.Modules.GraphRender.LineInstruction;
 
 

@@ -8,7 +8,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
     /// A utility class for converting Oxyplot specially data types into APIs acceptable by Vectrosity (or Unity)
     /// also contains a caching mechanism for efficiency.
     /// </summary>
-    public class VectrocityRenderContextUtility
+    public static class VectrocityRenderContextUtility
     {
         /// <summary>
         /// The caches are static and shared by all graphs, and they are never cleared. Their size
@@ -87,7 +87,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         /// </summary>
         /// <param name="oxyColor"></param>
         /// 
-        public static UnityEngine.Color GetColorFromOxyColor(OxyColor oxyColor)
+        public static UnityEngine.Color GetColorFromOxyColor(this OxyColor oxyColor)
         {
             // Packs ARGB into a single key, one byte per channel. For example, A=255, R=0, G=128,
             // B=0 gives 0xFF008000.

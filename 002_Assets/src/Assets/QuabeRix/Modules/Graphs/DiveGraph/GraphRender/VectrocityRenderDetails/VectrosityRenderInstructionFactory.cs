@@ -173,7 +173,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
             LineJoin lineJoin = LineJoin.Miter, bool aliased = false)
         {
             // Points are stored unshifted, unlike polygons, which are moved into clip space.
-            var vector2Points = points.Select(point => new Vector2((float) point.x, (float) point.y)).ToList();
+            var vector2Points = points.Select(point => new Vector2((float) point.X, (float) point.Y)).ToList();
             var maxLines = _instructionPackage.LineInstructionCount;
             // When capacity is full the line is dropped with a log message; nothing is thrown.
             if (maxLines >= _instructionPackage.LineInstructions.Length)
@@ -201,7 +201,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
             // Points are copied into the shared buffer first so the pair loop below reads Unity
             // vectors without converting each point twice.
             for (var i = 0; i < points.Count; i++)
-                _unityLineSegmentedVector2S[i].Set((float)points[i].x, (float)points[i].y);
+                _unityLineSegmentedVector2S[i].Set((float)points[i].X, (float)points[i].Y);
 
             // Points are taken in pairs, each pair being one segment; with an odd count the last
             // point is ignored, for example 5 points give 2 segments.
@@ -230,7 +230,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
             // Offsets turn plot coordinates into positions relative to the mask rect set by the
             // last SetClip.
             var unityScreenPoints = points
-                .Select(point => new Vector2((float)point.x + _xOffSet, (float)point.y + _yOffSet)).ToArray();
+                .Select(point => new Vector2((float)point.X + _xOffSet, (float)point.Y + _yOffSet)).ToArray();
 
             // The triangulator takes 2D points, but the stored mesh vertices must be Vector3.
             var unity3daScreenPoints = Array.ConvertAll(unityScreenPoints, v => (Vector3)v);
@@ -273,8 +273,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         /// </summary>
         public override void DrawRectangle(OxyRect rectangle, OxyColor fill, OxyColor stroke, double thickness)
         {
-            _cacheRectLines[0].x = (float) rectangle.Center.x - _instructionPackage.AnchoredPosition.X;
-            _cacheRectLines[1].x = (float) rectangle.Center.x - _instructionPackage.AnchoredPosition.X;
+            _cacheRectLines[0].x = (float) rectangle.Center.X - _instructionPackage.AnchoredPosition.X;
+            _cacheRectLines[1].x = (float) rectangle.Center.X - _instructionPackage.AnchoredPosition.X;
             // Half of the bottom gap from the last SetClip is added to both ends, which shifts the
             // bar vertically into the graph space.
             var offSetHalved = _yGraphSpacialOffSet / 2;

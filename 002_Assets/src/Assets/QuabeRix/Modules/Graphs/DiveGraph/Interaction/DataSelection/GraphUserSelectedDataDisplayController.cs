@@ -237,7 +237,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.DataSelection
         {
             // Needs both hit results to be set. The order of the two X values follows the drag
             // direction and is not sorted here.
-            GraphPlotViewZoomController.ZoomIntoSecion(_plotModel, _selectionStartHitResult.DataPoint.x, _selectionEndHitResult.DataPoint.x);
+            GraphPlotViewZoomController.ZoomIntoSecion(_plotModel, _selectionStartHitResult.DataPoint.X, _selectionEndHitResult.DataPoint.X);
             _plotModel.InvalidatePlot(true);
             ResetZoomFeature();
         }

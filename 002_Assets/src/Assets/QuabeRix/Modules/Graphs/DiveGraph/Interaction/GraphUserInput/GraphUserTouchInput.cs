@@ -77,7 +77,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphUserInput
             // Frames whose first finger moves less than 0.1 horizontally return early, so neither
             // zoom nor pan is applied and _oldTouches keeps the older sample until that finger
             // moves.
-            if (Math.Abs(vectorMovement.x) < 0.1) // prevent manipulation when only zooming
+            if (Math.Abs(vectorMovement.X) < 0.1) // prevent manipulation when only zooming
             {
                 return;
             }
@@ -113,7 +113,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphUserInput
 
             // Zoom and pan are sent together in the same frame, with the zoom applied first.
             _oxyplotRenderInterface.UserZoomedWithPinchGesture(scale > 1, relativeScreenPos.x, scale);
-            _oxyplotRenderInterface.UserPanned(vectorMovement.x);
+            _oxyplotRenderInterface.UserPanned(vectorMovement.X);
             _oldTouches = touches;
         }
         

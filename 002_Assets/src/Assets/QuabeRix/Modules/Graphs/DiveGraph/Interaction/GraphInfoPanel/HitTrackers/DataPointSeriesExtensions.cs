@@ -36,8 +36,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Hi
                     continue;
                 }
 
-                var currentScreenPoint = series.XAxis.Transform(p.x, p.y, series.YAxis);
-                var distance = System.Math.Abs(currentScreenPoint.x - hitScreenPoint.x);
+                var currentScreenPoint = series.XAxis.Transform(p.X, p.Y, series.YAxis);
+                var distance = System.Math.Abs(currentScreenPoint.X - hitScreenPoint.X);
 
                 if (distance < d)
                 {
@@ -97,8 +97,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Hi
                 var p4 = series.Transform(p2);
                 // Zeroing Y projects the segment onto the X direction, so only horizontal distance
                 // counts.
-                p3.y = 0;
-                p4.y = 0;
+                p3 = new ScreenPoint(p3.X, 0);
+                p4 = new ScreenPoint(p4.X, 0);
                 var spt = ScreenPointHelper.FindPointOnLine(point, p3, p4);
 
                 if (ScreenPoint.IsUndefined(spt))

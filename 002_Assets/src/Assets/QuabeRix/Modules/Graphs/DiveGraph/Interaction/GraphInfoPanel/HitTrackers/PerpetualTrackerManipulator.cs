@@ -123,7 +123,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Hi
                     var hitTrackResult = dataPointSeries.GetNearestInterpolatedPointToX(dataPointSeries.Points, 0, point);
                     if (hitTrackResult != null)
                     {
-                        if (Math.Abs(hitTrackResult.Position.x - point.x) < 0.01f)
+                        if (Math.Abs(hitTrackResult.Position.X - point.X) < 0.01f)
                         {
                             return hitTrackResult;
                         }

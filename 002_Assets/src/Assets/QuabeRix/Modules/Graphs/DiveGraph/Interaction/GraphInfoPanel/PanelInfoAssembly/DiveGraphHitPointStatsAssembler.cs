@@ -97,7 +97,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
 
                     for (var i = (int)startHitPoint.Index; i < endHitPoint.Index; i++)
                     {
-                        sum += dataPointSeries.Points[i].y;
+                        sum += dataPointSeries.Points[i].Y;
                     }
 
                     // When both hits land on the same point, numPoints is 0 and 0/0 gives NaN. The
@@ -171,7 +171,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
 
                     for (var i = (int)startHitPoint.Index; i < endHitPoint.Index; i++)
                     {
-                        var currentPoint = dataPointSeries.Points[i].y;
+                        var currentPoint = dataPointSeries.Points[i].Y;
                         max = currentPoint > max ? currentPoint : max;
                         min = currentPoint < min ? currentPoint : min;
                     }
