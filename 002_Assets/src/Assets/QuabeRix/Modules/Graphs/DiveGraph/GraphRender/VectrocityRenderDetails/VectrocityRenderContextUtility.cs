@@ -19,7 +19,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         private static uint _colourInt;
         private static int _fontKey;
 
-        public static UnityEngine.TextAnchor OxyPlotAlignmentToTextAlignment(HorizontalAlignment oxyHorizontalAlignment, VerticalAlignment oxyVerticalAlignment)
+        public static UnityEngine.TextAnchor OxyPlotAlignmentToTextAlignment(this HorizontalAlignment oxyHorizontalAlignment, VerticalAlignment oxyVerticalAlignment)
         {
             switch (oxyHorizontalAlignment)
             {
@@ -64,7 +64,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         /// Bevel maps to Joins.None, so those corners are left unjoined. Round and unknown values
         /// both map to Joins.Weld.
         /// </summary>
-        public static Joins LineJoinToJoins(LineJoin lineJoin)
+        public static Joins LineJoinToJoins(this LineJoin lineJoin)
         {
             switch (lineJoin)
             {
