@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Autocomplete.LuceneIntegration;
+using Assets.Scripts.UI.GUI.Desktop.HeaderMenu;
+using UnityEngine;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -10,6 +13,36 @@ namespace Enterprise.Tests
     /// </summary>
     public class UiTests
     {
+        static UiTests()
+        {
+            // The scene would wire the panels' serialized references.
+            EngineLoop.WireSerializedFields = true;
+        }
+
+        [Fact]
+        public void DesktopShell_HeaderButtonsOpenOneMenuAtATime()
+        {
+            var header = new GameObject("HeaderMenu").AddComponent<HeaderMenu>();
+            var views = Enumerable.Range(0, 7).Select(i => new GameObject("Menu" + i).AddComponent<BasicMenuView>()).ToArray();
+            // File, Profile, Connect, Accounts, Layout, Settings, About
+            header.Initialize(views[0], views[1], views[2], views[3], views[4], views[5], views[6]);
+            Assert.All(views, v => Assert.False(v.IsOpen()));
+
+            header.FileButton.Button.onClick.Invoke();
+            Assert.True(views[0].IsOpen());
+            Assert.True(header.OverlayClosePanel.gameObject.activeSelf);
+
+            header.SettingsButton.Button.onClick.Invoke();
+            Assert.True(views[5].IsOpen());
+            Assert.False(views[0].IsOpen());
+
+            header.AccountManager.Button.onClick.Invoke();
+            Assert.True(views[3].IsOpen());
+            header.OverlayClosePanel.onClick.Invoke();
+            Assert.All(views, v => Assert.False(v.IsOpen()));
+            Assert.False(header.OverlayClosePanel.gameObject.activeSelf);
+        }
+
         [Fact]
         public void Autocomplete_IndexSuggestsEarlierValuesByPrefix()
         {
