@@ -11,6 +11,14 @@ namespace MaterialUI
         public bool destroyOnHide = true;
         public Action callbackHideAnimationOver;
 
+        public RectTransform rectTransform => GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
+
+        /// <summary>Readies a dialog built in the scene: it starts hidden until Show.</summary>
+        public void Initialize()
+        {
+            gameObject.SetActive(false);
+        }
+
         public void Show()
         {
             gameObject.SetActive(true);
@@ -41,6 +49,7 @@ namespace MaterialUI
         internal DialogTitleSection(Transform parent)
         {
             vectorImageData = UiBuild.Child(parent, "TitleIcon").AddComponent<VectorImage>();
+            vectorImageData.gameObject.SetActive(false);
             text = UiBuild.AddText(parent, "Title", "");
         }
 
@@ -64,7 +73,8 @@ namespace MaterialUI
         {
             var section = UiBuild.Child(parent, "Buttons").transform;
             neutralButton = UiBuild.AddButton(section, "NeutralButton", "");
-            dismissiveButton = UiBuild.AddButton(section, "DismissiveButton", "");
+            neutralButton.gameObject.SetActive(false);
+            dismissiveButton = UiBuild.AddButton(section, "DismissiveButton", "Cancel");
             affirmativeButton = UiBuild.AddButton(section, "AffirmativeButton", "OK");
         }
 
