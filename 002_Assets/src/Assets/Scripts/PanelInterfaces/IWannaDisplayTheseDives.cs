@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using DiveLogModels;
 
 namespace Assets.Scripts.PanelInterfaces
 {
+  using DiveLog = DiveLog.DataModel.DiveLog;
   /// <summary>
   /// A details panel that shows the selected dives, or hides itself when none is selected.
   /// </summary>

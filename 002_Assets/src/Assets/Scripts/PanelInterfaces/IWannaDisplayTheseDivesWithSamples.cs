@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using DiveLogModels;
 
 namespace Assets.Scripts.PanelInterfaces
 {
+  using DiveLog = DiveLog.DataModel.DiveLog;
   /// <summary>
   /// A details panel that also needs the dives' samples, which load in the background; it shows a
   /// loading state meanwhile. The sample lists pair with the dives by index.

@@ -4,11 +4,9 @@ using Assets.Scripts.FileFormats.Export;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.UI.ViewState;
 using Assets.QuabeRix.Modules.DiveDetails.Config;
-using Assets.QuabeRix.Modules.DiveInfo.Dynamic.Panels.Scripts.DiverService;
 using Assets.QuabeRix.Modules.Analytics.AppBehaviour.Components;
 using Assets.QuabeRix.Modules.OEMs.Albevia.UI;
 using QuabeRix.Modules.AutoComplete;
-using QuabeRix.Modules.DiveInfo.Dynamic.Panels.Scripts.DiveMetaData;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using System;
 using UnityEngine;
@@ -33,7 +31,7 @@ namespace QuabeRix.Modules.DiveDetails
         private DiveDisplayPanelController _displayPanelController;
         private ILocalCache _localCache;
         private SelectionState _selectionState;
-        private DiveLogModels.DiveLog _targetDiveLog;
+        private DiveLog _targetDiveLog;
         private DiveDeleter _diveDeleter;
 
         [Header("Albevia Related")]
@@ -98,7 +96,7 @@ namespace QuabeRix.Modules.DiveDetails
             _noDiveSelectedFrame.SetActive(_targetDiveLog is null);
 
             // The list may hold a single null when the dive is not in the cache.
-            _hideIfNotAlbevia.UpdateDisplayState(new List<DiveLogModels.DiveLog>() { _targetDiveLog }, _albeviaController.CanShowExportOptions());
+            _hideIfNotAlbevia.UpdateDisplayState(new List<DiveLog>() { _targetDiveLog }, _albeviaController.CanShowExportOptions());
             // Runs even when the log is null; the partner panel's state then depends on how
             // IsAlbeviaDive handles null.
             _albeviaPanel.gameObject.SetActive(CoreParserUtilities.DiveLogModeUtils.IsAlbeviaDive(_targetDiveLog));

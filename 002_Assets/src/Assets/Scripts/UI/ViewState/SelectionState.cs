@@ -4,11 +4,11 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Assets.QuabeRix.Modules.Location.LocationCore.Models;
-using DiveLogModels;
 using QuabeRix.Modules.DiveComputer.Persistence;
 
 namespace Assets.Scripts.UI.ViewState
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// The dives the user has selected and the text filter over the dive list, shared by every view.
     /// Setting SelectedDives or the filter notifies the listeners.

@@ -1,7 +1,6 @@
 using System;
 using DiveLogModels;
 using EnhancedUI.EnhancedScroller;
-using QuabeRix.Modules.CardFeedDiveLogs;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.QuabeRix.Modules.CardFeedDiveLogs.View;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;

@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using CalraTo;
 using Assets.Prefabs.ui.Common.UnitySimpleWidgets;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.UI.CommonWidgets.UnityUIPrefabUtilities;
 using Assets.QuabeRix.Modules.CardFeedDiveLogs.View;
 using Object = System.Object;
 using UnityEngine.UI;

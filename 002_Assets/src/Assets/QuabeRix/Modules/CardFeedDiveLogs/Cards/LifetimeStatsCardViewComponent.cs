@@ -1,6 +1,5 @@
 using Assets.Prefabs.ui.Common.UnitySimpleWidgets;
 using EnhancedUI.EnhancedScroller;
-using QuabeRixAccount;
 using UnityEngine;
 using UnityEngine.UI;
 

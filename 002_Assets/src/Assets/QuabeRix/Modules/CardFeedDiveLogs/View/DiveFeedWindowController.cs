@@ -1,11 +1,8 @@
 using Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards;
-using Assets.QuabeRix.Modules.Charting;
-using Assets.QuabeRix.Modules.Charting.StatsDiveGraphs;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.Models;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.Style;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
-using Assets.QuabeRix.UTILITIES.CommonWidgets.DirectionalScroller;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.UI.GUI.CommonUI;
 using Assets.Scripts.UI.ViewState;
