@@ -11,6 +11,7 @@ using QuabeRix.Modules.DiveComputer.Persistence;
 using static CalraTo.SettingDefinitions;
 using UnityEngine;
 using Object = System.Object;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 /// <summary>
 /// Builds the rows for the dive list and orders them by the chosen sort setting.

@@ -11,6 +11,7 @@ using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Modules.DiveDetails;
 using QuabeRix.TELBETEC.Frames;
 using UnityEngine;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace QuabeRix.Modules.DiveLogPanels
 {

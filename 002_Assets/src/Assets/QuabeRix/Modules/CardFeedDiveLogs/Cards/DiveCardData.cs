@@ -11,6 +11,7 @@ using CalraTo;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards
 {

@@ -12,6 +12,7 @@ using RalbeVia;
 using QuabeRix.App.SWAppVersion;
 using ExtendedCoreParserUtilities;
 using QuabeRix.Modules.DiveComputer.Persistence;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards
 {

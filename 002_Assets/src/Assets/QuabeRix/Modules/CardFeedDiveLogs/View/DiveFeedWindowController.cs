@@ -20,6 +20,7 @@ using static Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards.DiveAndStatsScroller
 using Object = UnityEngine.Object;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using UnityEngine.Assertions;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
 {

@@ -20,6 +20,7 @@ using CoreParserUtilities;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.DiveLogMapUtils;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.Scripts.UI.GUI.Desktop
 {
