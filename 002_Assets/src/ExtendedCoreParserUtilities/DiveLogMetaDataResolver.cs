@@ -28,12 +28,13 @@ namespace ExtendedCoreParserUtilities
         /// <summary>
         /// A footer without a dive time takes the time between the opening and closing records.
         /// </summary>
-        public static void EnsureDiveTimeIsInSeconds(DiveLog diveLog)
+        public static DiveLog EnsureDiveTimeIsInSeconds(DiveLog diveLog)
         {
             if (diveLog.DiveLogFooter.DiveTimeInSeconds <= 0 && diveLog.DiveLogFooter.Timestamp > diveLog.DiveLogHeader.Timestamp)
             {
                 diveLog.DiveLogFooter.DiveTimeInSeconds = (int)(diveLog.DiveLogFooter.Timestamp - diveLog.DiveLogHeader.Timestamp);
             }
+            return diveLog;
         }
     }
 }

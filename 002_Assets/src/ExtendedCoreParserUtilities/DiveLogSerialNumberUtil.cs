@@ -21,6 +21,14 @@ namespace ExtendedCoreParserUtilities
         }
 
         /// <summary>
+        /// The key of the dive's dive_logs row: its dive id.
+        /// </summary>
+        public static string GetPrimaryKey(this DiveLog diveLog)
+        {
+            return GetDiveID(diveLog);
+        }
+
+        /// <summary>
         /// The header's serial number; logs whose header holds none take the final log's.
         /// </summary>
         public static uint GetSerialNumber(this DiveLog diveLog)

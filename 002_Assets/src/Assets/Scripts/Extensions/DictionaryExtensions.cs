@@ -12,7 +12,7 @@ namespace Assets.Scripts.Extensions
         /// Returns defaultValue only when the key is absent. A stored null or default value is
         /// still returned.
         /// </summary>
-        public static TValue TryGetValueOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue defaultValue)
+        public static TValue TryGetValueOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue defaultValue = default)
         {
             return dict.ContainsKey(key) 
                 ? dict[key] 

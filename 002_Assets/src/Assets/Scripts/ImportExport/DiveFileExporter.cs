@@ -163,9 +163,9 @@ namespace Assets.Scripts.ImportExport
                 string fileNoExt = DiveLogFileNameUtils.GetExportName(log);
                 if (string.IsNullOrEmpty(ext))
                 {
-                    // For example an ExportFormat of CSV gives "<name>.csv" inside the chosen
-                    // folder.
-                    fileNameWithPath = Path.Combine(path, fileNoExt + "." + exportFormat.ToString().ToLower());
+                    // The format's default extension, so CSV_SUMMARY also gives "<name>.csv" inside
+                    // the chosen folder.
+                    fileNameWithPath = Path.Combine(path, fileNoExt + "." + GetFileExtentionsForExporter(exportFormat)[0]);
                 }
 
                 // Reported before the export, so current counts from 0 up to total-1.

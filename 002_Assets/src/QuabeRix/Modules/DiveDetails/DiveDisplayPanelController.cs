@@ -168,9 +168,9 @@ namespace QuabeRix.Modules.DiveDetails
             _statCollections.DiveOpened();
         }
 
-        private List<DiveLogModels.DiveLog> GetDiveLogList()
+        private List<DiveLog> GetDiveLogList()
         {
-            var diveList = new List<DiveLogModels.DiveLog>();
+            var diveList = new List<DiveLog>();
 
             // One entry per selected id, in selection order; GetDiveLog's result is added as
             // returned, without filtering.
@@ -183,7 +183,7 @@ namespace QuabeRix.Modules.DiveDetails
         /// Starting a new load cancels the one before it, so rapid reselection does not queue up
         /// work for older selections.
         /// </summary>
-        private async void DisplayDivesNeedingSamples(List<DiveLogModels.DiveLog> diveLogList)
+        private async void DisplayDivesNeedingSamples(List<DiveLog> diveLogList)
         {
             if (_samplesCancellationToken != null)
                 _samplesCancellationToken.Cancel();
@@ -206,9 +206,9 @@ namespace QuabeRix.Modules.DiveDetails
             }
         }
 
-        private List<List<DiveLogModels.DiveLogSample>> GetDiveLogSamples()
+        private List<List<DiveLogSample>> GetDiveLogSamples()
         {
-            var diveSampleLists = new List<List<DiveLogModels.DiveLogSample>>();
+            var diveSampleLists = new List<List<DiveLogSample>>();
             // Reads the live selection, not the list passed to the caller, so a selection change
             // mid-load can pair samples with other dives.
             int divesToGet = _selectionState.SelectedDives.Count < MaxDivesToFetchSamplesFor ? _selectionState.SelectedDives.Count : MaxDivesToFetchSamplesFor;

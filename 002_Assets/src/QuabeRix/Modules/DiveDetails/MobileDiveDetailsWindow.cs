@@ -33,7 +33,7 @@ namespace QuabeRix.Modules.DiveDetails
         private DiveDisplayPanelController _displayPanelController;
         private ILocalCache _localCache;
         private SelectionState _selectionState;
-        private DiveLogModels.DiveLog _targetDiveLog;
+        private DiveLog _targetDiveLog;
         private DiveDeleter _diveDeleter;
 
         [Header("Albevia Related")]
@@ -98,7 +98,7 @@ namespace QuabeRix.Modules.DiveDetails
             _noDiveSelectedFrame.SetActive(_targetDiveLog is null);
 
             // The list may hold a single null when the dive is not in the cache.
-            _hideIfNotAlbevia.UpdateDisplayState(new List<DiveLogModels.DiveLog>() { _targetDiveLog }, _albeviaController.CanShowExportOptions());
+            _hideIfNotAlbevia.UpdateDisplayState(new List<DiveLog>() { _targetDiveLog }, _albeviaController.CanShowExportOptions());
             // Runs even when the log is null; the partner panel's state then depends on how
             // IsAlbeviaDive handles null.
             _albeviaPanel.gameObject.SetActive(CoreParserUtilities.DiveLogModeUtils.IsAlbeviaDive(_targetDiveLog));

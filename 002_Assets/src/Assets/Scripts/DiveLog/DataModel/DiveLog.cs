@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace Assets.Scripts.DiveLog.DataModel
@@ -16,19 +17,22 @@ namespace Assets.Scripts.DiveLog.DataModel
         public DiveLogFooter DiveLogFooter = new DiveLogFooter();
         public FinalLog FinalLog = new FinalLog();
         public DiveLogDetails DiveLogDetails = new DiveLogDetails();
-        public List<DiveLogSample> DiveLogSamples = new List<DiveLogSample>();
+        /// <summary>
+        /// The samples; a log read from the database may hold a query that reads them when walked.
+        /// </summary>
+        public IEnumerable<DiveLogSample> DiveLogSamples = new List<DiveLogSample>();
         /// <summary>
         /// Values derived from the samples (DiveLogDetailsFromSamplesCacher) and kept with the log.
         /// </summary>
         public InterpretedLogData InterpretedLogData = new InterpretedLogData();
 
         /// <summary>
-        /// The older name of the sample list.
+        /// The older name of the samples, as a list (read once where they are deferred).
         /// </summary>
         [JsonIgnore]
         public List<DiveLogSample> DiveLogRecords
         {
-            get => DiveLogSamples;
+            get => DiveLogSamples == null || DiveLogSamples is List<DiveLogSample> ? (List<DiveLogSample>)DiveLogSamples : (List<DiveLogSample>)(DiveLogSamples = DiveLogSamples.ToList());
             set => DiveLogSamples = value;
         }
 

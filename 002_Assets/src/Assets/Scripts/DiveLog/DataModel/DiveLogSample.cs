@@ -1,3 +1,5 @@
+// Older callers call DiveLogSample DiveLogRecord.
+global using DiveLogRecord = Assets.Scripts.DiveLog.DataModel.DiveLogSample;
 using Assets.Scripts.DiveLog.DataModel.DiveLogCalcs;
 using Newtonsoft.Json;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;

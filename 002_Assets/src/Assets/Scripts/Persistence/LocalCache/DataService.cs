@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.DiveLogs.Utils;
+using Assets.Scripts.DiveLogs.Utils.DiveLogUtils;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.Persistence.LocalCache.Extensions;
 using Assets.Scripts.Persistence.LocalCache.LogData;
@@ -15,12 +16,10 @@ using Assets.Scripts.Sync.SyncV3;
 using Assets.Scripts.UI.Helpers;
 using DiveLogModels;
 using ExtendedCoreParserUtilities;
-using Tordefen.NSQLLite;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Neptune.NSQLLite;
 using CalraTo;
 using UnityEngine;
-using LogManager = CalraTo.LogManager;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
@@ -28,6 +27,7 @@ namespace Assets.Scripts.Persistence.LocalCache
     public class DataService : IDataService, ISyncDataService, IProgressProvider
     {
         public static uint CURRENT_DB_VERSION = 12;
+        public static uint CURRENT_CUSTOM_COMPUTER_VERSION = 1;
 
         public const string PRAGMA_TEMP_STORE_STATEMENT = "temp_store";
         public const int PRAGMA_TEMP_STORE_OPTION_ANY = 0;
@@ -53,6 +53,8 @@ namespace Assets.Scripts.Persistence.LocalCache
         public SQLiteConnection Connection => _activeConnectionReference?.Connection ?? _connection;
         public LogDataTablePersistence LogDataTablePersistence => _logDataTablePersistence;
         public LogDataDiveLogRetrieval LogDataDiveLogRetrieval => _logDataDiveLogs;
+        private CustomDiveComputerService _customDiveComputerService;
+        public CustomDiveComputerService CustomDiveComputerService => _customDiveComputerService ??= new CustomDiveComputerService(Connection, CURRENT_CUSTOM_COMPUTER_VERSION);
 
         public static Action<string> OnUpsertDiveDetailsSiteUpdate;
 
@@ -482,7 +484,7 @@ namespace Assets.Scripts.Persistence.LocalCache
 
             var result = PopulateWithDetails(log);
             result.DiveID = log.diveId;
-            result.DiveLogSamples = new DeferredRecordsCall(log.diveId, Connection, raw: true);
+            result.DiveLogSamples = new DeferredRecordsCall(log.diveId, Connection, getRaw: true);
 
             return result;
         }
@@ -704,7 +706,7 @@ namespace Assets.Scripts.Persistence.LocalCache
                 var tsMeta = new Dictionary<string, long>();
                 if (diveDetails != null)
                 {
-                    tsMeta = DiveLogUtils.DiveLogDetailsTimeStampUtil.GetTimeStamps(diveDetails);
+                    tsMeta = DiveLogDetailsTimeStampUtil.GetTimeStamps(diveDetails);
                 }
 
                 // The result is unused; the call only logs a missing metadata entry.
@@ -1216,7 +1218,7 @@ namespace Assets.Scripts.Persistence.LocalCache
             // Metadata missing for this id is created only in memory, not saved. Its empty field
             // timestamps are what get populated.
             var deets = RetrieveOrCreateSyncV3MetadataDiveDetail(detail.DiveID, UtcNow());
-            DiveLogUtils.DiveLogDetailsTimeStampUtil.PopulateTimeStamps(detail, deets?.FieldTimeStamps);
+            DiveLogDetailsTimeStampUtil.PopulateTimeStamps(detail, deets?.FieldTimeStamps);
         }
 
         public void AddOrUpdateDeleteSyncMetadata(SyncV3Metadata data)
@@ -1393,7 +1395,7 @@ namespace Assets.Scripts.Persistence.LocalCache
         {
             var diveIds = details.Select(x => x.DiveID).ToArray();
             // ToDictionary throws on a duplicate DiveID, so each id may appear only once per call.
-            var tsMeta = details.ToDictionary(x => x.DiveID, x => DiveLogUtils.DiveLogDetailsTimeStampUtil.GetTimeStamps(x));
+            var tsMeta = details.ToDictionary(x => x.DiveID, x => DiveLogDetailsTimeStampUtil.GetTimeStamps(x));
             // Pairs each modified time with the details at the same index. Missing entries give no
             // key, and the lookup below then throws.
             var lmstMeta = lmsts.Select((dt, i) => new { DiveID = diveIds[i], LastModifiedServerTime = dt }).ToDictionary(x => x.DiveID, x => x.LastModifiedServerTime);

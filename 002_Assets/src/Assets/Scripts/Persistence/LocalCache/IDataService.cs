@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.Persistence.LocalCache.LogData;
+using Assets.Scripts.Sync.SyncV3;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
@@ -15,9 +16,11 @@ namespace Assets.Scripts.Persistence.LocalCache
     public interface IDataService
     {
         SQLiteConnection Connection { get; }
+        LogDataTablePersistence LogDataTablePersistence { get; }
 
         void CloseConnection();
         void SetDateTimeCallback(Func<DateTime> dateTimeCallback);
+        DataServicePatcher.PatchReport UpdateDbToMinVersion();
         void BatchAndUpdateDiveLogsToMinVersion(string[] diveIds, uint timeStamp = 0);
         bool DatabaseNeedsUpdating();
         void DropDB();
@@ -30,10 +33,12 @@ namespace Assets.Scripts.Persistence.LocalCache
         DiveLog GetDiveLogByIdWithRaw(string diveId);
         List<DiveLogSample> GetDiveLogRecordsWithRaw(string diveId);
         IEnumerable<CircuitModeCacheItem> GetCircuitModeByDiveId(string diveId);
+        IEnumerable<CircuitModeCacheItem> GetCircuitModesByDiveId();
 
         void AddOrUpdateDiveLogAndDetailsWithUTCNow(DiveLog log);
         void AddOrUpdateDiveLogDetails(DiveLogDetails details);
         List<DiveLog> RemoveDiveLogsByIds(string[] diveIds);
+        void SetDeletes(List<SyncV3Metadata> diveDeletesSyncMetadatas);
         LogDataSyncItem[] GetLogDataSyncInfo(string[] ids = null);
     }
 }

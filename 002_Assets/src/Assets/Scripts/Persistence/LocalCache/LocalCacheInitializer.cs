@@ -35,7 +35,7 @@ namespace Assets.Scripts.Persistence.LocalCache
             {
                 // The database is only recreated from scratch when the upgrade fails; any data in
                 // it is lost.
-                UpdateDataService(dataService, loadingDbPath);
+                dataService = UpdateDataService(dataService, loadingDbPath);
             }
 
             return dataService;
@@ -50,15 +50,15 @@ namespace Assets.Scripts.Persistence.LocalCache
             }
         }
 
-        static void UpdateDataService(DataService dataService, string path )
+        static DataService UpdateDataService(DataService dataService, string path )
         {
             // The connection must be closed before the file can be deleted.
             dataService.CloseConnection();
             File.Delete(path);
-            // This new service is local to the method, so the caller still returns the original
-            // one opened on the deleted file.
+            // The caller returns this new service, opened on the recreated file.
             dataService = new DataService(path);
             dataService.UpdateDbToMinVersion();
+            return dataService;
         }
     }
 }

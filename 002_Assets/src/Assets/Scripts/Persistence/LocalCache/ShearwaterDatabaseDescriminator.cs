@@ -1,7 +1,4 @@
 using Assets.Scripts.Persistence.LocalCache.Schema;
-using QuabeRix.Neptune.LocalCache;
-using QuabeRix.Utilities.NSQLite;
-using QuabeRix.Utilities.NSQLite.Schemas;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using SQLite;
-using QuabeRix.Neptune.LocalCache;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {

@@ -258,7 +258,7 @@ namespace Assets.Scripts.Sync.SyncV4
         /// are skipped and get no entry.
         /// </summary>
         private static List<(SyncPlan, string, string)> DiveDetailsResolutionPlanning(
-            List<DiveLogModels.DiveLogDetails> localDiveLogDetails,
+            List<DiveLog.DataModel.DiveLogDetails> localDiveLogDetails,
             List<string> allGlobalIds,
             Dictionary<string, SyncV3Metadata> globalSyncMetas,
             Dictionary<string, SyncV3Metadata> globalDeleteMetas,

@@ -15,7 +15,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
         private const float DepthThresholdMeters = 0.9f;
         private const float DepthThresholdFeet = 3f;
 
-        public static float CalculateAverageDepthFromRecords(DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogSamples)
+        public static float CalculateAverageDepthFromRecords(DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogSamples)
         {
             if (diveLogSamples.IsNullOrEmpty())
                 return float.MinValue;
@@ -63,7 +63,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
         /// For Free Diving profiles.
         /// Converting the static pressure of the air into terms of depth based on the surface pressure and water type of the dive at sea level.
         /// </summary>
-        private static float ConvertAverageDepthForFreediving(DiveLogModels.DiveLogHeader diveLogHeader, float averageDepth)
+        private static float ConvertAverageDepthForFreediving(DiveLog.DataModel.DiveLogHeader diveLogHeader, float averageDepth)
         {
             float calculatedMeters = UnitConverter.Convert_pressure_mBars_to_depth_m_f(
                 averageDepth,
@@ -79,7 +79,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
             return UnitConverter.MetersToFeet(calculatedMeters);
         }
 
-        public static bool DepthUnitsAreMetric(DiveLogModels.DiveLog diveLog)
+        public static bool DepthUnitsAreMetric(DiveLog.DataModel.DiveLog diveLog)
         {
             return diveLog.DiveLogHeader.DepthUnitSystem == 0;
         }

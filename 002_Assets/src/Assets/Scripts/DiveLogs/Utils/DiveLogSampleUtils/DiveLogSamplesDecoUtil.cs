@@ -18,7 +18,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DivelogSampleUtils
         /// <summary>
         /// Get the highest gf99 from the dive log samples, starting at the last sample below the depth threshold
         /// </summary>
-        public static int GetEndDiveGF99(DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogSamples)
+        public static int GetEndDiveGF99(DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogSamples)
         {
             if (diveLogSamples.IsNullOrEmpty())
                 return 0;
@@ -46,7 +46,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DivelogSampleUtils
         /// <summary>
         /// Returns the index of the last sample deeper than 0.9
         /// </summary>
-        private static int GetLastSampleIndexBelowDepthThreshold(DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogSamples)
+        private static int GetLastSampleIndexBelowDepthThreshold(DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogSamples)
         {
             // decompression ends before reaching the ascent depth threshold
             for (int i = diveLogSamples.Count - 1; i > 0; i--)
@@ -63,7 +63,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DivelogSampleUtils
         /// <summary>
         /// Gets the minimum NDL among all dive log samples
         /// </summary>
-        public static int GetMinimumNDL(List<DiveLogModels.DiveLogSample> diveLogSamples)
+        public static int GetMinimumNDL(List<DiveLog.DataModel.DiveLogSample> diveLogSamples)
         {
             if (diveLogSamples.IsNullOrEmpty())
                 return MaxNDLDisplayable;
@@ -82,7 +82,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DivelogSampleUtils
         /// <summary>
         /// Get the maximum deco obligation time from dive log samples
         /// </summary>
-        public static int GetMaxDecoObligation(List<DiveLogModels.DiveLogSample> diveLogSamples)
+        public static int GetMaxDecoObligation(List<DiveLog.DataModel.DiveLogSample> diveLogSamples)
         {
             // Starts at Int32.MinValue, so an empty list returns Int32.MinValue and a null list
             // throws.

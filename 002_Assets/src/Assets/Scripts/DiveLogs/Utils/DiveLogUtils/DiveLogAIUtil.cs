@@ -14,7 +14,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether AI is enabled in this dive log.
         /// </summary>
         /// <returns>True if AI is enabled in the dive log.</returns>
-        public static bool IsAIEnabled(DiveLogModels.DiveLog diveLog)
+        public static bool IsAIEnabled(DiveLog.DataModel.DiveLog diveLog)
         {
             // A log without a header or final log is never treated as AI enabled.
             if (diveLog.DiveLogHeader == null || diveLog.FinalLog == null)
@@ -39,7 +39,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// The default RetrieveFirwmareDataByProductId returns a new FirmwareDataInfo, so the
         /// result depends on that object's FWVerSupportsAI value unless the delegate is replaced.
         /// </summary>
-        private static bool SupportsAI(DiveLogModels.FinalLog finalLog)
+        private static bool SupportsAI(DiveLog.DataModel.FinalLog finalLog)
         {
             var firmwareInfo = RetrieveFirwmareDataByProductId.Invoke(finalLog.Product);
             // A null firmwareInfo makes the lifted comparison false, so the log counts as not
@@ -47,7 +47,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
             return finalLog.SoftwareVersion >= firmwareInfo?.FWVerSupportsAI;
         }
 
-        private static bool AITanksInUse(DiveLogModels.DiveLogHeader header)
+        private static bool AITanksInUse(DiveLog.DataModel.DiveLogHeader header)
         {
             // AI mode 0 and mode 4 both count as no AI tanks in use.
             return header.AI_Mode > 0 && header.AI_Mode != 4;

@@ -23,20 +23,16 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
                 .ToList();
 
         /// <summary>
-        /// A single static dictionary that every call reuses and overwrites. A returned reference
-        /// changes on the next GetTimeStamps call.
-        /// </summary>
-        private static readonly Dictionary<string, long> MetaTimeStamps = new();
-
-        /// <summary>
         /// Modifications to DiveLogDetails will loose timestamp so changes were not pushed.
         /// Fetch timestamps from this util call
         /// </summary>
         public static Dictionary<string, long> GetTimeStamps(DiveLogDetails details)
         {
+            // A new dictionary each call, so timestamps taken for one dive stay its own.
+            var MetaTimeStamps = new Dictionary<string, long>();
             foreach(var fieldInfo in XmlNodeFieldInfos)
             {
-                DiveLogModels.XMLNode fieldValue = (DiveLogModels.XMLNode)fieldInfo.GetValue(details);
+                XMLNode fieldValue = (XMLNode)fieldInfo.GetValue(details);
                 // A missing node or timestamp is stored as 0 (default long), not skipped.
                 MetaTimeStamps[fieldInfo.Name] = fieldValue?.Timestamp?.EpochTotalMilliseconds() ?? default;
             }

@@ -32,7 +32,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Builds "title (SN: serial)" for a transmitter that is on. A transmitter that is null or
         /// off gives the localized not-available text.
         /// </summary>
-        public static string GetDisplayableTankInfo(DiveLogModels.DiveLog diveLog, DiveTransmitterModel diveTransmitter)
+        public static string GetDisplayableTankInfo(DiveLog.DataModel.DiveLog diveLog, DiveTransmitterModel diveTransmitter)
         {
             if (diveTransmitter == null || !diveTransmitter.IsOn)
                 return I2.Loc.ScriptLocalization.dive_details.not_available;
@@ -48,44 +48,44 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// The T0 to T3 getters use zero-based sensor indexes 0 to 3. Start reads samples forward,
         /// End reads a reversed copy.
         /// </summary>
-        public static int GetT0StartPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT0StartPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             return GetTankPressurePsi(diveLog, diveLogRecords, 0);
         }
 
-        public static int GetT0EndPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT0EndPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             // ToArray makes a copy before reversing, so the caller's list keeps its order. The
             // "end" pressure is the first valid one searched back from the last sample.
             return GetTankPressurePsi(diveLog, diveLogRecords.ToArray().Reverse().ToList(), 0);
         }
 
-        public static int GetT1StartPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT1StartPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             return GetTankPressurePsi(diveLog, diveLogRecords, 1);
         }
 
-        public static int GetT1EndPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT1EndPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             return GetTankPressurePsi(diveLog, diveLogRecords.ToArray().Reverse().ToList(), 1);
         }
 
-        public static int GetT2StartPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT2StartPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             return GetTankPressurePsi(diveLog, diveLogRecords, 2);
         }
 
-        public static int GetT2EndPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT2EndPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             return GetTankPressurePsi(diveLog, diveLogRecords.ToArray().Reverse().ToList(), 2);
         }
 
-        public static int GetT3StartPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT3StartPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             return GetTankPressurePsi(diveLog, diveLogRecords, 3);
         }
 
-        public static int GetT3EndPressurePsi(this DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        public static int GetT3EndPressurePsi(this DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             return GetTankPressurePsi(diveLog, diveLogRecords.ToArray().Reverse().ToList(), 3);
         }
@@ -93,7 +93,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// <summary>
         /// Indicates that the information required to load AI Information from this log is present.
         /// </summary>
-        private static bool IsInformationRequiredForAiPresentInDiveLog(DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords)
+        private static bool IsInformationRequiredForAiPresentInDiveLog(DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords)
         {
             // A null sample list, display mode 7, or a log without AI turns off every pressure
             // lookup.
@@ -109,7 +109,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Returns the dive log's first non-garbage PSI value.
         /// A Sample is deemed garbage if there was no battery level. Only the first 120 seconds after the diver is under water are searched.
         /// </summary>
-        public static int GetTankPressurePsi(DiveLogModels.DiveLog diveLog, List<DiveLogModels.DiveLogSample> diveLogRecords, int sensorIndex)
+        public static int GetTankPressurePsi(DiveLog.DataModel.DiveLog diveLog, List<DiveLog.DataModel.DiveLogSample> diveLogRecords, int sensorIndex)
         {
             // Returns -1 for every "no pressure" case: no samples, no AI, sensor off, or no valid
             // sample in the window. Count is read before the null check below, so a null list
@@ -149,8 +149,8 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Scans from the first sample deeper than 0.9 after depth conversion, then counts
         /// sample-rate time. It gives up after 120 s of underwater samples.
         /// </summary>
-        private static int GetFirstValidPressure(DiveLogModels.DiveLog diveLog, IEnumerable<DiveLogModels.DiveLogSample> diveLogRecords,
-            System.Func<DiveLogModels.DiveLogSample, bool> condition, System.Func<DiveLogModels.DiveLogSample, int> getPressureFunc)
+        private static int GetFirstValidPressure(DiveLog.DataModel.DiveLog diveLog, IEnumerable<DiveLog.DataModel.DiveLogSample> diveLogRecords,
+            System.Func<DiveLog.DataModel.DiveLogSample, bool> condition, System.Func<DiveLog.DataModel.DiveLogSample, int> getPressureFunc)
         {
             if (diveLog?.DiveLogHeader == null)
                 return -1;
@@ -195,7 +195,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether OC Gas 1 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_OC_Gas_1(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_OC_Gas_1(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             // OC and CC gas numbers 1 to 5 map to header fields Gas0 to Gas4. A mix counts as
             // present when O2 or He is above zero.
@@ -206,7 +206,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether OC Gas 2 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_OC_Gas_2(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_OC_Gas_2(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.OcGas1O2Percent > 0 || diveLogHeader.OcGas1HePercent > 0;
         }
@@ -215,7 +215,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether OC Gas 3 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_OC_Gas_3(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_OC_Gas_3(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.OcGas2O2Percent > 0 || diveLogHeader.OcGas2HePercent > 0;
         }
@@ -224,7 +224,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether OC Gas 4 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_OC_Gas_4(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_OC_Gas_4(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.OcGas3O2Percent > 0 || diveLogHeader.OcGas3HePercent > 0;
         }
@@ -233,7 +233,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether OC Gas 5 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_OC_Gas_5(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_OC_Gas_5(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.OcGas4O2Percent > 0 || diveLogHeader.OcGas4HePercent > 0;
         }
@@ -242,7 +242,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether CC Gas 1 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_CC_Gas_1(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_CC_Gas_1(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.CcGas0O2Percent > 0 || diveLogHeader.CcGas0HePercent > 0;
         }
@@ -251,7 +251,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether CC Gas 2 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_CC_Gas_2(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_CC_Gas_2(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.CcGas1O2Percent > 0 || diveLogHeader.CcGas1HePercent > 0;
         }
@@ -260,7 +260,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether CC Gas 3 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_CC_Gas_3(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_CC_Gas_3(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.CcGas2O2Percent > 0 || diveLogHeader.CcGas2HePercent > 0;
         }
@@ -269,7 +269,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether CC Gas 4 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_CC_Gas_4(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_CC_Gas_4(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.CcGas3O2Percent > 0 || diveLogHeader.CcGas3HePercent > 0;
         }
@@ -278,7 +278,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Indicates whether CC Gas 5 contains either an O2 or He percent.
         /// </summary>
 
-        public static bool Has_CC_Gas_5(DiveLogModels.DiveLogHeader diveLogHeader)
+        public static bool Has_CC_Gas_5(DiveLog.DataModel.DiveLogHeader diveLogHeader)
         {
             return diveLogHeader.CcGas4O2Percent > 0 || diveLogHeader.CcGas4HePercent > 0;
         }
@@ -295,7 +295,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// <summary>
         /// Returns a list of gasses being used in the dive log header.
         /// </summary>
-        public static List<string> GetOcGasses(DiveLogModels.DiveLogHeader header)
+        public static List<string> GetOcGasses(DiveLog.DataModel.DiveLogHeader header)
         {
             // Gases are listed in slot order and empty slots are skipped, so a list index does not
             // match the header slot number.
@@ -321,7 +321,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// <summary>
         /// Returns a list of gasses being used in the dive log header.
         /// </summary>
-        public static List<string> GetCcGasses(DiveLogModels.DiveLogHeader header)
+        public static List<string> GetCcGasses(DiveLog.DataModel.DiveLogHeader header)
         {
             var gasses = new List<string>();
             if (Has_CC_Gas_1(header))

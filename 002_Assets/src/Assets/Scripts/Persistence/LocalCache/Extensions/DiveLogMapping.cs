@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Persistence.LocalCache.Schema;
+using Assets.Scripts.DataModels.Extensions;
 using DiveLogModels;
 using ExtendedCoreParserUtilities;
-using RalbeVia.Login;
 using CalraTo;
 
 namespace Assets.Scripts.Persistence.LocalCache.Extensions
@@ -197,10 +197,10 @@ namespace Assets.Scripts.Persistence.LocalCache.Extensions
                 HeaderErrorFlags1 = ProcessErrorResults(diveHeader.ErrorFlags1),
                 HeaderErrorFlags2 = ProcessErrorResults(diveHeader.ErrorFlags2),
                 HeaderErrorFlags3 = ProcessErrorResults(diveHeader.ErrorFlags3),
-                HeaderErrorAcks0 = ProcessErrorResults(diveHeader.ErrorFlags0),
-                HeaderErrorAcks1 = ProcessErrorResults(diveHeader.ErrorFlags1),
-                HeaderErrorAcks2 = ProcessErrorResults(diveHeader.ErrorFlags2),
-                HeaderErrorAcks3 = ProcessErrorResults(diveHeader.ErrorFlags3),
+                HeaderErrorAcks0 = ProcessErrorResults(diveHeader.ErrorAcks0),
+                HeaderErrorAcks1 = ProcessErrorResults(diveHeader.ErrorAcks1),
+                HeaderErrorAcks2 = ProcessErrorResults(diveHeader.ErrorAcks2),
+                HeaderErrorAcks3 = ProcessErrorResults(diveHeader.ErrorAcks3),
                 HeaderCurrentEventLogNumber = diveHeader.CurrentEventLogNumber,
                 HeaderSolenoidDepthCompensation = diveHeader.SolenoidDepthCompensation,
                 HeaderOcMinimumPPO2 = diveHeader.OcMinimumPPO2,
@@ -257,11 +257,11 @@ namespace Assets.Scripts.Persistence.LocalCache.Extensions
                 HeaderOem = diveHeader.Oem,
                 HeaderLang = diveHeader.Language,
                 HeaderOCRecSubMode = diveHeader.OCRecSubMode,
-                HeaderTotalStackTimeInSeconds = diveHeader.TotalOnTimeInSeconds,
-                HeaderRemainingStackTimeInSeconds = diveHeader.TotalStackTimeInSeconds,
+                HeaderTotalStackTimeInSeconds = diveHeader.TotalStackTimeInSeconds,
+                HeaderRemainingStackTimeInSeconds = diveHeader.RemainingStackTimeInSeconds,
                 HeaderTotalOnTimeInSeconds = diveHeader.TotalOnTimeInSeconds,
                 HeaderDepthAlertEnabled = diveHeader.DepthAlertEnabled,
-                HeaderDepthAlertValue = diveHeader.DepthAlertEnabled,
+                HeaderDepthAlertValue = diveHeader.DepthAlertValue,
                 HeaderTimeAlertEnabled = diveHeader.TimeAlertEnabled,
                 HeaderTimeAlertValueInMinutes = diveHeader.TimeAlertValueInMinutes,
                 HeaderLowNdlAlertEnabled = diveHeader.LowNdlAlertEnabled,
@@ -304,10 +304,10 @@ namespace Assets.Scripts.Persistence.LocalCache.Extensions
                 FooterErrorFlags1 = ProcessErrorResults(diveFooter.ErrorFlags1),
                 FooterErrorFlags2 = ProcessErrorResults(diveFooter.ErrorFlags2),
                 FooterErrorFlags3 = ProcessErrorResults(diveFooter.ErrorFlags3),
-                FooterErrorAcks0 = ProcessErrorResults(diveFooter.ErrorFlags0),
-                FooterErrorAcks1 = ProcessErrorResults(diveFooter.ErrorFlags1),
-                FooterErrorAcks2 = ProcessErrorResults(diveFooter.ErrorFlags2),
-                FooterErrorAcks3 = ProcessErrorResults(diveFooter.ErrorFlags3),
+                FooterErrorAcks0 = ProcessErrorResults(diveFooter.ErrorAcks0),
+                FooterErrorAcks1 = ProcessErrorResults(diveFooter.ErrorAcks1),
+                FooterErrorAcks2 = ProcessErrorResults(diveFooter.ErrorAcks2),
+                FooterErrorAcks3 = ProcessErrorResults(diveFooter.ErrorAcks3),
                 FooterCurrentEventLogNumber = diveFooter.CurrentEventLogNumber,
                 FooterSolenoidDepthCompensation = diveFooter.SolenoidDepthCompensation,
                 FooterOcMinimumPPO2 = (int)diveFooter.OcMinimumPPO2,
@@ -374,11 +374,11 @@ namespace Assets.Scripts.Persistence.LocalCache.Extensions
                 timeZoneOffsetInMinutes = diveLog.DiveLogHeader.TimeZoneOffsetInMinutes,
                 daylightSavings = diveLog.DiveLogHeader.DayLightSavings,
                 FooterOCRecSubMode = diveFooter.OCRecSubMode,
-                FooterTotalStackTimeInSeconds = diveFooter.TotalOnTimeInSeconds,
-                FooterRemainingStackTimeInSeconds = diveFooter.TotalStackTimeInSeconds,
+                FooterTotalStackTimeInSeconds = diveFooter.TotalStackTimeInSeconds,
+                FooterRemainingStackTimeInSeconds = diveFooter.RemainingStackTimeInSeconds,
                 FooterTotalOnTimeInSeconds = diveFooter.TotalOnTimeInSeconds,
                 FooterDepthAlertEnabled = diveFooter.DepthAlertEnabled,
-                FooterDepthAlertValue = diveFooter.DepthAlertEnabled,
+                FooterDepthAlertValue = diveFooter.DepthAlertValue,
                 FooterTimeAlertEnabled = diveFooter.TimeAlertEnabled,
                 FooterTimeAlertValueInMinutes = diveFooter.TimeAlertValueInMinutes,
                 FooterLowNdlAlertEnabled = diveFooter.LowNdlAlertEnabled,
@@ -935,7 +935,7 @@ namespace Assets.Scripts.Persistence.LocalCache.Extensions
         /// Sets DiveId on the passed row before building, so the caller's object is changed.
         /// DiveDate falls back to the unix start time when the row's date is DateTime.MinValue.
         /// </summary>
-        public static DiveLogDetails ToDiveLogDetails(this dive_details diveDetails, string diveId, uint unixStartTimeStamp)
+        public static DiveLogDetails ToDiveLogDetails(this dive_details diveDetails, string diveId, uint unixStartTimeStamp = 0)
         {
             diveDetails.DiveId = diveId;
 
@@ -1230,12 +1230,12 @@ namespace Assets.Scripts.Persistence.LocalCache.Extensions
                 WAISensor3Battery = diveLogRecord.aiSensor3_BatteryLevel,
                 WAISensor3Pressure = (int)Math.Round((double)diveLogRecord.aiSensor3_PressurePSI * 2),
 
-                sensor0_data = sensorData,
-                sensor1_data = sensor1Data,
-                sensor2_data = sensor2Data,
-                sensor3_data = sensor3Data,
-                gasTimeData = diveLogRecord.gasTime,
-                sac_data = sacData,
+                sensor0_data = DiveLogUtil.ParseTankMessage(sensorData),
+                sensor1_data = DiveLogUtil.ParseTankMessage(sensor1Data),
+                sensor2_data = DiveLogUtil.ParseTankMessage(sensor2Data),
+                sensor3_data = DiveLogUtil.ParseTankMessage(sensor3Data),
+                gasTimeData = DiveLogUtil.ParseGasTimeMessage(diveLogRecord.gasTime),
+                sac_data = DiveLogUtil.ParseSacMessage(sacData),
                 AscentRate = diveLogRecord.ascentRate,
             };
         }
@@ -1299,12 +1299,12 @@ namespace Assets.Scripts.Persistence.LocalCache.Extensions
                 WAISensor3Battery = diveLogRecord.aiSensor3_BatteryLevel,
                 WAISensor3Pressure = diveLogRecord.aiSensor3_PressurePSI,
 
-                sensor0_data = sensorData,
-                sensor1_data = sensor1Data,
-                sensor2_data = sensor2Data,
-                sensor3_data = sensor3Data,
-                gasTimeData = diveLogRecord.gasTime,
-                sac_data = sacData,
+                sensor0_data = DiveLogUtil.ParseTankMessage(sensorData),
+                sensor1_data = DiveLogUtil.ParseTankMessage(sensor1Data),
+                sensor2_data = DiveLogUtil.ParseTankMessage(sensor2Data),
+                sensor3_data = DiveLogUtil.ParseTankMessage(sensor3Data),
+                gasTimeData = DiveLogUtil.ParseGasTimeMessage(diveLogRecord.gasTime),
+                sac_data = DiveLogUtil.ParseSacMessage(sacData),
                 AscentRate = diveLogRecord.ascentRate,
                 BatteryPercentRemaining = diveLogRecord.BatteryPercentRemaining,
                 HpDilPressure = diveLogRecord.HpDilPressure,

@@ -71,9 +71,9 @@ namespace Assets.Scripts.Persistence.LocalCache.Legacy {
             // Samples are ordered by currentTime so the first one is the dive's starting sample,
             // which sets the dive mode.
             string query = "SELECT * FROM dive_log_records WHERE diveLogId=? ORDER BY currentTime ASC";
-            List<DiveLogModels.DiveLogSample> diveLogRecords = _connection.Query<dive_log_records>(query, log.diveId)
+            List<DiveLogSample> diveLogRecords = _connection.Query<dive_log_records>(query, log.diveId)
                 .Select(dive_log_records => dive_log_records.ToDiveLogRecordFromShearwaterDesktop()).ToList();
-            DiveLogModels.DiveLogSample firstLogEntry = diveLogRecords.FirstOrDefault();
+            DiveLogSample firstLogEntry = diveLogRecords.FirstOrDefault();
             DiveLog retVal = log.ToShearwaterDiveLog();
             // With no samples both inputs fall back to 0, which gives mode 5.
             int diveMode = GetDiveMode(firstLogEntry?.CircuitMode ?? 0, firstLogEntry?.CircuitSwitchType ?? 0);

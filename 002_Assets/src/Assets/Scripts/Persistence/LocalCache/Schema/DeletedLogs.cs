@@ -1,4 +1,3 @@
-using QuabeRix.Utilities.NSQLite.Schemas;
 using SQLite;
 using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;
 using System;

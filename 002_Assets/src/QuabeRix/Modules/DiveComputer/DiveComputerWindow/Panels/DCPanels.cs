@@ -331,7 +331,7 @@ namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels
             frame.Open();
         }
 
-        public void InitDiveComputerIMenuView(Func<long, List<DiveLogModels.DiveLog>> getDiveLogs)
+        public void InitDiveComputerIMenuView(Func<long, List<DiveLog>> getDiveLogs)
         {
             DiveComputerView = new DiveComputerIMenuView(this, getDiveLogs, _frameController);
         }

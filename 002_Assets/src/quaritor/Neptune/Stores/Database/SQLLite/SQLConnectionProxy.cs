@@ -38,6 +38,11 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
         private string _path;
         private SQLiteConnection _connection;
 
+        /// <summary>
+        /// Raised with the new connection each time one is opened after a Close (ChangePath included).
+        /// </summary>
+        public event Action<SQLiteConnection> OnConnectionOpened;
+
         public SQLiteConnectionReference(string path)
         {
             _path = path;
@@ -53,6 +58,7 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
         {
             if (_connection != null) return;
             _connection = new SQLiteConnection(_path, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, storeDateTimeAsTicks: false);
+            OnConnectionOpened?.Invoke(_connection);
         }
 
         public void Close()

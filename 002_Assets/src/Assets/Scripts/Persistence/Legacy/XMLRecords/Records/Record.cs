@@ -1,3 +1,5 @@
+// Newer callers reach XMLNode without naming this namespace.
+global using Assets.Scripts.Persistence.Legacy.XMLRecords.Records;
 using System.Xml.Serialization;
 using DiveLogModels;
 using System.Collections.Generic;

@@ -21,7 +21,7 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData.CalculatedSamples {
         /// Returns null when nothing is stored or the stored text cannot be parsed, so callers must
         /// treat null as "no cached values".
         /// </summary>
-        public static LogDataCalculatedSamplesModel GetCalculatedSamplesFromLogData(Schema.log_data log_data) {
+        public static LogDataCalculatedSamplesModel GetCalculatedSamplesFromLogData(log_data log_data) {
             if (log_data.calculated_values_from_samples.IsNullOrEmpty()) {
                 return null;
             }

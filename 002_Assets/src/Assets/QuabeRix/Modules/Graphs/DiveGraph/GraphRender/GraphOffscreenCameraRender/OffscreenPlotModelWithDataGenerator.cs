@@ -1,6 +1,6 @@
 using OxyPlot;
 using Tordefen.DiveLogModels.Sample;
-using Tordefen.DiveLogModels.DiveLog;
+using Tordefen.DiveLog;
 using System.Collections.Generic;
 using Assets.QuabeRix.Modules.Graph.DiveGraph;
 using Assets.QuabeRix.Modules.Graph.DiveGraph.OxyplotFramework;

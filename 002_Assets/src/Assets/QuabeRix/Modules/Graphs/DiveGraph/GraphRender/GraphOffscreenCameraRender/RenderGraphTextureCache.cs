@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.Style;
-using Tordefen.DiveLogModels.DiveLog;
+using Tordefen.DiveLog;
 using Tordefen.DiveLogModels.Sample;
 using UnityEngine;
 
