@@ -29,7 +29,7 @@ namespace CalraTo
 			return seconds <= 0 ? 0 : (uint)seconds;
 		}
 
-		public static uint ToLocalUnixTimeStamp(DateTime localDateTime)
+		public static uint ToLocalUnixTimeStamp(this DateTime localDateTime)
 		{
 			return ToUnixTimeStamp(localDateTime);
 		}
@@ -37,6 +37,16 @@ namespace CalraTo
 		public static long EpochTotalMilliseconds(this DateTime dateTime)
 		{
 			return (long)(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) - Epoch).TotalMilliseconds;
+		}
+
+		public static DateTime FromUnixTime(this long timestamp)
+		{
+			return Epoch.AddSeconds(timestamp);
+		}
+
+		public static DateTime EpochMsToDateTime(this DateTime dateTime, long epochMilliseconds)
+		{
+			return Epoch.AddMilliseconds(epochMilliseconds);
 		}
 
 		public static DateTime RemoveMs(this DateTime dateTime)
