@@ -4,16 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.QuabeRix.Modules.CardFeedDiveLogs.View;
-using Assets.QuabeRix.Modules.AccountManagement.Billing;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using EnhancedUI.EnhancedScroller;
 using I2.Loc;
-using QuabeRixAccount;
 using CalraTo;
 using RalbeVia;
 using QuabeRix.App.SWAppVersion;
 using ExtendedCoreParserUtilities;
 using QuabeRix.Modules.DiveComputer.Persistence;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards
 {
