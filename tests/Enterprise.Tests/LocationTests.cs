@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.DiveLogMapUtils;
 using Assets.QuabeRix.Modules.Location.LocationCore.GeoHashing;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.GeocodingSearch.PositionStack;
@@ -93,6 +94,21 @@ namespace Enterprise.Tests
 
             var nearby = Pump(() => search.GetLocationsForCoordinatesAsync(new GPSCoordinates(49.37, -123.29)));
             Assert.Equal("Whytecliff Park", nearby.First().Name);
+        }
+        [Fact]
+        public void WaypointWithoutKnownSiteGetsANewDiveSiteFromTheNearestPlace()
+        {
+            var savedSites = new List<GeolocationSite>();
+            var generator = new WaypointDiveSiteGenerator(new LocationDataSearch(new PositionStackFramework(), null), savedSites.Add);
+            var entry = new MapWaypoint(49.3722, -123.2917);
+
+            var waypoint = Pump(() => generator.AddDiveSiteToWaypoint(entry));
+
+            var site = Assert.Single(savedSites);
+            Assert.Equal("Whytecliff Park", site.Name);
+            Assert.Equal(site.UniqueId, waypoint.LinkRefID);
+            Assert.Same(site, waypoint.MapWaypointInfo.SiteInfo);
+            Assert.Equal(GeoHasher.Encode(site.Latitude, site.Longitude, 7), site.GeoHash);
         }
     }
 }
