@@ -1,5 +1,6 @@
 using System;
 using QUARAREL.Device.Communication.Common.Responses;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Mediation.Response
 {

@@ -6,6 +6,10 @@ using Assets.Scripts.Communication.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN;
 using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN;
+using QuabeRix.Modules.DiveComputer.Bluetooth;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace Assets.QuabeRix.Modules.Bluetooth
 {
@@ -31,7 +35,7 @@ namespace Assets.QuabeRix.Modules.Bluetooth
         /// True while at least one connected device has not yet reported a disconnect.
         /// </summary>
         public bool IsADeviceConnected => _connectedDevices.Any();
-        readonly List<ConnectedOneTimeDevice> _connectedDevices = new();
+        protected readonly List<ConnectedOneTimeDevice> _connectedDevices = new();
 
         public BluetoothConnectionHelper(IDeviceConnector connector)
         {
@@ -44,7 +48,7 @@ namespace Assets.QuabeRix.Modules.Bluetooth
         /// There are assumptions here - Connecting over Bluetooth (Le)
         /// </summary>
         /// <param name="deviceId"></param>
-        public void Connect(string deviceId, int connectionType, Action<ConnectToDiveComputerResult> resultCallbackSuccess, Action<ConnectToDiveComputerResult> resultCallbackFail)
+        public void Connect(string deviceId, int connectionType, Action<ConnectToDiveComputerResult> resultCallbackSuccess, Action<ConnectToDiveComputerResult> resultCallbackFail, string broadcastName = null)
         {
             Logger?.Invoke($"Connect deviceId[{deviceId}] connectionType[{connectionType}]");
             onStartConnection?.Invoke(deviceId, connectionType);
@@ -52,7 +56,7 @@ namespace Assets.QuabeRix.Modules.Bluetooth
             _resultCallbackFail = resultCallbackFail;
             // The result arrives later through ConnectorOnDiveComputerConnectResult rather than
             // from this call.
-            _connector.ConnectToDevice(deviceId, (int)connectionType);
+            _connector.ConnectToDevice(deviceId, (int)connectionType, broadcastName);
         }
 
         public async Task<ConnectToDiveComputerResult> ConnectAsync(string deviceId, int connectionType)

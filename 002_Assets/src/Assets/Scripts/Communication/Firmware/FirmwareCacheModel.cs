@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace Assets.Scripts.Communication.Firmware
 {

@@ -1,4 +1,5 @@
 using System;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace Assets.Scripts.Communication.Firmware
 {

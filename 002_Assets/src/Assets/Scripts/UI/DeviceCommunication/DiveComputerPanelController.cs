@@ -42,6 +42,8 @@ using MaterialUI;
 using Plugins.QuabeRix.Modules.TordefenNativeWrapper.Scripts.Others;
 using UnityEngine;
 using UnityEngine.Events;
+using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Application;
+using Assets.Scripts.UI.DeviceCommunication;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Bluetooth
 {

@@ -14,6 +14,7 @@ using Assets.QuabeRix.Modules.Analytics.AppBehaviour;
 using QuabeRix.Modules.DiveComputer.ExternalApps;
 using RalbeVia;
 using UnityEngine;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers
 {

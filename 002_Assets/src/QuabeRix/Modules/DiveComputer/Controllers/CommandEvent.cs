@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using I2.Loc;
-using QuabeRix.Models.DTO.DeviceData;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers
 {  

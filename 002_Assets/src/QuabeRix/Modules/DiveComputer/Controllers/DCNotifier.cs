@@ -28,6 +28,9 @@ using QuabeRix.Modules.DiveComputer.DeviceCommunication.RequestResponse.Response
 using QuabeRix.Modules.DiveComputer.Containers;
 using NeptunePipeline.Container.Adaptive;
 using Assets.Scripts.Platform;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 
 namespace QuabeRix.Modules.DiveComputer.Controllers

@@ -1,5 +1,5 @@
 using Assets.Scripts.Communication.DeviceCommunication.Hardware;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Hardware.Mock;
+using Assets.Scripts.Communication.DeviceCommunication.Hardware.Mock;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication
 {

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using UnityEngine;
+using Assets.Scripts.Communication.Firmware;
 namespace QuabeRix.Modules.DiveComputer.Firmware
 {
     public class FirmwareCache

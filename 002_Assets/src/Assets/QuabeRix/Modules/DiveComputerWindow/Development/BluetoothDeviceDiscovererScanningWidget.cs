@@ -2,6 +2,7 @@ using Assets.QuabeRix.Modules.Bluetooth;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
+using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
 
 namespace Assets.QuabeRix.Modules.DiveComputerWindow.Development
 {

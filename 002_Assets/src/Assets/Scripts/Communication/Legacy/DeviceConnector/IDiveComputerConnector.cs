@@ -2,6 +2,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.Commands;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.mobile;
 using System;
+using DiveCANDeviceVO = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveCANDeviceVO;
 
 namespace Assets.Scripts.Communication.Legacy.DeviceConnector {
     public interface IDiveComputerConnector {

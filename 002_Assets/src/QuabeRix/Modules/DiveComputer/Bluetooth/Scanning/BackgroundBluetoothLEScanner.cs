@@ -6,6 +6,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Bluetooth.Scanning
 {

@@ -9,6 +9,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using CalraTo;
 using UnityEngine;
+using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.ConnectionUtility
 {

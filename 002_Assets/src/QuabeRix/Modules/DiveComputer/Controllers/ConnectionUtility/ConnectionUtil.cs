@@ -5,6 +5,7 @@ using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Application;
 using UnityEngine;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.ConnectionUtility
 {

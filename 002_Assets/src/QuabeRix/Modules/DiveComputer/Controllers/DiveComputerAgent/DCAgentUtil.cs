@@ -1,13 +1,13 @@
 using Assets.Scripts.Persistence.LocalCache;
 using ManifestRecordParsers;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentComponents;
-using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentComponents.Diagnostic;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareData;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using UnityEngine;
+using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QuabeRix.Communications.Messages;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Application;
@@ -13,6 +12,8 @@ using QuabeRix.Modules.DiveComputer.Firmware.Util;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using System.IO;
 using System.Threading.Tasks;
+using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.Firmware
 {

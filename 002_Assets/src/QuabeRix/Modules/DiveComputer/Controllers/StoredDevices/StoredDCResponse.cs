@@ -69,6 +69,7 @@ using Assets.Scripts.ScriptHelpers;
 using static QuabeRix.TELBETEC.Views.PopupWindows.TipsAndToolsWindowCreator;
 using Assets.Scripts.UI.GUI.Storage;
 using static LogDownload.Container.Application.FileManagement.StartupImageFileDownloadToMemory;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.StoredDevices
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Assets.Scripts.Communication.Cloud;
-using Assets.Scripts.Communication.Protocol;
 using Assets.Scripts.Sync;
 using Assets.Scripts.Utility.UIMapping;
 using Assets.QuabeRix.Modules.Analytics.AppBehaviour;
@@ -20,6 +19,9 @@ using CalraTo;
 using Sre.AppSyncLite;
 using UnityEngine;
 using service = Assets.Scripts.Sync.AppSyncService;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.StoredDevices
 {

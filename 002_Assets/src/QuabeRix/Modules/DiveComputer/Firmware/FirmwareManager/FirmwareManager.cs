@@ -18,6 +18,9 @@ using System.Xml.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using static QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager.FirmwareManager;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.Firmware;
+using Assets.Scripts.DataManagers;
 
 namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager
 {

@@ -31,6 +31,7 @@ using Timer = System.Threading.Timer;
 namespace QuabeRix.Modules.DiveComputer.Legacy.CommandManager
 {
     using DiveComputer = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer;
+using Assets.Scripts.DataManagers;
 
     public class CommandManager : MonoBehaviour, ICommandManager, IDisposable
     {

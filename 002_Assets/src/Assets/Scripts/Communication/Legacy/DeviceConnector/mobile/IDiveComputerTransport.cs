@@ -1,8 +1,8 @@
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.Commands;
-using DiveCommandProcess;
 using System;
 using System.Collections.Generic;
+using DiveCANDeviceVO = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveCANDeviceVO;
 
 namespace Assets.Scripts.Communication.Legacy.DeviceConnector.mobile
 {

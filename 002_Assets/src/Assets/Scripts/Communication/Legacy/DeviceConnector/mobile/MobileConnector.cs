@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.Commands;
+using DiveCANDeviceVO = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveCANDeviceVO;
 
 namespace Assets.Scripts.Communication.Legacy.DeviceConnector.mobile
 {    

@@ -9,6 +9,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.Persistence.LocalCache;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN;
+using Assets.Scripts.Communication.DeviceCommunication.Connection;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android
 {

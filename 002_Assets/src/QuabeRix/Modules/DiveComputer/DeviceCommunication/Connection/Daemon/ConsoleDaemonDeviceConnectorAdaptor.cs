@@ -7,6 +7,7 @@ using SWC_CONSOLE_SCHEMA.DeviceCommunication.Connection;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows;
 using Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windows10;
 using SWC_CONSOLE_SCHEMA.Commands;
+using Assets.Scripts.Communication.DeviceCommunication.Connection;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon
 {

@@ -10,6 +10,7 @@ using CalraTo;
 using Assets.Scripts.Persistence.LocalCache;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Connection;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Mock
 {

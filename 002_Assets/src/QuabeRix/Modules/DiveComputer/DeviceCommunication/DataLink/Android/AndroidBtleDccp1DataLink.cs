@@ -12,6 +12,7 @@ using DiveCANNetwork.DiveCAN;
 using CalraTo;
 
 using Object = UnityEngine.Object;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android
 {

@@ -27,6 +27,8 @@ using QuabeRix.TELBETEC.Widgets;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DveComputerView
 {

@@ -1,6 +1,4 @@
-using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.Decoder;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
-using Assets.Scripts.ResourceInfo;
 using Assets.Scripts.UI.DeviceCommunication;
 using MaterialUI;
 using UnityEngine;

@@ -7,9 +7,6 @@ using DiveCANNetwork;
 using DiveCANNetwork.DiveCAN;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
 using DiveCANNetwork.UDS;
-using QuabeRix.CommonData;
-using QuabeRix.CommonData.VO;
-using QuabeRix.DataHelpers;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.Commands;
 using QuabeRix.Modules.DiveComputer.Legacy.DivingComputer;
@@ -17,6 +14,9 @@ using CalraTo;
 using UnityEngine;
 
 using Assets.Scripts.Utility;
+using Assets.Scripts.Communication.Legacy.DeviceConnector.mobile;
+using Assets.Scripts.Communication.Legacy.DeviceConnector;
+using DiveCANDeviceVO = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveCANDeviceVO;
 
 
 namespace QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.mobile
