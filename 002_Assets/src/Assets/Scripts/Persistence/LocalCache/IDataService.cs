@@ -7,6 +7,8 @@ using Assets.Scripts.Sync.SyncV3;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
     /// <summary>
     /// The dive database of one user (DataService): dives, samples, details and their sync
     /// metadata in SQLite.
@@ -14,9 +16,11 @@ namespace Assets.Scripts.Persistence.LocalCache
     public interface IDataService
     {
         SQLiteConnection Connection { get; }
+        LogDataTablePersistence LogDataTablePersistence { get; }
 
         void CloseConnection();
         void SetDateTimeCallback(Func<DateTime> dateTimeCallback);
+        DataServicePatcher.PatchReport UpdateDbToMinVersion();
         void BatchAndUpdateDiveLogsToMinVersion(string[] diveIds, uint timeStamp = 0);
         bool DatabaseNeedsUpdating();
         void DropDB();
@@ -29,6 +33,7 @@ namespace Assets.Scripts.Persistence.LocalCache
         DiveLog GetDiveLogByIdWithRaw(string diveId);
         List<DiveLogSample> GetDiveLogRecordsWithRaw(string diveId);
         IEnumerable<CircuitModeCacheItem> GetCircuitModeByDiveId(string diveId);
+        IEnumerable<CircuitModeCacheItem> GetCircuitModesByDiveId();
 
         void AddOrUpdateDiveLogAndDetailsWithUTCNow(DiveLog log);
         void AddOrUpdateDiveLogDetails(DiveLogDetails details);

@@ -1,3 +1,5 @@
+// Newer callers reach XMLNode without naming this namespace.
+global using Assets.Scripts.Persistence.Legacy.XMLRecords.Records;
 using System.Xml.Serialization;
 using DiveLogModels;
 using System.Collections.Generic;
@@ -5,6 +7,7 @@ using System;
 using System.ComponentModel;
 using QUARITOR.RemoteTime;
 using CalraTo;
+using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;
 using Newtonsoft.Json;
 
 namespace Assets.Scripts.Persistence.Legacy.XMLRecords.Records
