@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.PygmyMonkey.FileBrowser.Scripts;
 
 namespace AppHost
 {
@@ -46,6 +47,8 @@ namespace AppHost
                 while ((line = Console.ReadLine()) != null) lines.Add(line);
                 lines.CompleteAdding();
             }) { IsBackground = true }.Start();
+            // The file browsers' path question reads the next stdin line too.
+            FileBrowserConsolePrompt.ReadLine = () => lines.TryTake(out var answer, -1) ? answer : null;
 
             while (!EngineLoop.QuitRequested)
             {

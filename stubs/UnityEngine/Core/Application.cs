@@ -57,7 +57,15 @@ namespace UnityEngine
         }
 
         /// <summary>Hands a URL to the host: it is logged, as a desktop would open it in a browser.</summary>
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+        /// <summary>Logs the address; a mailto: message (what the mail app would send) is written to a file in the data folder.</summary>
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL: " + url);
+            if (!url.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase)) return;
+            var path = Path.Combine(Dir(Path.Combine(_root, "Mail")), DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + ".txt");
+            File.WriteAllText(path, Uri.UnescapeDataString(url));
+            Debug.Log("Mail written to " + path);
+        }
 
         public static void Quit()
         {
