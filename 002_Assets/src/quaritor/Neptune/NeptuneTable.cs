@@ -46,7 +46,7 @@ namespace quaritor.Neptune
             var npe = NeptunePipelineEvent.Create<IBehaviourGet>(ProgressType.Started, 0, Pipeline.Behaviours.Count, 
                 ids.Cast<object>().ToList());
             ObserverController.Invoke<T>(npe);
-            var results = await CrudBehaviours.Get(Pipeline, ids, otherData);
+            var results = await CrudBehaviours.Get<T>(Pipeline, ids, otherData);
             npe.CurrentProgress = Pipeline.Behaviours.Count;
             npe.Items = results.Items.Cast<object>().ToList();
             ObserverController.Invoke<T>(npe);
@@ -58,7 +58,7 @@ namespace quaritor.Neptune
             var npe = NeptunePipelineEvent.Create<IBehaviourDelete>(ProgressType.Started, 0, Pipeline.Behaviours.Count, 
                 ids.Cast<object>().ToList());
             ObserverController.Invoke<T>(npe);
-            var results = await CrudBehaviours.DeleteAsync(Pipeline, ids, otherData);
+            var results = await CrudBehaviours.DeleteAsync<T>(Pipeline, ids, otherData);
             npe.CurrentProgress = Pipeline.Behaviours.Count;
             npe.Items = results.Items.Cast<object>().ToList();
             ObserverController.Invoke<T>(npe);

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using quaritor.Neptune.Behaviours;
 using quaritor.Neptune.Pipeline;
 using RalbeVia;
+using CalraTo;
 using UnityEngine;
 using Message = quaritor.Neptune.Pipeline.Message;
 
