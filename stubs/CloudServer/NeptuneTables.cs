@@ -93,9 +93,15 @@ namespace CloudServer
             var tableName = (string)request["TableName"];
             var table = Table(data, tableName);
             var processed = new List<string>();
+            var messages = new JArray();
             foreach (JObject delta in request["Deltas"])
             {
                 var id = (string)delta["nid"];
+                if (string.IsNullOrEmpty(id))
+                {
+                    messages.Add(new JObject { ["Code"] = 400, ["Description"] = "a delta without an id is refused", ["Error"] = true });
+                    continue;
+                }
                 if (!table.TryGetValue(id, out var row))
                 {
                     row = table[id] = new TableRow();
@@ -124,7 +130,7 @@ namespace CloudServer
                 ["timestamps"] = JObject.FromObject(table[id].Timestamps),
                 ["updates"] = JObject.FromObject(table[id].Values.Where(v => v.Key != (string)request["UserKeyName"]).ToDictionary(v => v.Key, v => v.Value)),
             }).ToList();
-            return JObject.FromObject(new { errorCode = 0, deltas, returnDeltaCount = deltas.Count, processedIds = processed, messages = new object[0] });
+            return JObject.FromObject(new { errorCode = 0, deltas, returnDeltaCount = deltas.Count, processedIds = processed, messages });
         }
     }
 }

@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Amazon.SecurityToken.Model;
 using Assets.Scripts.Communication.Cloud;
+using quaritor.Neptune.Integrations.Sync;
+using quaritor.Neptune.Pipeline;
 using CloudServer;
 using QuabeRix.Modules.UserProfile;
 using RalbeVia;
@@ -46,6 +51,58 @@ namespace Enterprise.Tests
             }
             Assert.True(done.Task.IsCompleted, "no answer");
             return done.Task.Result;
+        }
+
+        private static T Pump<T>(Func<Task<T>> start)
+        {
+            return Wait<T>(done => start().ContinueWith(task => done(task.Result)));
+        }
+
+        // an account on the sign-in stand-in, verified and signed in: its session
+        private static (string token, Credentials credentials, string identityId) SignedIn(string email, string password)
+        {
+            Wait<string>(done => LambdAuthLogin.InvokeRegister(email, password, done, done));
+            Wait<string>(done => LambdAuthLogin.InvokeSendVerification(email, done, done));
+            return Wait<(string, Credentials, string)>(done => LambdAuthLogin.InvokeLoginWithPassword(email, password, "device",
+                (token, credentials, identityId) => done((token, credentials, identityId)), failure => done((null, null, null))));
+        }
+
+        private static DeltaDTO Row(string id, long modifiedAt, long deletedAt)
+        {
+            var row = new DeltaDTO { NId = id };
+            row.Updates["$.Name"] = "site " + id;
+            row.Updates["modified_at"] = modifiedAt;
+            row.Updates["deleted_at"] = deletedAt;
+            foreach (var key in new[] { "Name", "modified_at", "deleted_at" }) row.UnixTimeStamps[key] = modifiedAt;
+            return row;
+        }
+
+        [Fact]
+        public void NeptuneTableQueryGivesRowsChangedOnlineButNotDeletedOrChangedHere()
+        {
+            var session = SignedIn("tables@example.com", "Abcdef1!");
+            var resolved = Pump(() => CloudServiceTable.SendToResolveTable<object>(session.identityId, session.credentials, "dive_site", "user_id", "guid",
+                new List<DeltaDTO> { Row("a", 100, -1), Row("b", 100, 150), Row("c", 100, -1) }));
+            Assert.True(resolved.Success);
+            Assert.Equal(new[] { "a", "b", "c" }, resolved.ProcessedIds);
+
+            var syncOp = new SyncOpData { IdentityId = session.identityId, AWSCredentials = session.credentials, TableName = "dive_site",
+                TablePrimeKeyName = "user_id", TableSortKeyName = "guid", LocalChangedIds = new List<string> { "c" } };
+            var changed = Pump(() => UserTableQueries.QueryRemoteTableChangesSince<DeltaDTO>(syncOp));
+            Assert.Equal(new[] { "a" }, changed.Items.Select(x => x.NId).ToArray());
+            var deleted = Pump(() => UserTableQueries.QueryRemoteTableDeletedSince<DeltaDTO>(syncOp));
+            Assert.Equal(new[] { "b" }, deleted.Items.Select(x => x.NId).ToArray());
+        }
+
+        [Fact]
+        public void ResolverRefusingADeltaMarksTheSendAsAnError()
+        {
+            var session = SignedIn("refused@example.com", "Abcdef1!");
+            var syncOp = new SyncOpData { IdentityId = session.identityId, AWSCredentials = session.credentials, TableName = "dive_site",
+                TablePrimeKeyName = "user_id", TableSortKeyName = "guid", SendToServerDeltas = new List<StoreDelta> { new StoreDelta { Id = "1" } } };
+            var context = new BehaviourContext<object> { PropData = new PropData(syncOp), CurrentBehaviourType = typeof(SendToServerBehaviour) };
+            Pump(async () => { await new SendToServerBehaviour().DoAsync(context); return true; });
+            Assert.Contains(context.Messages, message => message.Error);
         }
 
         [Fact]

@@ -22,9 +22,8 @@ namespace quaritor.Neptune.Integrations.Sync
             }
             else
             {
-                // The code is attached to the message so TerminateOnMessageError pipelines stop
-                // here.
-                context.AddMessage($"Failed to send deltas to server\nTODO:Add the messages to the report", tableResolverResponse.Code);
+                // Recorded as an error, so TerminateOnMessageError pipelines stop here.
+                context.AddError(tableResolverResponse.Code, $"Failed to send deltas to server\nTODO:Add the messages to the report");
             }
         }
 

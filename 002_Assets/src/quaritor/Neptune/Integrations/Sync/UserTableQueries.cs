@@ -22,8 +22,9 @@ namespace quaritor.Neptune.Integrations.Sync
             if(syncOpData.LocalChangedIds != null && syncOpData.LocalChangedIds.Count > 0)
             {
                 var itemTUple = new Tuple<string, object[]>("NIN", new object[] { syncOpData.TableSortKeyName, syncOpData.LocalChangedIds});
-                // With local changes, the last slot is replaced rather than appended, so the
-                // deletion filter is dropped and only the exclusion applies.
+                // With local changes the exclusion is added after the deletion filter, so rows
+                // deleted online stay out of the changes.
+                Array.Resize(ref queryItems, queryItems.Length + 1);
                 queryItems[queryItems.Length-1] = itemTUple;
 
             }
