@@ -4,6 +4,7 @@ using Assets.Scripts.DiveLog.DataModel;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
 using Assets.QuabeRix.Modules.OEMs.Albevia.User;
 using Assets.Scripts.Profile;
+using RalbeVia;
 using System.Collections.Generic;
 using Assets.Scripts.Persistence.LocalCache;
 using Castle.Core.Internal;

@@ -8,7 +8,6 @@ using Assets.Scripts.Sync.SyncV3;
 using RalbeVia;
 using Sre.AppSyncLite;
 using CalraTo;
-using AutoAppSync;
 using Newtonsoft.Json;
 using System.Globalization;
 using Assets.Scripts.Communication.Cloud;
