@@ -1,3 +1,4 @@
+// Replacement for the AppSync client library (Sre.AppSyncLite): the realtime socket's signed connect header.
 using System;
 using System.Collections.Generic;
 using System.Text;

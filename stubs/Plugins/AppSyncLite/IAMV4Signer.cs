@@ -1,3 +1,4 @@
+// Replacement for the AppSync client library (Sre.AppSyncLite): AWS Signature Version 4 request signing.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the realtime subscription socket: it opens, acknowledges subscriptions and closes, and stays silent otherwise.
+// Replacement for the AppSync client library (Sre.AppSyncLite): the realtime subscription socket, which opens, acknowledges subscriptions and closes, and stays silent otherwise.
 using System;
 using System.Net.WebSockets;
 using Newtonsoft.Json;
