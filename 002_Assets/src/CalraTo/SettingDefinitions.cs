@@ -14,6 +14,12 @@ namespace CalraTo
             Feet = 1,
             METRIC = Meters,
             IMPERIAL = Feet,
+            Imperial = Feet,
+            DepthM = Meters,
+            /// <summary>
+            /// Depths logged as pressures in mbar (freediving), shown as meters of fresh water.
+            /// </summary>
+            FreshwaterMeters = 2,
         }
 
         public enum TemperatureUnits

@@ -1,7 +1,3 @@
-// Callers under Assets.Scripts.Persistence name sqlite-net's types as if they stood there.
-global using SQLiteException = SQLite.SQLiteException;
-global using SQLiteOpenFlags = SQLite.SQLiteOpenFlags;
-global using CreateFlags = SQLite.CreateFlags;
 using System.Collections;
 using SQLite;
 

@@ -30,6 +30,11 @@ namespace Assets.Scripts.Utility
         /// Converts from the source unit to the destination unit before formatting, so the suffix
         /// always matches the converted number.
         /// </summary>
+        public static float Round2DecimalPlaces(float value)
+        {
+            return (float)System.Math.Round(value, 2);
+        }
+
         public static string FormatDepth(float numberValue, int sourceUnits, int destinationUnits, string numberFormatString = "#.0")
         {
             var lengthUnitString = GetLengthUnitString(destinationUnits);

@@ -5,6 +5,9 @@ using Assets.Scripts.Persistence.LocalCache.Schema;
 using QuabeRix.Modules.DiveComputer;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using CalraTo;
+using CustomDiveComputer = Assets.Scripts.Persistence.LocalCache.Schema.CustomDiveComputer;
+using CustomDiveComputerModel = Assets.Scripts.Persistence.LocalCache.Schema.CustomDiveComputerModel;
+using SQLiteException = SQLite.SQLiteException;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {

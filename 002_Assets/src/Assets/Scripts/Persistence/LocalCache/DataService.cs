@@ -20,6 +20,7 @@ using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Neptune.NSQLLite;
 using CalraTo;
 using UnityEngine;
+using SQLiteException = SQLite.SQLiteException;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {

@@ -1,4 +1,5 @@
 using Assets.Scripts.Persistence.LocalCache.Schema;
+using SQLiteOpenFlags = SQLite.SQLiteOpenFlags;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {

@@ -6,7 +6,7 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Castle.Core.Internal;
 using CoreParserUtilities;
 using DiveLogModels;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 
 namespace Assets.QuabeRix.Modules.OEMs.Albevia
 {

@@ -1,3 +1,5 @@
+using CreateFlags = SQLite.CreateFlags;
+
 namespace Assets.Scripts.Persistence.LocalCache.LogData
 {
     public static class LogDataTablePatcher

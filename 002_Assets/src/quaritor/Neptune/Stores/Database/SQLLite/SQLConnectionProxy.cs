@@ -1,6 +1,7 @@
 using System;
 
 using Assets.Scripts.Persistence;
+using SQLiteOpenFlags = SQLite.SQLiteOpenFlags;
 
 namespace quaritor.Neptune.Stores.Database.SQLLite
 {

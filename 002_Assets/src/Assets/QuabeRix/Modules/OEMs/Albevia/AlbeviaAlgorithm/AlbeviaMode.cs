@@ -1,5 +1,6 @@
 using System;
 using Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.Models;
+using Assets.QuabeRix.Modules.OEMs.Albevia.DiveLogSamples.Models;
 
 namespace Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm
 {

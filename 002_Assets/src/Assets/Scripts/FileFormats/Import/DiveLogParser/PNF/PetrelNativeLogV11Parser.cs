@@ -916,7 +916,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             // was set to. This relies on opening record 0 having already set DepthUnitSystem,
             // because otherwise the default value is copied.
             diveLog.DiveLogHeader.DiveSampleUnitSystem = diveLog.DiveLogHeader.Mode == 7
-                ? (int)Settings.LengthUnits.FreshwaterMeters
+                ? (int)CalraTo.SettingDefinitions.LengthUnits.FreshwaterMeters
                 : diveLog.DiveLogHeader.DepthUnitSystem;
             return diveLog;
         }
@@ -1084,7 +1084,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                     Time = (startingTime + (sample * sampleRate)),
                     Depth = Convert.ToInt32(logData[offset + depth1stByte] << 8 | logData[offset + depth2ndByte]),
                     WaterTemperature = (int)UnitConverter.ConvertTemperature(Convert.ToInt32(logData[offset + temperature1stByte] << 8 | logData[offset + temperature2ndByte]) / 10f,
-                    Settings.TemperatureUnits.Celcius, Settings.ToTemperatureUnits((Settings.LengthUnits)headingTemperatureUnit)),
+                    CalraTo.SettingDefinitions.TemperatureUnits.Celcius, Settings.ToTemperatureUnits((CalraTo.SettingDefinitions.LengthUnits)headingTemperatureUnit)),
                     AscentRate = ((short)(logData[offset + ascentRate1stByte] << 8 | logData[offset + ascentRate2ndByte])) / 10f,
                     BatteryVoltage = logData[offset + batteryVoltage] / 10f
                 };

@@ -4,11 +4,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Convert = System.Convert;
-using UnitConverter = Assets.Scripts.Utility.UnitConverter;
 using DiveLogUtility = Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.DiveLogUtil;
 using ParseSWByteUtility = Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.ParseSWByteUtil;
 using UnitFormatter = Assets.Scripts.Utility.UnitFormatter;
-using ListExtension = Assets.Scripts.Utility.Extensions.ListExtension;
 
 namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 {
@@ -1137,7 +1135,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 sample.Depth = Convert.ToInt32((logData[offset + 1] << 8) | logData[offset + 2]);
                 // The temperature is stored in tenths of a degree Celsius. It is converted to the
                 // unit derived from the caller's unit value, then truncated to a whole number.
-                int tempInCelsius = (int)UnitConverter.ConvertTemperature((Convert.ToInt32((logData[offset + 3] << 8) | logData[offset + 4])) / 10f, Settings.TemperatureUnits.Celcius, Settings.ToTemperatureUnits((Settings.LengthUnits)headingTemperatureUnit));
+                int tempInCelsius = (int)UnitConverter.ConvertTemperature((Convert.ToInt32((logData[offset + 3] << 8) | logData[offset + 4])) / 10f, CalraTo.SettingDefinitions.TemperatureUnits.Celcius, Settings.ToTemperatureUnits((CalraTo.SettingDefinitions.LengthUnits)headingTemperatureUnit));
                 sample.WaterTemperature = tempInCelsius;
                 // The cast to short makes the ascent rate signed. Bytes 0xFF 0xF6 give -10, which
                 // becomes -1.0.

@@ -947,7 +947,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLog.DiveLogHeader.Oem = logData[offset + HEADER_OEM];
             // Mode 7 forces imperial units for the samples, whatever the header's depth unit
             // system says. This relies on record 0 having set DepthUnitSystem already.
-            diveLog.DiveLogHeader.DiveSampleUnitSystem = diveLog.DiveLogHeader.Mode == 7 ? (int)Settings.LengthUnits.Imperial : diveLog.DiveLogHeader.DepthUnitSystem;
+            diveLog.DiveLogHeader.DiveSampleUnitSystem = diveLog.DiveLogHeader.Mode == 7 ? (int)CalraTo.SettingDefinitions.LengthUnits.Imperial : diveLog.DiveLogHeader.DepthUnitSystem;
 
             return diveLog;
         }
@@ -1229,7 +1229,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 // Temperature is stored in tenths of a degree Celsius and converted to the unit
                 // implied by the passed unit system. For example, 0x00FA (250) is 25.0 °C before
                 // conversion, and the result is then truncated to an int.
-                var tempSystem = UnitConverter.ConvertTemperature(Convert.ToInt32((logData[offSet + 3] << 8) | logData[offSet + 4]) / 10f, Settings.TemperatureUnits.Celcius, Settings.ToTemperatureUnits((Settings.LengthUnits)headingTemperatureUnit));
+                var tempSystem = UnitConverter.ConvertTemperature(Convert.ToInt32((logData[offSet + 3] << 8) | logData[offSet + 4]) / 10f, CalraTo.SettingDefinitions.TemperatureUnits.Celcius, Settings.ToTemperatureUnits((CalraTo.SettingDefinitions.LengthUnits)headingTemperatureUnit));
                 diveLogSample.WaterTemperature = (int)tempSystem;
                 // The cast to Int16 keeps the ascent rate signed. For example, 0xFFF6 becomes -10,
                 // which gives -1.0.

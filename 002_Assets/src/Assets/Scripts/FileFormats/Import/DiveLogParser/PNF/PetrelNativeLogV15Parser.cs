@@ -6,7 +6,6 @@ using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using UnityEngine;
 using DiveLogUtil = Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.DiveLogUtil;
 using ParsingUtil = Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.ParsingUtil;
-using UnitConverter = Assets.Scripts.Utility.UnitConverter;
 using UnitFormatter = Assets.Scripts.Utility.UnitFormatter;
 
 namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
@@ -1574,8 +1573,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                                     logData[offset + 4]);
                 diveLogSample.WaterTemperature = (int) UnitConverter.ConvertTemperature(
                     waterTemperature / 10.0f,
-                    Settings.TemperatureUnits.Celcius,
-                    Settings.ToTemperatureUnits((Settings.LengthUnits) headingTemperatureUnit));
+                    CalraTo.SettingDefinitions.TemperatureUnits.Celcius,
+                    Settings.ToTemperatureUnits((CalraTo.SettingDefinitions.LengthUnits) headingTemperatureUnit));
                 // A signed 16-bit value in tenths, so a descent reads as negative. For example,
                 // 0xFF,0x38 is -200, which becomes -20.0.
                 diveLogSample.AscentRate =
