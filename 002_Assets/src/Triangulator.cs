@@ -81,7 +81,7 @@ public class Triangulator
         var a = _points[remaining[u]];
         var b = _points[remaining[v]];
         var c = _points[remaining[w]];
-        if ((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) <= Mathf.Epsilon)
+        if ((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) <= 0f)
         {
             return false;
         }

@@ -107,7 +107,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         /// <summary>
         /// A small and VERY quick optimisation...limiting new object creation for smaller GC
         /// </summary>
-        public static OxySize GetOxySizeFromFontSize(double fontSizeWidth, double fontSizeHeight)
+        public static OxySize GetOxySizeFromFontSize(this double fontSizeWidth, double fontSizeHeight)
         {
             // The key depends only on the truncated width, so the height is ignored. For example,
             // widths 12.7 and 12.2 share key 1200, and the second call returns the size cached by
