@@ -1,0 +1,37 @@
+using System.Linq;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetails;
+using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
+using OxyPlot;
+using OxyPlot.Axes;
+using OxyPlot.Series;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class GraphsTests
+    {
+        // A dive profile drawn by the graph's instruction factory: the depth line keeps its points,
+        // the time axis labels read in minutes, and the ascent bars come out as rectangles.
+        [Fact]
+        public void PlotModelBecomesVectrosityInstructions()
+        {
+            var model = new PlotModel();
+            model.Axes.Add(new SWTimeAxis { Position = AxisPosition.Bottom, Key = "Time", Minimum = 0, Maximum = 600 });
+            model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Key = "Depth", StartPosition = 1, EndPosition = 0 });
+            var depth = new LineSeries { XAxisKey = "Time", YAxisKey = "Depth", Color = OxyColors.Blue };
+            depth.Points.AddRange(new[] { new DataPoint(0, 0), new DataPoint(120, 18), new DataPoint(480, 18), new DataPoint(600, 0) });
+            var ascent = new LinearColourBarSeries { XAxisKey = "Time", YAxisKey = "Depth", FillColor = OxyColors.Green, FillColorDeep = OxyColors.DarkGreen, MaximumY = 18, BarWidth = 5 };
+            ascent.Points.AddRange(new[] { new DataPoint(480, 9), new DataPoint(540, 9) });
+            model.Series.Add(depth);
+            model.Series.Add(ascent);
+
+            var package = new VectrosityRenderInstructionFactory().GenerateInstructionPackage(model, 800, 400);
+
+            Assert.Contains(package.LineInstructions.Take(package.LineInstructionCount), line => line.Points2 != null && line.Points2.Count == 4);
+            var texts = package.TextInstructions.Take(package.TextInstructionCount).Select(text => text.Text).ToList();
+            Assert.Contains("5:00", texts);
+            Assert.Contains("10:00", texts);
+            Assert.True(package.RectLineBatchData.Points.Count >= 2 || package.PolygonInstructionsCount >= 2);
+        }
+    }
+}
