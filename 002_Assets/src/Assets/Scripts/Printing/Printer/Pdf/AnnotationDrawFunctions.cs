@@ -94,7 +94,7 @@ namespace Assets.Scripts.Printing.Printer.Pdf
                 XRect rect = field.Rect;
                 var tf = new PdfSharpCore.Drawing.Layout.XTextFormatter(xGraphics);
                 font = FitFontToFieldHeight(xGraphics, font, field, value);
-                tf.DrawString(value, font, XBrushes.Black, rect, XStringFormats.TopLeft);
+                tf.DrawString(value, font, XBrushes.Black, rect);
             }
             catch (Exception ex)
             {

@@ -1,6 +1,4 @@
 using OxyPlot;
-using Tordefen.DiveLogModels.Sample;
-using Tordefen.DiveLogModels.DiveLog;
 using System.Collections.Generic;
 using Assets.QuabeRix.Modules.Graph.DiveGraph;
 using Assets.QuabeRix.Modules.Graph.DiveGraph.OxyplotFramework;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.Style;
-using Tordefen.DiveLogModels.DiveLog;
-using Tordefen.DiveLogModels.Sample;
 using UnityEngine;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender

@@ -1,4 +1,3 @@
-using ezSQLite;
 using OxyPlot;
 using OxyPlot.Axes;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
