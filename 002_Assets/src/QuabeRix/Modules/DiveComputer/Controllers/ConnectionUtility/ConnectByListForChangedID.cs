@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Connection;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using CalraTo;
 using UnityEngine;
+using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.ConnectionUtility
 {

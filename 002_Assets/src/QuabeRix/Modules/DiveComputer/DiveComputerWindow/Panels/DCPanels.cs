@@ -7,7 +7,7 @@ using QuabeRix.Modules.DiveComputer.Controllers.Customize;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using QuabeRix.Modules.DiveComputer.Controllers.Firmware;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.Firmware;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.TELBETEC.Frames;
@@ -331,7 +331,7 @@ namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels
             frame.Open();
         }
 
-        public void InitDiveComputerIMenuView(Func<long, List<DiveLogModels.DiveLog>> getDiveLogs)
+        public void InitDiveComputerIMenuView(Func<long, List<DiveLog>> getDiveLogs)
         {
             DiveComputerView = new DiveComputerIMenuView(this, getDiveLogs, _frameController);
         }

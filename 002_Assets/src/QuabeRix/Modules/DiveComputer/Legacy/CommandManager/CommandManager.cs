@@ -18,10 +18,10 @@ using ManifestRecordParsers;
 using MaterialUI;
 using Newtonsoft.Json;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Permissions;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.UDS;
-using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector;
-using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.Commands;
-using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.pc;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.Legacy.DeviceConnector;
+using Assets.Scripts.Communication.Legacy.DeviceConnector.Commands;
+using Assets.Scripts.Communication.Legacy.DeviceConnector.pc;
 using QuabeRix.Modules.DiveComputer.Legacy.DivingComputer;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using CalraTo;
@@ -31,6 +31,7 @@ using Timer = System.Threading.Timer;
 namespace QuabeRix.Modules.DiveComputer.Legacy.CommandManager
 {
     using DiveComputer = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer;
+using Assets.Scripts.DataManagers;
 
     public class CommandManager : MonoBehaviour, ICommandManager, IDisposable
     {

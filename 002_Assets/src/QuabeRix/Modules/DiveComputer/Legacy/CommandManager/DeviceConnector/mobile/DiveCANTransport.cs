@@ -5,19 +5,18 @@ using System.Text;
 using System.Text.RegularExpressions;
 using DiveCANNetwork;
 using DiveCANNetwork.DiveCAN;
-using DiveCANNetwork.SLIP;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
 using DiveCANNetwork.UDS;
-using QuabeRix.CommonData;
-using QuabeRix.CommonData.VO;
-using QuabeRix.DataHelpers;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.UDS;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.CommandManager.DeviceConnector.Commands;
-using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.Commands;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.Legacy.DeviceConnector.Commands;
 using QuabeRix.Modules.DiveComputer.Legacy.DivingComputer;
 using CalraTo;
 using UnityEngine;
 
 using Assets.Scripts.Utility;
+using Assets.Scripts.Communication.Legacy.DeviceConnector.mobile;
+using Assets.Scripts.Communication.Legacy.DeviceConnector;
+using DiveCANDeviceVO = QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveCANDeviceVO;
 
 
 namespace QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.mobile
