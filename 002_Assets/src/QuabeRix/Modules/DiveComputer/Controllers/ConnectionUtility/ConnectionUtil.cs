@@ -3,7 +3,9 @@ using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.Bluetooth;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
 using UnityEngine;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.ConnectionUtility
 {

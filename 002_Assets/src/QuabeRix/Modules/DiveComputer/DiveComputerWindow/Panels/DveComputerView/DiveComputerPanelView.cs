@@ -17,7 +17,7 @@ using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs;
 using QuabeRix.Modules.DiveComputer.Controllers.StoredDevices;
 using QuabeRix.Modules.DiveComputer.Controllers.Customize;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Dialogs;
 using QuabeRix.Modules.DiveComputer.Firmware;
@@ -27,6 +27,8 @@ using QuabeRix.TELBETEC.Widgets;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DveComputerView
 {
