@@ -1,4 +1,5 @@
 using System.IO;
+using Assets.Scripts.UI;
 
 namespace Assets.TelveTo.TELBETEC.FileBrowser
 {
