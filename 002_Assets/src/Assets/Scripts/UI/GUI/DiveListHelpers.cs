@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using Settings = Assets.Scripts.UI.Helpers.Settings;
+using Settings = global::Settings;
 
 namespace Assets.Scripts.UI.GUI
 {

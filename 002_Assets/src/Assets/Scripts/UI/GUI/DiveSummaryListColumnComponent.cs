@@ -3,7 +3,7 @@ using CalraTo;
 using SLS.Widgets.Table;
 using Assets.Scripts.UI.GUI.Desktop;
 using UnityEngine;
-using Settings = Assets.Scripts.UI.Helpers.Settings;
+using Settings = global::Settings;
 
 namespace Assets.Scripts.UI.GUI
 {

@@ -4,14 +4,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using TextAnchor = UnityEngine.TextAnchor;
 using Assets.Scripts.UI.GUI.Desktop;
-using Dive = DiveLogParser.Dive;
 using TMPro;
 using System.Linq;
 using System.Reflection;
 using System.Dynamic;
 using MaterialUI;
 using I2.Loc;
-using DiveLog.Scripts.PlatformExtensions;
 namespace Assets.Scripts.UI.GUI.LanguageSource
 {
     /// <summary>
