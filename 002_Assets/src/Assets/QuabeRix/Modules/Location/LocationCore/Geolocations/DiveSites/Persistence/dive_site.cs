@@ -3,6 +3,7 @@ using QuabeRix.Neptune.Sync;
 using quaritor.Neptune;
 using quaritor.Neptune.Integrations.Sync;
 using Newtonsoft.Json;
+using SQLite;
 
 namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence
 {
