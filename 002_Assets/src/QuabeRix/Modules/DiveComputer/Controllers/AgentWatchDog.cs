@@ -8,11 +8,13 @@ using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using QuabeRix.Modules.DiveComputer.Controllers.StoredDevices;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using Assets.QuabeRix.Modules.Analytics.AppBehaviour;
 using QuabeRix.Modules.DiveComputer.ExternalApps;
 using RalbeVia;
 using UnityEngine;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers
 {

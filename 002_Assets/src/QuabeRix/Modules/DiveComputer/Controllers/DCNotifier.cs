@@ -11,7 +11,8 @@ using QuabeRix.Modules.DiveComputer.Controllers.Customize;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.Controllers.StoredDevices;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
+using Assets.Scripts.Communication.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using RalbeVia;
@@ -27,6 +28,9 @@ using QuabeRix.Modules.DiveComputer.DeviceCommunication.RequestResponse.Response
 using QuabeRix.Modules.DiveComputer.Containers;
 using NeptunePipeline.Container.Adaptive;
 using Assets.Scripts.Platform;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
+using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 
 namespace QuabeRix.Modules.DiveComputer.Controllers
