@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 namespace CalraTo
 {
     /// <summary>
-    /// JSON text of any object, for logs and stored descriptions.
+    /// JSON text of any object, for logs and stored descriptions, and objects read back from it.
     /// </summary>
     public static class ObjectExtensions
     {
@@ -26,6 +26,11 @@ namespace CalraTo
         public static string ToJson(this object obj, Formatting formatting)
         {
             return JsonConvert.SerializeObject(obj, formatting, Settings);
+        }
+
+        public static T FromJson<T>(this string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json);
         }
     }
 }

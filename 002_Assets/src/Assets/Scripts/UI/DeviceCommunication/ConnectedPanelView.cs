@@ -15,6 +15,7 @@ using MaterialUI;
 using SimpleFileBrowser;
 using UnityEngine;
 using UnityEngine.UI;
+using CalraTo;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

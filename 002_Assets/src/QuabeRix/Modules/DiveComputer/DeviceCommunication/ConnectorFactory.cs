@@ -26,19 +26,4 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication
             return new ConsoleDaemonDeviceConnectorAdaptor(daemon, localCache, logAction);
         }
     }
-
-    public class DiscovererFactory
-    {
-        public static Assets.Scripts.Communication.DeviceCommunication.Discovery.IDeviceDiscoverer GetDeviceDiscoverer(
-            BTDesktopDaemon daemon, object platformBridge, bool useMock, Action<string> logAction)
-        {
-            if (useMock)
-            {
-                return new Assets.Scripts.Communication.DeviceCommunication.Discovery.Mock.MockDeviceDiscoverer(
-                    MockHelpers.GetMockComputers(), MockHelpers.GetBondedMockComputers(), logAction);
-            }
-
-            return new Assets.Scripts.Communication.DeviceCommunication.Discovery.Windows.ConsoleDaemonDeviceDiscovererAdaptor(daemon, logAction);
-        }
-    }
 }

@@ -20,7 +20,7 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
             return GetModelNameFromFWID(device?.HardwareType ?? "");
         }
 
-        public static string GetModelNameFromFWID(string hardwareType)
+        public static string GetModelNameFromFWID(this string hardwareType)
         {
             return RetrieveFriendlyProductNameFromFWID(hardwareType);
         }

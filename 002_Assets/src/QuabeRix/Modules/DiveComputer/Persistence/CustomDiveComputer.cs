@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Assets.Scripts.Persistence;
 using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
 using UniqueAttribute = SQLite.UniqueAttribute;
-using SQLiteException = SQLite.SQLiteException;
 
 namespace QuabeRix.Modules.DiveComputer.Persistence {
     public class CustomDiveComputer {

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using CalraTo;
 using Assets.Scripts.Persistence;
-using quaritor.Neptune.Stores.Database.SQLLite;
+using QuabeRix.Neptune.NSQLLite;
 using QuabeRix.Modules.DiveComputer;
 using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
 using UniqueAttribute = SQLite.UniqueAttribute;
-using SQLiteException = SQLite.SQLiteException;
 
 namespace QuabeRix.Modules.DiveComputer.Persistence
 {

@@ -4,10 +4,9 @@ using System.Linq;
 using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using CalraTo;
-using quaritor.Neptune.Stores.Database.SQLLite;
+using QuabeRix.Neptune.NSQLLite;
 using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
 using UniqueAttribute = SQLite.UniqueAttribute;
-using SQLiteException = SQLite.SQLiteException;
 
 
 namespace QuabeRix.Modules.DiveComputer.Persistence

@@ -8,6 +8,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using UnityEngine;
+using CalraTo;
 
 namespace Assets.QuabeRix.Modules.DiveComputerPanels.DiveComputersView.Scripts
 {

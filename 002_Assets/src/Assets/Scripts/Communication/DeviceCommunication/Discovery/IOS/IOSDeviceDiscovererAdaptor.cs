@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Assets.Plugins;
 using Assets.Scripts.Extensions;
 using UnityEngine;
+using CalraTo;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.IOS
 {

@@ -7,6 +7,8 @@ using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.Extensions;
 using UnityEngine;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock;
+using CalraTo;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Mock
 {

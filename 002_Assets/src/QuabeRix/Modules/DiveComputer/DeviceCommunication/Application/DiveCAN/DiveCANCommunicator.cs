@@ -18,6 +18,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN;
 using Assets.Scripts.UI.DeviceCommunication;
+using Assets.Scripts.Communication.Legacy.DeviceConnector;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN
 {

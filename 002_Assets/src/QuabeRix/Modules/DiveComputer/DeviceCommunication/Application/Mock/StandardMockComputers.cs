@@ -198,11 +198,11 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock
 		/// process working directory. If any file is missing, that first use throws
 		/// TypeInitializationException and no mock can be built.
 		/// </summary>
-		private static byte[] manifest = File.ReadAllBytes("TestData\\SyncV4\\Teric\\Teric[D08F69C1]#63.swman");
-		private static byte[] pnflog = File.ReadAllBytes("TestData\\SyncV4\\Teric\\Teric[D08F69C1]#63 2019-8-4 15-23-58.swlogzp");
-		private static byte[] selectivelog = File.ReadAllBytes("TestData\\QCData\\qc@maker.example\\perdix[3808f921]#1000 2018-1-11 16-50-6 selective.swlogzp");
-		private static byte[] predatorlog = File.ReadAllBytes("TestData\\QCData\\Predator[254175C5]2016-8-15 16-11-54.swlogz");
-		private static byte[] diagnosticlog = File.ReadAllBytes("TestData\\QCData\\qc@maker.example\\Petrel[32089584]#30 2015-7-25 9-56-31.swlogzp.diag");
+		private static byte[] manifest = File.ReadAllBytes(Path.Combine("TestData", "SyncV4", "Teric", "Teric[D08F69C1]#63.swman"));
+		private static byte[] pnflog = File.ReadAllBytes(Path.Combine("TestData", "SyncV4", "Teric", "Teric[D08F69C1]#63 2019-8-4 15-23-58.swlogzp"));
+		private static byte[] selectivelog = File.ReadAllBytes(Path.Combine("TestData", "QCData", "qc@maker.example", "perdix[3808f921]#1000 2018-1-11 16-50-6 selective.swlogzp"));
+		private static byte[] predatorlog = File.ReadAllBytes(Path.Combine("TestData", "QCData", "Predator[254175C5]2016-8-15 16-11-54.swlogz"));
+		private static byte[] diagnosticlog = File.ReadAllBytes(Path.Combine("TestData", "QCData", "qc@maker.example", "Petrel[32089584]#30 2015-7-25 9-56-31.swlogzp.diag"));
 
 		/// <summary>
 		/// The frame is source, target, a one-byte length, then the data. Data longer than 255

@@ -28,7 +28,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
-using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
+using FirmwareManager = QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DveComputerView
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using CalraTo;
-using LogManager = CalraTo.LogManager;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using DiveCANNetwork.DiveCAN;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
