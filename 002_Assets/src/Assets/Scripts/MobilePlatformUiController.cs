@@ -12,7 +12,6 @@ using QuabeRix.Modules.AutoComplete;
 using QuabeRix.Modules.DiveComputer;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Modules.DiveLogPanels;
-using QuabeRix.Modules.MoreSettings.MoreSettingsPanels;
 using QuabeRix.Modules.UserProfile.Panels.UserAccountMainController;
 using CalraTo;
 using QuabeRix.TELBETEC.Widgets.Notification;
