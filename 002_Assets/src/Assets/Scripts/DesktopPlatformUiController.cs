@@ -30,6 +30,7 @@ using QuabeRix.TELBETEC.Widgets.Notification;
 using RalbeVia;
 using SWC_CONSOLE_SCHEMA;
 using UnityEngine;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.Scripts {
     /// <summary>

@@ -11,6 +11,7 @@ using QuabeRix.TELBETEC.Frames;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using RalbeVia;
 using UnityEngine;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.Scripts
 {

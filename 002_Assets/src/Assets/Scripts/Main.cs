@@ -40,6 +40,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 using UnityEngine.UI;
 using LogManager = CalraTo.LogManager;
 
