@@ -31,6 +31,7 @@ namespace AppHost
             Application.DataRoot = dataIndex >= 0 && dataIndex + 1 < args.Length
                 ? args[dataIndex + 1]
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".enterprise-divelog");
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
             Application.platform = mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
             EngineLoop.WireSerializedFields = true;
             EngineLoop.EnsureInit();

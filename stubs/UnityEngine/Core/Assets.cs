@@ -234,7 +234,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Loads from Application.ResourcesRoot: a text asset is the file of that name (any extension); a missing
-    /// sprite, texture, prefab or ScriptableObject is a blank placeholder; a missing text asset is null.
+    /// sprite, texture, prefab or ScriptableObject is a blank placeholder; a missing text asset is null. A prefab
+    /// is a NAME.prefab file that lists the root's component types, one full type name a line.
     /// </summary>
     public static class Resources
     {
@@ -276,7 +277,8 @@ namespace UnityEngine
                 t.LoadImage(File.ReadAllBytes(file));
                 return Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), new Vector2(0.5f, 0.5f));
             }
-            if (type == typeof(GameObject)) return GameObject.CreateAsset(Path.GetFileName(path));
+            if (type == typeof(GameObject))
+                return GameObject.CreateAsset(Path.GetFileName(path), file != null && file.EndsWith(".prefab") ? File.ReadAllLines(file) : null);
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);
             if (type == typeof(Material)) return new Material((Shader)null);
             if (type == typeof(Font)) return new Font();

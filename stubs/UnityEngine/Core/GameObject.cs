@@ -174,10 +174,21 @@ namespace UnityEngine
         }
         public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => !g.destroyed && !g.pendingDestroy && g.activeInHierarchy && g.tag == tag);
         /// <summary>A prefab-like object outside the scene: searches don't see it; Instantiate clones it into the scene.</summary>
-        internal static GameObject CreateAsset(string name)
+        internal static GameObject CreateAsset(string name, IEnumerable<string> componentTypeNames = null)
         {
             var g = new GameObject(name);
             all.Remove(g);
+            if (componentTypeNames == null) return g;
+            // A prefab file names the root's components, one full type name a line; they are added while
+            // the asset is inactive, so only its instances wake.
+            g._activeSelf = false;
+            foreach (var typeName in componentTypeNames.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            {
+                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
+                if (type == null) Debug.LogWarning("Prefab " + name + ": no component type " + typeName);
+                else if (g.GetComponent(type) == null) g.AddComponent(type);
+            }
+            g._activeSelf = true;
             return g;
         }
     }
