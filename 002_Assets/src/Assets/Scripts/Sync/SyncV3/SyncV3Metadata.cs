@@ -4,6 +4,7 @@ using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using Assets.Scripts.Utility;
 using Newtonsoft.Json;
+using HashCode = Assets.Scripts.Utility.HashCode;
 
 namespace Assets.Scripts.Sync.SyncV3
 {
