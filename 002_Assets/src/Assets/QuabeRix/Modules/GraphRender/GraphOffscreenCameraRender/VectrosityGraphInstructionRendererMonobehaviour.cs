@@ -3,15 +3,17 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
-using Assets.Scripts.Scopes;
 using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
-using Assets.Scripts.Source.OxyPlot.Rendering.VectrosityRenderer;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.Renderers;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetails;
 using OxyPlot;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {
+    using VectrosityRenderInstructionPackage = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.InstructionModels.VectrosityRenderInstructionPackage;
+    using VectrosityRenderInstructionPackageUtils = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetails.VectrosityRenderInstructionPackageUtils;
     /// <summary>
     /// Renders plot models one at a time into target textures through its own camera, queued by
     /// render id.
@@ -64,7 +66,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 
         public void Render(VectrosityRenderInstructionPackage instructionPackage)
         {
-            _vectrosityInstructionPackageRenderer.Render(instructionPackage);
+            _vectrosityInstructionPackageRenderer.RenderInstructionPackage(instructionPackage);
         }
 
         /// <summary>
@@ -138,7 +140,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
                 yield return UpdateDimensions(instructionPackage.Width, instructionPackage.Height);
                 yield return UpdateDimensions(instructionPackage.Width, instructionPackage.Height);
 
-                _vectrosityInstructionPackageRenderer.Render(instructionPackage);
+                _vectrosityInstructionPackageRenderer.RenderInstructionPackage(instructionPackage);
 
                 yield return null;
 

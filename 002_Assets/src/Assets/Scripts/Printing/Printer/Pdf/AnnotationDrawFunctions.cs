@@ -11,6 +11,7 @@ using Assets.OxyPlot.Scripts.PrintableOxyplot;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender;
 using PdfSharpCore.Fonts;
+using VectrosityGraphInstructionRendererMonobehaviour = Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender.VectrosityGraphInstructionRendererMonobehaviour;
 
 
 namespace Assets.Scripts.Printing.Printer.Pdf
