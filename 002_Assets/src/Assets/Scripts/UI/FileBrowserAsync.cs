@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using UnityEngine;
+using FileBrowserDependancy;
 
 namespace Assets.Scripts.UI
 {
