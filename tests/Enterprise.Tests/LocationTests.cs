@@ -110,5 +110,13 @@ namespace Enterprise.Tests
             Assert.Same(site, waypoint.MapWaypointInfo.SiteInfo);
             Assert.Equal(GeoHasher.Encode(site.Latitude, site.Longitude, 7), site.GeoHash);
         }
+        [Fact]
+        public void GeocodingSearchGivesNoPlacesWhenTheServerIsUnreachable()
+        {
+            Environment.SetEnvironmentVariable("SWC_GEOCODING_URL", "http://127.0.0.1:1/v1");
+            var search = new LocationDataSearch(new PositionStackFramework(), null);
+
+            Assert.Empty(Pump(() => search.GetLocationsWithNameAsync("blue hole")));
+        }
     }
 }
