@@ -21,6 +21,11 @@ namespace SWC_NET.DeviceCommunication
         public bool Bonded { get; set; }
         public int SignalStrength { get; set; }
         public List<int> Protocols { get; set; } = new List<int>();
+        /// <summary>
+        /// A mock dive computer script (the app's MockDiveComputer JSON), relative to the devices file; a
+        /// device with one answers frames from it, one without echoes them.
+        /// </summary>
+        public string Script { get; set; }
         [JsonIgnore] public bool Connected { get; set; }
         [JsonIgnore] public bool InRange { get; set; }
 
@@ -62,6 +67,7 @@ namespace SWC_NET.DeviceCommunication
                     device.Pin = read.Pin;
                     device.SignalStrength = read.SignalStrength;
                     device.Protocols = read.Protocols ?? new List<int>();
+                    device.Script = string.IsNullOrEmpty(read.Script) ? null : Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), read.Script);
                     device.InRange = true;
                 }
                 _loaded = true;

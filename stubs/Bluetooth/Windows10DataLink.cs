@@ -1,11 +1,16 @@
-// Stand-in for the Windows Bluetooth stack's data link: the simulated device answers each frame by sending it back.
+// Stand-in for the Windows Bluetooth stack's data link: the simulated device answers each frame from its script, or sends it back.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Mock;
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
+using Newtonsoft.Json;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock;
 
 namespace SWC_NET.DeviceCommunication.DataLink.Windows10
 {
@@ -22,9 +27,15 @@ namespace SWC_NET.DeviceCommunication.DataLink.Windows10
         public event EventHandler<string> OnDeviceDisconnected;
         public event EventHandler OnFrameReady;
 
+        private readonly MockDataLinkScript _script;
+
         public Windows10DataLink(SimulatedDevice device)
         {
             _device = device;
+            if (device.Script != null)
+            {
+                _script = new MockDataLinkScript(JsonConvert.DeserializeObject<MockDiveComputer>(File.ReadAllText(device.Script)).DataLinkScript);
+            }
         }
 
         public int ConnectionType => _device.ConnectionType;
@@ -42,10 +53,24 @@ namespace SWC_NET.DeviceCommunication.DataLink.Windows10
             {
                 return new DataLinkSendResult { Success = false, ErrorCode = ErrorConstants.SEND_TO_DISCONNECTED_DEVICE, ErrorMessage = "Device is disconnected" };
             }
-            _frames.Enqueue(bytes.ToArray());
+            if (_script == null)
+            {
+                Answer(bytes.ToArray());
+                return new DataLinkSendResult { Success = true };
+            }
+            var request = SLIPUtil.Decode(bytes);
+            foreach (var reply in request == null ? new DataLinkReadResult<byte[]>[0] : _script.GetReplies(request))
+            {
+                Answer(reply.Data);
+            }
+            return new DataLinkSendResult { Success = true };
+        }
+
+        private void Answer(byte[] frame)
+        {
+            _frames.Enqueue(frame);
             _framesSignal.Release();
             OnFrameReady?.Invoke(this, EventArgs.Empty);
-            return new DataLinkSendResult { Success = true };
         }
 
         public async Task<DataLinkReadResult<byte[]>> readFrameAsync(int timeoutMs)

@@ -194,13 +194,13 @@ namespace DiveCANNetwork.UDS
     public class TransferDataResponse
     {
         public const int SERVICE_NUMBER = 0x76;
-        public int BlockSequenceCounter { get; }
+        public int BlockCounter { get; }
         public byte[] Data { get; }
         public byte[] DataGram { get; }
 
         public TransferDataResponse(int blockSequenceCounter, byte[] data)
         {
-            BlockSequenceCounter = blockSequenceCounter;
+            BlockCounter = blockSequenceCounter;
             Data = data ?? new byte[0];
             DataGram = new byte[] { SERVICE_NUMBER, (byte)blockSequenceCounter }.Concat(Data).ToArray();
         }
@@ -226,13 +226,13 @@ namespace DiveCANNetwork.UDS
     public class RequestTransferExitResponse
     {
         public const int SERVICE_NUMBER = 0x77;
-        public byte[] TransferResponseParameters { get; }
+        public byte[] ParamRecords { get; }
         public byte[] DataGram { get; }
 
         public RequestTransferExitResponse(byte[] transferResponseParameters)
         {
-            TransferResponseParameters = transferResponseParameters ?? new byte[0];
-            DataGram = new byte[] { SERVICE_NUMBER }.Concat(TransferResponseParameters).ToArray();
+            ParamRecords = transferResponseParameters ?? new byte[0];
+            DataGram = new byte[] { SERVICE_NUMBER }.Concat(ParamRecords).ToArray();
         }
 
         public static RequestTransferExitResponse Parse(byte[] data)
