@@ -1,4 +1,3 @@
-using DiveCANNetwork.Objects;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

@@ -53,5 +53,13 @@ namespace CalraTo
         {
             return (uint)(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) - Epoch).TotalSeconds;
         }
+
+        /// <summary>
+        /// The time as text that every file system accepts in a file name, e.g. 2024-03-05_14-07-09.
+        /// </summary>
+        public static string ToFileSafeDate(this DateTime dateTime)
+        {
+            return dateTime.ToString("yyyy-MM-dd_HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

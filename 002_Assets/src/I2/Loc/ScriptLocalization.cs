@@ -16,6 +16,7 @@ namespace I2.Loc
         static public string clmn_name_date_time { get { return LocalizationManager.GetTranslation("clmn_name_date_time"); } }
         static public string clmn_name_depth { get { return LocalizationManager.GetTranslation("clmn_name_depth"); } }
         static public string clmn_name_dive_number { get { return LocalizationManager.GetTranslation("clmn_name_dive_number"); } }
+        static public string clmn_name_dive_length { get { return LocalizationManager.GetTranslation("clmn_name_dive_length"); } }
         static public string clmn_name_dive_type { get { return LocalizationManager.GetTranslation("clmn_name_dive_type"); } }
         static public string clmn_name_location { get { return LocalizationManager.GetTranslation("clmn_name_location"); } }
         static public string clmn_name_serial { get { return LocalizationManager.GetTranslation("clmn_name_serial"); } }

@@ -10,12 +10,15 @@ using System.IO;
 using System.Linq;
 using Assets.QuabeRix.Modules.Bluetooth;
 using Assets.PygmyMonkey.FileBrowser.Scripts;
+using Assets.TelveTo.TELBETEC.FileBrowser;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.Communication.Cloud.Users;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Testing.UI;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Profile;
+using RalbeVia;
+using QuabeRix.Modules.DiveComputer;
 
 namespace Assets.Scripts.Utility
 {
@@ -257,7 +260,7 @@ namespace Assets.Scripts.Utility
 		{
 			// Marks the last active user's credentials as unusable without signing out: the token
 			// is replaced and any temporary credentials are set to expire at DateTime.MinValue.
-			var lastUsedUser = GetFieldInstanceFromMain<UserProfiles>().GetLastActiveUser();
+			var lastUsedUser = GetFieldInstanceFromMain<UserAccounts>().GetLastActiveUser();
 			lastUsedUser.Token = "INVALIDATE";
 
 			if (lastUsedUser.TemporaryCredentials != null)
@@ -269,7 +272,7 @@ namespace Assets.Scripts.Utility
 		[ConsoleMethod("btlogs", "Set BT Log Level( currently 0 off, 1 on), default 0")]
 		public static void EnableBTLogging(int level = -1)
 		{
-			var btModule = GameObject.FindObjectOfType<BluetoothModule>();
+			var btModule = GameObject.FindObjectOfType<DiveComputerModule>();
 			btModule.DisableLoggers();
 			if (level >= 0)
 			{
@@ -302,7 +305,7 @@ namespace Assets.Scripts.Utility
         {
             // Targets the last active user, which falls back to the guest profile when no saved
             // email matches a local profile.
-            var currentUser = GetFieldInstanceFromMain<UserProfiles>().GetLastActiveUser();
+            var currentUser = GetFieldInstanceFromMain<UserAccounts>().GetLastActiveUser();
             CloudService.DeleteUserData(currentUser.IdentityId, currentUser.Username,
                                 currentUser.Token, currentUser.TemporaryCredentials,
                                 (success) => { LogManager.Trace(success); },

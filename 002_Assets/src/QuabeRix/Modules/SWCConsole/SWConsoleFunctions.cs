@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using IngameDebugConsole;
 using System.Reflection;
@@ -8,6 +9,7 @@ using CalraTo;
 using Assets.Scripts.Communication.Cloud;
 using Newtonsoft.Json;
 using Assets.Scripts.Sync;
+using Assets.Scripts.Utility;
 
 #nullable enable
 

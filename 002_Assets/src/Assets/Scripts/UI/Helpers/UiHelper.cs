@@ -22,6 +22,22 @@ namespace Assets.Scripts.UI.Helpers
             }
         }
 
+        /// <summary>
+        /// Replaces the button's click listeners with action; logs instead of throwing when the
+        /// Button is unassigned, naming the source object if given.
+        /// </summary>
+        public static void SetButtonAction(Button button, UnityEngine.Events.UnityAction action, GameObject source = null)
+        {
+            if (button == null)
+            {
+                Debug.Log("UiHelper.SetButtonAction" + GetSourceName(source) + ": button is missing", source);
+                return;
+            }
+
+            button.onClick.RemoveAllListeners();
+            button.onClick.AddListener(action);
+        }
+
         private static string GetSourceName(GameObject source)
         {
             if (source != null)

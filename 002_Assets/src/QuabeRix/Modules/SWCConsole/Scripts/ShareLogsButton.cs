@@ -1,3 +1,4 @@
+using Assets.Scripts.Utility;
 using UnityEngine;
 
 namespace QuabeRix.Modules.SWCConsole.Scripts
