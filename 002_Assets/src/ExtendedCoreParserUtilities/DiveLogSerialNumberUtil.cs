@@ -56,6 +56,14 @@ namespace ExtendedCoreParserUtilities
         }
 
         /// <summary>
+        /// A transmitter's serial as shown with its tank: trimmed and upper-case.
+        /// </summary>
+        public static string FormatAiSerialNumber(DiveLog diveLog, string unformattedSerialNumber)
+        {
+            return (unformattedSerialNumber ?? "").Trim().ToUpperInvariant();
+        }
+
+        /// <summary>
         /// The serial with its four bytes in the opposite order.
         /// </summary>
         public static uint ReverseSerial(uint serial)

@@ -35,6 +35,14 @@ namespace Assets.Scripts.DataModels.Variable_Classes
                 TagType, TagTypeToFriendlyName(TagType), TimeStamp, CompassHeading, EventSerialNumber);
         }
 
+        /// <summary>
+        /// The time an event record (tag or partner event) was written: Unix seconds at offset 4.
+        /// </summary>
+        public static DateTime GetEventDataTime(byte[] rawBytes)
+        {
+            return DateTimeOffset.FromUnixTimeSeconds(ParsingUtil.ParseQuad(rawBytes, 4)).DateTime;
+        }
+
         public static TagInfoEvent ParseTagInfoEvent(byte[] rawBytes)
         {
             // A record needs 16 bytes: two header bytes, a word serial at offset 2, then three

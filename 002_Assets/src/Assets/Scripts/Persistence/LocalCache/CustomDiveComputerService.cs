@@ -8,6 +8,7 @@ using CalraTo;
 using CustomDiveComputer = Assets.Scripts.Persistence.LocalCache.Schema.CustomDiveComputer;
 using CustomDiveComputerModel = Assets.Scripts.Persistence.LocalCache.Schema.CustomDiveComputerModel;
 using SQLiteException = SQLite.SQLiteException;
+using StoredDiveComputer = Assets.Scripts.Persistence.LocalCache.Schema.StoredDiveComputer;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {

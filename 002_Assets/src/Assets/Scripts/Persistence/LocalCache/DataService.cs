@@ -21,6 +21,8 @@ using QuabeRix.Neptune.NSQLLite;
 using CalraTo;
 using UnityEngine;
 using SQLiteException = SQLite.SQLiteException;
+using StoredDiveComputer = Assets.Scripts.Persistence.LocalCache.Schema.StoredDiveComputer;
+using CustomDiveComputer = Assets.Scripts.Persistence.LocalCache.Schema.CustomDiveComputer;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using Assets.Scripts.Utility;
+using HashCode = Assets.Scripts.Utility.HashCode;
 using Newtonsoft.Json;
 
 namespace Assets.Scripts.Sync.SyncV3

@@ -5,6 +5,7 @@ using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Castle.Core.Internal;
 using CoreParserUtilities;
+using Assets.Scripts.DataModels.Variable_Classes;
 using DiveLogModels;
 using static CalraTo.SettingDefinitions;
 
