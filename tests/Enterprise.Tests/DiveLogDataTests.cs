@@ -1,3 +1,12 @@
+#if DIVE_LOG_CACHE_IN_BUILD
+using System.IO;
+using System.Linq;
+using System.Text;
+using Assets.Scripts.DiveLog.DataModel;
+using Assets.Scripts.Persistence.LocalCache;
+using ExtendedCoreParserUtilities;
+using Newtonsoft.Json;
+#endif
 using System;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Xunit;
@@ -49,4 +58,96 @@ namespace Enterprise.Tests
             Assert.Throws<NotSupportedException>(() => ManifestRecordParserDecider.Decide(bytes));
         }
     }
+
+#if DIVE_LOG_CACHE_IN_BUILD
+    // The cache jobs (native import, local cache) rest on DataService, which builds once Settings
+    // (its analytics tracker), FirmwareDataInfo and the UDDF classes compile; define
+    // DIVE_LOG_CACHE_IN_BUILD then.
+    public class DiveLogCacheTests
+    {
+        private static byte[] PnfLog(int logVersion, int samples)
+        {
+            var records = new System.Collections.Generic.List<byte[]>();
+            byte[] Record(byte type) { var r = new byte[32]; r[0] = type; records.Add(r); return r; }
+            for (byte t = 0x10; t <= 0x17; t++) { var r = Record(t); if (t == 0x14) r[16] = (byte)logVersion; }
+            for (int i = 0; i < samples; i++) { var r = Record(0x01); int d = (i + 1) * 50; r[1] = (byte)(d >> 8); r[2] = (byte)d; }
+            for (byte t = 0x20; t <= 0x27; t++) Record(t);
+            var f = Record(0xFF); f[1] = 0xFD; f[13] = 3;
+            return records.SelectMany(x => x).ToArray();
+        }
+
+        private static void RunUntilDone(System.Threading.Tasks.Task task)
+        {
+            while (!task.IsCompleted) UnityEngine.EngineLoop.RunFrame();
+            task.GetAwaiter().GetResult();
+        }
+
+        [Fact]
+        public void NativeLogFileIsParsedAndLandsInTheCache()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, "Perdix[1234]#7 2024-1-1 10-0-0.swlogdata");
+            File.WriteAllBytes(file, PnfLog(15, 4));
+
+            var dives = DiveLogUtil.ParseDiveLogFileBasedOnFilename(file);
+            Assert.Single(dives);
+            Assert.Equal(7, dives[0].DiveLogHeader.DiveNumber);
+            Assert.Equal(4, dives[0].DiveLogSamples.Count());
+
+            var dataService = new DataService(Path.Combine(dir, "dive_data.db"));
+            Assert.Equal(0, dataService.UpdateDbToMinVersion().Code);
+            var id = dataService.UpsertLogData("sw-pnf", File.ReadAllBytes(file), Path.GetFileName(file));
+            var cache = new LocalCache(dataService);
+            RunUntilDone(cache.LoadAllDivesAsync());
+            Assert.Equal(id, cache.GetDiveLogList(null).Single().GetDiveID());
+            Assert.Equal(4, cache.GetRawDiveLogRecords(id).Count(s => s.RawBytes == null));
+            Assert.Equal("7", cache.GetDiveLog(id).DiveLogDetails.DiveNumber.Value);
+            dataService.CloseConnection();
+        }
+
+                [Fact]
+        public void CloudDbDiveIsStoredListedAndDeleted()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+            var dataService = new DataService(path);
+            var report = dataService.UpdateDbToMinVersion();
+            Assert.True(report.Code == 0, report.Exception?.ToString());
+
+            var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            diveLog.DiveLogHeader.Timestamp = 1704067200;
+            diveLog.DiveLogHeader.DiveNumber = 3;
+            diveLog.DiveLogHeader.SampleRateMs = 10000;
+            diveLog.DiveLogFooter.Timestamp = 1704070800;
+            diveLog.DiveLogFooter.MaxDiveDepth = 30.5f;
+            diveLog.DiveLogFooter.DiveTimeInSeconds = 3600;
+            diveLog.FinalLog.Product = 3;
+            diveLog.DiveLogSamples = Enumerable.Range(0, 5).Select(i => new DiveLogSample { Depth = i * 3, WaterTemperature = 20 }).ToList();
+            var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog));
+
+            var id = dataService.UpsertLogData("sw-clouddb", bytes, "dive.json");
+            Assert.Equal("46601704067200", id);
+
+            var cache = new LocalCache(dataService);
+            RunUntilDone(cache.LoadAllDivesAsync());
+            var list = cache.GetDiveLogList(null);
+            Assert.Single(list);
+            Assert.Equal(30.5f, list[0].DiveLogFooter.MaxDiveDepth);
+            Assert.Equal(5, cache.GetRawDiveLogRecords(id).Count);
+
+            var details = cache.GetDiveLog(id).DiveLogDetails;
+            details.Site.Value = "Reef";
+            cache.UpdateDiveLogDetails(details);
+            var reloaded = new LocalCache(dataService);
+            RunUntilDone(reloaded.LoadAllDivesAsync());
+            Assert.Equal("Reef", reloaded.GetDiveLog(id).DiveLogDetails.Site.Value);
+
+            cache.Delete(new System.Collections.Generic.List<string> { id });
+            Assert.Empty(cache.GetDiveLogList(null));
+            Assert.Empty(dataService.GetAllIds());
+            dataService.CloseConnection();
+        }
+    }
+#endif
 }
