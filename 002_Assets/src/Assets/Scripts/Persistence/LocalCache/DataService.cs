@@ -20,6 +20,7 @@ using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Neptune.NSQLLite;
 using CalraTo;
 using UnityEngine;
+using Svelto.Tasks;
 using SQLiteException = SQLite.SQLiteException;
 using StoredDiveComputer = Assets.Scripts.Persistence.LocalCache.Schema.StoredDiveComputer;
 using CustomDiveComputer = Assets.Scripts.Persistence.LocalCache.Schema.CustomDiveComputer;

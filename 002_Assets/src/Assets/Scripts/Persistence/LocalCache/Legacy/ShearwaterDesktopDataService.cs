@@ -8,6 +8,7 @@ using Assets.Scripts.UI.Helpers;
 using DiveLogModels;
 using SQLite;
 using UnityEngine;
+using Svelto.Tasks;
 using dive_log_records = Assets.Scripts.Persistence.LocalCache.Schema.dive_log_records;
 using dive_logs = Assets.Scripts.Persistence.LocalCache.Schema.shearwaterDesktop.dive_logs;
 
