@@ -8,7 +8,9 @@ using Amazon.SecurityToken.Model;
 using Assets.Scripts.Communication.Cloud;
 using quaritor.Neptune.Integrations.Sync;
 using quaritor.Neptune.Pipeline;
+using Assets.QuabeRix.Modules.UserProfile.Panels.ManageUserAccount;
 using CloudServer;
+using MaterialUI;
 using QuabeRix.Modules.UserProfile;
 using RalbeVia;
 using UnityEngine;
@@ -103,6 +105,26 @@ namespace Enterprise.Tests
             var context = new BehaviourContext<object> { PropData = new PropData(syncOp), CurrentBehaviourType = typeof(SendToServerBehaviour) };
             Pump(async () => { await new SendToServerBehaviour().DoAsync(context); return true; });
             Assert.Contains(context.Messages, message => message.Error);
+        }
+
+        [Fact]
+        public void ConsentSwitchRecordsTheAnalyticsAgreementOnTheAccount()
+        {
+            var account = new UserAccounts().CreateAccount("cloud@example.com", "Cloud", "cloud@example.com");
+            EngineLoop.WireSerializedFields = true;
+            try
+            {
+                var panel = new GameObject("Permissions").AddComponent<UserProfilePermissionsPanel>();
+                panel.Init(account);
+                Assert.False(account.Config.AnalyticsAgreement?.IsGranted() ?? false);
+                var analyticsSwitch = (MaterialSwitch)typeof(UserProfilePermissionsPanel).GetField("_analyticsToggle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+                analyticsSwitch.toggle.isOn = true;
+            }
+            finally
+            {
+                EngineLoop.WireSerializedFields = false;
+            }
+            Assert.True(new UserAccounts().GetLocalAccount("cloud@example.com").Config.AnalyticsAgreement.IsGranted());
         }
 
         [Fact]

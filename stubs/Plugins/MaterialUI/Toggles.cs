@@ -23,7 +23,8 @@ namespace MaterialUI
         public Text labelText => GetComponentInChildren<Text>();
 
         public void Toggle() => toggle.isOn = !toggle.isOn;
-        public void ToggleInstant() => Toggle();
+        // Shows the toggle's present state at once (callers set the state first, without notifying); it does not flip it.
+        public void ToggleInstant() { }
         public void TurnOn() => toggle.isOn = true;
         public void TurnOnInstant() => TurnOn();
         public void TurnOff() => toggle.isOn = false;
