@@ -4,7 +4,6 @@ using Assets.Scripts.DiveLogStatistics.Common;
 using Assets.Scripts.DiveLogStatistics.Desktop;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Profile;
-using Assets.Scripts.Statistics;
 using Assets.Scripts.Sync;
 using Assets.Scripts.Sync.SyncV4;
 using Assets.Scripts.UI;
@@ -19,8 +18,6 @@ using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Modules.DiveDetails;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
-using DiveLogParser.ParserCore;
-using DiveLogParser.ParserCore.OpenSource;
 using I2.Loc;
 using MaterialUI;
 using QuabeRix.App.CloudUpdate;
@@ -30,10 +27,10 @@ using QuabeRix.Modules.MoreSettings;
 using QuabeRix.Modules.UserProfile.Panels.UserAccountMainController;
 using QuabeRix.TELBETEC.Frames;
 using QuabeRix.TELBETEC.Widgets.Notification;
-using TordefenCommon.NeoApp;
 using RalbeVia;
 using SWC_CONSOLE_SCHEMA;
 using UnityEngine;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 
 namespace Assets.Scripts {
     /// <summary>
