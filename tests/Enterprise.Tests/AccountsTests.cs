@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Amazon.SecurityToken.Model;
 using Assets.Scripts.Communication.Cloud;
+using Assets.Scripts.Sync;
 using quaritor.Neptune.Integrations.Sync;
 using quaritor.Neptune.Pipeline;
 using Assets.QuabeRix.Modules.UserProfile.Panels.ManageUserAccount;
@@ -125,6 +126,22 @@ namespace Enterprise.Tests
                 EngineLoop.WireSerializedFields = false;
             }
             Assert.True(new UserAccounts().GetLocalAccount("cloud@example.com").Config.AnalyticsAgreement.IsGranted());
+        }
+
+        [Fact]
+        public void SyncStatusIsUpdatedAndReadBackFromTheStatusService()
+        {
+            var session = SignedIn("status@example.com", "Abcdef1!");
+            var credentials = new ServiceCredentials { UserName = "status@example.com", IdentityId = session.identityId, Token = session.token, TemporaryCredentials = session.credentials };
+            var synced = new DateTime(2026, 12, 1, 10, 30, 0, DateTimeKind.Utc);
+            var updated = Wait<UserStatusModel>(done => AppSyncServiceSync.AppSyncLastTimeUpdate(session.identityId, "device-1", credentials, synced, 7, done));
+            Assert.Equal("device-1", updated.DeviceId);
+
+            var read = Wait<ResponseDto<UserStatusModel>>(done => AppSyncServiceSync.AppSyncGetStatus(session.identityId, credentials, done));
+            Assert.Equal(0, read.status);
+            Assert.Equal("device-1", read.data.DeviceId);
+            Assert.Equal(7, read.data.StoredOnlineDiveLogs);
+            Assert.Equal(synced, read.data.LastModifiedDateTime.Value.ToUniversalTime());
         }
 
         [Fact]
