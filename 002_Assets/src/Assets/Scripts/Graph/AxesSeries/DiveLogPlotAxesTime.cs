@@ -15,7 +15,7 @@ namespace Assets.Scripts.Graph.AxesSeries
         {
             var axis = context.GraphAxesSettings.GetAxisState(SeriesAxesType);
 
-            var timeAxis = new OxyPlot.Axes.SWTimeAxis
+            var timeAxis = new global::OxyPlot.Axes.SWTimeAxis
             {
                 Position = axis.AxisPosition,
                 Title = axis.IsTitleVisible ? axis.Title : "",
@@ -28,7 +28,7 @@ namespace Assets.Scripts.Graph.AxesSeries
                 AbsoluteMaximum = maxIntervalInSeconds,
                 StartPosition = 0,
                 EndPosition = 1,
-                AxislineStyle = OxyPlot.LineStyle.Automatic,
+                AxislineStyle = global::OxyPlot.LineStyle.Automatic,
                 AxislineColor = axis.AxislineColour,
                 TicklineColor = axis.TicklineColour,
                 TitleColor = axis.TitleColour,

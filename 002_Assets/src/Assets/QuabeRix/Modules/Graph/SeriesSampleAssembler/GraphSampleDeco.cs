@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.DataModels.Variable_Classes.InfoEvent;
+using static Assets.Scripts.DataModels.Variable_Classes.InfoEvent;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Inspect;
 using Assets.Scripts.Utility;

@@ -1,4 +1,4 @@
-using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.AiLineSeries;
+using static Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.AiLineSeries;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;

@@ -22,7 +22,7 @@ namespace Assets.QuabeRix.Modules.Graph.Views
 		[SerializeField] private GraphAxesSettingsSO _graphAxesSettingsSO;
 		
 		private GraphStyleContainer _styleContainer;
-		private OxyPlot.PlotModel _plotModel;
+		private global::OxyPlot.PlotModel _plotModel;
 		
 		private void Awake()
 		{

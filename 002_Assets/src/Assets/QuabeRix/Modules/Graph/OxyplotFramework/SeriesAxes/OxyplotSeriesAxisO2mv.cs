@@ -61,7 +61,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
 			LineSeries result = OxyPlotLineSeriesCreator.CreateLineSeries(seriesType, styeContainer);
 			// All three sensors get the same colour, taken one tenth of the way from the low
 			// colour to the high colour.
-			result.Color = OxyPlot.OxyColor.Interpolate(styeContainer.SeriesColourMap["O2Mv_low"], styeContainer.SeriesColourMap["O2Mv_high"], 0.1);
+			result.Color = global::OxyPlot.OxyColor.Interpolate(styeContainer.SeriesColourMap["O2Mv_low"], styeContainer.SeriesColourMap["O2Mv_high"], 0.1);
 			return result;
 		}
 

@@ -93,7 +93,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
 		{
 			var result = OxyPlotLineSeriesCreator.CreateFormattedLineSeries(seriesType, styleContainer);
 			result.Title = "Gas Time Remaining";
-			result.Color = OxyPlot.OxyColors.Maroon;
+			result.Color = global::OxyPlot.OxyColors.Maroon;
 			return result;
 		}
 

@@ -58,7 +58,7 @@ namespace Assets.Scripts.Graph.VectrocityOxyplot.PloteView.VectrocityInfoPanel {
     /// <summary>
     /// Produces "#RRGGBB" with alpha dropped; for example R=255, G=128, B=0 gives "#FF8000".
     /// </summary>
-    public static string OxyColourToHex(OxyPlot.OxyColor oxyColour) { 
+    public static string OxyColourToHex(global::OxyPlot.OxyColor oxyColour) { 
       return "#" + oxyColour.R.ToString("X2") + oxyColour.G.ToString("X2") + oxyColour.B.ToString("X2");
     }
 

@@ -105,7 +105,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.OxyplotUtils
                 return existingNumber;
             }
             
-            foreach (OxyPlot.Series.Series series in plotModel.Series)
+            foreach (global::OxyPlot.Series.Series series in plotModel.Series)
             {
                 
                 if (series.TrackerKey == GraphSeriesDictionaries.GraphKeys[seriesType])
