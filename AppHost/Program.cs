@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.PygmyMonkey.FileBrowser.Scripts;
 
 namespace AppHost
 {
@@ -30,6 +31,7 @@ namespace AppHost
             Application.DataRoot = dataIndex >= 0 && dataIndex + 1 < args.Length
                 ? args[dataIndex + 1]
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".enterprise-divelog");
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
             Application.platform = mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
             EngineLoop.WireSerializedFields = true;
             EngineLoop.EnsureInit();
@@ -46,6 +48,8 @@ namespace AppHost
                 while ((line = Console.ReadLine()) != null) lines.Add(line);
                 lines.CompleteAdding();
             }) { IsBackground = true }.Start();
+            // The file browsers' path question reads the next stdin line too.
+            FileBrowserConsolePrompt.ReadLine = () => lines.TryTake(out var answer, -1) ? answer : null;
 
             while (!EngineLoop.QuitRequested)
             {
