@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using static Assets.Scripts.DataModels.Variable_Classes.InfoEvent;
 using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.Inspect;
 using Assets.Scripts.Utility;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using OxyPlot.Series;

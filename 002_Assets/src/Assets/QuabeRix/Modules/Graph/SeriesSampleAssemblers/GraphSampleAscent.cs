@@ -4,7 +4,6 @@ using UnityEngine;
 using Assets.Scripts.DiveLog;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Graph.Style;
-using Assets.Scripts.Inspect;
 using Assets.Scripts.Utility;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler;

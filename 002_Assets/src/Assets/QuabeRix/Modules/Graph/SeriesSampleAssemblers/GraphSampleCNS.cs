@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.DiveLog;
 using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.Inspect;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler;
 

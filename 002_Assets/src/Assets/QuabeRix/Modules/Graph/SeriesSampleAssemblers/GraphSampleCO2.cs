@@ -3,7 +3,6 @@ using UnityEngine;
 using static Assets.Scripts.DataModels.Variable_Classes.InfoEvent;
 using Assets.Scripts.DiveLog;
 using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.Inspect;
 using Assets.Scripts.Utility;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler;
