@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Autocomplete.LuceneIntegration;
+using System.Reflection;
 using Assets.Scripts.UI.GUI.Desktop.HeaderMenu;
+using QuabeRix.TELBETEC.Widgets;
+using QuabeRix.TELBETEC.Widgets.Notification;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +60,38 @@ namespace Enterprise.Tests
             var suggestions = lucene.PerformSearch("Site", "blu", 100, 5);
 
             Assert.Equal(new HashSet<string> { "Blue Hole", "Blue Lagoon" }, new HashSet<string>(suggestions));
+        }
+    
+        [Fact]
+        public void Notifications_ShowTheCallersTextAndGoAwayWhenClicked()
+        {
+            // The notification prefab as the scene holds it: a mover and a label/value view with its border line.
+            var prefab = new GameObject("NotiPrefab");
+            prefab.AddComponent<NotiMover>();
+            var view = new GameObject("View");
+            view.transform.SetParent(prefab.transform, false);
+            var labelView = view.AddComponent<SelectViewLabelValue>();
+            SetField(labelView, typeof(LabelValueWidget), "_disableOnEmptyValue", false);
+            new GameObject("LeftBorderLine").transform.SetParent(view.transform, false);
+            view.transform.Find("LeftBorderLine").gameObject.AddComponent<UnityEngine.UI.Image>();
+            prefab.SetActive(false);
+
+            var controller = new GameObject("Notifications").AddComponent<NotificationController>();
+            SetField(controller, typeof(NotificationController), "_notiPrefab", prefab);
+            controller.Init();
+
+            var notification = controller.Show("3 dives downloaded");
+            Assert.Equal("3 dives downloaded", notification.View.Label.text);
+            Assert.True(notification.GameObject.activeSelf);
+
+            notification.OnClick();
+            EngineLoop.RunUntil(() => !notification.GameObject.activeSelf, 60 * 10);
+            Assert.False(notification.GameObject.activeSelf);
+        }
+
+        private static void SetField(object target, Type type, string name, object value)
+        {
+            type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }
