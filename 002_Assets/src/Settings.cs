@@ -358,11 +358,13 @@ public class Settings
     }
 
     /// <summary>
-    /// Exact, case-sensitive match on enum names. A missing, unknown or unlisted name falls back to
+    /// Exact, case-sensitive match on enum names. A missing or unknown name falls back to
     /// DIVE_DATE_TIME.
     /// </summary>
     private static SORT_SETTINGS getSortSettingFromString(string setting)
     {
+        if (Enum.TryParse(setting, false, out SORT_SETTINGS stored) && Enum.IsDefined(typeof(SORT_SETTINGS), stored))
+            return stored;
         if (SORT_SETTINGS.DIVE_DEPTH.ToString() == setting)
             return SORT_SETTINGS.DIVE_DEPTH;
         else if (SORT_SETTINGS.DIVE_DATE_TIME.ToString() == setting)

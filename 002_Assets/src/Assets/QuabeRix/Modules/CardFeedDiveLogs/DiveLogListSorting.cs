@@ -10,18 +10,19 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs
     public static class DiveLogListSorting
     {
         /// <summary>
-        /// Each "reverse" entry swaps its arguments rather than negating the result.
+        /// The comparators sort ascending; a descending entry (highest, newest, greatest, longest
+        /// first, or a "reverse") swaps its arguments rather than negating the result.
         /// </summary>
         static readonly Dictionary<SORT_SETTINGS, Func<DiveLog, DiveLog, int>> DiveLogSortMap = new Dictionary<SORT_SETTINGS, Func<DiveLog, DiveLog, int>>
         {
-            {SORT_SETTINGS.DIVE_NUMBER_HIGHEST_FIRST, DiveLogSortMethodDiveNumber},
-            {SORT_SETTINGS.DIVE_NUMBER_LOWEST_FIRST, (a, b) => DiveLogSortMethodDiveNumber(b, a)},
-            {SORT_SETTINGS.NEWEST_FIRST, DiveLogSortMethodDate},
-            {SORT_SETTINGS.OLDEST_FIRST, (a, b) => DiveLogSortMethodDate(b, a)},
-            {SORT_SETTINGS.DEPTH_GREATEST_FIRST, DiveLogSortMethodDepth},
-            {SORT_SETTINGS.DEPTH_LEAST_FIRST, (a, b) => DiveLogSortMethodDepth(b, a)},
-            {SORT_SETTINGS.LENGTH_LONGEST_FIRST, DiveLogSortMethodLength},
-            {SORT_SETTINGS.LENGTH_SHORTEST_FIRST, (a, b) => DiveLogSortMethodLength(b, a)},
+            {SORT_SETTINGS.DIVE_NUMBER_HIGHEST_FIRST, (a, b) => DiveLogSortMethodDiveNumber(b, a)},
+            {SORT_SETTINGS.DIVE_NUMBER_LOWEST_FIRST, DiveLogSortMethodDiveNumber},
+            {SORT_SETTINGS.NEWEST_FIRST, (a, b) => DiveLogSortMethodDate(b, a)},
+            {SORT_SETTINGS.OLDEST_FIRST, DiveLogSortMethodDate},
+            {SORT_SETTINGS.DEPTH_GREATEST_FIRST, (a, b) => DiveLogSortMethodDepth(b, a)},
+            {SORT_SETTINGS.DEPTH_LEAST_FIRST, DiveLogSortMethodDepth},
+            {SORT_SETTINGS.LENGTH_LONGEST_FIRST, (a, b) => DiveLogSortMethodLength(b, a)},
+            {SORT_SETTINGS.LENGTH_SHORTEST_FIRST, DiveLogSortMethodLength},
             {SORT_SETTINGS.COMPUTER, DiveLogSortMethodComputer},
             {SORT_SETTINGS.COMPUTER_REV, (a, b) => DiveLogSortMethodComputer(b, a)}
         };
