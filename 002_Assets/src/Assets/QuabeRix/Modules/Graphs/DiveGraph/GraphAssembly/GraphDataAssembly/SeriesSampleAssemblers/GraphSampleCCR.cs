@@ -2,7 +2,7 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.D
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels;
 using DiveLogModels;
 using CalraTo;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 using System.Collections.Generic;
 using UnityEngine;
 

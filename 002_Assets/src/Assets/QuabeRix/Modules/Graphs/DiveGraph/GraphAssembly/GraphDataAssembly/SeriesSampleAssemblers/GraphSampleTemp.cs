@@ -4,7 +4,7 @@ using Castle.Core.Internal;
 using CoreParserUtilities;
 using DiveLogModels;
 using CalraTo;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 using System.Collections.Generic;
 using UnityEngine;
 

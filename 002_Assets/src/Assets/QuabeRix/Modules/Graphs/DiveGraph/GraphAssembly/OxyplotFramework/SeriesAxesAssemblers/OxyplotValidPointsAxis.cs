@@ -6,7 +6,7 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAssemb
 using Assets.QuabeRix.Modules.Graphs.GraphCore;
 using OxyPlot;
 using OxyPlot.Axes;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.OxyplotFramework.SeriesAxesAssemblers
 {

@@ -6,7 +6,7 @@ using Castle.Core.Internal;
 using CoreParserUtilities;
 using DiveLogModels;
 using CalraTo;
-using CalraTo.SettingDefinitions;
+using static CalraTo.SettingDefinitions;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.SeriesSampleAssemblers.OEMs
 {
