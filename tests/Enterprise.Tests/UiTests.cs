@@ -54,6 +54,8 @@ namespace Enterprise.Tests
             var when = new DateTime(2024, 5, 1, 10, 0, 0);
             lucene.AddOrUpdateDocument(new DocumentModel { Id = "Site1", FieldName = "Site", Value = "Blue Hole", LastEditedDateTime = when, DiveDate = when });
             lucene.AddOrUpdateDocument(new DocumentModel { Id = "Site2", FieldName = "Site", Value = "Coral Garden", LastEditedDateTime = when, DiveDate = when });
+            // A dive without the field gives no document; the index build goes on.
+            lucene.AddOrUpdateDocument(null);
             lucene.AddOrUpdateDocument(new DocumentModel { Id = "Site3", FieldName = "Site", Value = "Blue Lagoon", LastEditedDateTime = when.AddDays(1), DiveDate = when });
             lucene.CloseWriter();
 

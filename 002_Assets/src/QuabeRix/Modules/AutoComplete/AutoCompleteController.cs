@@ -106,8 +106,8 @@ namespace QuabeRix.Modules.AutoComplete
 
         private void AdOrUpdateField(string field, XMLNode node, string diveId, DateTime diveDate)
         {
-            // NodeToDocumentModel returns null for a missing node or timestamp, and that null is
-            // passed straight to AddOrUpdateDocument.
+            // NodeToDocumentModel returns null for a missing node or timestamp; AddOrUpdateDocument
+            // skips it.
             _luceneIntegrationController.AddOrUpdateDocument(DocumentModelFactory.NodeToDocumentModel(field, node, diveId, diveDate));
         }
 

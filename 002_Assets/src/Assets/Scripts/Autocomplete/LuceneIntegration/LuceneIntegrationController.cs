@@ -88,9 +88,9 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
 
         public void AddOrUpdateDocument(DocumentModel documentModel)
         {
-            // Documents with an empty value are skipped, so an existing entry with the same id is
-            // left as it is.
-            if (String.IsNullOrEmpty(documentModel.Value))
+            // Missing documents and documents with an empty value are skipped, so an existing
+            // entry with the same id is left as it is.
+            if (String.IsNullOrEmpty(documentModel?.Value))
             {
                 return;
             }
