@@ -3,6 +3,7 @@ using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Persistence;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using SQLiteOpenFlags = SQLite.SQLiteOpenFlags;
 
 namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence
 {
@@ -25,7 +26,7 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.P
         {
             using (var conn = CreateNewConnection())
             {
-                if (!conn.DoesTableExist<dive_site>())
+                if (!SQLLiteUtil.DoesTableExist<dive_site>(conn))
                     conn.CreateTable<dive_site>();
             }
         }
@@ -74,7 +75,7 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.P
         {
             using (var conn = CreateNewConnection())
             {
-                if (conn.DoesTableExist<dive_site>())
+                if (SQLLiteUtil.DoesTableExist<dive_site>(conn))
                     conn.DropTable<dive_site>();
             }
         }
