@@ -7,12 +7,16 @@ using System.Threading.Tasks;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Mock;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows;
 using Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windows10;
+using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
+using Assets.Scripts.Persistence.LocalCache.Schema;
 using DiveCANNetwork.UDS;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using QuabeRix.Modules.DiveComputer.Persistence;
+using QuabeRix.Neptune.NSQLLite;
 using SWC_CONSOLE_SCHEMA.Commands;
 using UnityEngine;
 using Xunit;
@@ -54,6 +58,16 @@ namespace Enterprise.Tests
             return Encoding.ASCII.GetString(response.Response.DataRecords);
         }
 
+        // the computer's manifest, as DiveCANCommunicator.GetManifestAsync asks for it, split into dives
+        private static global::ManifestRecordParsers.ManifestRecord[] ReadManifest(Assets.Scripts.Communication.DeviceCommunication.DataLink.IDiveComputerDataLink link)
+        {
+            var upload = Pump(() => DiveCANTransport.UploadAsync(0x80, 0x00, 0xE0000000, 0x600, link, null));
+            Assert.True(upload.Success, upload.ErrorMessage);
+            var parsed = new ManifestParser(upload.Response).GetManifestRecords();
+            Assert.Equal(ManifestParser.ManifestParserResult.ResultCodes.ParseOk, parsed.ResultCode);
+            return parsed.ManifestRecords;
+        }
+
         [Fact]
         public void Job3_MockPath_ScanFindsAndListsTheMockComputers()
         {
@@ -84,6 +98,10 @@ namespace Enterprise.Tests
             var fwid = Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8050, link));
             Assert.Equal(new byte[] { 0x09, 0x09 }, fwid.Response.DataRecords);
 
+            var dives = ReadManifest(link);
+            Assert.Equal(new uint[] { 2, 1 }, dives.Select(d => d.DiveNumber).ToArray());
+            Assert.Equal(42.5, dives[1].MaxDepth, 3);
+
             // an identifier the computer does not answer fails with the link's error, not a reply
             var unanswered = Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x1234, link));
             Assert.False(unanswered.Success);
@@ -112,12 +130,32 @@ namespace Enterprise.Tests
 
                 Assert.Equal("10000004", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8010, link))));
                 Assert.Equal("V94 DiveCAN", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8011, link))));
+                Assert.Equal(2, ReadManifest(link).Length);
                 Assert.True(Pump(() => link.Disconnect()).Success);
             }
             finally
             {
                 File.Delete(devicesFile);
             }
+        }
+
+        [Fact]
+        public void Job3_ForgettingAStoredComputerRemovesItAndItsConnectionId()
+        {
+            var reference = new SQLiteConnectionReference(Path.GetTempFileName());
+            // the tables the local cache creates for a profile's database
+            reference.Connection.CreateTable<QuabeRix.Modules.DiveComputer.Persistence.StoredDiveComputer>();
+            reference.Connection.CreateTable<IdToDiveComputer>();
+            reference.Connection.CreateTable<QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputer>();
+            var service = new StoredDiveComputerService(reference);
+
+            service.Upsert(new CachedLinkedDevice { SerialNumber = 0x10000004, DeviceID = Scripted, DeviceName = "DC Scripted" }, Scripted);
+            Assert.Equal(0x10000004, service.GetByConnectionId(Scripted).SerialNumber);
+
+            service.Remove(0x10000004);
+            Assert.Null(service.GetByConnectionId(Scripted));
+            Assert.Empty(service.GetAll());
+            reference.Close();
         }
     }
 }
