@@ -2,56 +2,64 @@ using System;
 
 namespace CalraTo
 {
-	/// <summary>
-	/// Unix time helpers. Times are taken at face value: a time's Kind is not converted, so a
-	/// dive's local clock time and a UTC sync time both map to the seconds their digits show.
-	/// </summary>
-	public static class DateTimeExtensions
-	{
-		private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    /// <summary>
+    /// Conversions between DateTime and the Unix times (seconds or milliseconds since 1970-01-01
+    /// UTC) that logs and sync records store.
+    /// </summary>
+    public static class DateTimeExtensions
+    {
+        private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-		public static DateTime FromUnixTimeStamp(this DateTime dateTime, uint timestamp)
-		{
-			return Epoch.AddSeconds(timestamp);
-		}
+        /// <summary>
+        /// The same time with its milliseconds (and finer ticks) dropped.
+        /// </summary>
+        public static DateTime RemoveMs(this DateTime dateTime)
+        {
+            return new DateTime(dateTime.Ticks - dateTime.Ticks % TimeSpan.TicksPerSecond, dateTime.Kind);
+        }
 
-		public static DateTime FromUnixTime(uint timestamp)
-		{
-			return Epoch.AddSeconds(timestamp);
-		}
+        public static long EpochTotalMilliseconds(this DateTime dateTime)
+        {
+            return (long)(dateTime - Epoch).TotalMilliseconds;
+        }
 
-		/// <summary>
-		/// Whole seconds since 1970; times before 1970 give 0.
-		/// </summary>
-		public static uint ToUnixTimeStamp(this DateTime dateTime)
-		{
-			var seconds = (DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) - Epoch).TotalSeconds;
-			return seconds <= 0 ? 0 : (uint)seconds;
-		}
+        public static DateTime EpochMsToDateTime(this DateTime dateTime, long epochMilliseconds)
+        {
+            return Epoch.AddMilliseconds(epochMilliseconds);
+        }
 
-		public static uint ToLocalUnixTimeStamp(this DateTime localDateTime)
-		{
-			return ToUnixTimeStamp(localDateTime);
-		}
+        public static DateTime FromUnixTimeStamp(this DateTime dateTime, uint unixTimeStamp)
+        {
+            return Epoch.AddSeconds(unixTimeStamp);
+        }
 
-		public static long EpochTotalMilliseconds(this DateTime dateTime)
-		{
-			return (long)(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) - Epoch).TotalMilliseconds;
-		}
+        public static DateTime FromUnixTime(this long unixTime)
+        {
+            return Epoch.AddSeconds(unixTime);
+        }
 
-		public static DateTime FromUnixTime(this long timestamp)
-		{
-			return Epoch.AddSeconds(timestamp);
-		}
+        /// <summary>
+        /// 0 for a time before 1970 (such as DateTime.MinValue, which stands for no time).
+        /// </summary>
+        public static uint ToUnixTimeStamp(this DateTime dateTime)
+        {
+            return dateTime <= Epoch ? 0 : (uint)(dateTime - Epoch).TotalSeconds;
+        }
 
-		public static DateTime EpochMsToDateTime(this DateTime dateTime, long epochMilliseconds)
-		{
-			return Epoch.AddMilliseconds(epochMilliseconds);
-		}
+        /// <summary>
+        /// The wall-clock time of a local DateTime counted as if it were UTC.
+        /// </summary>
+        public static uint ToLocalUnixTimeStamp(this DateTime dateTime)
+        {
+            return (uint)(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) - Epoch).TotalSeconds;
+        }
 
-		public static DateTime RemoveMs(this DateTime dateTime)
-		{
-			return new DateTime(dateTime.Ticks - dateTime.Ticks % TimeSpan.TicksPerSecond, dateTime.Kind);
-		}
-	}
+        /// <summary>
+        /// The time as text that every file system accepts in a file name, e.g. 2024-03-05_14-07-09.
+        /// </summary>
+        public static string ToFileSafeDate(this DateTime dateTime)
+        {
+            return dateTime.ToString("yyyy-MM-dd_HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
 }

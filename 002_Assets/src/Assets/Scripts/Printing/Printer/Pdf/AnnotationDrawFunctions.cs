@@ -11,6 +11,7 @@ using Assets.OxyPlot.Scripts.PrintableOxyplot;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender;
 using PdfSharpCore.Fonts;
+using VectrosityGraphInstructionRendererMonobehaviour = Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender.VectrosityGraphInstructionRendererMonobehaviour;
 
 
 namespace Assets.Scripts.Printing.Printer.Pdf
@@ -94,7 +95,7 @@ namespace Assets.Scripts.Printing.Printer.Pdf
                 XRect rect = field.Rect;
                 var tf = new PdfSharpCore.Drawing.Layout.XTextFormatter(xGraphics);
                 font = FitFontToFieldHeight(xGraphics, font, field, value);
-                tf.DrawString(value, font, XBrushes.Black, rect, XStringFormats.TopLeft);
+                tf.DrawString(value, font, XBrushes.Black, rect);
             }
             catch (Exception ex)
             {
