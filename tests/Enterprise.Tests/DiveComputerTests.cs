@@ -12,6 +12,7 @@ using Assets.Scripts.Persistence.LocalCache.Schema;
 using DiveCANNetwork.UDS;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
@@ -52,18 +53,19 @@ namespace Enterprise.Tests
             return task.Result;
         }
 
-        private static string Text(DiveCANResponse<ReadDataByIdentifierResponse> response)
+        // the communicator the app builds for a connected computer
+        private static Assets.Scripts.Communication.DeviceCommunication.Application.IDiveComputerCommunicator Communicator(
+            Assets.Scripts.Communication.DeviceCommunication.DataLink.IDiveComputerDataLink link, string broadcastName)
         {
-            Assert.True(response.Success, response.ErrorMessage);
-            return Encoding.ASCII.GetString(response.Response.DataRecords);
+            return Pump(() => DiveComputerCommunicatorFactory.Construct(1, broadcastName, link, log => { }));
         }
 
-        // the computer's manifest, as DiveCANCommunicator.GetManifestAsync asks for it, split into dives
-        private static global::ManifestRecordParsers.ManifestRecord[] ReadManifest(Assets.Scripts.Communication.DeviceCommunication.DataLink.IDiveComputerDataLink link)
+        // the computer's manifest, split into its dives as the manifest download does
+        private static global::ManifestRecordParsers.ManifestRecord[] ReadManifest(Assets.Scripts.Communication.DeviceCommunication.Application.IDiveComputerCommunicator communicator)
         {
-            var upload = Pump(() => DiveCANTransport.UploadAsync(0x80, 0x00, 0xE0000000, 0x600, link, null));
-            Assert.True(upload.Success, upload.ErrorMessage);
-            var parsed = new ManifestParser(upload.Response).GetManifestRecords();
+            var manifest = Pump(() => communicator.GetManifestAsync());
+            Assert.True(manifest.Success, manifest.ErrorMessage);
+            var parsed = new ManifestParser(manifest.Data).GetManifestRecords();
             Assert.Equal(ManifestParser.ManifestParserResult.ResultCodes.ParseOk, parsed.ResultCode);
             return parsed.ManifestRecords;
         }
@@ -92,18 +94,19 @@ namespace Enterprise.Tests
         {
             var petrel = MockHelpers.GetMockComputers().Single(c => c.ConnectionId == "MOCK-PETREL");
             var link = new MockDataLink(petrel.ConnectionType, new MockDataLinkScript(petrel.DataLinkScript));
+            var communicator = Communicator(link, "Petrel");
 
-            Assert.Equal("10000003", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8010, link))));
-            Assert.Equal("V94 DiveCAN", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8011, link))));
-            var fwid = Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8050, link));
-            Assert.Equal(new byte[] { 0x09, 0x09 }, fwid.Response.DataRecords);
+            Assert.Equal("10000003", Pump(() => communicator.GetSerialNumberAsync()).Data);
+            Assert.Equal("09-09", Pump(() => communicator.GetFWIDCodeAsync()).Data);
+            Assert.Equal(94, Pump(() => communicator.GetCurrentFirmwareVersionAsync()).Data);
+            Assert.Equal("V94 DiveCAN", Pump(() => communicator.GetCurrentFirmwareVersionStringAsync()).Data);
 
-            var dives = ReadManifest(link);
+            var dives = ReadManifest(communicator);
             Assert.Equal(new uint[] { 2, 1 }, dives.Select(d => d.DiveNumber).ToArray());
             Assert.Equal(42.5, dives[1].MaxDepth, 3);
 
-            // an identifier the computer does not answer fails with the link's error, not a reply
-            var unanswered = Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x1234, link));
+            // a read the computer does not answer fails with the link's error, not a value
+            var unanswered = Pump(() => communicator.GetOEMAsync());
             Assert.False(unanswered.Success);
             Assert.Equal(-100, unanswered.ErrorCode);
         }
@@ -128,9 +131,10 @@ namespace Enterprise.Tests
                 Assert.True(connection.Success, connection.ErrorMessage);
                 var link = new ConsoleDaemonDiveComputerDataLinkAdaptor(Scripted, connection.ConnectionType, daemon);
 
-                Assert.Equal("10000004", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8010, link))));
-                Assert.Equal("V94 DiveCAN", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8011, link))));
-                Assert.Equal(2, ReadManifest(link).Length);
+                var communicator = Communicator(link, "Petrel 2");
+                Assert.Equal("10000004", Pump(() => communicator.GetSerialNumberAsync()).Data);
+                Assert.Equal(94, Pump(() => communicator.GetCurrentFirmwareVersionAsync()).Data);
+                Assert.Equal(2, ReadManifest(communicator).Length);
                 Assert.True(Pump(() => link.Disconnect()).Success);
             }
             finally

@@ -4,6 +4,7 @@ using Assets.TelveTo.TELBETEC.FileBrowser;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
+using Assets.Scripts.UI;
 
 namespace CalraTo
 {

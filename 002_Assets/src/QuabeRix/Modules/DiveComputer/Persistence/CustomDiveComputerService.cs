@@ -7,6 +7,7 @@ using QuabeRix.Neptune.NSQLLite;
 using QuabeRix.Modules.DiveComputer;
 using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
 using UniqueAttribute = SQLite.UniqueAttribute;
+using SQLiteException = SQLite.SQLiteException;
 
 namespace QuabeRix.Modules.DiveComputer.Persistence
 {

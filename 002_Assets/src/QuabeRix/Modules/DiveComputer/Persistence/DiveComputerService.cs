@@ -7,6 +7,7 @@ using CalraTo;
 using QuabeRix.Neptune.NSQLLite;
 using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
 using UniqueAttribute = SQLite.UniqueAttribute;
+using SQLiteException = SQLite.SQLiteException;
 
 
 namespace QuabeRix.Modules.DiveComputer.Persistence
