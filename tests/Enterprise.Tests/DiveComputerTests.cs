@@ -7,12 +7,17 @@ using System.Threading.Tasks;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Mock;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows;
 using Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windows10;
+using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
+using Assets.Scripts.Persistence.LocalCache.Schema;
 using DiveCANNetwork.UDS;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using QuabeRix.Modules.DiveComputer.Persistence;
+using QuabeRix.Neptune.NSQLLite;
 using SWC_CONSOLE_SCHEMA.Commands;
 using UnityEngine;
 using Xunit;
@@ -48,10 +53,21 @@ namespace Enterprise.Tests
             return task.Result;
         }
 
-        private static string Text(DiveCANResponse<ReadDataByIdentifierResponse> response)
+        // the communicator the app builds for a connected computer
+        private static Assets.Scripts.Communication.DeviceCommunication.Application.IDiveComputerCommunicator Communicator(
+            Assets.Scripts.Communication.DeviceCommunication.DataLink.IDiveComputerDataLink link, string broadcastName)
         {
-            Assert.True(response.Success, response.ErrorMessage);
-            return Encoding.ASCII.GetString(response.Response.DataRecords);
+            return Pump(() => DiveComputerCommunicatorFactory.Construct(1, broadcastName, link, log => { }));
+        }
+
+        // the computer's manifest, split into its dives as the manifest download does
+        private static global::ManifestRecordParsers.ManifestRecord[] ReadManifest(Assets.Scripts.Communication.DeviceCommunication.Application.IDiveComputerCommunicator communicator)
+        {
+            var manifest = Pump(() => communicator.GetManifestAsync());
+            Assert.True(manifest.Success, manifest.ErrorMessage);
+            var parsed = new ManifestParser(manifest.Data).GetManifestRecords();
+            Assert.Equal(ManifestParser.ManifestParserResult.ResultCodes.ParseOk, parsed.ResultCode);
+            return parsed.ManifestRecords;
         }
 
         [Fact]
@@ -78,14 +94,19 @@ namespace Enterprise.Tests
         {
             var petrel = MockHelpers.GetMockComputers().Single(c => c.ConnectionId == "MOCK-PETREL");
             var link = new MockDataLink(petrel.ConnectionType, new MockDataLinkScript(petrel.DataLinkScript));
+            var communicator = Communicator(link, "Petrel");
 
-            Assert.Equal("10000003", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8010, link))));
-            Assert.Equal("V94 DiveCAN", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8011, link))));
-            var fwid = Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8050, link));
-            Assert.Equal(new byte[] { 0x09, 0x09 }, fwid.Response.DataRecords);
+            Assert.Equal("10000003", Pump(() => communicator.GetSerialNumberAsync()).Data);
+            Assert.Equal("09-09", Pump(() => communicator.GetFWIDCodeAsync()).Data);
+            Assert.Equal(94, Pump(() => communicator.GetCurrentFirmwareVersionAsync()).Data);
+            Assert.Equal("V94 DiveCAN", Pump(() => communicator.GetCurrentFirmwareVersionStringAsync()).Data);
 
-            // an identifier the computer does not answer fails with the link's error, not a reply
-            var unanswered = Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x1234, link));
+            var dives = ReadManifest(communicator);
+            Assert.Equal(new uint[] { 2, 1 }, dives.Select(d => d.DiveNumber).ToArray());
+            Assert.Equal(42.5, dives[1].MaxDepth, 3);
+
+            // a read the computer does not answer fails with the link's error, not a value
+            var unanswered = Pump(() => communicator.GetOEMAsync());
             Assert.False(unanswered.Success);
             Assert.Equal(-100, unanswered.ErrorCode);
         }
@@ -110,14 +131,35 @@ namespace Enterprise.Tests
                 Assert.True(connection.Success, connection.ErrorMessage);
                 var link = new ConsoleDaemonDiveComputerDataLinkAdaptor(Scripted, connection.ConnectionType, daemon);
 
-                Assert.Equal("10000004", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8010, link))));
-                Assert.Equal("V94 DiveCAN", Text(Pump(() => DiveCANTransport.SendRDBIAsync(0x80, 0x8011, link))));
+                var communicator = Communicator(link, "Petrel 2");
+                Assert.Equal("10000004", Pump(() => communicator.GetSerialNumberAsync()).Data);
+                Assert.Equal(94, Pump(() => communicator.GetCurrentFirmwareVersionAsync()).Data);
+                Assert.Equal(2, ReadManifest(communicator).Length);
                 Assert.True(Pump(() => link.Disconnect()).Success);
             }
             finally
             {
                 File.Delete(devicesFile);
             }
+        }
+
+        [Fact]
+        public void Job3_ForgettingAStoredComputerRemovesItAndItsConnectionId()
+        {
+            var reference = new SQLiteConnectionReference(Path.GetTempFileName());
+            // the tables the local cache creates for a profile's database
+            reference.Connection.CreateTable<QuabeRix.Modules.DiveComputer.Persistence.StoredDiveComputer>();
+            reference.Connection.CreateTable<IdToDiveComputer>();
+            reference.Connection.CreateTable<QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputer>();
+            var service = new StoredDiveComputerService(reference);
+
+            service.Upsert(new CachedLinkedDevice { SerialNumber = 0x10000004, DeviceID = Scripted, DeviceName = "DC Scripted" }, Scripted);
+            Assert.Equal(0x10000004, service.GetByConnectionId(Scripted).SerialNumber);
+
+            service.Remove(0x10000004);
+            Assert.Null(service.GetByConnectionId(Scripted));
+            Assert.Empty(service.GetAll());
+            reference.Close();
         }
     }
 }
