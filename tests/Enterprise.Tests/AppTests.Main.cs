@@ -1,0 +1,121 @@
+using System.IO;
+using System.Linq;
+using I2.Loc;
+using IngameDebugConsole;
+using MaterialUI;
+using QuabeRix.App.Support;
+using QuabeRix.Modules.SWCConsole;
+using QuabeRix.Modules.SWCConsole.Scripts;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static CalraTo.SettingDefinitions;
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// Part A jobs whose classes reach Main (Settings' analytics, the console commands): this file builds once Main.cs is in.
+    /// </summary>
+    public partial class AppTests
+    {
+        [Fact]
+        public void ConsoleCommands_RunByName()
+        {
+            PlayerPrefs.SetString("I2 Language", "German");
+            Assert.True(DebugLogConsole.ExecuteCommand("clearlanguage"));
+            Assert.False(PlayerPrefs.HasKey("I2 Language"));
+
+            PlayerPrefs.SetInt("LengthUnits", 1);
+            Assert.True(DebugLogConsole.ExecuteCommand("wipesettings"));
+            Assert.False(PlayerPrefs.HasKey("LengthUnits"));
+
+            var hidden = new GameObject("HiddenPanel");
+            hidden.SetActive(false);
+            Assert.True(DebugLogConsole.ExecuteCommand("ogo HiddenPanel"));
+            Assert.True(hidden.activeSelf);
+        }
+
+        [Fact]
+        public void SupportCommandsView_ListsTheCommandsOnlyWhenUnlocked()
+        {
+            DeveloperMenu.MCPLevel = 0;
+            Assert.Empty(SWConsoleFunctions.CollectCommands());
+
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, DeveloperMenu.UNLOCK_FILE_NAME), "");
+            var commands = SWConsoleFunctions.CollectCommands();
+
+            Assert.Contains(commands, c => c.Command == "expireuser");
+            PlayerPrefs.SetInt("LengthUnits", 1);
+            SWConsoleFunctions.CommandInvoke(commands.Single(c => c.Command == "wipesettings"), null);
+            Assert.False(PlayerPrefs.HasKey("LengthUnits"));
+        }
+
+        [Fact]
+        public void Settings_PersistAcrossRuns()
+        {
+            Settings.Initialize();
+            var ui = new GameObject("SettingsUI").AddComponent<SettingsUI>();
+            EngineLoop.RunFrame();
+            Assert.True(ui.MetricToggle.isOn);
+
+            ui.MetricToggle.isOn = false;
+            ui.SetLengthUnits();
+            ui.PSIToggle.isOn = true;
+            ui.SetTankUnits();
+
+            // A new run: the scene is gone and the stored settings are read again.
+            EngineLoop.Reset();
+            Application.DataRoot = Application.DataRoot;
+            Settings.LengthUnit = LengthUnits.Meters;
+            Settings.TankUnit = TankUnits.Bar;
+            Settings.Initialize();
+            ui = new GameObject("SettingsUI").AddComponent<SettingsUI>();
+            EngineLoop.RunFrame();
+
+            Assert.Equal(LengthUnits.Feet, Settings.LengthUnit);
+            Assert.True(ui.ImperialToggle.isOn);
+            Assert.False(ui.MetricToggle.isOn);
+            Assert.True(ui.PSIToggle.isOn);
+        }
+
+        [Fact]
+        public void DisplayLanguage_SwitchesTheTermsAndTheVersionText()
+        {
+            var version = new GameObject("Version", typeof(Text)).AddComponent<PopulateVersionOnStart>();
+            EngineLoop.RunFrame();
+            int changes = 0;
+            Settings.displayLanguageChanged += () => changes++;
+            try
+            {
+                Settings.DisplayLanguage = "German";
+                Assert.Equal("Abbrechen", ScriptLocalization.common.cancel);
+                Assert.Equal("German", PlayerPrefs.GetString("I2 Language"));
+                Settings.DisplayLanguage = "English";
+                Assert.Equal("Cancel", ScriptLocalization.common.cancel);
+                Assert.Equal(2, changes);
+                Assert.Equal("Version: 1.0.0", version.GetComponent<Text>().text);
+            }
+            finally
+            {
+                Settings.displayLanguageChanged = null;
+            }
+        }
+
+        [Fact]
+        public void ContactUs_OpensTheContactPageWithTheDeviceDetails_OrSaysTheNetworkIsMissing()
+        {
+            var button = new GameObject("ContactUs").AddComponent<ButtonOpenContactUs>();
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(ScriptLocalization.profile.no_network_detected,
+                Object.FindObjectOfType<DialogAlert>().titleSection.text.text);
+            Assert.False(Logged("contact/?additional-information="));
+
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            Assert.True(Logged("contact/?additional-information=Device%20Model-"));
+            Assert.True(Logged("Tordefen%20DeviceId-" + Settings.DeviceUniqueIdentifier));
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using MaterialUI;
+using QuabeRix.App.CloudUpdate;
+using QuabeRix.App.SWAppVersion;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// Part A: the app's own buttons and commands (version, what's new, cloud update, settings, console commands).
+    /// </summary>
+    [Collection("Engine")]
+    public partial class AppTests : IDisposable
+    {
+        readonly List<string> _log = new List<string>();
+
+        public AppTests()
+        {
+            EngineLoop.Reset();
+            EngineLoop.WireSerializedFields = true;
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "appa-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Application.persistentDataPath);
+            Application.version = "1.0.0";
+            Application.logMessageReceivedThreaded += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceivedThreaded -= OnLog;
+            EngineLoop.Reset();
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            lock (_log) _log.Add(condition);
+        }
+
+        bool Logged(string text)
+        {
+            lock (_log) return _log.Exists(l => l.Contains(text));
+        }
+
+        [Fact]
+        public void WhatsNew_OpensTheReleaseNotesOfThisVersionAndMarksThemSeen()
+        {
+            Assert.False(SWCVersion.HasUserLookedAtWhatsNew);
+
+            WhatsNewLink.OpenLinkCurrentVersion();
+
+            Assert.True(Logged("swc_release_notes/index.html?version=1.0.0"));
+            Assert.True(SWCVersion.HasUserLookedAtWhatsNew);
+            Application.version = "1.1.0";
+            Assert.False(SWCVersion.HasUserLookedAtWhatsNew);
+        }
+
+        [Fact]
+        public void CloudUpdateButton_OffersTheNewerReleaseFromTheUpdateServer()
+        {
+            using var server = new HttpListener();
+            var port = FreePort();
+            server.Prefixes.Add($"http://127.0.0.1:{port}/");
+            server.Start();
+            var served = Task.Run(() =>
+            {
+                var context = server.GetContext();
+                var body = Encoding.UTF8.GetBytes("{\"Version\":\"2.0.0\",\"Description\":\"Faster downloads\"," +
+                                                  $"\"InstallerPath\":\"http://127.0.0.1:{port}/setup.exe\",\"ReleaseNotesURI\":\"http://127.0.0.1:{port}/notes\"}}");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            PlayerPrefs.SetString(CloudUpdateManager.UpdateUrlPref, $"http://127.0.0.1:{port}/app/latest.json");
+            new GameObject("CloudUpdateManager").AddComponent<CloudUpdateManager>();
+            var button = new GameObject("CloudUpdate").AddComponent<CloudUpdateButton>();
+
+            button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            DialogAlert alert = null;
+            for (int i = 0; i < 500 && alert == null; i++)
+            {
+                EngineLoop.RunFrame();
+                alert = UnityEngine.Object.FindObjectOfType<DialogAlert>();
+                if (alert == null) Thread.Sleep(10);
+            }
+
+            Assert.True(served.Wait(5000));
+            Assert.NotNull(alert);
+            Assert.Equal("Faster downloads", alert.bodyText.text);
+            alert.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+            Assert.True(Logged($"Application.OpenURL: http://127.0.0.1:{port}/setup.exe"));
+        }
+
+        static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+    }
+}
