@@ -1,4 +1,3 @@
-using DiveLog;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using I2.Loc;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.UI;
 using I2.Loc;
 using MaterialUI;
-using NeptuneCore.Logging;
 using Newtonsoft.Json;
 using CalraTo;
 using SWC_CONSOLE_SCHEMA;
