@@ -112,18 +112,26 @@ namespace Enterprise.Tests
         public void ConsentSwitchRecordsTheAnalyticsAgreementOnTheAccount()
         {
             var account = new UserAccounts().CreateAccount("cloud@example.com", "Cloud", "cloud@example.com");
-            EngineLoop.WireSerializedFields = true;
+            var root = new GameObject("Permissions");
             try
             {
-                var panel = new GameObject("Permissions").AddComponent<UserProfilePermissionsPanel>();
+                var panel = root.AddComponent<UserProfilePermissionsPanel>();
+                // the scene's wiring of the panel: a switch and its container for each consent
+                GameObject Child(string name) { var child = new GameObject(name); child.transform.SetParent(root.transform, false); return child; }
+                var analyticsSwitch = Child("Analytics").AddComponent<MaterialSwitch>();
+                foreach (var (field, value) in new (string, object)[] { ("_analyticsToggle", analyticsSwitch), ("_analyticsToggleContainer", analyticsSwitch.gameObject),
+                    ("_albeviaPermissionsToggle", Child("Albevia").AddComponent<MaterialSwitch>()), ("_albeviaToggleContainer", Child("AlbeviaContainer")) })
+                {
+                    typeof(UserProfilePermissionsPanel).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(panel, value);
+                }
+
                 panel.Init(account);
                 Assert.False(account.Config.AnalyticsAgreement?.IsGranted() ?? false);
-                var analyticsSwitch = (MaterialSwitch)typeof(UserProfilePermissionsPanel).GetField("_analyticsToggle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
                 analyticsSwitch.toggle.isOn = true;
             }
             finally
             {
-                EngineLoop.WireSerializedFields = false;
+                UnityEngine.Object.DestroyImmediate(root);
             }
             Assert.True(new UserAccounts().GetLocalAccount("cloud@example.com").Config.AnalyticsAgreement.IsGranted());
         }
