@@ -118,6 +118,26 @@ namespace Assets.Scripts.Profile
         }
 
         /// <summary>
+        /// Makes a damaged database readable enough to import from: rebuilds its indexes and
+        /// repacks it. A failure is logged and the file is left as it was.
+        /// </summary>
+        public static void CriticalDatabaseFixup(string databasePath)
+        {
+            try
+            {
+                using (var connection = new Assets.Scripts.Persistence.SQLiteConnection(databasePath))
+                {
+                    connection.Execute("REINDEX");
+                    connection.Execute("VACUUM");
+                }
+            }
+            catch (Exception ex)
+            {
+                LogManager.Trace($"AccountDataRecoveryTool.CriticalDatabaseFixup: {ex}", LogManager.LOGLEVEL.ERROR);
+            }
+        }
+
+        /// <summary>
         /// A copy of the account, marked corrupt, that keeps the damaged database while the
         /// account itself is repaired.
         /// </summary>
