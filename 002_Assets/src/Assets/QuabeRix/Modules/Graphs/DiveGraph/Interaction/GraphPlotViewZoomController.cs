@@ -35,10 +35,10 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction
 
                 if (zoomIn)
                 {
-                    // The sum of the two transformed ends, scaled by the fraction, gives the
-                    // screen position to zoom around. graphXPosAsFraction is expected to be
-                    // between 0 and 1.
-                    double currentPosition = (axis.Transform(axis.ActualMaximum) + axis.Transform(axis.ActualMinimum)) * graphXPosAsFraction;
+                    // The fraction of the way from the transformed minimum to the transformed
+                    // maximum gives the screen position to zoom around. graphXPosAsFraction is
+                    // expected to be between 0 and 1.
+                    double currentPosition = axis.Transform(axis.ActualMinimum) + (axis.Transform(axis.ActualMaximum) - axis.Transform(axis.ActualMinimum)) * graphXPosAsFraction;
                     double zoomCenter = axis.InverseTransform(currentPosition);
                     axis.ZoomAt(zoomChange, zoomCenter);
                 }
