@@ -5,7 +5,6 @@ using Assets.Scripts.Persistence.LocalCache.Schema;
 using Assets.Scripts.Utility;
 using HashCode = Assets.Scripts.Utility.HashCode;
 using Newtonsoft.Json;
-using HashCode = Assets.Scripts.Utility.HashCode;
 
 namespace Assets.Scripts.Sync.SyncV3
 {
