@@ -181,7 +181,7 @@ namespace QuabeRix.Modules.DiveDetails
         }
         /// <summary>
         /// Starting a new load cancels the one before it, so rapid reselection does not queue up
-        /// work for older selections.
+        /// work for older selections, and an older load never shows over a newer one.
         /// </summary>
         private async void DisplayDivesNeedingSamples(List<DiveLog> diveLogList)
         {
@@ -190,13 +190,16 @@ namespace QuabeRix.Modules.DiveDetails
 
             // Load ALL Samples
             _samplesCancellationToken = new CancellationTokenSource();
+            var cancellation = _samplesCancellationToken;
 
             // Background Task
-            var diveSamplesResults = await Task.Run(() => GetDiveLogSamples(), _samplesCancellationToken.Token);
-            _samplesCancellationToken = null;
+            var diveSamplesResults = await Task.Run(() => GetDiveLogSamples(diveLogList), cancellation.Token);
             // Resumes on Unity's update loop, because the panels below touch UI objects that
             // belong on the main thread.
             await new WaitForUpdate();
+            if (cancellation.IsCancellationRequested)
+                return;
+            _samplesCancellationToken = null;
 
             // Hack: Display whatever results passed back to all the `_divePanelsNeedingSamples`
             var loadedDives = diveLogList.Take(diveSamplesResults.Count).ToList();
@@ -206,15 +209,15 @@ namespace QuabeRix.Modules.DiveDetails
             }
         }
 
-        private List<List<DiveLogSample>> GetDiveLogSamples()
+        private List<List<DiveLogSample>> GetDiveLogSamples(List<DiveLog> diveLogList)
         {
             var diveSampleLists = new List<List<DiveLogSample>>();
-            // Reads the live selection, not the list passed to the caller, so a selection change
-            // mid-load can pair samples with other dives.
-            int divesToGet = _selectionState.SelectedDives.Count < MaxDivesToFetchSamplesFor ? _selectionState.SelectedDives.Count : MaxDivesToFetchSamplesFor;
+            // Reads the dives of this load, not the live selection, so the samples pair with them
+            // even when the selection changes mid-load.
+            int divesToGet = diveLogList.Count < MaxDivesToFetchSamplesFor ? diveLogList.Count : MaxDivesToFetchSamplesFor;
 
             for (int i = 0; i < divesToGet; i++)
-                diveSampleLists.Add(_localCache.GetRawDiveLogRecords(_selectionState.SelectedDives[i]));
+                diveSampleLists.Add(_localCache.GetRawDiveLogRecords(diveLogList[i].GetDiveID()));
 
             return diveSampleLists;
         }
