@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Autocomplete.LuceneIntegration;
 using System.Reflection;
+using Assets.Scripts.UI.GUI.CommonUI;
 using Assets.Scripts.UI.GUI.Desktop.HeaderMenu;
+using EnhancedUI.EnhancedScroller;
 using QuabeRix.TELBETEC.Widgets;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using UnityEngine;
@@ -64,6 +66,27 @@ namespace Enterprise.Tests
             Assert.Equal(new HashSet<string> { "Blue Hole", "Blue Lagoon" }, new HashSet<string>(suggestions));
         }
     
+        [Fact]
+        public void FilterDialog_NarrowsTheOptionsByTextAndConfirmsThePick()
+        {
+            var template = new GameObject("OptionTemplate");
+            template.AddComponent<UnityEngine.UI.Button>();
+            var cellTemplate = template.AddComponent<EnhancedScrollerCellView>();
+            string picked = null;
+
+            var dialog = FilterDialogue.Show("Dive site", new[] { "Blue Hole", "Coral Garden", "Blue Lagoon" }, cellTemplate,
+                (view, option) => view.name = option, option => picked = option);
+            dialog.GetComponentInChildren<UnityEngine.UI.InputField>(true).text = "LAG";
+            var scroller = dialog.GetComponentInChildren<EnhancedScroller>(true);
+            var only = scroller.GetCellViewAtDataIndex(0);
+            Assert.Equal("Blue Lagoon", only.name);
+            Assert.Null(scroller.GetCellViewAtDataIndex(1));
+
+            only.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            dialog.transform.Find("OkButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("Blue Lagoon", picked);
+        }
+
         [Fact]
         public void Notifications_ShowTheCallersTextAndGoAwayWhenClicked()
         {

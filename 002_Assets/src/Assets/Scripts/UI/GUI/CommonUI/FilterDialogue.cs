@@ -35,6 +35,8 @@ namespace Assets.Scripts.UI.GUI.CommonUI
 
             OkButton.onClick.AddListener(() =>
             {
+                // A pick without closeOnPick is recorded by the scroller filter only.
+                SelectedOptionName = ScrollerFilter.SelectedOptionName;
                 selectedConfirmAction(SelectedOptionName);
                 Hide();
             });
