@@ -1,5 +1,4 @@
 using Assets.Scripts.Persistence;
-using QuabeRix.Neptune.Sync;
 using quaritor.Neptune;
 using quaritor.Neptune.Integrations.Sync;
 using Newtonsoft.Json;
