@@ -11,6 +11,7 @@ using Assets.Scripts.Utility;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

@@ -3,6 +3,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Application;
 using Assets.Scripts.Communication.Firmware;
 using Assets.Scripts.DataModels.Variable_Classes;
 using Assets.Scripts.Persistence.LocalCache.Schema;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

@@ -1,11 +1,8 @@
-using NeptuneCore.Models.DTO;
 using System;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.RequestResponse.Responses;
 
  
  
  
-using QuabeRix.Modules.DiveComputer.Containers;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;

@@ -2,7 +2,6 @@
 using Assets.Scripts.UI.DeviceCommunication.ScanningPanel.LinkedDevicesList;
 using Assets.Scripts.UI.DeviceCommunication.ScanningPanel.DeviceList;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
-using Assets.Scripts.FileFormats.Import.Util;
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using Assets.Scripts.UI.GUI.Mobile.Details;
 using System;
@@ -10,6 +9,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerAdd.DeviceList;
 
 namespace Assets.Scripts.UI.DeviceCommunication.ScanningPanel
 {

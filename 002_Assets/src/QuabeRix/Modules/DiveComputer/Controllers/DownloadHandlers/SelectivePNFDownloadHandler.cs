@@ -2,7 +2,6 @@ using Assets.Scripts.Persistence.LocalCache;
 using I2.Loc;
 using ManifestRecordParsers;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs;
-using QuabeRix.Modules.DiveComputer.DataStructures;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using Assets.Scripts.Communication.DeviceCommunication.Application;
 using System;

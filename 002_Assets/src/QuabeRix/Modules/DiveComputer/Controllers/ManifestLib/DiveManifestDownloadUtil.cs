@@ -6,7 +6,6 @@ using Assets.Scripts.DataModels.Variable_Classes;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using DiveLogModels;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
-using QuabeRix.Modules.DiveComputer.Controllers.Serialization;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using CalraTo;

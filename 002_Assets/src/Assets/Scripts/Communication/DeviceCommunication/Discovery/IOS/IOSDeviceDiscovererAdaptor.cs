@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Assets.Plugins;
 using Assets.Scripts.Extensions;
 using UnityEngine;
 using CalraTo;

@@ -1,3 +1,4 @@
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerAdd.DeviceList;
 namespace Assets.Scripts.UI.DeviceCommunication.ScanningPanel.DeviceList
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using EZObjectPools;
 using UnityEngine;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerAdd.DeviceList;
 
 namespace Assets.Scripts.UI.DeviceCommunication.ScanningPanel.DeviceList
 {

@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Assets.Scripts.Utility;
 using System;
-using Assets.Scripts.UI.DeviceCommunication.ConnectionPanel;
 
 namespace Assets.Scripts.UI.DeviceCommunication.ScanningPanel.LinkedDevicesList
 {

@@ -8,9 +8,9 @@ using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
 using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Helpers.BluetoothLEChunking;
 using Timer = System.Timers.Timer;
 using ElapsedEventArgs = System.Timers.ElapsedEventArgs;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.BluetoothLEChunking;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Plugins;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 
 namespace Assets.Scripts.Communication.Legacy.DeviceConnector.mobile.Helpers
