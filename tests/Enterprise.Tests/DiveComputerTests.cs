@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -16,6 +18,7 @@ using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using QuabeRix.Modules.DiveComputer.Firmware;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Neptune.NSQLLite;
 using SWC_CONSOLE_SCHEMA.Commands;
@@ -160,6 +163,45 @@ namespace Enterprise.Tests
             Assert.Null(service.GetByConnectionId(Scripted));
             Assert.Empty(service.GetAll());
             reference.Close();
+        }
+
+        [Fact]
+        public void Job5_RefreshesTheFirmwareListFromTheManifestAtTheSetAddress()
+        {
+            const string manifest = "<firmwareupdates>"
+                + "<firmware model=\"09-09\"><url>http://127.0.0.1/fw/petrel_94.aes</url><version>94</version><language>English</language><productname>Petrel</productname></firmware>"
+                + "<firmware model=\"09-09\"><url>http://127.0.0.1/fw/petrel_94_fr.aes</url><version>94</version><language>French</language><productname>Petrel</productname></firmware>"
+                + "<firmware model=\"0C-0D\"><url>http://127.0.0.1/fw/perdix_80.aes</url><version>80</version><language>English</language></firmware>"
+                + "</firmwareupdates>";
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using var server = new HttpListener();
+            server.Prefixes.Add($"http://127.0.0.1:{port}/");
+            server.Start();
+            _ = Task.Run(async () =>
+            {
+                var context = await server.GetContextAsync();
+                var body = Encoding.UTF8.GetBytes(manifest);
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", $"http://127.0.0.1:{port}/liveupdates/firmwareupdate.xml");
+            try
+            {
+                var cache = new FirmwareCache();
+                Assert.True(Pump(() => cache.FetchXmlDataAsync()).Success);
+
+                var petrel = cache.GetFirmwareFilterResponseForDiveComputer("09-09", true).FirmwareInformationList;
+                Assert.Equal("Petrel", Assert.Single(petrel).ProductName);
+                Assert.Equal(94, petrel[0].Version);
+                Assert.Equal(2, cache.GetFirmwareFilterResponseForDiveComputer("09-09", false).FirmwareInformationList.Count);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", null);
+            }
         }
     }
 }

@@ -7,7 +7,8 @@ namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager
 {
     public static class FWXMLFetcher
     {
-        public const string FIRMWARE_MANIFEST_URL = "https://cdn.example/liveupdates/firmwareupdate.xml";
+        // The manifest's address comes from the SWC_FIRMWARE_URL setting when it is set.
+        public static string FIRMWARE_MANIFEST_URL => Environment.GetEnvironmentVariable("SWC_FIRMWARE_URL") ?? "https://cdn.example/liveupdates/firmwareupdate.xml";
 
         public static string FIRMWARE_MANIFEST_LOCAL = Application.streamingAssetsPath + "/firmware/firmwareupdate.xml";
 
