@@ -11,6 +11,8 @@ using Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows;
 using Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windows10;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Persistence.LocalCache.Schema;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
+using DiveCANNetwork.DiveCAN;
 using DiveCANNetwork.UDS;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication;
@@ -202,6 +204,36 @@ namespace Enterprise.Tests
             {
                 Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", null);
             }
+        }
+
+        // a script line: the computer acknowledges exactly this write
+        private static MockDataLinkLine Acknowledges(int identifier, byte[] payload)
+        {
+            var request = new DiveCANLinkMessage(0xFF, 0x80, 0, new WriteDataByIdentifierMessage(identifier, payload).DataGram);
+            var reply = new DiveCANLinkMessage(0x80, 0xFF, 0, new WriteDataByIdentifierResponse(identifier).DataGram);
+            return new MockDataLinkLine
+            {
+                MatchMessage = DiveCANTransport.datagramHack(request), MatchIgnoreOffsets = new uint[0],
+                ReplyBytes = SLIPUtil.Encode(reply.DataGram), ReflectedReplyBytes = new Tuple<uint, uint>[0]
+            };
+        }
+
+        [Fact]
+        public void Job6_WritesTheStartupTextAndSetsTheClock()
+        {
+            var petrel = MockHelpers.GetMockComputers().Single(c => c.ConnectionId == "MOCK-PETREL");
+            var text = new byte[44];
+            Encoding.ASCII.GetBytes("Hello").CopyTo(text, 0);
+            Encoding.ASCII.GetBytes("Diver").CopyTo(text, 22);
+            petrel.DataLinkScript.Insert(0, Acknowledges(0x9010, text));
+            // 2024-01-01 12:00:00 on the diver's clock, as seconds since 1970
+            petrel.DataLinkScript.Insert(0, Acknowledges(0x9030, new byte[] { 0x65, 0x92, 0xA9, 0x40 }));
+            var communicator = Communicator(new MockDataLink(petrel.ConnectionType, new MockDataLinkScript(petrel.DataLinkScript)), "Petrel");
+
+            Assert.True(Pump(() => communicator.SendUpdateStartupTextAsync("Hello", "Diver")).Data);
+            Assert.True(Pump(() => communicator.SendSetTimeAsync(new DateTime(2024, 1, 1, 12, 0, 0))).Data);
+            // a text the computer was not sent is not acknowledged
+            Assert.False(Pump(() => communicator.SendUpdateStartupTextAsync("Hello", "Diver!")).Success);
         }
     }
 }
