@@ -1,0 +1,27 @@
+using System.IO;
+
+namespace Assets.Scripts.Persistence.LocalCache
+{
+    /// <summary>
+    /// Reads dive log databases other than the open one (another account's, an imported file).
+    /// </summary>
+    public static partial class DiveLogExternalDatabaseUtil
+    {
+        /// <summary>
+        /// The number of dive logs in the database file; 0 when there is no such file or it holds no dive log table yet.
+        /// </summary>
+        public static int GetDiveCountFromDatabase(string databaseFilePath)
+        {
+            if (string.IsNullOrEmpty(databaseFilePath) || !File.Exists(databaseFilePath))
+                return 0;
+
+            using (var connection = new SQLite.SQLiteConnection(databaseFilePath, SQLite.SQLiteOpenFlags.ReadOnly))
+            {
+                if (connection.GetTableInfo("dive_logs").Count == 0)
+                    return 0;
+
+                return connection.ExecuteScalar<int>("SELECT COUNT(*) FROM dive_logs");
+            }
+        }
+    }
+}
