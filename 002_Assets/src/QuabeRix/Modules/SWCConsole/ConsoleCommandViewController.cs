@@ -6,6 +6,7 @@ using MaterialUI;
 using QuabeRix.TELBETEC.Widgets;
 using QuabeRix.TELBETEC.Widgets.ScrollerWithFilter;
 using UnityEngine;
+using DlgPrompt = MaterialUI.DialogPrompt;
 
 #nullable enable
 
@@ -45,10 +46,11 @@ namespace QuabeRix.Modules.SWCConsole
 
             }).ToList();
 
-            _scroller!.Init(titles: titles,
-                GetCellPrefab: (string s) => { return _commandViewPrefab!.GetComponent<EnhancedScrollerCellView>().gameObject; },
-                SetCellView: SetCellView,
-                FilterFunction: FilterFunction);
+            _scroller!.Init(optionIds: titles,
+                getPrefabFunc: (string s) => { return _commandViewPrefab!.GetComponent<EnhancedScrollerCellView>().gameObject; },
+                viewSetter: SetCellView,
+                selectedConfirmAction: null,
+                filterFunction: FilterFunction);
         }
 
         void SetCellView(EnhancedScrollerCellView cell, string id)
