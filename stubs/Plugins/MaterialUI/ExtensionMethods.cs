@@ -1,0 +1,32 @@
+// Stand-in for MaterialUI's extension methods: the ones the project calls (null-safe invoke, child lookup by name).
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace MaterialUI
+{
+    public static class ExtensionMethods
+    {
+        public static void InvokeIfNotNull(this Action action)
+        {
+            if (action != null) action.Invoke();
+        }
+
+        public static void InvokeIfNotNull<T>(this Action<T> action, T parameter)
+        {
+            if (action != null) action.Invoke(parameter);
+        }
+
+        public static void InvokeIfNotNull(this UnityEvent unityEvent)
+        {
+            if (unityEvent != null) unityEvent.Invoke();
+        }
+
+        /// <summary>The T on the first descendant (inactive ones too) named name; null when there is none.</summary>
+        public static T GetChildByName<T>(this GameObject gameObject, string name) where T : Component
+        {
+            return gameObject.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.gameObject != gameObject && c.name == name);
+        }
+    }
+}
