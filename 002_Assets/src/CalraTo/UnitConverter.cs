@@ -90,13 +90,13 @@ namespace CalraTo
 
         public static float CelsiusToFahrenheit(float celsius) => celsius * 9f / 5f + 32f;
         public static float CelsiusToKelvin(float celsius) => celsius + KELVIN_AT_ZERO_CELSIUS;
-        public static float KelvinToCelcius(float kelvin) => kelvin - KELVIN_AT_ZERO_CELSIUS;
+        public static float KelvinToCelcius(this float kelvin) => kelvin - KELVIN_AT_ZERO_CELSIUS;
 
         public static float KgToPounds(float kg) => kg * POUNDS_PER_KG;
         public static float LitersToCuft(float liters) => liters * CUFT_PER_LITER;
 
         public static float PsiToPascal(float psi) => psi * PASCAL_PER_PSI;
-        public static float PascalToPsi(float pascal) => pascal / PASCAL_PER_PSI;
+        public static int PascalToPsi(float pascal) => (int)Math.Round(pascal / PASCAL_PER_PSI);
         public static float mBarToPascal(float mbar) => mbar * 100f;
 
         public static float MsToSeconds(float milliseconds) => milliseconds / 1000f;

@@ -161,7 +161,7 @@ namespace Assets.Scripts.Extensions
             return foundValues.Length == 0 ? string.Empty : foundValues[0];
         }
 
-        public static string[] GetMultipleBetweenSubStrings(string text, string startMarker, string endMarker, bool inclusive = false)
+        public static string[] GetMultipleBetweenSubStrings(this string text, string startMarker, string endMarker, bool inclusive = false)
         {
             var regex = new Regex($"({startMarker})(.*?)({endMarker})", RegexOptions.Singleline);
             var matchedValues = regex.Matches(text);

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using Assets.Scripts.QuabeRix.Modules.Gases.Util.Models;
-using Constants;
 using CoreParserUtilities;
 using DiveLogModels;
 using CalraTo;

@@ -6,8 +6,8 @@ namespace Assets.QuabeRix.Modules.UDDF
     /// </summary>
     public static class UDDFNoteKeys
     {
-        public static readonly string UDDFShearwaterDiveModeKey = "ShearwaterDiveModeType:";
-        public static readonly string UDDFShearwaterOCRecSubModeKey = "ShearwaterOCRecSubModeType:";
+        public static readonly string UDDFTordefenDiveModeKey = "ShearwaterDiveModeType:";
+        public static readonly string UDDFTordefenOCRecSubModeKey = "ShearwaterOCRecSubModeType:";
         public static readonly string UDDFFirmwareVersionKey = "FirmV:";
         public static readonly string UDDFLogVersionKey = "LogV:";
         public static readonly string UDDFBatteryTypeKey = "BatType:";

@@ -143,6 +143,7 @@ namespace Assets.Scripts.DiveLog.DataModel
         public int LowNdlAlertValueInMinutes;
         public int SampleRateMs;
         public long ComputerSerialNumber;
+        public string ComputerSerialString;
         public int TimeZoneOffsetInMinutes;
         public bool DayLightSavings;
         public int GradientFactorLow;

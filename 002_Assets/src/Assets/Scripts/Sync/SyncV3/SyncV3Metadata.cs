@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Communication.Cloud.JSON.JsonConverters;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using Assets.Scripts.Utility;
-using HashCode = Assets.Scripts.Utility.HashCode;
 using Newtonsoft.Json;
 using HashCode = Assets.Scripts.Utility.HashCode;
 

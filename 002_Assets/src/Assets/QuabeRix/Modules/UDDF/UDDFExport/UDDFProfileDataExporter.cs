@@ -1,4 +1,5 @@
 using DiveLogModels;
+using Assets.Scripts.DataModels.Extensions;
 using System.Collections.Generic;
 using System.Globalization;
 using Assets.Scripts.DiveLogs.Utils.Gases.Models;

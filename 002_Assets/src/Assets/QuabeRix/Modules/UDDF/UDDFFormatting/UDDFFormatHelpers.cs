@@ -87,7 +87,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFFormatting
         {
             // Only self-closing tags ending in "/>" are found. Returns "" when no such node
             // exists.
-            var xmlNodes = xmlString.GetMultipleBetweenSubStrings("<" + nodeName, "/>", removeSubString: false);
+            var xmlNodes = xmlString.GetMultipleBetweenSubStrings("<" + nodeName, "/>", inclusive: true);
 
             if (xmlNodes.Length == 0)
             {

@@ -9,7 +9,6 @@ using System.Xml;
 using UnityEngine;
 using CalraTo;
 using Assets.Scripts.Extensions;
-using Assets.Scripts.DataTools.FrequentCache;
 
 namespace Assets.Scripts.Persistence.LocalCache.LogData
 {

@@ -1,7 +1,8 @@
 using Assets.Scripts.Persistence;
+using CreateFlags = SQLite.CreateFlags;
 using QuabeRix.Mediation.CommandPattern;
 using CalraTo;
-using SWC.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using quaritor.Neptune.Integrations;
 using quaritor.Neptune.Stores.Database;
 using System;

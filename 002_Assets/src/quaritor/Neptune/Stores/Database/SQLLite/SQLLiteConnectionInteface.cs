@@ -1,6 +1,7 @@
 using Assets.Scripts.Persistence;
+using CreateFlags = SQLite.CreateFlags;
 using CalraTo;
-using SWC.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using quaritor.Neptune.Integrations;
 using quaritor.Neptune.Pipeline;
 using quaritor.Neptune.Stores.Database;

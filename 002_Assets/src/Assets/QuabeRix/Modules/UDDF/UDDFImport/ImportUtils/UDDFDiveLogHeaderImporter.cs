@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using uddf_3_2_3;
-using LogManager = CalraTo.LogManager;
+using Mode = CoreParserUtilities.Enums.DiveMode;
 
 namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
 {
@@ -89,10 +89,10 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
         }
 
         private static int GetShearwaterDiveModeFromObservation(uddf diveUddf)
-            => GetDiveModeDataFromObservationWithKey(diveUddf, UDDFNoteKeys.UDDFShearwaterDiveModeKey);
+            => GetDiveModeDataFromObservationWithKey(diveUddf, UDDFNoteKeys.UDDFTordefenDiveModeKey);
 
         public static int GetOCRecSubmodeFromObservation(uddf diveUddf)
-            => GetDiveModeDataFromObservationWithKey(diveUddf, UDDFNoteKeys.UDDFShearwaterOCRecSubModeKey);
+            => GetDiveModeDataFromObservationWithKey(diveUddf, UDDFNoteKeys.UDDFTordefenOCRecSubModeKey);
 
         /// <summary>
         /// Reads a single digit that directly follows the key inside a note string, using only the
