@@ -26,8 +26,10 @@ namespace IngameDebugConsole
         private static Dictionary<string, List<MethodInfo>> FindCommands()
         {
             var commands = new Dictionary<string, List<MethodInfo>>(StringComparer.OrdinalIgnoreCase);
+            var own = typeof(ConsoleMethodAttribute).Assembly;
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
+                if (assembly != own && !assembly.GetReferencedAssemblies().Any(a => a.Name == own.GetName().Name)) continue;
                 Type[] types;
                 try { types = assembly.GetTypes(); }
                 catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }

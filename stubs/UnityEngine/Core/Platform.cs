@@ -69,7 +69,7 @@ namespace UnityEngine
         public static float GetAxis(string axisName) => 0f;
     }
 
-    public static class SystemInfo
+    public sealed class SystemInfo
     {
         public static string deviceModel => RuntimeInformation.OSDescription;
         public static string deviceUniqueIdentifier => Environment.MachineName;
