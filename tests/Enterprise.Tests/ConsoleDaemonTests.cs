@@ -16,6 +16,7 @@ namespace Enterprise.Tests
     /// Runs the console daemon (003) as the user does, on stdin and stdout, with its Bluetooth stand-in
     /// reading the devices below.
     /// </summary>
+    [Collection("Engine")]
     public class ConsoleDaemonTests
     {
         private const string Classic = "00:13:43:0A:1B:01";

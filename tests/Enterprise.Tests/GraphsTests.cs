@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
+    [Collection("Engine")]
     public class GraphsTests
     {
         // A dive profile drawn by the graph's instruction factory: the depth line keeps its points,

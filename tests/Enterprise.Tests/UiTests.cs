@@ -16,6 +16,7 @@ namespace Enterprise.Tests
     /// <summary>
     /// Part F: the UI shell, dive list, dive details and autocomplete, through the app's own classes.
     /// </summary>
+    [Collection("Engine")]
     public class UiTests
     {
         static UiTests()
