@@ -67,7 +67,7 @@ namespace AppHost
 
         static void Create(GameObject go, string typeName)
         {
-            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
+            var type = System.Type.GetType(typeName + ", Assets");
             if (type == null) { Debug.LogWarning("AppHost: no type " + typeName + " in the build"); return; }
             go.AddComponent(type);
         }
