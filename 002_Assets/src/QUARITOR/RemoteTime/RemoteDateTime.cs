@@ -17,5 +17,10 @@ namespace QUARITOR.RemoteTime
         {
             return _offsetMs;
         }
+
+        public static void SetOffsetMs(long offsetMs)
+        {
+            _offsetMs = offsetMs;
+        }
     }
 }

@@ -10,6 +10,11 @@ namespace Assets.Scripts.Communication.Cloud
     {
         public const string SERVER_STATUS_LAMBDA_NAME = "server_status";
 
+        /// <summary>
+        /// Raised with each status the server answers, so the app's clock can follow the server's.
+        /// </summary>
+        public static event System.Action<ServerStatusModel> ServerStatusReceived;
+
         public class ServerStatusModel
         {
             public string Status;
@@ -27,7 +32,12 @@ namespace Assets.Scripts.Communication.Cloud
         {
             var tcs = new TaskCompletionSource<ResponseDto<ServerStatusModel>>();
             LambdAuthLogin.InvokeLambdaUnAuth(SERVER_STATUS_LAMBDA_NAME, JsonConvert.SerializeObject(new { ClientTimeMs = clientEpochMs }),
-                json => tcs.TrySetResult(new ResponseDto<ServerStatusModel> { status = 200, data = JsonConvert.DeserializeObject<ServerStatusModel>(json) }),
+                json =>
+                {
+                    var status = JsonConvert.DeserializeObject<ServerStatusModel>(json);
+                    tcs.TrySetResult(new ResponseDto<ServerStatusModel> { status = 200, data = status });
+                    ServerStatusReceived?.Invoke(status);
+                },
                 (code, reason) => tcs.TrySetResult(new ResponseDto<ServerStatusModel> { status = code, message = reason }));
             return tcs.Task;
         }
