@@ -41,6 +41,20 @@ namespace Enterprise.Tests
             CloudEndpoints.BaseUrl = null;
         }
 
+        [Fact]
+        public async Task ServerStatusPutsTheAppClockOnTheServersClock()
+        {
+            // Main wires RemoteDateObserver, then asks for the status with the device's clock;
+            // a device running 5 s behind is corrected by the offset the server answers.
+            QUARITOR.RemoteTime.RemoteDateObserver.Init();
+            var deviceMs = CalraTo.DateTimeExtensions.EpochTotalMilliseconds(DateTime.UtcNow) - 5000;
+            var answer = await CloudServiceUnAuth.GetServerStatusAsync(deviceMs);
+
+            Assert.Equal(200, answer.status);
+            Assert.InRange(QUARITOR.RemoteTime.RemoteDateTime.GetOffsetMs(), 4000, 7000);
+            QUARITOR.RemoteTime.RemoteDateTime.SetOffsetMs(0);
+        }
+
         // runs the engine's frames until the callback has been called
         private static T Wait<T>(Action<Action<T>> start)
         {
