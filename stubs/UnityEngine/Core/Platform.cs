@@ -4,6 +4,8 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
+    public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
+
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
     public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
