@@ -60,8 +60,8 @@ namespace Enterprise.Tests
     }
 
 #if DIVE_LOG_CACHE_IN_BUILD
-    // The cache jobs (native import, local cache) rest on DataService, which builds once Settings
-    // (its analytics tracker), FirmwareDataInfo and the UDDF classes compile; define
+    // The cache jobs (native import, UDDF import, local cache) rest on DataService, which builds
+    // once Settings (its analytics tracker, which needs Main and SWCApp) compiles; define
     // DIVE_LOG_CACHE_IN_BUILD then.
     public class DiveLogCacheTests
     {
@@ -103,6 +103,52 @@ namespace Enterprise.Tests
             Assert.Equal(id, cache.GetDiveLogList(null).Single().GetDiveID());
             Assert.Equal(4, cache.GetRawDiveLogRecords(id).Count(s => s.RawBytes == null));
             Assert.Equal("7", cache.GetDiveLog(id).DiveLogDetails.DiveNumber.Value);
+            dataService.CloseConnection();
+        }
+
+        private const string UddfTwoDives =
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+            "<gasdefinitions><mix id=\"OC1:32/00\"><name>OC1</name><o2>0.32</o2><he>0</he></mix></gasdefinitions>" +
+            "<divesite><site id=\"s1\"><name>Reef</name><geography><location>Bay</location></geography></site></divesite>" +
+            "<profiledata><repetitiongroup id=\"r1\">{0}{1}</repetitiongroup></profiledata></uddf>";
+
+        private static string UddfDive(string id, int number, int hour) =>
+            $"<dive id=\"{id}\"><informationbeforedive><link ref=\"s1\"/><divenumber>{number}</divenumber>" +
+            $"<datetime>2024-01-01T{hour:00}:00:00</datetime></informationbeforedive><samples>" +
+            "<waypoint><depth>5</depth><divetime>10</divetime><switchmix ref=\"OC1:32/00\"/><temperature>293.15</temperature></waypoint>" +
+            "<waypoint><depth>30.5</depth><divetime>20</divetime></waypoint>" +
+            "<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples>" +
+            "<informationafterdive><greatestdepth>30.5</greatestdepth><diveduration>2400</diveduration>" +
+            "<notes><para>Summary: calm reef dive</para></notes></informationafterdive></dive>";
+
+        [Fact]
+        public void UddfFileIsSplitImportedAndReadBack()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var dataService = new DataService(Path.Combine(dir, "dive_data.db"));
+            Assert.Equal(0, dataService.UpdateDbToMinVersion().Code);
+
+            var parts = Assets.QuabeRix.Modules.UDDF.UDDFFormatting.UDDFFormatSplitter
+                .Split(string.Format(UddfTwoDives, UddfDive("d1", 12, 10), UddfDive("d2", 13, 14))).ToList();
+            Assert.Equal(2, parts.Count);
+            var ids = parts.Select(part => dataService.UpsertLogData("uddf", part, "dives.uddf")).ToList();
+            Assert.Equal("d1-1704103200", ids[0]);
+
+            var cache = new LocalCache(dataService);
+            RunUntilDone(cache.LoadAllDivesAsync());
+            Assert.Equal(2, cache.GetDiveLogList(null).Count);
+            var dive = cache.GetDiveLog(ids[1]);
+            Assert.Equal(13, dive.DiveLogHeader.DiveNumber);
+            Assert.Equal(32, dive.DiveLogHeader.OcGas0O2Percent);
+            Assert.Equal(30.5f, dive.DiveLogFooter.MaxDiveDepth);
+            Assert.Equal(2400, dive.DiveLogFooter.DiveTimeInSeconds);
+            Assert.Equal("Reef", dive.DiveLogDetails.Site.Value);
+            Assert.Equal("calm reef dive", dive.DiveLogDetails.Notes.Value);
+            var samples = cache.GetRawDiveLogRecords(ids[1]);
+            Assert.Equal(new[] { 5f, 30.5f, 3f }, samples.Select(sample => sample.Depth));
+            Assert.All(samples, sample => Assert.Equal(32, sample.CurrentGasO2Percent));
+            Assert.Equal(20, samples[2].WaterTemperature);
             dataService.CloseConnection();
         }
 
