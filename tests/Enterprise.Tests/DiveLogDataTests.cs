@@ -152,6 +152,30 @@ namespace Enterprise.Tests
             dataService.CloseConnection();
         }
 
+        [Fact]
+        public void JsonFileIsImportedWithItsSamples()
+        {
+            var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            diveLog.DiveLogHeader.Timestamp = 1704067200;
+            diveLog.DiveLogHeader.DiveNumber = 9;
+            var model = new Assets.Scripts.FileFormats.Export.JSONExporter.JsonExportModel
+            {
+                Log = diveLog,
+                Samples = Enumerable.Range(1, 3).Select(i => new DiveLogSample { Depth = i * 2 }).ToList(),
+            };
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            File.WriteAllText(file, JsonConvert.SerializeObject(model));
+            var importer = new Assets.Scripts.FileFormats.Export.JSONImporter();
+
+            var dives = importer.ImportDives(file);
+
+            Assert.Equal(9, Assert.Single(dives).DiveLogHeader.DiveNumber);
+            Assert.Equal(new[] { 2f, 4f, 6f }, dives[0].DiveLogSamples.Select(sample => sample.Depth));
+            File.WriteAllText(file, "{\"Log\":null}");
+            Assert.Null(importer.ImportDives(file));
+        }
+
                 [Fact]
         public void CloudDbDiveIsStoredListedAndDeleted()
         {
