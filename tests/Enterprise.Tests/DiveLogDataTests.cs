@@ -176,6 +176,31 @@ namespace Enterprise.Tests
             Assert.Null(importer.ImportDives(file));
         }
 
+        [Fact]
+        public void UddfExportOfADiveReadsBackThroughTheImport()
+        {
+            var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            diveLog.DiveLogHeader.Timestamp = 1704067200;
+            diveLog.DiveLogHeader.DiveNumber = 5;
+            diveLog.DiveLogHeader.OcGas0O2Percent = 32;
+            diveLog.DiveLogFooter.MaxDiveDepth = 18.5f;
+            diveLog.DiveLogFooter.DiveTimeInSeconds = 1800;
+            diveLog.DiveLogDetails.DiveDate = new DateTime(2024, 1, 1, 10, 0, 0);
+            var samples = Enumerable.Range(1, 3).Select(i => new DiveLogSample
+                { TimeSinceStartInSeconds = i * 10, Depth = i * 6, CurrentGasO2Percent = 32, CircuitMode = 1 }).ToArray();
+
+            var uddf = Assets.QuabeRix.Modules.UDDF.UDDFExport.UDDFDiveExportCreator.CreateUDDFFromSingleDive(diveLog, samples);
+            var xml = new StringWriter();
+            new System.Xml.Serialization.XmlSerializer(typeof(uddf_3_2_3.uddf)).Serialize(xml, uddf);
+
+            var back = Assets.Scripts.Persistence.LocalCache.LogData.LogDataUddfFormatHandler.GetDiveLogMemory(xml.ToString());
+            Assert.Equal(5, back.DiveLogHeader.DiveNumber);
+            Assert.Equal(18.5f, back.DiveLogFooter.MaxDiveDepth);
+            Assert.Equal(1800, back.DiveLogFooter.DiveTimeInSeconds);
+            Assert.Equal(32, back.DiveLogHeader.OcGas0O2Percent);
+        }
+
                 [Fact]
         public void CloudDbDiveIsStoredListedAndDeleted()
         {
