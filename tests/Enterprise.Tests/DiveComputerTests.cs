@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -9,6 +11,8 @@ using Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows;
 using Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windows10;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Persistence.LocalCache.Schema;
+using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
+using DiveCANNetwork.DiveCAN;
 using DiveCANNetwork.UDS;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication;
@@ -16,6 +20,7 @@ using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using QuabeRix.Modules.DiveComputer.Firmware;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Neptune.NSQLLite;
 using SWC_CONSOLE_SCHEMA.Commands;
@@ -160,6 +165,75 @@ namespace Enterprise.Tests
             Assert.Null(service.GetByConnectionId(Scripted));
             Assert.Empty(service.GetAll());
             reference.Close();
+        }
+
+        [Fact]
+        public void Job5_RefreshesTheFirmwareListFromTheManifestAtTheSetAddress()
+        {
+            const string manifest = "<firmwareupdates>"
+                + "<firmware model=\"09-09\"><url>http://127.0.0.1/fw/petrel_94.aes</url><version>94</version><language>English</language><productname>Petrel</productname></firmware>"
+                + "<firmware model=\"09-09\"><url>http://127.0.0.1/fw/petrel_94_fr.aes</url><version>94</version><language>French</language><productname>Petrel</productname></firmware>"
+                + "<firmware model=\"0C-0D\"><url>http://127.0.0.1/fw/perdix_80.aes</url><version>80</version><language>English</language></firmware>"
+                + "</firmwareupdates>";
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using var server = new HttpListener();
+            server.Prefixes.Add($"http://127.0.0.1:{port}/");
+            server.Start();
+            _ = Task.Run(async () =>
+            {
+                var context = await server.GetContextAsync();
+                var body = Encoding.UTF8.GetBytes(manifest);
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", $"http://127.0.0.1:{port}/liveupdates/firmwareupdate.xml");
+            try
+            {
+                var cache = new FirmwareCache();
+                Assert.True(Pump(() => cache.FetchXmlDataAsync()).Success);
+
+                var petrel = cache.GetFirmwareFilterResponseForDiveComputer("09-09", true).FirmwareInformationList;
+                Assert.Equal("Petrel", Assert.Single(petrel).ProductName);
+                Assert.Equal(94, petrel[0].Version);
+                Assert.Equal(2, cache.GetFirmwareFilterResponseForDiveComputer("09-09", false).FirmwareInformationList.Count);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", null);
+            }
+        }
+
+        // a script line: the computer acknowledges exactly this write
+        private static MockDataLinkLine Acknowledges(int identifier, byte[] payload)
+        {
+            var request = new DiveCANLinkMessage(0xFF, 0x80, 0, new WriteDataByIdentifierMessage(identifier, payload).DataGram);
+            var reply = new DiveCANLinkMessage(0x80, 0xFF, 0, new WriteDataByIdentifierResponse(identifier).DataGram);
+            return new MockDataLinkLine
+            {
+                MatchMessage = DiveCANTransport.datagramHack(request), MatchIgnoreOffsets = new uint[0],
+                ReplyBytes = SLIPUtil.Encode(reply.DataGram), ReflectedReplyBytes = new Tuple<uint, uint>[0]
+            };
+        }
+
+        [Fact]
+        public void Job6_WritesTheStartupTextAndSetsTheClock()
+        {
+            var petrel = MockHelpers.GetMockComputers().Single(c => c.ConnectionId == "MOCK-PETREL");
+            var text = new byte[44];
+            Encoding.ASCII.GetBytes("Hello").CopyTo(text, 0);
+            Encoding.ASCII.GetBytes("Diver").CopyTo(text, 22);
+            petrel.DataLinkScript.Insert(0, Acknowledges(0x9010, text));
+            // 2024-01-01 12:00:00 on the diver's clock, as seconds since 1970
+            petrel.DataLinkScript.Insert(0, Acknowledges(0x9030, new byte[] { 0x65, 0x92, 0xA9, 0x40 }));
+            var communicator = Communicator(new MockDataLink(petrel.ConnectionType, new MockDataLinkScript(petrel.DataLinkScript)), "Petrel");
+
+            Assert.True(Pump(() => communicator.SendUpdateStartupTextAsync("Hello", "Diver")).Data);
+            Assert.True(Pump(() => communicator.SendSetTimeAsync(new DateTime(2024, 1, 1, 12, 0, 0))).Data);
+            // a text the computer was not sent is not acknowledged
+            Assert.False(Pump(() => communicator.SendUpdateStartupTextAsync("Hello", "Diver!")).Success);
         }
     }
 }
