@@ -35,8 +35,9 @@ namespace Assets.Scripts.Communication.Cloud
                 json =>
                 {
                     var status = JsonConvert.DeserializeObject<ServerStatusModel>(json);
-                    tcs.TrySetResult(new ResponseDto<ServerStatusModel> { status = 200, data = status });
+                    // Observers first, so the clock is set before the awaiting caller goes on.
                     ServerStatusReceived?.Invoke(status);
+                    tcs.TrySetResult(new ResponseDto<ServerStatusModel> { status = 200, data = status });
                 },
                 (code, reason) => tcs.TrySetResult(new ResponseDto<ServerStatusModel> { status = code, message = reason }));
             return tcs.Task;
