@@ -1,12 +1,8 @@
-using TecDiver;
 using UnityEngine;
-using MessageBox;
 using DiveLogModels;
 using Assets.Scripts.FileFormats.Export;
 using I2.Loc;
-using Assets.Scripts.Importing;
 using ExtendedCoreParserUtilities;
-using TecDivingLib.PPO.Unity;
 using Assets.TelveTo.TELBETEC.FileBrowser;
 
 namespace Assets.Scripts.ImportExport

@@ -1,10 +1,7 @@
-using TecDiver;
 using UnityEngine;
-using MessageBox;
 using DiveLogModels;
 using ExtendedCoreParserUtilities;
 using Assets.Scripts.FileFormats.Export;
-using Assets.TelveTo.Scripts.Dives.Source.MapDive;
 using I2.Loc;
 using RalbeVia;
 using UnityEngine.UI;
