@@ -16,7 +16,7 @@ namespace Assets.Scripts.UI.DiveDetails
     /// Keys must match DiveLogDetailFieldIds values exactly; the ordinal string comparer is
     /// case-sensitive, so "Tank1AverageSac" would miss "Tank1AverageSAC".
     /// </summary>
-    private static readonly Dictionary<string, Func<DataModel.DiveLog, XMLNode>> XmlNodeActionDictionary = new Dictionary<string, Func<DataModel.DiveLog, XMLNode>>
+    private static readonly Dictionary<string, Func<DiveLog.DataModel.DiveLog, XMLNode>> XmlNodeActionDictionary = new Dictionary<string, Func<DiveLog.DataModel.DiveLog, XMLNode>>
     {
       { DiveLogDetailFieldIds.DiveNumber, diveLog => diveLog.DiveLogDetails.DiveNumber },
       { DiveLogDetailFieldIds.Location, diveLog => diveLog.DiveLogDetails.Location },
@@ -48,7 +48,7 @@ namespace Assets.Scripts.UI.DiveDetails
     /// Never returns null: an unknown id yields a getter whose node shows "FAIL: " plus the id, so
     /// a typo appears on screen instead of throwing.
     /// </summary>
-    public static Func<DataModel.DiveLog, XMLNode> GetXmlNodeAction(string fieldValueId)
+    public static Func<DiveLog.DataModel.DiveLog, XMLNode> GetXmlNodeAction(string fieldValueId)
     {
       try
       {
