@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Autocomplete.DataAccess;
 using Assets.Scripts.Autocomplete.LuceneIntegration;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Persistence.Legacy.XMLRecords.Records;
