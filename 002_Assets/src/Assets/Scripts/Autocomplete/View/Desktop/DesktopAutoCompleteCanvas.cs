@@ -5,6 +5,7 @@ using Assets.Scripts.Autocomplete.View.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using QuabeRix.Modules.AutoComplete;
 
 namespace Assets.Scripts.Autocomplete.View.Desktop
 {
@@ -101,9 +102,9 @@ namespace Assets.Scripts.Autocomplete.View.Desktop
                     _suggestionComponents.Add(suggestionObject);
                 }
                 var suggestionComponent = _suggestionComponents[i];
-                // Hover callbacks are no-ops, so only clicks act on a suggestion.
-                suggestionComponent.SetSuggestion(onEnter: suggestion => { }, onExit: suggestion => { },
-                    onClick: onClickSuggestionAction, suggestion: suggestions[i]);
+                // Press and release callbacks are no-ops, so only clicks act on a suggestion.
+                suggestionComponent.SetSuggestion(onPointerDownAction: suggestion => { }, onPointerUpAction: suggestion => { },
+                    onPointerClicked: onClickSuggestionAction, text: suggestions[i]);
                 var rectTransform = suggestionComponent.GetComponent<RectTransform>();
 
                 // Passing false to worldPositionStays keeps the prefab's local layout instead of

@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.Scripts.Autocomplete.View.Common;
 using EZObjectPools;
 using UnityEngine;
+using QuabeRix.Modules.AutoComplete;
 
 namespace Assets.Scripts.UI.DiveDetails.SuggestionControllers
 {
