@@ -7,6 +7,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.Persistence.LocalCache.LogData
 {
+	using DiveLog = DiveLog.DataModel.DiveLog;
 	internal class DiveDetailsDiveSitePopulator
 	{
 		private LogDataDiveLogRetrieval _logDataDiveLogs;
@@ -21,7 +22,7 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
 			_diveSiteRepository = diveSiteRepository;
 			// New sites found by geolocation search are saved through the repository's
 			// insert-or-update.
-			_waypointDiveSiteGenerator = new WaypointDiveSiteGenerator(new GeolocationSearch(new PositionStackFramework(), _diveSiteRepository), _diveSiteRepository.InsertOrUpdateDiveSite);
+			_waypointDiveSiteGenerator = new WaypointDiveSiteGenerator(new LocationDataSearch(new PositionStackFramework(), _diveSiteRepository), _diveSiteRepository.InsertOrUpdateDiveSite);
 		}
 
 		/// <summary>
