@@ -31,5 +31,10 @@ namespace ManifestRecordParsers
         /// Bytes from the opening record up to and including the closing record.
         /// </summary>
         public uint MemorySize => ClosingRecordAddress - OpeningRecordAddress + LOG_RECORD_LENGTH;
+
+        /// <summary>
+        /// A diagnostic log is read from the record's own opening address, as the mobile path reads it.
+        /// </summary>
+        public uint GetDiagnosticMemoryAddress() => OpeningRecordAddress;
     }
 }

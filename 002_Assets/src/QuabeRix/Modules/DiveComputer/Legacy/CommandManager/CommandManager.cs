@@ -412,7 +412,7 @@ using Assets.Scripts.DataManagers;
             }
 
             // Any protocol other than "classic" (case-insensitive) connects as LE.
-            _diveComputerConnector.ConnectTo(dc.BluetoothID, dc.BluetoothProtocol.ToLower() == "classic" ? CONNECTION_PROTOCOL.CLASSIC : CONNECTION_PROTOCOL.LE);
+            _diveComputerConnector.ConnectTo(dc.BluetoothID, dc.BluetoothProtocol.ToLower() == "classic" ? CONNECTION_PROTOCOL.BLUETOOTH_CLASSIC : CONNECTION_PROTOCOL.BLUETOOTH_LOW_ENERGY);
         }
 
         public void ConnectTo(string deviceID, CONNECTION_PROTOCOL protocol)

@@ -1,3 +1,4 @@
+using CalraTo;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Communication.Legacy.DeviceConnector.mobile;
