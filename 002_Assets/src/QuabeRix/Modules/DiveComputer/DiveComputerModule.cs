@@ -26,6 +26,7 @@ using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Scripts;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels;
 using QuabeRix.Modules.DiveComputer.Firmware;
 using QuabeRix.Modules.DiveComputer.Persistence;
+using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 using QuabeRix.TELBETEC.Frames;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using QuabeRix.App.CommonTools.ScriptableObjects;
