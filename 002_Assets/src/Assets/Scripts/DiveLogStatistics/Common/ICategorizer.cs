@@ -3,6 +3,7 @@ using DiveLogModels;
 
 namespace Assets.Scripts.DiveLogStatistics.Common
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Sorts dive logs into the groups of one statistics category, for example by dive mode or by
     /// year.
