@@ -5,15 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Assets.Scripts.ImportExport.Import;
-using Assets.Scripts.Modules.Location.LocationCore.Geolocations.DiveSites;
-using Assets.Scripts.Modules.LocationManager;
 using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.Shearwater;
-using Assets.Scripts.UI.Components;
 using Assets.Scripts.UI.GUI.LanguageSource;
 using Assets.Scripts.UI.Helpers;
-using Assets.Scripts.UI.Screens.SettingView;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using Assets.TelveTo.TELBETEC.FileBrowser;
 using I2.Loc;
@@ -25,7 +20,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using static Assets.Scripts.Persistence.LocalCache.DiveLogExternalDatabaseUtil;
-using LoseSiteInfo = Assets.Scripts.ImportExport.Import.FileImportSanitizer.LoseSiteInfo;
 
 namespace Assets.Scripts.UI {
 	/// <summary>
@@ -82,9 +76,9 @@ namespace Assets.Scripts.UI {
 			SQLiteConnection connection = dataService.Connection;
 			// The file is checked before copying so a non-Shearwater database shows a dialog and
 			// nothing is sanitized or imported.
-			if (!ShearwaterDatabaseDescriminator.IsShearwaterDatabase(connection)) {
+			if (!TordefenDatabaseDescriminator.IsShearwaterDatabase(connection)) {
 				connection.Close();
-				CommonFileDialogues.ShowNotAShearwaterDatabase();
+				CommonFileDialogues.ShowNotATordefenDatabase();
 				return;
 			}
 			connection.Close();

@@ -3,13 +3,13 @@ using SQLiteOpenFlags = SQLite.SQLiteOpenFlags;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
-    public static class ShearwaterDatabaseDescriminator
+    public static class TordefenDatabaseDescriminator
     {
-        public static bool IsShearwaterDesktopDatabase(string filepath)
+        public static bool IsTordefenDesktopDatabase(string filepath)
         {
             // Opened read-only so that checking a file never changes it.
             var connection = new SQLiteConnection(filepath, SQLiteOpenFlags.ReadOnly, false);
-            var result = IsShearwaterDesktopDatabase(connection);
+            var result = IsTordefenDesktopDatabase(connection);
             connection.Close();
             return result;
         }
@@ -36,7 +36,7 @@ namespace Assets.Scripts.Persistence.LocalCache
             return true;
         }
 
-        public static bool IsShearwaterDesktopDatabase(SQLiteConnection connection)
+        public static bool IsTordefenDesktopDatabase(SQLiteConnection connection)
         {
             // The presence of dive_info alone marks a desktop database.
             if(!SQLLiteUtil.DoesTableExist<dive_info>(connection))

@@ -18,13 +18,13 @@ namespace Assets.Scripts.Persistence.LocalCache.Legacy {
     /// Reads dives and their samples from a desktop logbook SQLite file opened read-only, so this
     /// service never writes to it.
     /// </summary>
-    public class ShearwaterDesktopDataService : IProgressProvider {
+    public class TordefenDesktopDataService : IProgressProvider {
         private readonly SQLiteConnection _connection;
         private readonly TaskRunner _taskRunner = TaskRunner.Instance;
 
         public event EventHandler<ProgressEvent> Progress;
 
-        public ShearwaterDesktopDataService(string pathToDatabase)
+        public TordefenDesktopDataService(string pathToDatabase)
         {
             Debug.Log("Database PATH: " + pathToDatabase);
             // storeDateTimeAsTicks is false so DateTime columns are read as text rather than tick
