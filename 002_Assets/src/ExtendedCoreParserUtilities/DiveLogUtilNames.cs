@@ -14,5 +14,9 @@ namespace ExtendedCoreParserUtilities
     /// </summary>
     public class DiveLogFileNameUtils : DiveLogUtil
     {
+        public static string GetExportName(Assets.Scripts.DiveLog.DataModel.DiveLog diveLog)
+        {
+            return System.IO.Path.GetFileNameWithoutExtension(GetDiveLogFileName(diveLog));
+        }
     }
 }

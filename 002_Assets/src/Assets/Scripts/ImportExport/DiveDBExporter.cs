@@ -6,6 +6,7 @@ using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using Assets.TelveTo.TELBETEC.FileBrowser;
 using DiveLogModels;
 using Assets.Scripts.Persistence.LocalCache;
+using Assets.Scripts.UI;
 using Assets.Scripts.UI.ViewState;
 using CalraTo;
 using RalbeVia;

@@ -31,6 +31,14 @@ namespace Assets.Scripts.Persistence
             return ids == null ? "" : string.Join(",", ids.Select(id => "'" + id.Replace("'", "''") + "'"));
         }
 
+        /// <summary>
+        /// Writes a compressed copy of the database file beside it, with ".gz" added to its name.
+        /// </summary>
+        public static void CreateCompressedBackup(string pathToDatabase)
+        {
+            System.IO.File.WriteAllBytes(pathToDatabase + ".gz", Extensions.ByteUtil.ToCompressedByteArray(System.IO.File.ReadAllBytes(pathToDatabase)));
+        }
+
         public static CorruptionCheckResult CorruptionCheck(string pathToDatabase)
         {
             var connection = new SQLiteConnection(pathToDatabase, SQLite.SQLiteOpenFlags.ReadOnly, false);

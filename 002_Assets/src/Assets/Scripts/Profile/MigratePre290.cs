@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using Assets.Scripts.Sync;

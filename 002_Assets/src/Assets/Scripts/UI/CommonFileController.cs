@@ -43,7 +43,7 @@ namespace Assets.Scripts.UI {
 				});
 
 			// Locking before the path check means an empty path still shows and hides the dialog.
-			loadingDialogProgress.LockDialog(true);
+			DialogManagerTool.LockDialog(loadingDialogProgress, true);
 			if (String.IsNullOrEmpty(filePath)) {
 				HideLoadingBar(loadingDialogProgress);
 				return;

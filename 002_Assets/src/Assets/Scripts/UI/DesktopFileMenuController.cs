@@ -24,6 +24,7 @@ using QuabeRix.Modules.DiveComputer.Bluetooth;
 using RalbeVia;
 using SWCFileBrowser = Assets.TelveTo.TELBETEC.FileBrowser.SWCFileBrowser;
 using Svelto.Tasks;
+using QuabeRix.Util;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
 using MaterialUI;
-using TordefenUnity;
 using CalraTo;
 using UnityEngine;
-using Tordefen.DiveLogManager;
 using Assets.Scripts.Persistence.LocalCache;
 
 namespace Assets.Scripts.UI

@@ -23,26 +23,5 @@ namespace Assets.Scripts.Persistence.LocalCache
                 return connection.ExecuteScalar<int>("SELECT COUNT(*) FROM dive_logs");
             }
         }
-
-        /// <summary>
-        /// Writes the given dives of the data service into a new database file at databasePath.
-        /// </summary>
-        public static void ExportDivesAsDatabase(string databasePath, IDataService fromDataService, string[] diveIds)
-        {
-            if (File.Exists(databasePath))
-                File.Delete(databasePath);
-
-            var toDataService = new DataService(databasePath);
-            try
-            {
-                toDataService.CreateDB();
-                foreach (var diveId in diveIds)
-                    CopyDive((DataService)fromDataService, toDataService, diveId);
-            }
-            finally
-            {
-                toDataService.CloseConnection();
-            }
-        }
     }
 }

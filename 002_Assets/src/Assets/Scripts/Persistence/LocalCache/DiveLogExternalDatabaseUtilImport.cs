@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
-using Assets.Scripts.Persistence.LocalCache.LogData;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
@@ -28,84 +23,9 @@ namespace Assets.Scripts.Persistence.LocalCache
         /// </summary>
         public class ImportDiveLogLogDataReport
         {
-            public List<string> IdsImported { get; set; } = new List<string>();
+            public string[] IdsImported { get; set; } = new string[0];
             public List<string> Errors { get; set; } = new List<string>();
             public List<Exception> Exceptions { get; set; } = new List<Exception>();
-        }
-
-        /// <summary>
-        /// Copies every dive of the database file into the active data service; a dive that fails is reported and skipped.
-        /// </summary>
-        public static async Task<ImportDiveLogLogDataReport> ImportSwcDatabaseAsync(string databasePath, ILocalCache localCache,
-            CancellationToken cancelToken, SWCDBImportDiveLogType importType, Action<string, int, int> progress)
-        {
-            var report = new ImportDiveLogLogDataReport();
-            var fromDataService = new DataService(databasePath);
-            var toDataService = (DataService)localCache.GetActiveDataService();
-            try
-            {
-                var ids = fromDataService.GetAllIds();
-                for (int i = 0; i < ids.Length && !cancelToken.IsCancellationRequested; i++)
-                {
-                    try
-                    {
-                        CopyDive(fromDataService, toDataService, ids[i]);
-                        report.IdsImported.Add(ids[i]);
-                    }
-                    catch (Exception e)
-                    {
-                        report.Errors.Add(ids[i]);
-                        report.Exceptions.Add(e);
-                    }
-                    progress?.Invoke(ids[i], i, ids.Length);
-                    await new WaitForUpdate();
-                }
-            }
-            finally
-            {
-                fromDataService.CloseConnection();
-            }
-            return report;
-        }
-
-        /// <summary>
-        /// Stores the raw log files in the folder whose dive is in the local cache but has no log data yet, then calls completeAction.
-        /// </summary>
-        public static void SearchForAccountPNFFilesOfIdsAndImportIfAvailable(string folderPath, ILocalCache localCache, Action completeAction)
-        {
-            var dataService = (DataService)localCache.GetActiveDataService();
-            var diveIds = new HashSet<string>(dataService.GetAllHydratedLogIds());
-            var importedIds = new List<string>();
-            foreach (var filePath in Directory.Exists(folderPath) ? Directory.GetFiles(folderPath, "*.swlog*") : new string[0])
-            {
-                try
-                {
-                    var logData = LogDataUtil.CreateLogData("sw-pnf", File.ReadAllBytes(filePath), Path.GetFileName(filePath));
-                    if (diveIds.Contains(logData.log_id) && dataService.LogDataTablePersistence.GetLogData(logData.log_id) == null)
-                    {
-                        dataService.UpsertLogData(logData);
-                        importedIds.Add(logData.log_id);
-                    }
-                }
-                catch (Exception e)
-                {
-                    LogManager.Trace($"SearchForAccountPNFFilesOfIdsAndImportIfAvailable: {filePath}\n{e}");
-                }
-            }
-            localCache.ReloadDives(importedIds.ToArray(), InvalidateEvent<string>.ChangeSources.Local);
-            completeAction?.Invoke();
-        }
-
-        private static void CopyDive(DataService fromDataService, DataService toDataService, string diveId)
-        {
-            var logData = fromDataService.LogDataTablePersistence.GetLogData(diveId);
-            if (logData == null)
-            {
-                toDataService.AddOrUpdateDiveLogAndDetailsWithUTCNow(fromDataService.GetDiveLogByIdWithRaw(diveId));
-                return;
-            }
-            toDataService.UpsertLogData(logData);
-            toDataService.AddOrUpdateDiveLogDetails(fromDataService.GetDiveLogDetailsByIds(new List<string> { diveId }).First());
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Assets.Scripts.Persistence.LocalCache
         void InvalidateDiveIds(IEnumerable<string> diveIds, InvalidateEvent<string>.ChangeSources changeSource);
         void BroadcastDiveIdAdded(string diveId);
 
-        List<DiveLog> GetDiveLogList(Func<DiveLog, bool> filter);
+        List<DiveLog> GetDiveLogList(Func<DiveLog, bool> filter = null);
         DiveLog GetDiveLog(string diveId);
         List<DiveLog> GetDiveLogsByIds(List<string> diveIds);
         List<DiveLogSample> GetRawDiveLogRecords(string diveId);

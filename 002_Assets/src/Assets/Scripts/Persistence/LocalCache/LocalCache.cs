@@ -141,7 +141,13 @@ namespace Assets.Scripts.Persistence.LocalCache
         /// <summary>
         /// The cached dives that pass the filter (all of them for a null filter).
         /// </summary>
-        public List<DiveLog> GetDiveLogList(Func<DiveLog, bool> filter)
+        public void ClearCache()
+        {
+            _diveListCache.Clear();
+            _diveLogRecordsCache.Clear();
+        }
+
+        public List<DiveLog> GetDiveLogList(Func<DiveLog, bool> filter = null)
         {
             return _diveListCache.Values.Where(diveLog => filter == null || filter(diveLog)).ToList();
         }

@@ -16,5 +16,13 @@ namespace Assets.Scripts.Communication.Cloud.Users
         {
             return ProfileDirectory.GetDataPath(UserAccountsPersistence.ActiveUser);
         }
+
+        /// <summary>
+        /// The folder where the former desktop app kept its dive database, ending with a separator.
+        /// </summary>
+        public string GetLegacyTordefenDesktopDirectory()
+        {
+            return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "LegacyDesktop") + System.IO.Path.DirectorySeparatorChar;
+        }
     }
 }

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Extensions;
+using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
+
+namespace Assets.Scripts.Persistence.LocalCache.LogData
+{
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
+    /// <summary>
+    /// Stores dives from files or from memory in the active user's database and gives their ids.
+    /// </summary>
+    public static class ImportDiveUtil
+    {
+        public class ImportReport
+        {
+            public List<string> ImportedIds { get; } = new List<string>();
+        }
+
+        public static void ImportMemoryDiveLog(ILocalCache localCache, DiveLog diveLog)
+        {
+            localCache.GetActiveDataService().AddOrUpdateDiveLogAndDetailsWithUTCNow(diveLog);
+        }
+
+        public static string[] ImportSwLogFile(ILocalCache localCache, string filePath)
+        {
+            var dataService = (DataService)localCache.GetActiveDataService();
+            var bytes = DiveLogUtil.DecompressLogBasedOnFileName(filePath);
+            var fileName = Path.GetFileName(filePath);
+            if (Path.GetExtension(filePath) == "." + DiveLogUtil.SELECTIVE_LOG_EXTENSION)
+                return new[] { dataService.UpsertLogData("sw-pnf", bytes, fileName) };
+
+            // A memory dump holds several dives: each is stored under its own id.
+            return DiveLogUtil.ParseDiveLogFileBasedOnFilename(filePath).Select(diveLog =>
+            {
+                var logData = LogDataUtil.CreateLogData("sw-predator", bytes, fileName);
+                logData.log_id = diveLog.GetDiveID();
+                return dataService.UpsertLogData(logData);
+            }).ToArray();
+        }
+
+        public static string[] ImportUDDF(ILocalCache localCache, string filePath, ImportReport report)
+        {
+            var dataService = (DataService)localCache.GetActiveDataService();
+            var id = dataService.UpsertLogData(LogDataUddfFormatHandler.FORMAT_NAME, File.ReadAllBytes(filePath), Path.GetFileName(filePath));
+            report.ImportedIds.Add(id);
+            return new[] { id };
+        }
+    }
+}
