@@ -21,7 +21,7 @@ namespace Assets.Scripts.ImportExport.Import
             var dataService = new DataService(filePath);
             try
             {
-                dataService.UpdateDbToMinVersion();
+                new DataServicePatcher().UpdateDbToMinVersion(dataService.Connection, dataService);
             }
             finally
             {

@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Persistence.LocalCache.LogData;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
@@ -81,7 +83,10 @@ namespace Assets.Scripts.Persistence.LocalCache
             var logData = fromDataService.LogDataTablePersistence.GetLogData(diveId);
             if (logData == null)
             {
-                toDataService.AddOrUpdateDiveLogAndDetailsWithUTCNow(fromDataService.GetDiveLogByIdWithRaw(diveId));
+                // A dive kept in the older dive log tables comes in as log data holding the whole dive.
+                var diveLog = fromDataService.GetDiveLogByIdWithRaw(diveId);
+                diveLog.DiveLogSamples = diveLog.DiveLogSamples.ToList();
+                toDataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), diveLog.FileName ?? diveId);
                 return;
             }
             toDataService.UpsertLogData(logData);
