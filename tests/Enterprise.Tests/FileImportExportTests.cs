@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Assets.Scripts.DiveLog.DataModel;
+using Assets.Scripts.FileFormats.Export;
+using Assets.Scripts.ImportExport;
 using Assets.Scripts.ImportExport.Import;
 using Assets.Scripts.Persistence.LocalCache;
 using ExtendedCoreParserUtilities;
@@ -67,6 +69,27 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 4f, 8f, 12f }, target.GetDiveLogRecordsWithRaw(kept).Select(s => s.Depth));
             Assert.False(File.Exists(tempPath));
             target.CloseConnection();
+        }
+
+        [Fact]
+        public void JsonExportOfAStoredDiveReadsBackThroughTheImport()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var dataService = NewDatabase(dir, "dives.db");
+            var id = AddDive(dataService, 3, "cave");
+            DiveLogExternalDatabaseUtil.ExportDivesAsDatabase(Path.Combine(dir, "logdata.db"), dataService, new[] { id });
+            dataService.CloseConnection();
+            var getter = new ExportFormatGetter(new LocalCache(new DataService(Path.Combine(dir, "logdata.db"))));
+            var exporter = getter.GetExporterForFileType(ExportFormat.JSON);
+            var file = Path.Combine(dir, "dive.json");
+
+            Assert.Equal(string.Empty, exporter.ExportDive(getter.GetExportData(exporter.ExportDataTypes, id), file).Result);
+
+            var dive = Assert.Single(new JSONImporter().ImportDives(file));
+            Assert.Equal(id, dive.GetDiveID());
+            Assert.Equal(new[] { 4f, 8f, 12f }, dive.DiveLogSamples.Select(s => s.Depth));
+            Assert.Throws<NotSupportedException>(() => getter.GetExporterForFileType(ExportFormat.Albevia));
         }
     }
 }

@@ -20,6 +20,8 @@ namespace Assets.Scripts.ImportExport
             _localCache = localCache;
             _exporters = new Dictionary<ExportFormat, IDiveExport>()
             {
+                { ExportFormat.UDDF, new UDDFExporter() },
+                { ExportFormat.JSON, new JSONExporter() },
                 { ExportFormat.SOURCE, new SourceFileExporter() },
                 { ExportFormat.PDF, new DiveLogPdfExporter(localCache) }
             };
