@@ -564,7 +564,7 @@ namespace Assets.Scripts.UI
                     path =>
                     {
                         var diveLogs = jsonImporter.ImportDives(path);
-                        foreach (DiveLog diveLog in diveLogs)
+                        foreach (var diveLog in diveLogs)
                         {
                             _localCache.AddOrUpdate(diveLog);
                         }
