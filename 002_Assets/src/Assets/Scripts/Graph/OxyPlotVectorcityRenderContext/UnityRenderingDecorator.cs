@@ -1,4 +1,3 @@
-using Assets.QuabeRix.Core.Utilities.Diagnostics;
 using OxyPlot;
 using System.Collections.Generic;
 using Vectrosity;
@@ -109,11 +108,9 @@ namespace Assets.Scripts.Graph.OxyPlotVectorcityRenderContext
         {
             // Corners are rebuilt from the centre, then each is flipped against the mask height;
             // OxyRect normalises the swapped corners.
-            _point1.x = rect.Center.x - (rect.Width / 2);
-            _point1.y = rect.Center.y - (rect.Height / 2);
+            _point1 = new ScreenPoint(rect.Center.X - (rect.Width / 2), rect.Center.Y - (rect.Height / 2));
 
-            _point2.x = rect.Center.x + (rect.Width / 2);
-            _point2.y = rect.Center.y + (rect.Height / 2);
+            _point2 = new ScreenPoint(rect.Center.X + (rect.Width / 2), rect.Center.Y + (rect.Height / 2));
 
             return new OxyRect(FlipPointVerticalMask(_point1), FlipPointVerticalMask(_point2));
         }
@@ -156,7 +153,7 @@ namespace Assets.Scripts.Graph.OxyPlotVectorcityRenderContext
         private ScreenPoint FlipPointVertical(ScreenPoint point)
         {
             float canvasHeight = _canvasHeight;
-            point.y = canvasHeight - point.y;
+            point = new ScreenPoint(point.X, canvasHeight - point.Y);
 
             return point;
         }
@@ -164,7 +161,7 @@ namespace Assets.Scripts.Graph.OxyPlotVectorcityRenderContext
         private ScreenPoint FlipPointVerticalMask(ScreenPoint point)
         {
             float canvasHeight = _maskHeight;
-            point.y = canvasHeight - point.y;
+            point = new ScreenPoint(point.X, canvasHeight - point.Y);
 
             return point;
         }

@@ -38,7 +38,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards
         static public DiveCardViewModel BuildDiveCardViewModel(string diveId, ILocalCache localCache, DiveSiteRepository diveSiteRepository, CustomDiveComputerService customDiveComputerService)
         {
             var diveLog = localCache.GetDiveLog(diveId);
-            var depthString = UnitFormatter.FriendlyDepthWithUIStandardsFrom(UnitConverter.ConvertDepth(diveLog.DiveLogFooter.MaxDiveDepth, (UnitConverter.SystemOfMeasurement)diveLog.DiveLogHeader.DepthUnitSystem, (UnitConverter.SystemOfMeasurement)Settings.LengthUnit), (UnitConverter.SystemOfMeasurement)Settings.LengthUnit);
+            var depthString = UnitFormatter.FriendlyDepthWithUIStandardsFrom(UnitConverter.ConvertDepth(diveLog.DiveLogFooter.MaxDiveDepth, (UnitConverter.SystemOfMeasurement)diveLog.DiveLogHeader.DepthUnitSystem, (UnitConverter.SystemOfMeasurement)Settings.LengthUnit), Settings.LengthUnit);
             var timeString = UnitFormatter.FriendlyTimeFromSecondsWithUIStandards(diveLog.DiveLogFooter.DiveTimeInSeconds);
             var shortDateTime = UnitFormatter.FormatDateTimeString(diveLog.DiveLogDetails.DiveDate, Settings.TimeFormat, Settings.DateFormat);
             var longDateTime = UnitFormatter.FormatLongDateTimeString(diveLog.DiveLogDetails.DiveDate, Settings.TimeFormat, Settings.DateFormat);

@@ -6,6 +6,7 @@ using EnhancedUI.EnhancedScroller;
 using MaterialUI;
 using UnityEngine;
 using UnityEngine.UI;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 
 namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
 {
@@ -49,17 +50,17 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
             DebugDiveIdText.text = diveCardViewModel.DiveId.ToString();
             TitleText.text = diveCardViewModel.Title;
             DateText.text = diveCardViewModel.Date;
-            Site.Text = diveCardViewModel.Site;
+            Site.Text = diveCardViewModel.Location;
             Buddy.Text = diveCardViewModel.Buddy;
             Depth.Text = diveCardViewModel.Depth;
             Length.Text = diveCardViewModel.Length;
             // Empty site or buddy fields hide their rows instead of showing blanks.
-            Site.Show = !string.IsNullOrEmpty(diveCardViewModel.Site);
+            Site.Show = !string.IsNullOrEmpty(diveCardViewModel.Location);
             Buddy.Show = !string.IsNullOrEmpty(diveCardViewModel.Buddy);
             // Kept so a late render result can be matched to the dive this cell shows now.
             currentDiveId = diveCardViewModel.DiveId;
             // The identifier lets the scroller reuse this cell only for dive cards.
-            cellIdentifier = ScrollerDataTypes.DIVE.ToString();
+            cellIdentifier = EnhancedScrollerCellIdentifiers.Dive;
             IconDiveComputerWidget.SetDiveComputerByModelName(diveCardViewModel.DiveComputerModelName);
         }
 
@@ -81,7 +82,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
             // always rejected.
             if (width <= 0 || (height <= 0 && GraphDimensions.x <= 0))
             {
-                Scripts.FileFormats.Import.DiveLogParser.Utility.LogManager.Trace($"Unable to create render texture due to ui dimensions [w{width}:h{height}]");
+                LogManager.Trace($"Unable to create render texture due to ui dimensions [w{width}:h{height}]");
                 return;
             }
 

@@ -1,4 +1,5 @@
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender;
+using Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender;
 using CalraTo;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,5 +1,6 @@
 using Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender;
+using Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.Models;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.Style;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
@@ -384,7 +385,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
             }
 
             diveCard.GraphComponent.SetIsPendingUpdate();
-            _graphDiveLogImageHelperFlow.RenderGraphToCardTask(diveId, diveCard, GraphSeriesSettings, GraphStyleModel, width, height, diveCard.GraphComponent.SetPendingDone);
+            _graphDiveLogImageHelperFlow.RenderGraphToCardTask(diveId, diveCard.GraphComponent, GraphSeriesSettings, GraphStyleModel, width, height, diveCard.GraphComponent.SetPendingDone);
         }
 
         public void OpenDiveDetails(string diveId)

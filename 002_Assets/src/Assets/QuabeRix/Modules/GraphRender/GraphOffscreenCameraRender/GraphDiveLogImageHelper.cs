@@ -10,6 +10,7 @@ using Assets.QuabeRix.Modules.CardFeedDiveLogs.View;
 using Assets.QuabeRix.Modules.Graph.Models;
 using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender;
 using UnityEngine;
 using UnityRenderingDecorator = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext.UnityRenderingDecorator;
 using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
@@ -30,7 +31,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
         }
 
         [SerializeField] private VectrosityGraphInstructionRendererMonobehaviour _vectrosityUnityRenderer;
-        private readonly Dictionary<DiveCardViewComponentOffScreen, CancellationTokenSource> _cardTargetCancelDict = new();
+        private readonly Dictionary<DiveFeedGraphComponent, CancellationTokenSource> _cardTargetCancelDict = new();
         private readonly RenderGraphTextureCache _renderGraphTextureCache = new(20);
         
         private GraphRawDiveLogDataCollector _graphRawDiveLogDataCollector;
@@ -42,7 +43,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
             _graphRawDiveLogDataCollector = new GraphRawDiveLogDataCollector(localCache);
         }
 
-        public void RenderGraphToCardTask(string diveId,DiveCardViewComponentOffScreen diveCard, BitFlags<GraphSeriesType> seriesEnabledFlags, GraphAxesSettings graphAxesSettings, GraphStyleModel graphStyleModel, float width, float height, Action<string, Texture, RenderRequestResult> completeCallbackAction = null)
+        public void RenderGraphToCardTask(string diveId,DiveFeedGraphComponent diveCard, Graphs.DiveGraph.GraphRender.BitFlags<GraphSeriesType> seriesEnabledFlags, GraphStyleModel graphStyleModel, float width, float height, Action<string, Texture, RenderRequestResult> completeCallbackAction = null)
         {
             // Cache hits skip collection entirely; the key uses the requested width and height
             // truncated to int, so 200.7 by 100.2 looks up 200 by 100.
@@ -141,7 +142,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
                 var targetTexture = new RenderTexture((int)diveCard.GraphDimensions.x, (int)diveCard.GraphDimensions.y, 24, RenderTextureFormat.ARGB32);
                 targetTexture.Create();
 
-                var plotModelWithData = OffscreenPlotModelWithDataGenerator.GetPlotModelWithData(diveLogData, diveLogRecords, seriesEnabledFlags, graphAxesSettings, graphStyleModel);
+                var plotModelWithData = OffscreenPlotModelWithDataGenerator.GetPlotModelWithData(diveLogData, diveLogRecords, seriesEnabledFlags, graphStyleModel);
                 // The decorator gets height for both arguments, unlike the pipeline, which passes
                 // the mask height second.
                 plotModelWithData.RenderingDecorator = rc2 => new UnityRenderingDecorator(rc2, height, height);

@@ -1,4 +1,4 @@
-using DiveLogDataModels;
+using Assets.Scripts.DataModels.Variable_Classes;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels
 {

@@ -23,7 +23,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCam
 
             var styleContainer = dataInitializer.CreateGraphStyleContainerFromObjects(graphStyleModel);
 
-            Dictionary<GraphSeriesType, object> graphData = GraphDataAssembly.DiveLogToGraphConverter.GetSingleDiveGraphDataFromBitFlags
+            Dictionary<GraphSeriesType, object> graphData = GraphAssembly.GraphDataAssembly.DiveLogToGraphConverter.GetSingleDiveGraphDataFromBitFlags
                 (diveLog, records, seriesEnabledFlags);
 
             // The plot model is created before data is attached, so the data handler styles each

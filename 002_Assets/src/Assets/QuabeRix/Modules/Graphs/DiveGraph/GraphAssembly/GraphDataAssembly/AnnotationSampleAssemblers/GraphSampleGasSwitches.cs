@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CoreParserUtilities;
 using DiveLogModels;
-using Assets.QuabeRix.Modules.OEMs.Meg4;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.AnnotationSampleAssemblers
 {

@@ -39,7 +39,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                 //convert depth float from CCR freedive units to dive-able sea level units rather than freediving m to DL units
                 depthSample =
                     UnitConverter.Convert_pressure_mBars_to_depth_m_f(depthSample,
-                        (float) diveLog.DiveLogHeader.SurfacePressure, diveLog.DiveLogHeader.Salinity);
+                        (int) diveLog.DiveLogHeader.SurfacePressure, diveLog.DiveLogHeader.Salinity);
                 depthSample =
                     UnitConverter.ConvertDepth(depthSample, 0, (int) Settings.LengthUnit);
             }

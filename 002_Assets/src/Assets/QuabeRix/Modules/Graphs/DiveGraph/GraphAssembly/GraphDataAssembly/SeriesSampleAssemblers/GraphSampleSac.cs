@@ -42,7 +42,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
 
             // A sample with a non-empty SAC message becomes a message marker and ends the current
             // run instead of adding a value.
-            if (!String.IsNullOrEmpty(Scripts.FileFormats.Import.DiveLogParser.Utility.DiveLogParserLocalizedUtil.ParseSacMessage(sample.sac_data)))
+            if (!String.IsNullOrEmpty(sample.sac_data))
             {
                 AddSacMessage(sampleData, sample);
                 return;
@@ -55,7 +55,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             sampleData.AiMessagePoints.Add(new GraphCore.CustomSeries.AiLineSeries.AiMessagePoint()
             {
                 TimePoint = sample.TimeSinceStartInSeconds,
-                Message = Scripts.FileFormats.Import.DiveLogParser.Utility.DiveLogParserLocalizedUtil.ParseSacMessage(sample.sac_data)
+                Message = sample.sac_data
             });
             if(sampleData.CurrentSetBeingAssembled.Count <=0)
             {

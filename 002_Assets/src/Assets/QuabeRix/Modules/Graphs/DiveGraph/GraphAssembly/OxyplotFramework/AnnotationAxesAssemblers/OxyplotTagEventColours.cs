@@ -1,5 +1,5 @@
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
-using Assets.QuabeRix.Modules.OEMs.OCEANIC.ALBEVIA;
+using Assets.QuabeRix.Modules.OEMs.Albevia;
 using OxyPlot;
 
 namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.OxyplotFramework.AnnotationAxesAssemblers

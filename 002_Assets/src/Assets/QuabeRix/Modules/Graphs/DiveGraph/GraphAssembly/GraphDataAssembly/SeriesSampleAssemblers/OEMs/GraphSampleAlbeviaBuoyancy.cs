@@ -1,7 +1,8 @@
-using Assets.Scripts.DiveLogs.Utils;
+using DiveLogUtils = Assets.Scripts.DiveLogs.Utils.DiveLogUtils;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly.DataManipulationUtils;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels;
 using static Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.AiLineSeries;
+using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
 using Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm;
 using Castle.Core.Internal;
