@@ -136,7 +136,7 @@ namespace Assets.Scripts.DiveLogStatistics.Common
                 // Each depth is converted from the unit stored in its own log header to the
                 // current setting before reducing, so logs recorded in different units mix
                 // correctly.
-                Func<List<DiveLog>, double[]> aggProperties = GenerateGetAggregatePropertiesFrom(diveLog =>
+                Func<List<DiveLog>, double[]> aggProperties = GenerateGetAggregatePropertiesFrom<double>(diveLog =>
                     UnitConverter.ConvertDepth(diveLog.DiveLogFooter.MaxDiveDepth, diveLog.DiveLogHeader.DepthUnitSystem, (int)Settings.LengthUnit));
 
                 return new GenericAggregator<double>()
@@ -151,7 +151,7 @@ namespace Assets.Scripts.DiveLogStatistics.Common
             {
                 // Seconds are reduced as doubles, so "Sum" gives total time and "Average" may be
                 // fractional.
-                Func<List<DiveLog>, double[]> aggProperties = GenerateGetAggregatePropertiesFrom(diveLog =>
+                Func<List<DiveLog>, double[]> aggProperties = GenerateGetAggregatePropertiesFrom<double>(diveLog =>
                     diveLog.DiveLogFooter.DiveTimeInSeconds);
 
                 return new GenericAggregator<double>()

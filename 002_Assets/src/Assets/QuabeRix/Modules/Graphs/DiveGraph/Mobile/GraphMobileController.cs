@@ -39,7 +39,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Mobile
             _mobileLandscapeGraph.Init(ReturnToDiveSummaryGraph);
             _mobileLandscapeGraph.gameObject.SetActive(false);
             SetRotationListeners();
-            _summaryDisplayController.Initialize();
+            _summaryDisplayController.Initialize(null);
         }
 
         /// <summary>
