@@ -1,5 +1,8 @@
 using System.Linq;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.OxyplotFramework.AnnotationAxesAssemblers;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetails;
+using Assets.QuabeRix.Modules.OEMs.Albevia;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using Assets.Scripts.Printing.Printer.PrintableOxyplot;
 using SkiaSharp;
@@ -62,6 +65,18 @@ namespace Enterprise.Tests
                 for (var y = 0; y < bitmap.Height; y++)
                     if (bitmap.GetPixel(x, y).Blue > 200 && bitmap.GetPixel(x, y).Red < 100) bluePixels++;
             Assert.True(bluePixels > 100);
+        }
+
+        // Event markers: the device's own tag types (0 to 5) keep the default blue, while the OEM
+        // and graph-made tags get their own colours.
+        [Fact]
+        public void TagTypesPickTheirMarkerColours()
+        {
+            for (uint deviceTag = 0; deviceTag <= 5; deviceTag++)
+                Assert.Equal(OxyColors.Blue, OxyplotTagEventColours.TagTypeToColour(deviceTag));
+            Assert.Equal(OxyColors.Aquamarine, OxyplotTagEventColours.TagTypeToColour((uint)AlbeviaTagTypes.StartOfDive));
+            Assert.Equal(OxyColors.DarkRed, OxyplotTagEventColours.TagTypeToColour((uint)AlbeviaTagTypes.SurfacingEvent));
+            Assert.Equal(OxyColors.DarkViolet, OxyplotTagEventColours.TagTypeToColour((uint)DiveGraphTagTypes.CustomTag));
         }
     }
 }
