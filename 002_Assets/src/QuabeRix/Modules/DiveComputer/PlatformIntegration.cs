@@ -16,7 +16,6 @@ using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
 using SWC_CONSOLE_SCHEMA.Commands;
 using UnityEngine;
 using Assets.Scripts.Persistence.LocalCache;
-using UnityMainThreadDispatcher;
 using CalraTo;
 using Exception = System.Exception;
 using I2.Loc;

@@ -1,6 +1,5 @@
 using ezobjectpools;
 using LitMotion;
-using NeptunePipeline.Container;
 using QuabeRix.App.CommonTools.ScriptableObjects;
 using QuabeRix.Mediation.CommandPattern;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Connection;
@@ -13,15 +12,12 @@ using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using RalbeVia;
-using NeptunePipeline.DTO;
 using System;
 using System.Collections.Generic;
-using UIConstants = Assets.Scripts.UI.Theme.UIConstants;
 using UnityEngine;
 using Assets.Scripts.UI.GUI;
 using Assets.Scripts.UI.GUI.LanguageSource;
 using I2.Loc;
-using NeptunePipeline.Container.Adaptive;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
@@ -30,6 +26,7 @@ using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication
 
 namespace QuabeRix.Modules.DiveComputer.Controllers
 {
+    using ICommand = QuabeRix.Mediation.CommandPattern.ICommand;
     /// <summary>
     /// Routes dive computer connection and command-queue events to on-screen notifications.
     /// Notifications are keyed by device id alone for connect messages, and by device id plus

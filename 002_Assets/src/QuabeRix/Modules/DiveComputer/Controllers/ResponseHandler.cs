@@ -6,7 +6,6 @@ using System;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
-using UIConstants = Assets.Scripts.UI.Theme.UIConstants;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers
