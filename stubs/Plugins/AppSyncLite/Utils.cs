@@ -12,7 +12,7 @@ namespace Sre.AppSyncLite
         /// The value of the shallowest property with this name anywhere in the message (so a
         /// message's own "id" comes before the ids of the data it carries); null when there is none.
         /// </summary>
-        public static string GetValueFromJson(string json, string key)
+        public static string GetValueFromJson(this string json, string key)
         {
             var queue = new Queue<JToken>();
             // Dates are kept as the text the message carries.

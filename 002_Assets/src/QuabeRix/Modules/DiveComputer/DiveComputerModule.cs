@@ -8,6 +8,7 @@ using DiveLogModels;
 using ExtendedCoreParserUtilities;
 using I2.Loc;
 using MaterialUI;
+using QuabeRix.Modules.DiveComputer.Bluetooth;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Connection;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Permissions;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;

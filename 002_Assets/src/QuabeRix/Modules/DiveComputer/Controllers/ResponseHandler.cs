@@ -36,7 +36,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers
         #region Error Popups & Strings
 
         // Message for error popup
-        public static Action GetErrorPopup(IResponseDTO response)
+        public static Action GetErrorPopup(this IResponseDTO response)
         {
 
             // The dialogue is deferred and shown only when the returned action is invoked, reading

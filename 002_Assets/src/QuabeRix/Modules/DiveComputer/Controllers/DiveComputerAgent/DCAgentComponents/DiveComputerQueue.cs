@@ -21,9 +21,9 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentCom
         private readonly List<CommandAsync> _pending = new List<CommandAsync>();
         private CommandAsync _current;
 
-        public void AddToQueue(string subjectId, Func<Task> action)
+        public void AddToQueue(string subjectId, Func<Task> action, bool addToFrontOfQueue = false)
         {
-            Enqueue(new CommandAsync(subjectId, action, false));
+            Enqueue(new CommandAsync(subjectId, action, false), addToFrontOfQueue);
         }
 
         public void QueueFinalAction(string subjectId, Func<Task> action)
@@ -95,9 +95,9 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentCom
             OnCommandCountChanged?.Invoke();
         }
 
-        private void Enqueue(CommandAsync command)
+        private void Enqueue(CommandAsync command, bool atFront = false)
         {
-            _pending.Add(command);
+            _pending.Insert(atFront ? 0 : _pending.Count, command);
             OnCommandCountChanged?.Invoke();
             if (_current == null)
             {

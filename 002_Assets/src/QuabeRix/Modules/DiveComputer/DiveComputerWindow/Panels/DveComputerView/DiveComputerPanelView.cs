@@ -26,6 +26,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using FirmwareManager = QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
+using LogSupportedFormat = Assets.Scripts.UI.DeviceCommunication.LogSupportedFormat;
 
 namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DveComputerView
 {
