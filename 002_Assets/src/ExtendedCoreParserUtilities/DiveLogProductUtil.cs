@@ -17,6 +17,15 @@ namespace ExtendedCoreParserUtilities
         /// </summary>
         public static Func<string, int> RetrieveProductFromHardwareType = hardwareType => -1;
 
+        /// <summary>
+        /// A model number the computer reports as text names its product id; anything else gives
+        /// the unknown name.
+        /// </summary>
+        public static string GetModelNameFromModelNumber(string modelNumberAscii)
+        {
+            return int.TryParse(modelNumberAscii?.Trim(), out var productId) ? productId.FriendlyProductName() : UNKNOWN_PRODUCT_NAME;
+        }
+
         public static string FriendlyProductName(this int productId)
         {
             return RetrieveFriendlyProductName(productId) ?? UNKNOWN_PRODUCT_NAME;

@@ -9,6 +9,7 @@ using ExtendedCoreParserUtilities;
 using I2.Loc;
 using MaterialUI;
 using QuabeRix.Modules.DiveComputer.Bluetooth;
+using static QuabeRix.Modules.DiveComputer.Bluetooth.BluetoothHardwareState;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Connection;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Permissions;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;

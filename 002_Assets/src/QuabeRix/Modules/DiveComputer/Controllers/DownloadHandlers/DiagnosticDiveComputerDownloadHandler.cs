@@ -6,6 +6,7 @@ using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Persistence.LocalCache;
 using ManifestRecordParsers;
 using QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs;
+using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 using RalbeVia;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers

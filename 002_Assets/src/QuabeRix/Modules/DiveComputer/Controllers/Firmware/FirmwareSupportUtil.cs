@@ -13,6 +13,7 @@ using QuabeRix.Modules.DiveComputer.Persistence;
 using System.IO;
 using System.Threading.Tasks;
 using CachedLinkedDevice = QuabeRix.Modules.DiveComputer.Persistence.CachedLinkedDevice;
+using Assets.Scripts.Utility.UIMapping;
 using FirmwareManager = QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers.Firmware

@@ -66,7 +66,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Utility
             return new ManifestParserResult { ResultCode = ManifestParserResult.ResultCodes.ParseOk, ManifestRecords = records.ToArray() };
         }
 
-        public class ManifestParserResult
+        public class ManifestParserResult : Communication.DeviceCommunication.Helpers.IResponseDTO
         {
             public static class ResultCodes
             {
@@ -77,6 +77,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Utility
             }
 
             public int ResultCode;
+            public bool Success { get => ResultCode == ResultCodes.ParseOk; set => ResultCode = value ? ResultCodes.ParseOk : ResultCodes.ParseError; }
+            public int ErrorCode { get => ResultCode; set => ResultCode = value; }
+            public string ErrorMessage { get; set; }
             public global::ManifestRecordParsers.ManifestRecord[] ManifestRecords = new global::ManifestRecordParsers.ManifestRecord[0];
         }
     }

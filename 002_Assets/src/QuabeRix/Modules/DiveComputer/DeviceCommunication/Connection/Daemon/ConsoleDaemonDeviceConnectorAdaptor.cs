@@ -72,7 +72,7 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon
                 return;
             }
 
-            QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.IDiveComputerCommunicator communicator = null;
+            Assets.Scripts.Communication.DeviceCommunication.Application.IDiveComputerCommunicator communicator = null;
             try
             {
                 // The data link reuses the connection type the daemon reported back, not the one

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Assertions;
+using Assets.Scripts.UI.DeviceCommunication.ScanningPanel.DeviceList;
 
 namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerAdd
 {

@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Assets.Scripts.Utility;
+using Assets.Scripts.UI.DeviceCommunication.ScanningPanel.DeviceList;
+using ProgressStatus = Assets.Scripts.UI.DeviceCommunication.ScanningPanel.LinkedDevicesList.ProgressStatus;
 
 namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerAdd.LinkedDevicesList
 {
