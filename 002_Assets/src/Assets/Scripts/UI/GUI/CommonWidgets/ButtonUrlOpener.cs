@@ -1,6 +1,7 @@
 using I2.Loc;
 using MaterialUI;
 using CalraTo;
+using Assets.Scripts.UI.GUI.LanguageSource;
 using UnityEngine;
 
 namespace Assets.Scripts.UI.GUI.CommonWidgets
