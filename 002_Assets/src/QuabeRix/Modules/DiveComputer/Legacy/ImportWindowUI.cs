@@ -26,6 +26,8 @@ using LStr = I2.Loc.ScriptLocalization;
 
 namespace QuabeRix.Modules.DiveComputer.Legacy
 {
+    using FirmwareManager = QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
+
     /// <summary>
     /// Bluetooth dive-computer import screen. It scans, connects, lists the manifest for dive
     /// selection, and drives the progress dialogs for downloads, diagnostics, air integration and
