@@ -235,5 +235,19 @@ namespace Enterprise.Tests
             // a text the computer was not sent is not acknowledged
             Assert.False(Pump(() => communicator.SendUpdateStartupTextAsync("Hello", "Diver!")).Success);
         }
+
+        [Fact]
+        public void Queue_ACommandPutAtTheFrontRunsBeforeTheWaitingOnes()
+        {
+            var queue = new QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentComponents.DiveComputerQueue();
+            var release = new TaskCompletionSource<bool>();
+            var order = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            queue.AddToQueue("RUNNING", () => release.Task);
+            queue.AddToQueue("WAITING", () => { order.Enqueue("WAITING"); return Task.CompletedTask; });
+            queue.AddToQueue("GET_UNLOCKED_FEATURES", () => { order.Enqueue("FRONT"); return Task.CompletedTask; }, addToFrontOfQueue: true);
+            release.SetResult(true);
+            Assert.True(SpinWait.SpinUntil(() => order.Count == 2, 5000));
+            Assert.Equal(new[] { "FRONT", "WAITING" }, order.ToArray());
+        }
     }
 }
