@@ -5,6 +5,9 @@ namespace Assets.Scripts.Utility.UIMapping
     /// </summary>
     public class Oem
     {
+        /// <summary>Code 0: the maker's own computers, not built for another maker.</summary>
+        public const int TeKufaa = 0;
+
         public static string FromInt(int oem)
         {
             switch (oem)
