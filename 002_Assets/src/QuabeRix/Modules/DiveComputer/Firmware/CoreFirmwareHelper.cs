@@ -8,7 +8,7 @@ namespace QuabeRix.Modules.DiveComputer.Firmware
     /// Where firmware lives: the copy shipped with the app (streaming assets), the downloaded copy in
     /// the app's data folder, and the resource folder read through FileUtil.LoadStringResource.
     /// </summary>
-    public static class CoreFirmwareHelper
+    public static partial class CoreFirmwareHelper
     {
         public static string AsboluteFirmwarePathBuild => Path.Combine(Application.streamingAssetsPath, "firmware");
 
