@@ -6,7 +6,6 @@ using System;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow;
 using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
-using UIConstants = Assets.Scripts.UI.Theme.UIConstants;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Modules.DiveComputer.Controllers
@@ -37,7 +36,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers
         #region Error Popups & Strings
 
         // Message for error popup
-        public static Action GetErrorPopup(IResponseDTO response)
+        public static Action GetErrorPopup(this IResponseDTO response)
         {
 
             // The dialogue is deferred and shown only when the returned action is invoked, reading
