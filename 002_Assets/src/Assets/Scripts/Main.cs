@@ -42,7 +42,7 @@ using System.IO;
 using UnityEngine;
 using CustomDiveComputerService = QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService;
 using UnityEngine.UI;
-using LogManager = CalraTo.LogManager;
+using LogData = Assets.Scripts.Persistence.LocalCache.LogData;
 
 namespace Assets.Scripts
 {

@@ -24,7 +24,6 @@ using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.UI.GUI.CommonUI.Sync;
 using Assets.Scripts.UI.ViewState;
 using Assets.Scripts.Utility.Logging;
-using LogManager = CalraTo.LogManager;
 
 namespace Assets.Scripts
 {

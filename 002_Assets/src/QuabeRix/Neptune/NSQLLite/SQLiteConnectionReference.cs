@@ -8,5 +8,10 @@ namespace QuabeRix.Neptune.NSQLLite
         public SQLiteConnectionReference(string path) : base(path)
         {
         }
+
+        /// <summary>No connection until ChangePath names the database.</summary>
+        public SQLiteConnectionReference() : base()
+        {
+        }
     }
 }

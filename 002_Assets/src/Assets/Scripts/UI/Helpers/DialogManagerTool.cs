@@ -28,7 +28,7 @@ namespace Assets.Scripts.UI.Helpers
             Add(displayAction,(int)priority);
         }
         
-        public static void Add(System.Action displayAction, int weight = 50)
+        public static void Add(System.Action displayAction, int weight)
         {
             if (_dialogManagerMonoBehaviour == null)
             {

@@ -27,6 +27,10 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
             OnConnectionChanged?.Invoke(_connection);
         }
 
+        protected SQLiteConnectionReference()
+        {
+        }
+
         public SQLiteConnection Connection => _connection;
     }
 
