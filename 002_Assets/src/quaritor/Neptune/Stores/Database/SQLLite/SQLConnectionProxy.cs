@@ -27,10 +27,6 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
             OnConnectionChanged?.Invoke(_connection);
         }
 
-        protected SQLiteConnectionReference()
-        {
-        }
-
         public SQLiteConnection Connection => _connection;
     }
 
@@ -47,6 +43,10 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
         /// Raised with the new connection each time one is opened after a Close (ChangePath included).
         /// </summary>
         public event Action<SQLiteConnection> OnConnectionOpened;
+
+        protected SQLiteConnectionReference()
+        {
+        }
 
         public SQLiteConnectionReference(string path)
         {
