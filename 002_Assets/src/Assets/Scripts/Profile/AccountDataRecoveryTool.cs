@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Amazon.SecurityToken.Model;
 using Assets.Scripts.Communication.Cloud;
+using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Sync.SyncV3;
 using CalraTo;
@@ -135,6 +137,45 @@ namespace Assets.Scripts.Profile
             {
                 LogManager.Trace($"AccountDataRecoveryTool.CriticalDatabaseFixup: {ex}", LogManager.LOGLEVEL.ERROR);
             }
+        }
+
+        /// <summary>
+        /// Copies every dive of the database at fromPath into a new database at toPath without
+        /// any dialog; a dive that fails is reported and skipped, and updateAction gets (done, total).
+        /// </summary>
+        public static async Task<DiveLogExternalDatabaseUtil.ImportDiveLogLogDataReport> DiscreetImportDatabase(string fromPath, string toPath, Action<int, int> updateAction)
+        {
+            var report = new DiveLogExternalDatabaseUtil.ImportDiveLogLogDataReport();
+            var importedIds = new List<string>();
+            var fromDataService = new DataService(fromPath);
+            var toDataService = new DataService(toPath);
+            try
+            {
+                toDataService.CreateDB();
+                var ids = fromDataService.GetAllIds();
+                for (int i = 0; i < ids.Length; i++)
+                {
+                    try
+                    {
+                        DiveLogExternalDatabaseUtil.CopyDive(fromDataService, toDataService, ids[i]);
+                        importedIds.Add(ids[i]);
+                    }
+                    catch (Exception e)
+                    {
+                        report.Errors.Add(ids[i]);
+                        report.Exceptions.Add(e);
+                    }
+                    updateAction?.Invoke(i + 1, ids.Length);
+                    await Task.Yield();
+                }
+            }
+            finally
+            {
+                fromDataService.CloseConnection();
+                toDataService.CloseConnection();
+            }
+            report.IdsImported = importedIds.ToArray();
+            return report;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Utility;
 using CalraTo;

@@ -205,7 +205,7 @@ namespace Assets.Scripts.Profile
 
             if (report.FailedCount > 0)
             {
-                AccountDataRecoveryTool.ProcessErrorDives(report, _localCache.GetActiveDataService());
+                AccountDataRecoveryTool.ProcessErrorDives(report, (DataService)_localCache.GetActiveDataService());
             }
         }
 
@@ -272,7 +272,7 @@ namespace Assets.Scripts.Profile
                 DatabaseBackupUtil.PerformRollingBackup(dbpath, DatabaseBackupUtil.DefaultBackupIntervalsInDays);
                 _activeConnectionReference.ChangePath(dbpath);
 
-                DataService dataService = _localCache.GetActiveDataService();
+                DataService dataService = (DataService)_localCache.GetActiveDataService();
                 DataServicePatcher.PatchReport patchReport = UserAccountUtils.PrepareDataService(dataService);
                 // A failed patch is recorded but does not stop the switch; it reaches listeners
                 // through the event's Exception.
@@ -476,7 +476,7 @@ namespace Assets.Scripts.Profile
 
         internal IDataService OpenActiveConnection()
         {
-            DataService dataService = this._localCache.GetActiveDataService();
+            DataService dataService = (DataService)this._localCache.GetActiveDataService();
             this._activeConnectionReference.Open();
             this._localCache.DataServiceUpdated();
             return dataService;

@@ -1,6 +1,7 @@
 using System;
 using CalraTo;
 using System.IO;
+using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.LocalCache;
 
 namespace Assets.Scripts.Profile

@@ -31,11 +31,13 @@ namespace Assets.Scripts.Persistence.LocalCache
             /// The version the database was patched from; 0 when it was already current.
             /// </summary>
             public int LastPatched;
+            public string FolderPath;
+            public string Message;
         }
 
         public PatchReport UpdateDbToMinVersion(SQLiteConnection connection, DataService dataService)
         {
-            var report = new PatchReport();
+            var report = new PatchReport { FolderPath = System.IO.Path.GetDirectoryName(connection.DatabasePath) };
             try
             {
                 int version = dataService.GetDBVersion();
@@ -74,6 +76,7 @@ namespace Assets.Scripts.Persistence.LocalCache
             {
                 report.Code = 1;
                 report.Exception = e;
+                report.Message = e.Message;
             }
             return report;
         }

@@ -78,7 +78,7 @@ namespace Assets.Scripts.Persistence.LocalCache
             completeAction?.Invoke();
         }
 
-        private static void CopyDive(DataService fromDataService, DataService toDataService, string diveId)
+        internal static void CopyDive(DataService fromDataService, DataService toDataService, string diveId)
         {
             var logData = fromDataService.LogDataTablePersistence.GetLogData(diveId);
             if (logData == null)

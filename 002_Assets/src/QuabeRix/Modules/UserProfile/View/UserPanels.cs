@@ -411,7 +411,7 @@ namespace QuabeRix.Modules.UserProfile.View
 
         internal void ShowImageCapture(Action<Texture2D> callback)
         {
-            var cropperView = ImageCropperTextureView.Show(transform: null, frameController: _frameController);
+            var cropperView = ImageCropperTextureView.Show(parent: null, frameController: _frameController);
             cropperView.OnCapture += callback;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.UI.GUI.Mobile;
 using LitMotion.Extensions;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
@@ -77,7 +78,7 @@ namespace QuabeRix.TELBETEC.Widgets.ImageCropper
         
         public void OnLoadImageClicked()
         {
-            QuabeRix.Util.FileUtil.RequestFileBrowserPathImage(LoadImage);
+            CalraTo.FileUtil.RequestFileBrowserPathImage(LoadImage);
         }
 
         /// <summary>

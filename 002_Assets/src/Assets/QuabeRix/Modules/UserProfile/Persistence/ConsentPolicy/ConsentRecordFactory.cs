@@ -45,6 +45,8 @@ namespace Assets.QuabeRix.Modules.UserProfile.Persistence.ConsentPolicy
             NotSet = 0,
             Granted = 1,
             Revoked = 2,
+            UIToggleSwitchOn = Granted,
+            UIToggleSwitchOff = Revoked,
         }
     }
 }
