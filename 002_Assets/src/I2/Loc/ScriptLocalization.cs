@@ -764,7 +764,7 @@ namespace I2.Loc
             static public string data_overwrite { get { return LocalizationManager.GetTranslation("file/data_overwrite"); } }
             static public string delete_selected_dive_logs { get { return LocalizationManager.GetTranslation("file/delete_selected_dive_logs"); } }
             static public string desktop_database_detection { get { return LocalizationManager.GetTranslation("file/desktop_database_detection"); } }
-            static public string detected_tordefen_desktop_dives { get { return LocalizationManager.GetTranslation("file/detected_shearwater_desktop_dives"); } }
+            static public string detected_tordefen_desktop_dives { get { return LocalizationManager.GetTranslation("file/detected_tordefen_desktop_dives"); } }
             static public string error_importing_file { get { return LocalizationManager.GetTranslation("file/error_importing_file"); } }
             static public string export { get { return LocalizationManager.GetTranslation("file/export"); } }
             static public string export_complete { get { return LocalizationManager.GetTranslation("file/export_complete"); } }
@@ -804,7 +804,7 @@ namespace I2.Loc
             static public string label_select_custom_template { get { return LocalizationManager.GetTranslation("file/label_select_custom_template"); } }
             static public string load { get { return LocalizationManager.GetTranslation("file/load"); } }
             static public string loading_cloud_dives { get { return LocalizationManager.GetTranslation("file/loading_cloud_dives"); } }
-            static public string loading_tordefen_desktop_dives { get { return LocalizationManager.GetTranslation("file/loading_shearwater_desktop_dives"); } }
+            static public string loading_tordefen_desktop_dives { get { return LocalizationManager.GetTranslation("file/loading_tordefen_desktop_dives"); } }
             static public string no_dives_selected { get { return LocalizationManager.GetTranslation("file/no_dives_selected"); } }
             static public string open_database { get { return LocalizationManager.GetTranslation("file/open_database"); } }
             static public string open_dive_log_directory { get { return LocalizationManager.GetTranslation("file/open_dive_log_directory"); } }
