@@ -189,8 +189,8 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
                     if (acctAgreement is null || acctAgreement.IsGranted() == false || fromSignIn == true)  // Check if Agreement missing or no longer Granted 
                     {
                         var newAgreement = ConsentRecordFactory.CreateConsentRecord(_analyticsAgreement.isOn ? 
-                            ConsentRecordFactory.ConsentStyle.UIToggleSwitchOff : 
-                            ConsentRecordFactory.ConsentStyle.UIToggleSwitchOn, 
+                            ConsentRecordFactory.ConsentStyle.UIToggleSwitchOn : 
+                            ConsentRecordFactory.ConsentStyle.UIToggleSwitchOff, 
                             "Allow collection of anonymized data to improve your Contoso experience", "Toggle Switch in Login Panel");
 
                         account.Config.AnalyticsAgreement = newAgreement;
