@@ -173,4 +173,27 @@ namespace Enterprise.Tests
             Assert.NotEqual(string.Empty, CloudValidation.ValidatePasswordMessage("Abcdef1!", "Abcdef2!"));
         }
     }
+    public class SyncMergeTests
+    {
+        [Fact]
+        public void MergedDetailsKeepOldTankPressuresInStepWithTheNewerSide()
+        {
+            var details = new Assets.Scripts.DiveLog.DataModel.DiveLogDetails("d1");
+            var profile = new Assets.Scripts.DiveLogs.Utils.Gases.Models.TankProfileData();
+            profile.TankData.Add(new Assets.Scripts.QuabeRix.Modules.Gases.Util.Models.DiveLogTankData { StartPressurePSI = "3000", EndPressurePSI = "500" });
+            details.TankProfileData.Value = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertTankProfileToString(profile);
+            details.TankProfileData.UpdateTimestamp(new DateTime(2026, 1, 1, 10, 0, 0));
+            details.Tank1PressureStart.Value = "2900";
+            details.Tank1PressureStart.UpdateTimestamp(new DateTime(2026, 1, 1, 11, 0, 0));
+            details.Tank1PressureEnd.Value = "700";
+            details.Tank1PressureEnd.UpdateTimestamp(new DateTime(2026, 1, 1, 9, 0, 0));
+
+            var merged = Assets.Scripts.DiveLogs.Utils.Gases.OldDiveLogDetailsGasTemporaryLifetimeSupport.SyncOldPressureDataWithNewGasData(details, details, details);
+
+            var tank = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertStringToTankProfileData(merged.TankProfileData.Value).TankData[0];
+            Assert.Equal("2900", tank.StartPressurePSI);
+            Assert.Equal("500", tank.EndPressurePSI);
+            Assert.Equal("500", merged.Tank1PressureEnd.Value);
+        }
+    }
 }

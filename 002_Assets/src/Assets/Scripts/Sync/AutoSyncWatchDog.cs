@@ -259,7 +259,7 @@ namespace Assets.Scripts.Sync
             _autoAppSync.Unsubscribe();
 
             if (_syncController.ActiveSyncContextCount > 0)
-                _syncController.Stop();
+                _syncController.Stop(0);
 
             _autoSyncTimer.Stop();
 

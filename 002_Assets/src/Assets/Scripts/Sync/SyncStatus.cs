@@ -132,8 +132,8 @@ namespace Assets.Scripts.Sync
         {
             await new UnityEngine.WaitForEndOfFrame();
 
-            var lastModified = SubscriptionValueJsonExtractor.LastModifiedDateTime(json);
-            bool receivedFromAnotherDevice = SubscriptionValueJsonExtractor.DeviceId(json) != _profiles.GetLastActiveUser().DeviceId; 
+            var lastModified = AutoAppSync.SubscriptionValueJsonExtractor.LastModifiedDateTime(json);
+            bool receivedFromAnotherDevice = AutoAppSync.SubscriptionValueJsonExtractor.DeviceId(json) != _profiles.GetLastActiveUser().DeviceId; 
 
             // A timestamp without an offset is treated as UTC before it is normalized.
             DateTime parsedLastModified = DateTime.Parse(lastModified , CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
@@ -144,7 +144,7 @@ namespace Assets.Scripts.Sync
             // newer than the last change known locally.
             var newerFromAppSync = _knownLastModifiedServerTime > _knownLastLocalTimeServerTimeAtTimeOfReceived;
 
-            SetChangeContext(SyncStatusState.None, SubscriptionValueJsonExtractor.DeviceId(json), json, parsedLastModified, "", receivedFromAnotherDevice & newerFromAppSync);
+            SetChangeContext(SyncStatusState.None, AutoAppSync.SubscriptionValueJsonExtractor.DeviceId(json), json, parsedLastModified, "", receivedFromAnotherDevice & newerFromAppSync);
             CalculateSyncStatus();
         }
 

@@ -37,6 +37,7 @@ namespace Assets.Scripts.Persistence.LocalCache
 
         void AddOrUpdateDiveLogAndDetailsWithUTCNow(DiveLog log);
         void AddOrUpdateDiveLogDetails(DiveLogDetails details);
+        void AddOrUpdateDiveLogDetails(IEnumerable<DiveLogDetails> details, IEnumerable<DateTime> lmsts);
         List<DiveLog> RemoveDiveLogsByIds(string[] diveIds);
         void SetDeletes(List<SyncV3Metadata> diveDeletesSyncMetadatas);
         LogDataSyncItem[] GetLogDataSyncInfo(string[] ids = null);

@@ -16,6 +16,7 @@ using Assets.Scripts.Utility;
 using Assets.Scripts.Persistence;
 using Assets.Scripts.Persistence.Legacy.XMLRecords.Records;
 using Assets.Scripts.DiveLogs.Utils.Gases;
+using SQLiteException = SQLite.SQLiteException;
 
 namespace Assets.Scripts.Sync.SyncV4
 {

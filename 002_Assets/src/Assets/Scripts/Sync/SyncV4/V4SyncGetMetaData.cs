@@ -53,7 +53,7 @@ namespace Assets.Scripts.Sync.SyncV4
         /// </summary>
         public static async Task<(LogDataSyncItem[], GetSyncV3MetadataResult, GetSyncV3MetadataResult, GetSyncV3MetadataResult)> GatherRemoteData(SyncProcessContext context, DateTime lastTimeServerSynced, ISyncCloudService cloudService, ServiceCredentials credentials, SyncV3Result result)
         {
-            var dataService = context.DataService;
+            var dataService = (ISyncDataService)context.DataService;
             var diveLogMetaTask = cloudService.GetDiveLogSyncMetadataSinceAsync(credentials, lastTimeServerSynced);
             var detailsMetaTask = cloudService.GetDiveLogDetailsSyncMetadataSinceAsync(lastTimeServerSynced);
             var deletesMetaTask = cloudService.GetDeleteSyncMetadataSinceAsync(lastTimeServerSynced);

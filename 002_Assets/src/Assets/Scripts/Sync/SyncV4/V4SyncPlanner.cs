@@ -292,7 +292,7 @@ namespace Assets.Scripts.Sync.SyncV4
                     cloudDiveMeta?.LastModifiedServerTime ?? DateTime.MinValue; // Time when pushed to cloud.
                 var latestChangeOnDive = localDive == null
                     ? DateTime.MinValue
-                    : localDive.LatestModifiedChange(); // Time when local files change (modification).
+                    : DiveLogDetailsTimeStampUtil.LatestModifiedChange(localDive); // Time when local files change (modification).
 
                 var plan = SyncPlan.NoChange;
 

@@ -1,8 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Persistence.LocalCache.LogData
 {
@@ -38,6 +42,20 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
                 logData.log_id = diveLog.GetDiveID();
                 return dataService.UpsertLogData(logData);
             }).ToArray();
+        }
+
+        /// <summary>
+        /// Stores whole dives (as from the cloud) as "sw-clouddb" log data and gives the ids written, reporting each one to progress.
+        /// </summary>
+        public static Task<string[]> ImportDiveLogsAsync(IDataService dataService, DiveLog[] diveLogs, Action<int, int, DiveLog> progress = null)
+        {
+            var service = (DataService)dataService;
+            return Task.Run(() => diveLogs.Select((diveLog, i) =>
+            {
+                var id = service.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), diveLog.FileName ?? diveLog.GetDiveID());
+                progress?.Invoke(i + 1, diveLogs.Length, diveLog);
+                return id;
+            }).ToArray());
         }
 
         public static string[] ImportUDDF(ILocalCache localCache, string filePath, ImportReport report)
