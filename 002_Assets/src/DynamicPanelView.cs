@@ -44,7 +44,7 @@ public class DynamicPanelView : MonoBehaviour {
         // Load and save share one remembered path. It starts as the Documents folder and
         // afterwards holds the last chosen file path.
         string lastSavedFilePath = PlayerPrefs.GetString(IMPORT_LAST_SAVED_LAYOUT_KEY, Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments));
-        var fileChooseResult = await SWCFileBrowser.OpenFilePanelAsync(I2.Loc.ScriptLocalization.layout.load_custom_layout, lastSavedFilePath, "layout");
+        var fileChooseResult = await SWCFileBrowser.OpenFilePanelAsync(lastSavedFilePath, I2.Loc.ScriptLocalization.layout.load_custom_layout, new[] { "layout" });
         Debug.Log("Load: canceled = " + fileChooseResult.IsCanceled);
         if (!fileChooseResult.IsCanceled)
         {
@@ -57,7 +57,7 @@ public class DynamicPanelView : MonoBehaviour {
     public async void SaveCurrentLayoutWithFileBrowser()
     {
         string lastSavedFilePath = PlayerPrefs.GetString(IMPORT_LAST_SAVED_LAYOUT_KEY, Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments));
-        var fileChooseResult = await SWCFileBrowser.SaveFilePanelAsync(I2.Loc.ScriptLocalization.file.pick_file_location, Path.Combine(lastSavedFilePath, $"DynamicPanelLayout {DateTime.Now.ToFileSafeDate()}"), "layout");
+        var fileChooseResult = await SWCFileBrowser.SaveFilePanelAsync(I2.Loc.ScriptLocalization.file.pick_file_location, Path.Combine(lastSavedFilePath, $"DynamicPanelLayout {DateTime.Now.ToFileSafeDate()}"), new[] { "layout" });
 
         if (!fileChooseResult.IsCanceled)
         {

@@ -63,7 +63,9 @@ namespace CalraTo
         /// <summary>
         /// A length in the user's unit into meters.
         /// </summary>
-        public static float ToMeters(float value) => Settings.LengthUnit == LengthUnits.Feet ? FeetToMeters(value) : value;
+        public static float ToMeters(float value) => ToMeters(value, Settings.LengthUnit);
+
+        public static float ToMeters(float value, LengthUnits unit) => unit == LengthUnits.Feet ? FeetToMeters(value) : value;
 
         /// <summary>
         /// A PSI pressure into the user's tank unit.

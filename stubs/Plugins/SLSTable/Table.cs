@@ -44,6 +44,8 @@ namespace SLS.Widgets.Table
         IEnumerator IEnumerable.GetEnumerator() => _rows.GetEnumerator();
 
         public int IndexOf(string uid) => _rows.FindIndex(d => d.uid == uid);
+        public int IndexOf(Datum datum) => _rows.IndexOf(datum);
+        public bool Contains(string uid) => IndexOf(uid) >= 0;
 
         public void Add(Datum datum, bool finish = true)
         {

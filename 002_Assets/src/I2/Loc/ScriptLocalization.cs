@@ -994,7 +994,7 @@ namespace I2.Loc
             static public string display_name { get { return LocalizationManager.GetTranslation("profile/display_name"); } }
             static public string error_on_sign_in { get { return LocalizationManager.GetTranslation("profile/error_on_sign_in"); } }
             static public string f_about_window_open_url_you_need_0 { get { return LocalizationManager.GetTranslation("profile/f_about_window_open_url_you_need_0"); } }
-            static public string f_agree_to_shearwaters_0_1 { get { return LocalizationManager.GetTranslation("profile/f_agree_to_shearwaters_0_1"); } }
+            static public string f_agree_to_tordefens_0_1 { get { return LocalizationManager.GetTranslation("profile/f_agree_to_tordefens_0_1"); } }
             static public string f_allow_sharing_with_0 { get { return LocalizationManager.GetTranslation("profile/f_allow_sharing_with_0"); } }
             static public string f_forgot_password_success_0 { get { return LocalizationManager.GetTranslation("profile/f_forgot_password_success_0"); } }
             static public string f_login_error_default_error_0 { get { return LocalizationManager.GetTranslation("profile/f_login_error_default_error_0"); } }

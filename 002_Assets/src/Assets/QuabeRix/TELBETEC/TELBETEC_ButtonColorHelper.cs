@@ -45,8 +45,8 @@ namespace Assets.QuabeRix.TELBETEC
         private void SetDefaultColour()
         {
             var targetColor = _isSelected 
-                ? ShearwaterColorPallete.SelectedColor 
-                : ShearwaterColorPallete.ButtonBackgroundColor;
+                ? TordefenColorPallete.SelectedColor 
+                : TordefenColorPallete.ButtonBackgroundColor;
             
             if (_image != null && _image.enabled)
             {
@@ -66,12 +66,12 @@ namespace Assets.QuabeRix.TELBETEC
             
             if (_image != null && _image.enabled)
             {
-                _image.color = ShearwaterColorPallete.ButtonHoverColor;
+                _image.color = TordefenColorPallete.ButtonHoverColor;
             }
 
             if (_spriteRenderer != null && _spriteRenderer.enabled)
             {
-                _spriteRenderer.color = ShearwaterColorPallete.ButtonHoverColor;
+                _spriteRenderer.color = TordefenColorPallete.ButtonHoverColor;
             }
 
         }

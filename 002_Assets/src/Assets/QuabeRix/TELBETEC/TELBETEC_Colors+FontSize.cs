@@ -6,12 +6,12 @@ namespace Assets.QuabeRix.TELBETEC
 /// Shared UI colours. These are mutable static fields, so assigning one changes it for every later
 /// reader.
 /// </summary>
-public static class ShearwaterColorPallete {
+public static class TordefenColorPallete {
     /// <summary>
     /// About 79/181/255, the same hue as SelectedColor but written as fractions.
     /// </summary>
     public static Color ShearwaterBlue = new Color(0.31f, 0.71f, 1f, 1);
-    public static Color TolerableShearwaterBlue = new Color(0.12f, 0.36f, 0.52f, 1);
+    public static Color TolerableTordefenBlue = new Color(0.12f, 0.36f, 0.52f, 1);
 
     /// <summary>
     /// DefaultColor and DefaultColorHover are used for the back button's visible state and its

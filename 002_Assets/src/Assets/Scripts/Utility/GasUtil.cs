@@ -162,7 +162,7 @@ namespace Assets.Scripts.Utility
         public static float GetCo2Mbar(DiveLog diveLog, uint co2PPMx10, float sampleDepthMeters)
         {
             float sampleDepthAsMeters = sampleDepthMeters;
-            if (diveLog.DiveLogHeader.DisplayMode == (byte)DiveLogColumnDisplayMode.Pressure)
+            if (diveLog.DiveLogHeader.DisplayMode == CoreParserUtilities.Enums.DiveMode.Freedive)
             {
                 sampleDepthAsMeters = UnitConverter.Convert_pressure_mBars_to_depth_m_f(sampleDepthAsMeters,
                     diveLog.DiveLogHeader.SurfacePressure,
@@ -170,7 +170,7 @@ namespace Assets.Scripts.Utility
             }
             else
             {
-                sampleDepthAsMeters = UnitConverter.ConvertDepth(sampleDepthAsMeters, (DepthUnitSystem)diveLog.DiveLogHeader.DepthUnitSystem, DepthUnitSystem.MetersFeetAsMeters);
+                sampleDepthAsMeters = UnitConverter.ConvertDepth(sampleDepthAsMeters, diveLog.DiveLogHeader.DepthUnitSystem);
             }
 
             return ConvertCO2ToMBar(

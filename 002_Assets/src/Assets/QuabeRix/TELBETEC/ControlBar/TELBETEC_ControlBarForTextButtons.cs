@@ -117,7 +117,7 @@ namespace Assets.QuabeRix.TELBETEC.ControlBar
         {
             // The back button is hidden through a transparent colour, not by disabling it, so it
             // stays clickable.
-            _backButton.image.color = isVisible ? ShearwaterColorPallete.DefaultColor : ShearwaterColorPallete.Invisible;
+            _backButton.image.color = isVisible ? TordefenColorPallete.DefaultColor : TordefenColorPallete.Invisible;
         }
     }
 }

@@ -5,7 +5,6 @@ using Assets.Scripts.UI.Helpers;
 using Assets.Scripts.Utility;
 using UnityEngine;
 using CalraTo;
-using Settings = global::Settings;
 
 namespace Assets.Scripts.UI.GUI
 {

@@ -2,6 +2,7 @@ using System;
 using Assets.Scripts.UI.GUI.Mobile;
 using LitMotion.Extensions;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using QuabeRix.TELBETEC.Frames;
 using UnityEngine;
 using UnityEngine.UI;
@@ -77,7 +78,7 @@ namespace QuabeRix.TELBETEC.Widgets.ImageCropper
         
         public void OnLoadImageClicked()
         {
-            QuabeRix.Util.FileUtil.RequestFileBrowserPathImage(LoadImage);
+            CalraTo.FileUtil.RequestFileBrowserPathImage(LoadImage);
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ namespace Assets.QuabeRix.Modules.OEMs.Albevia
       {
         return;
       }
-      panelParent.LoadShearwaterDesktopLayout();
+      panelParent.LoadTordefenDesktopLayout();
     }
   }
 }

@@ -495,7 +495,7 @@ namespace Assets.Scripts.UI.GUI.Desktop
         {
             string location = DiveLogWaypointUtils.GetApplicableLocationForDiveFeed(diveLog, diveSiteRepository);
             var maxDepth = diveLog.DiveLogFooter.MaxDiveDepth;
-            var productName = diveLog.FinalLog.FriendlyProductName();
+            var productName = DiveLogProductUtil.FriendlyProductName(diveLog.FinalLog);
             // Computer serials are compared as uppercase hex strings against the serial text
             // stored in the log.
             var computer = customDiveComputerService.GetComputers().FirstOrDefault(dc => dc.SerialNumber.ToString("X") == diveLog.DiveLogDetails.SerialNumber)?.Data;
@@ -523,9 +523,9 @@ namespace Assets.Scripts.UI.GUI.Desktop
                 DiveType =  DiveLogModeUtils.GetModeName(diveLog.DiveLogHeader.Mode, diveLog.DiveLogHeader.OCRecSubMode, diveLog.GetLogVersion()),
                 DiveLengthSeconds = diveTimeSeconds,
                 Depth = CalraTo.UnitConverter.ToMeters(maxDepth, (LengthUnits)diveLog.DiveLogHeader.DepthUnitSystem),
-                DiveSummary = $"{diveLog.DiveLogDetails.DiveDate.FormatDateString(Settings.DateFormat)}\n" + 
-                              $"{maxDepth.FormatDepth((DiveHeaderFields.UnitSystem)diveLog.DiveLogHeader.DepthUnitSystem, (int)(Settings.LengthUnit), "#.0")} " + 
-                              $"{diveTimeSeconds.FriendlyTimeFromSeconds()}"
+                DiveSummary = $"{UnitFormatter.FormatDateString(diveLog.DiveLogDetails.DiveDate, Settings.DateFormat)}\n" + 
+                              $"{UnitFormatter.FormatDepth(maxDepth, diveLog.DiveLogHeader.DepthUnitSystem, (int)(Settings.LengthUnit), "#.0")} " + 
+                              $"{UnitFormatter.FriendlyTimeFromSeconds(diveTimeSeconds)}"
             };
 
             return diveListTableData;

@@ -95,7 +95,7 @@ namespace Assets.QuabeRix.Modules.Location.MapUI.ControlBar
 
         public void Start()
         {
-            _backgroundImage.color = TELBETEC.ShearwaterColorPallete.ButtonBackgroundColor;
+            _backgroundImage.color = TELBETEC.TordefenColorPallete.ButtonBackgroundColor;
         }
         
         private void ButtonPressed()
@@ -111,7 +111,7 @@ namespace Assets.QuabeRix.Modules.Location.MapUI.ControlBar
                 return;
             }
             
-            _backgroundImage.color = TELBETEC.ShearwaterColorPallete.DarkPanelBackgroundColor;
+            _backgroundImage.color = TELBETEC.TordefenColorPallete.DarkPanelBackgroundColor;
         }
 
         public void OnPointerExit(UnityEngine.EventSystems.PointerEventData eventData)
@@ -121,7 +121,7 @@ namespace Assets.QuabeRix.Modules.Location.MapUI.ControlBar
                 return;
             }
 
-            _backgroundImage.color = TELBETEC.ShearwaterColorPallete.ButtonBackgroundColor;
+            _backgroundImage.color = TELBETEC.TordefenColorPallete.ButtonBackgroundColor;
         }
 
         public void SetButtonEnabled(bool buttonIsEnabled)
@@ -129,7 +129,7 @@ namespace Assets.QuabeRix.Modules.Location.MapUI.ControlBar
             _buttonisEnabled = buttonIsEnabled;
             // Disabling only changes the hover behaviour and icon tint; the click listener still
             // fires.
-            _displayImage.color = _buttonisEnabled ? TELBETEC.ShearwaterColorPallete.DefaultColor : TELBETEC.ShearwaterColorPallete.DisabledColor;
+            _displayImage.color = _buttonisEnabled ? TELBETEC.TordefenColorPallete.DefaultColor : TELBETEC.TordefenColorPallete.DisabledColor;
         }
     }
 }

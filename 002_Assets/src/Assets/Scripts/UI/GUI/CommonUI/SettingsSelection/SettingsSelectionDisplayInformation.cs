@@ -99,7 +99,7 @@ namespace Assets.Scripts.UI.GUI.CommonUI.SettingsSelection
 					return output;
 				}
 
-				if (Settings.IsMacOSVersionSupported(10, 15, 0))
+				if (Settings.IsMacOSVersionSupported(new[] { 10, 15, 0 }))
 				{
 					return output;
 				}
