@@ -3,7 +3,6 @@ using CalraTo;
 using SLS.Widgets.Table;
 using Assets.Scripts.UI.GUI.Desktop;
 using UnityEngine;
-using Settings = global::Settings;
 
 namespace Assets.Scripts.UI.GUI
 {
