@@ -3,6 +3,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.UI.GUI.Mobile;
 using LitMotion.Extensions;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
+using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using QuabeRix.TELBETEC.Frames;
 using UnityEngine;
 using UnityEngine.UI;
