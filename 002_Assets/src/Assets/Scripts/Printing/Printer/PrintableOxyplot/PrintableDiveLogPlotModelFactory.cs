@@ -14,6 +14,7 @@ using OxyPlot;
 
 namespace Assets.Scripts.Printing.Printer.PrintableOxyplot
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// The dive graph of a printed sheet: the same series the dive graph panel draws for the dive,
     /// in dark lines on white paper, and the depth and time figures printed beside it in the

@@ -1,6 +1,5 @@
 using Assets.TelveTo.TELBETEC.FileBrowser;
 using Assets.QuabeRix.Modules.Export.PDF.UI;
-using Assets.Scripts.DiveSitesManager.Database;
 using Assets.Scripts.Printing.Controller;
 using Assets.Scripts.Printing.Model;
 using I2.Loc;
@@ -165,6 +164,7 @@ namespace Assets.Scripts.UI.GUI.Desktop
             // The batch-size row is shown only when more than one dive log is selected; it
             // defaults to the first option.
             GroupBatchSizeDropdown.transform.parent.gameObject.SetActive(selectedDivelogsCount > 1);
+            GroupBatchSizeDropdown.optionDataList.options = BATCH_SIZES.Select(size => new OptionData(size.ToString(), null, null)).ToList();
             GroupBatchSizeDropdown.currentlySelected = 0;
 
             // Runs before the listener is attached, so the initial selection is not written to
