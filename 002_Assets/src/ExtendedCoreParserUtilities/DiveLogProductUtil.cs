@@ -34,7 +34,7 @@ namespace ExtendedCoreParserUtilities
         /// <summary>
         /// A negative product marks a computer outside the product list, named in OtherProductName.
         /// </summary>
-        public static string FriendlyProductName(FinalLog finalLog)
+        public static string FriendlyProductName(this FinalLog finalLog)
         {
             return finalLog.Product < 0 ? finalLog.OtherProductName : finalLog.Product.FriendlyProductName();
         }
