@@ -249,5 +249,56 @@ namespace Enterprise.Tests
             Assert.True(SpinWait.SpinUntil(() => order.Count == 2, 5000));
             Assert.Equal(new[] { "FRONT", "WAITING" }, order.ToArray());
         }
+
+        [Fact]
+        public void Legacy_PCConnector_SortsLinkStatusCodesIntoErrorsAndInfo()
+        {
+            var connector = Assets.Scripts.Communication.Legacy.DeviceConnector.pc.PCConnector.instance;
+            int error = 0, info = 0;
+            connector.Error += (sender, e) => error = e.Code;
+            connector.Info += (sender, e) => info = e.Code;
+            // the in-app console command reaches the private handler the same way
+            var handler = connector.GetType().GetMethod("standardHandler", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            handler.Invoke(connector, new object[] { 170, "Triggered a fake 170 error" });
+            handler.Invoke(connector, new object[] { 110, "Scanning" });
+            Assert.Equal(170, error);
+            Assert.Equal(110, info);
+        }
+
+        [Fact]
+        public void Legacy_PCConnector_ConnectsThroughTheConsoleAndReadsTheSerialNumber()
+        {
+            var script = Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "petrel2.json");
+            var devicesFile = Path.GetTempFileName();
+            File.WriteAllText(devicesFile, "[{\"Id\":\"" + Scripted + "\",\"Name\":\"DC Scripted\",\"ConnectionType\":1,\"Pin\":\"1234\",\"Bonded\":true,\"SignalStrength\":-50,\"Protocols\":[1],\"Script\":\"" + script.Replace("\\", "\\\\") + "\"}]");
+            Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devicesFile);
+            using var daemon = new BTDesktopDaemon(error => { }, log => { });
+            try
+            {
+                EngineLoop.EnsureInit();
+                var connection = Assets.Scripts.Communication.Legacy.DeviceConnector.mobile.BluetoothConnection.instance;
+                connection.Daemon = daemon;
+                var connector = Assets.Scripts.Communication.Legacy.DeviceConnector.pc.PCConnector.instance;
+                string found = null, response = null;
+                bool connected = false;
+                connector.DeviceDiscovered += (sender, e) => found = e.Address;
+                connector.DeviceConnected += (sender, e) => connected = true;
+                connector.CommandComplete += (sender, e) => response = e.Succeeded ? e.Response : "failed: " + e.Response;
+                connector.Error += (sender, e) => response = "error " + e.Code + " " + e.Text;
+                connector.ScanAndConnect();
+                Assert.True(Pump(() => Task.Run(() => SpinWait.SpinUntil(() => found == Scripted, 10000))), "the device was not found");
+                connector.ConnectTo(Scripted, Assets.Scripts.Communication.Legacy.DeviceConnector.CONNECTION_PROTOCOL.BLUETOOTH_CLASSIC);
+                Assert.True(Pump(() => Task.Run(() => SpinWait.SpinUntil(() => connected, 5000))), "not connected");
+                connector.SendCommand(Assets.Scripts.Communication.Legacy.DeviceConnector.Commands.ConnectorCommand.ReadSerialNumber(0x80));
+                Pump(() => Task.Run(() => SpinWait.SpinUntil(() => response != null, 5000)));
+                // the serial number "10000004", as the legacy transport writes its bytes
+                Assert.Equal("31-30-30-30-30-30-30-34", response);
+                connector.Disconnect();
+            }
+            finally
+            {
+                File.Delete(devicesFile);
+            }
+        }
     }
 }

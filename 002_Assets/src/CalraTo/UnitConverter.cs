@@ -31,7 +31,7 @@ namespace CalraTo
         /// </summary>
         private const int DEFAULT_SALINITY = 1020;
 
-        public static float FeetToMeters(float feet) => feet * METERS_PER_FOOT;
+        public static float FeetToMeters(this float feet) => feet * METERS_PER_FOOT;
         public static float MetersToFeet(float meters) => meters / METERS_PER_FOOT;
 
         /// <summary>

@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace MaterialUI
 {
@@ -27,6 +28,13 @@ namespace MaterialUI
         public static T GetChildByName<T>(this GameObject gameObject, string name) where T : Component
         {
             return gameObject.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.gameObject != gameObject && c.name == name);
+        }
+
+        /// <summary>Shows imageData on a VectorImage (its glyph) or an Image (its sprite).</summary>
+        public static void SetImage(this Graphic graphic, ImageData imageData)
+        {
+            if (graphic is VectorImage vectorImage) vectorImage.SetImage(imageData);
+            else if (graphic is Image image) image.sprite = imageData?.sprite;
         }
     }
 }

@@ -190,6 +190,7 @@ namespace QuabeRix.Modules.DiveComputer
             // null-conditional calls.
             _btDesktopDaemon = PlatformIntegration.InitPlatform(_logAction, LocalCache, out DeviceConnector,
                 out DeviceDiscoverer, UseMock);
+            if (_btDesktopDaemon != null) Assets.Scripts.Communication.Legacy.DeviceConnector.mobile.BluetoothConnection.instance.Daemon = _btDesktopDaemon;
             BluetoothHardwareState.SetLogLevel(0);
         }
 

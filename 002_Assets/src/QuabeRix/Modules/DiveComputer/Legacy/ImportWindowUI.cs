@@ -17,6 +17,7 @@ using QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 using QuabeRix.Modules.DiveComputer.Legacy.CommandManager;
 using Assets.Scripts.Communication.Legacy.DeviceConnector;
+using Assets.Scripts.Communication.Legacy.DeviceConnector.mobile;
 using QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.mobile;
 using QuabeRix.Modules.DiveComputer.Legacy.DivingComputer;
 using CalraTo;

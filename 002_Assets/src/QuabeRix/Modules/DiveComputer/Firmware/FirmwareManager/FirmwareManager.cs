@@ -231,7 +231,7 @@ namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager
 
         public static bool IsOnlyEnglishCertified(Legacy.DivingComputer.DiveComputer diveComputer)
         {
-            return diveComputer.FirmwareType.Equals("DiveCAN") && diveComputer.Oem != EOem.None;
+            return diveComputer.FirmwareType.Equals("DiveCAN") && diveComputer.Oem != Assets.Scripts.Utility.UIMapping.Oem.TeKufaa;
         }
 
         public static bool IsEnglishOnlyAvailable(Legacy.DivingComputer.DiveComputer diveComputer)

@@ -415,7 +415,7 @@ using Assets.Scripts.DataManagers;
             _diveComputerConnector.ConnectTo(dc.BluetoothID, dc.BluetoothProtocol.ToLower() == "classic" ? CONNECTION_PROTOCOL.BLUETOOTH_CLASSIC : CONNECTION_PROTOCOL.BLUETOOTH_LOW_ENERGY);
         }
 
-        public void ConnectTo(string deviceID, CONNECTION_PROTOCOL protocol)
+        public void ConnectTo(string deviceID, CONNECTION_PROTOCOL protocol = CONNECTION_PROTOCOL.DONT_CARE)
         {
             _diveComputerConnector.ConnectTo(deviceID, protocol);
         }
@@ -532,7 +532,7 @@ using Assets.Scripts.DataManagers;
             CurrentDiveComputer.Oem = await GetOemAsync();
             OnConnectionFinalized.InvokeIfNotNull(CurrentDiveComputer);
             var ourDevice = CurrentDiveComputer.ToCachedLinkedDevice();
-            Assets.QuabeRix.Modules.Analytics.AppBehaviour.AppBehaviourAnalyticsTracker.RegisterBluetoothEvent(Assets.QuabeRix.Modules.Analytics.AppBehaviour.BluetoothEvents.BT_Connected, ourDevice);
+            Assets.QuabeRix.Modules.Analytics.AppBehaviour.AppBehaviourAnalyticsTracker.RegisterBluetoothEvent(Assets.QuabeRix.Modules.Analytics.AppBehaviour.BluetoothEvents.BT_Connected, ourDevice, true);
         }
         
 

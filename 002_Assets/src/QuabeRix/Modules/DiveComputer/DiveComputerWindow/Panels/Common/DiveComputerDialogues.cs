@@ -50,6 +50,23 @@ namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Common
                 ScriptLocalization.common.ok, ScriptLocalization.dive_list.dives, null, onDismissed, ScriptLocalization.common.cancel);
         }
 
+        /// <summary>
+        /// The error alert whose dismissal raises onConnectionWindowDismissed, with a button to the troubleshooting hints.
+        /// </summary>
+        public static void ShowErrorDialogueWithCodeMessageTroubleShootDismissAction(int errorCode, string errorMessage)
+        {
+            DialogManager.ShowAlert(LanguageBTErrorMessageFriendly.GetErrorMessage(errorCode, errorMessage),
+                () => onConnectionWindowDismissed?.Invoke(), ScriptLocalization.common.ok,
+                $"{ScriptLocalization.common.error} [{errorCode}]", null,
+                () => DialogManager.ShowAlert(UnityEngine.Application.isMobilePlatform ? ScriptLocalization.dc_bt.trouble_shooting_mobile : ScriptLocalization.dc_bt.trouble_shooting_desktop,
+                    ScriptLocalization.common.troubleshooting), ScriptLocalization.common.troubleshooting);
+        }
+
+        public static void ShowDiagnosticDownloadError()
+        {
+            DialogManager.ShowAlert(ScriptLocalization.dc_bt.diagnostic_download_failed, ScriptLocalization.dc_bt.download_diagnostics);
+        }
+
         public static void ShowDiagnosticDownloadComplete(string folderPath)
         {
             DialogManager.ShowAlert(ScriptLocalization.dc_bt.on_diagnostics_downloaded + Environment.NewLine + folderPath,

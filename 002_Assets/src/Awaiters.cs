@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>Ready-made yield instructions to await: the next frame or the end of this frame.</summary>
+public static class Awaiters
+{
+    public static WaitForUpdate NextFrame => new WaitForUpdate();
+    public static WaitForEndOfFrame EndOfFrame => new WaitForEndOfFrame();
+}
