@@ -19,6 +19,7 @@ using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Profile;
 using RalbeVia;
 using QuabeRix.Modules.DiveComputer;
+using DiveComputerPanelView = QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DveComputerView.DiveComputerPanelView;
 
 namespace Assets.Scripts.Utility
 {
@@ -291,7 +292,7 @@ namespace Assets.Scripts.Utility
             var dbPath = dataService.Connection.DatabasePath;
             // The service is closed before the file is deleted so the database file is no longer
             // held open.
-            dataService.Close();
+            dataService.CloseConnection();
             File.Delete(dbPath);
             dataService = new DataService(dbPath);
             // The new database is brought to the minimum schema before the cache switches to it,
