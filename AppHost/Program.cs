@@ -20,7 +20,7 @@ namespace AppHost
         static readonly string[] SceneObjects =
         {
             "Assets.Scripts.Utility.InternetVerifier", "QuabeRix.Modules.DiveComputer.Legacy.CommandManager.CommandManager",
-            "Assets.Scripts.UI.GUI.CommonUI.Sync.SyncUiController", "QuabeRix.Modules.AutoComplete.MainAutoCompleteController",
+            "Assets.Scripts.UI.GUI.CommonUI.Sync.SyncUiController", "QuabeRix.Modules.AutoComplete.MainAutoCompleteController+QuabeRix.Modules.AutoComplete.AutoCompleteCanvas+UnityEngine.UI.Image",
             "Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaController", "Assets.Scripts.Utility.SWCConsoleCommands", "Assets.Scripts.CameraStack",
         };
 
@@ -37,7 +37,12 @@ namespace AppHost
             EngineLoop.EnsureInit();
             Debug.Log("AppHost: " + (mobile ? "mobile" : "desktop") + ", data folder " + Application.DataRoot);
 
-            foreach (var typeName in SceneObjects) Create(new GameObject(typeName.Split('.').Last()), typeName);
+            // "A+B": one object carrying both components.
+            foreach (var names in SceneObjects.Select(n => n.Split('+')))
+            {
+                var go = new GameObject(names[0].Split('.').Last());
+                foreach (var typeName in names) Create(go, typeName);
+            }
             var main = new GameObject("Main");
             foreach (var typeName in mobile ? MobileMain : DesktopMain) Create(main, typeName);
 
@@ -67,7 +72,7 @@ namespace AppHost
 
         static void Create(GameObject go, string typeName)
         {
-            var type = System.Type.GetType(typeName + ", Assets");
+            var type = System.Type.GetType(typeName + ", Assets") ?? typeof(GameObject).Assembly.GetType(typeName) ?? typeof(Image).Assembly.GetType(typeName);
             if (type == null) { Debug.LogWarning("AppHost: no type " + typeName + " in the build"); return; }
             go.AddComponent(type);
         }

@@ -262,6 +262,7 @@ namespace UnityEngine
         static Object Create(string path, Type type)
         {
             var file = FindFile(path);
+            if (type == typeof(Object) && file != null && file.EndsWith(".prefab")) type = typeof(GameObject);
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
                 return file != null ? new TextAsset(File.ReadAllBytes(file)) : null;
             if (type == typeof(Texture2D) || type == typeof(Texture))

@@ -44,6 +44,21 @@ namespace UnityEngine
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        /// <summary>
+        /// A component the engine creates: with its parameterless constructor, or, where the script has none, without
+        /// running the script's own constructor (only the nearest base constructor that takes no arguments).
+        /// </summary>
+        static Component NewComponent(Type type)
+        {
+            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (type.GetConstructor(all, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+            var c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            var t = type.BaseType;
+            while (t.GetConstructor(all, null, Type.EmptyTypes, null) == null) t = t.BaseType;
+            t.GetConstructor(all, null, Type.EmptyTypes, null).Invoke(c, null);
+            return c;
+        }
+
         public Component AddComponent(Type componentType)
         {
             EngineLoop.EnsureInit();
@@ -53,7 +68,7 @@ namespace UnityEngine
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
-            var c = (Component)Activator.CreateInstance(componentType, true);
+            var c = NewComponent(componentType);
             c.go = this;
             components.Add(c);
             Wiring.Wire(c);
@@ -119,7 +134,7 @@ namespace UnityEngine
             foreach (var c in components)
             {
                 if (c is Transform) continue;
-                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                var nc = NewComponent(c.GetType());
                 nc.go = g;
                 if (c is Behaviour b) ((Behaviour)nc).enabled = b.enabled;
                 g.components.Add(nc);
@@ -182,11 +197,14 @@ namespace UnityEngine
             // A prefab file names the root's components, one full type name a line; they are added while
             // the asset is inactive, so only its instances wake.
             g._activeSelf = false;
-            foreach (var typeName in componentTypeNames.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            // After the type name, "field=." points a GameObject field of that component at the prefab's root.
+            foreach (var words in componentTypeNames.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).Select(l => l.Split(' ')))
             {
-                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
-                if (type == null) Debug.LogWarning("Prefab " + name + ": no component type " + typeName);
-                else if (g.GetComponent(type) == null) g.AddComponent(type);
+                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(words[0])).FirstOrDefault(t => t != null);
+                if (type == null) { Debug.LogWarning("Prefab " + name + ": no component type " + words[0]); continue; }
+                var c = g.GetComponent(type) ?? g.AddComponent(type);
+                foreach (var field in words.Skip(1).Where(w => w.EndsWith("=.")))
+                    type.GetField(field.TrimEnd('=', '.'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.SetValue(c, g);
             }
             g._activeSelf = true;
             return g;

@@ -11,7 +11,7 @@ namespace quaritor.Neptune.Integrations
     /// </summary>
     public class NeptuneObject : INeptuneObject, INeptuneId
     {
-        [PrimaryKey]
+        // The stored records (dive_site, SyncableMeta) name their own primary key; sqlite-net allows one a table.
         [Column("nid")]
         [JsonProperty("nid")]
         [SyncId("nid")]

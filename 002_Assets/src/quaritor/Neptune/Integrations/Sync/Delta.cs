@@ -21,10 +21,16 @@ namespace quaritor.Neptune.Integrations.Sync
         [JsonProperty("timestamps")]
         public TimestampsDelta UnixTimeStamps { get; set; } = new TimestampsDelta();
 
+        [Column("timestamps")] [JsonIgnore]
+        public string UnixTimeStampsBlob { get => JsonConvert.SerializeObject(UnixTimeStamps); set => UnixTimeStamps = JsonConvert.DeserializeObject<TimestampsDelta>(value ?? "{}"); }
+
         [Column("updates")]
         [TextBlobAttribute]
         [JsonProperty("updates")]
         public Dictionary<string, object> Updates { get; set; } = new Dictionary<string, object>();
+
+        [Column("updates")] [JsonIgnore]
+        public string UpdatesBlob { get => JsonConvert.SerializeObject(Updates); set => Updates = JsonConvert.DeserializeObject<Dictionary<string, object>>(value ?? "{}"); }
     }
 
     [Table("deltas")]

@@ -24,5 +24,8 @@ namespace quaritor.Neptune.Integrations.Sync
         [SyncProperty("timestamps")]
         [JsonProperty("timestamps")]
         public TimestampsDelta UnixTimeStamps { get; set; } = new TimestampsDelta();
+
+        [Column("timestamps")] [JsonIgnore]
+        public string UnixTimeStampsBlob { get => JsonConvert.SerializeObject(UnixTimeStamps); set => UnixTimeStamps = JsonConvert.DeserializeObject<TimestampsDelta>(value ?? "{}"); }
     }
 }
