@@ -116,13 +116,20 @@ namespace Enterprise.Tests
             Assert.Equal(-100, unanswered.ErrorCode);
         }
 
-        [Fact]
-        public void Job3And4_Daemon_ScansConnectsAndReadsTheComputerThroughTheConsole()
+        /// <summary>Points SWC_BT_DEVICES at a file holding the scripted mock computer; returns the file.</summary>
+        static string UseScriptedDevice()
         {
             var script = Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "petrel2.json");
             var devicesFile = Path.GetTempFileName();
             File.WriteAllText(devicesFile, "[{\"Id\":\"" + Scripted + "\",\"Name\":\"DC Scripted\",\"ConnectionType\":1,\"Pin\":\"1234\",\"Bonded\":true,\"SignalStrength\":-50,\"Protocols\":[1],\"Script\":\"" + script.Replace("\\", "\\\\") + "\"}]");
             Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devicesFile);
+            return devicesFile;
+        }
+
+        [Fact]
+        public void Job3And4_Daemon_ScansConnectsAndReadsTheComputerThroughTheConsole()
+        {
+            var devicesFile = UseScriptedDevice();
             using var daemon = new BTDesktopDaemon(error => { }, log => { });
             try
             {
@@ -268,10 +275,7 @@ namespace Enterprise.Tests
         [Fact]
         public void Legacy_PCConnector_ConnectsThroughTheConsoleAndReadsTheSerialNumber()
         {
-            var script = Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "petrel2.json");
-            var devicesFile = Path.GetTempFileName();
-            File.WriteAllText(devicesFile, "[{\"Id\":\"" + Scripted + "\",\"Name\":\"DC Scripted\",\"ConnectionType\":1,\"Pin\":\"1234\",\"Bonded\":true,\"SignalStrength\":-50,\"Protocols\":[1],\"Script\":\"" + script.Replace("\\", "\\\\") + "\"}]");
-            Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devicesFile);
+            var devicesFile = UseScriptedDevice();
             using var daemon = new BTDesktopDaemon(error => { }, log => { });
             try
             {

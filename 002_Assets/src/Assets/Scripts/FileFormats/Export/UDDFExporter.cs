@@ -25,7 +25,7 @@ namespace Assets.Scripts.FileFormats.Export
         {
             if (exportData == null || exportData.Length != 1 || !(exportData[0] is log_data logData))
             {
-                return Task.FromResult("INVALID_EXPORT_DATA");
+                return Task.FromResult(ImportExport.DiveExportMessages.INVALID_EXPORT_DATA);
             }
 
             var handler = LogDataDiscriminator.GetFormatHandler(logData.format);

@@ -73,7 +73,7 @@ namespace Assets.Scripts.Printing.Controller
         {
             if (exportData == null || exportData.Length != 1 || !(exportData[0] is log_data logData))
             {
-                return Task.FromResult("INVALID_EXPORT_DATA");
+                return Task.FromResult(ImportExport.DiveExportMessages.INVALID_EXPORT_DATA);
             }
             if (_diveIndex % _batchSize == 0)
             {
