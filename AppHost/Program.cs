@@ -20,8 +20,15 @@ namespace AppHost
         static readonly string[] SceneObjects =
         {
             "Assets.Scripts.Utility.InternetVerifier", "QuabeRix.Modules.DiveComputer.Legacy.CommandManager.CommandManager",
-            "Assets.Scripts.UI.GUI.CommonUI.Sync.SyncUiController", "QuabeRix.Modules.AutoComplete.MainAutoCompleteController+QuabeRix.Modules.AutoComplete.AutoCompleteCanvas+UnityEngine.UI.Image",
-            "Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaController", "Assets.Scripts.Utility.SWCConsoleCommands", "Assets.Scripts.CameraStack",
+            "Assets.Scripts.UI.GUI.CommonUI.Sync.SyncUiController", "QuabeRix.Modules.AutoComplete.MainAutoCompleteController+QuabeRix.Modules.AutoComplete.AutoCompleteCanvas+UnityEngine.UI.Image+UnityEngine.Canvas",
+            "Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaController+Assets.QuabeRix.Modules.OEMs.Albevia.Export.AlbeviaDiveLogExport", "Assets.Scripts.Utility.SWCConsoleCommands", "Assets.Scripts.CameraStack",
+        };
+        // What the scenes set on the objects they hold: "OwnerType.gameObjectField=ComponentType" adds that component
+        // to the object the field holds; "OwnerType.arrayField=N" fills a component array with N new objects.
+        static readonly string[] SceneSettings =
+        {
+            "Assets.Scripts.UI.GUI.Desktop.DesktopDiveList.ColumnComponentGameObject=Assets.Scripts.UI.GUI.DiveListColumnComponent",
+            "Assets.Scripts.UI.GUI.Mobile.HomeNavigationController.NavigationWidgets=5",
         };
 
         public static int Main(string[] args)
@@ -45,6 +52,24 @@ namespace AppHost
             }
             var main = new GameObject("Main");
             foreach (var typeName in mobile ? MobileMain : DesktopMain) Create(main, typeName);
+            foreach (var setting in SceneSettings.Select(n => n.Split('=')))
+            {
+                int dot = setting[0].LastIndexOf('.');
+                var owner = System.Type.GetType(setting[0].Substring(0, dot) + ", Assets");
+                var field = owner.GetField(setting[0].Substring(dot + 1));
+                foreach (var component in main.GetComponentsInChildren<Component>(true).Where(owner.IsInstanceOfType))
+                {
+                    if (!int.TryParse(setting[1], out int count)) { Create((GameObject)field.GetValue(component), setting[1]); continue; }
+                    var items = Array.CreateInstance(field.FieldType.GetElementType(), count);
+                    for (int i = 0; i < count; i++)
+                    {
+                        var item = new GameObject(field.Name + i);
+                        item.transform.SetParent(component.transform, false);
+                        items.SetValue(item.AddComponent(field.FieldType.GetElementType()), i);
+                    }
+                    field.SetValue(component, items);
+                }
+            }
 
             var lines = new BlockingCollection<string>();
             new Thread(() =>
@@ -82,15 +107,29 @@ namespace AppHost
         {
             if (line.Length == 0) return true;
             var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            switch (parts[0])
+            if (parts[0] == "quit") return false;
+            // As the engine does, an exception in a handler is logged and the frame loop goes on.
+            try
             {
-                case "quit": return false;
-                case "tree": Console.Write(Tree()); break;
-                case "frames": EngineLoop.RunFrames(parts.Length > 1 ? int.Parse(parts[1]) : 60); break;
-                case "click": Click(Find(parts.Length > 1 ? parts[1] : "")); break;
-                case "type": Type(Find(parts.Length > 1 ? parts[1] : ""), parts.Length > 2 ? parts[2] : ""); break;
-                default: IngameDebugConsole.DebugLogConsole.ExecuteCommand(line); break;
+                switch (parts[0])
+                {
+                    case "tree": Console.Write(Tree()); break;
+                    case "frames":
+                        // At the display's pace, so that work the app awaits off the main thread lands between frames.
+                        for (int i = parts.Length > 1 ? int.Parse(parts[1]) : 60; i > 0; i--) { EngineLoop.RunFrame(); Thread.Sleep(16); }
+                        break;
+                    case "click": Click(Find(line.Substring(5).Trim())); break;
+                    case "type":
+                        // A path holding spaces is quoted: type "A/B (Instantiated)/C" TEXT
+                        var rest = line.Substring(4).Trim();
+                        int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+                        if (end < 0) end = rest.Length;
+                        Type(Find(rest.Substring(0, end).Trim('"')), end + 1 < rest.Length ? rest.Substring(end + 1).Trim() : "");
+                        break;
+                    default: IngameDebugConsole.DebugLogConsole.ExecuteCommand(line); break;
+                }
             }
+            catch (Exception e) { Debug.LogException(e); }
             return true;
         }
 
@@ -108,11 +147,11 @@ namespace AppHost
         static void Tree(Transform t, string indent, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            var text = t.GetComponent<Text>()?.text ?? t.GetComponent<TMPro.TMP_Text>()?.text
-                       ?? t.GetComponent<InputField>()?.text ?? t.GetComponent<TMPro.TMP_InputField>()?.text;
-            var toggle = t.GetComponent<Toggle>();
+            var text = Has<Text>(t.gameObject)?.text ?? Has<TMPro.TMP_Text>(t.gameObject)?.text
+                       ?? Has<InputField>(t.gameObject)?.text ?? Has<TMPro.TMP_InputField>(t.gameObject)?.text;
+            var toggle = Has<Toggle>(t.gameObject);
             sb.Append(indent).Append(t.name);
-            if (t.GetComponent<Button>() != null) sb.Append(" [button]");
+            if (Has<Button>(t.gameObject) != null) sb.Append(" [button]");
             if (toggle != null) sb.Append(toggle.isOn ? " [x]" : " [ ]");
             if (!string.IsNullOrEmpty(text)) sb.Append(": ").Append(text.Replace("\n", " "));
             sb.AppendLine();
@@ -134,12 +173,15 @@ namespace AppHost
             return null;
         }
 
+        /// <summary>What the object holds (GetComponent would give a wired placeholder the component).</summary>
+        static T Has<T>(GameObject go) => go.TryGetComponent<T>(out var component) ? component : default;
+
         static void Click(GameObject go)
         {
             if (go == null) return;
-            var toggle = go.GetComponent<Toggle>();
+            var toggle = Has<Toggle>(go.gameObject);
             if (toggle != null) { toggle.isOn = !toggle.isOn; return; }
-            var button = go.GetComponent<Button>();
+            var button = Has<Button>(go.gameObject);
             if (button != null && button.interactable) button.onClick.Invoke();
             else Console.WriteLine("no clickable button on " + go.name);
         }
@@ -147,9 +189,9 @@ namespace AppHost
         static void Type(GameObject go, string text)
         {
             if (go == null) return;
-            var input = go.GetComponent<InputField>();
+            var input = Has<InputField>(go.gameObject);
             if (input != null) { input.text = text; input.onEndEdit.Invoke(text); return; }
-            var tmp = go.GetComponent<TMPro.TMP_InputField>();
+            var tmp = Has<TMPro.TMP_InputField>(go.gameObject);
             if (tmp != null) { tmp.text = text; tmp.onEndEdit.Invoke(text); return; }
             Console.WriteLine("no input field on " + go.name);
         }

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using I2.Loc;
@@ -116,6 +117,46 @@ namespace Enterprise.Tests
             button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
             Assert.True(Logged("contact/?additional-information=Device%20Model-"));
             Assert.True(Logged("Tordefen%20DeviceId-" + Settings.DeviceUniqueIdentifier));
+        }
+
+        /// <summary>Starts the app through AppHost, as README says, feeding it stdin; gives what it printed.</summary>
+        static string RunApp(string platform, string dataFolder, params string[] lines)
+        {
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            foreach (var arg in new[] { Path.Combine(System.AppContext.BaseDirectory, "AppHost.dll"), platform, "--data", dataFolder }) start.ArgumentList.Add(arg);
+            using var app = Process.Start(start);
+            var error = app.StandardError.ReadToEndAsync();
+            foreach (var line in lines) app.StandardInput.WriteLine(line);
+            app.StandardInput.WriteLine("quit");
+            var output = app.StandardOutput.ReadToEnd() + error.Result;
+            app.WaitForExit();
+            return output;
+        }
+
+        [Fact]
+        public void AppStart_ReachesTheLastActiveUser_OnDesktopAndMobile_FreshAndAgain()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "apphost-" + System.Guid.NewGuid().ToString("N"));
+            const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+            const string register = "\"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/";
+
+            var first = RunApp("--desktop", data, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
+                "type " + register + "_usernameInputField\" diver one", "click " + register.Trim('"') + "_createAccountButton", "frames 100");
+            Assert.Contains("StartLastActiveUser", first);
+            Assert.DoesNotContain("Exception", first);
+            Assert.Equal("diver one", File.ReadAllText(Path.Combine(data, "persistent", "users", "active_account")));
+
+            var again = RunApp("--desktop", data, "frames 200", "tree");
+            Assert.Contains("StartLastActiveUser", again);
+            Assert.DoesNotContain("Exception", again);
+            Assert.DoesNotContain("FAB_Desktop_NoUser", again);
+            Assert.Contains("Dive num hash", again);
+
+            foreach (var run in new[] { RunApp("--mobile", data + "-mobile", "frames 200", "tree"), RunApp("--mobile", data + "-mobile", "frames 200") })
+            {
+                Assert.Contains("StartLastActiveUser", run);
+                Assert.DoesNotContain("Exception", run);
+            }
         }
     }
 }

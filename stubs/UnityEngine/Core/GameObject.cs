@@ -11,6 +11,8 @@ namespace UnityEngine
         internal static readonly List<GameObject> all = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
         internal bool pendingDestroy, dontDestroy;
+        /// <summary>Made by the serialized-field wiring: it stands for a scene object whose make-up is not known.</summary>
+        internal bool wired;
         internal int sceneHandle = SceneManager.ActiveHandle;
         bool _activeSelf = true;
         Transform _transform;
@@ -126,7 +128,7 @@ namespace UnityEngine
 
         GameObject CloneTree(Transform parent, Dictionary<Object, Object> map, bool top)
         {
-            var g = new GameObject(top ? name + "(Clone)" : name) { layer = layer, tag = tag, _activeSelf = false };
+            var g = new GameObject(top ? name + "(Clone)" : name) { layer = layer, tag = tag, wired = wired, _activeSelf = false };
             map[this] = g;
             map[_transform] = g._transform;
             g._transform.CopyFrom(_transform);
@@ -145,8 +147,13 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public Component GetComponent(Type type) => Find(type) ?? Placeholder(type);
+        Component Find(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        /// <summary>A wired object answers a concrete component type that it lacks by taking it on, as the scene's object had it.</summary>
+        Component Placeholder(Type type) =>
+            wired && EngineLoop.WireSerializedFields && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
+                ? AddComponent(type) : null;
+        public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
         IEnumerable<Component> InChildren(bool includeInactive)
@@ -167,7 +174,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(includeInactive).FirstOrDefault(type.IsInstanceOfType);
+        public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(includeInactive).FirstOrDefault(type.IsInstanceOfType) ?? Placeholder(type);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(includeInactive).OfType<T>().ToArray();
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);

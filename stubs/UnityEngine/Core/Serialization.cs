@@ -81,7 +81,7 @@ namespace UnityEngine
             {
                 foreach (var f in Cloning.SerializedFields(c.GetType()))
                 {
-                    if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+                    if (f.DeclaringType.Assembly == typeof(Object).Assembly && !c.gameObject.wired) continue;
                     var value = f.GetValue(c);
                     if (value != null && !(value is Object o && !o)) continue;
                     var filled = Fill(c, f.FieldType, f.Name);
@@ -107,7 +107,7 @@ namespace UnityEngine
                 if (sceneObject != null) return sceneObject;
             }
             if (!isGo && (ft.IsAbstract || chain.Any(ft.IsAssignableFrom))) return null;
-            var child = new GameObject(name);
+            var child = new GameObject(name) { wired = true };
             child.transform.SetParent(owner.transform, false);
             if (isGo) return child;
             if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;

@@ -13,6 +13,7 @@ namespace QuabeRix.Modules.DiveComputer.Firmware
         /// </summary>
         public static async void UpdateFirmwareDataSets(FirmwareCache firmwareCache, StoredDiveComputerController storedDiveComputerController, ImageLibrarySo imageLibrary)
         {
+            FirmwareFolderCheck();
             var userComputers = storedDiveComputerController.GetCachedLinkedDevices()
                 .Where(device => device != null && !string.IsNullOrEmpty(device.FWID))
                 .GroupBy(device => device.FWID)

@@ -110,6 +110,7 @@ namespace QuabeRix.Modules.UserProfile.View
             ShowLandingPanel((accountName) =>
             {
                 flyoutFrame?.Close();
+                UserAccountsPersistence.SetActiveAccount(accountName);
             });
         }
 
