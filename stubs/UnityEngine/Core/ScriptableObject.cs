@@ -14,6 +14,7 @@ namespace UnityEngine
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
             all.Add(so);
+            Wiring.FillValues(so);
             Lifecycle.Call(so, "Awake");
             Lifecycle.Call(so, "OnEnable");
             return so;

@@ -91,6 +91,14 @@ namespace UnityEngine
             finally { chain.RemoveAt(chain.Count - 1); }
         }
 
+        /// <summary>A new ScriptableObject's null serialized values (strings, arrays, lists, serializable objects) made empty.</summary>
+        internal static void FillValues(ScriptableObject so)
+        {
+            if (!EngineLoop.WireSerializedFields) return;
+            foreach (var f in Cloning.SerializedFields(so.GetType()).Where(f => f.GetValue(so) == null && !typeof(Object).IsAssignableFrom(f.FieldType)))
+                f.SetValue(so, Fill(null, f.FieldType, f.Name));
+        }
+
         static object Fill(Component owner, Type ft, string name)
         {
             if (ft == typeof(string)) return "";
@@ -98,6 +106,9 @@ namespace UnityEngine
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
             if (!typeof(Object).IsAssignableFrom(ft) && ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
                 return Activator.CreateInstance(ft);
+            // A scene's reference to a ScriptableObject asset: a blank one.
+            if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters)
+                return ScriptableObject.CreateInstance(ft);
             bool isGo = ft == typeof(GameObject);
             if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.ContainsGenericParameters)) return null;
             if (!isGo && ft.Assembly != typeof(Object).Assembly)
