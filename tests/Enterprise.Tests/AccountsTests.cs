@@ -14,7 +14,13 @@ using CloudServer;
 using MaterialUI;
 using QuabeRix.Modules.UserProfile;
 using RalbeVia;
+using Assets.Scripts.Profile;
+using QuabeRix.Modules.UserProfile.Panels.CreateAccount;
+using QuabeRix.Modules.UserProfile.Panels.LoginAccount;
+using QuabeRix.Modules.UserProfile.View;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -92,6 +98,69 @@ namespace Enterprise.Tests
             row.Updates["deleted_at"] = deletedAt;
             foreach (var key in new[] { "Name", "modified_at", "deleted_at" }) row.UnixTimeStamps[key] = modifiedAt;
             return row;
+        }
+
+        // a screen as its scene holds it: the stand-in wires the panel's fields, and the widgets get the
+        // MaterialUI parts the panel asks them for
+        private static T Screen<T>() where T : MonoBehaviour
+        {
+            EngineLoop.WireSerializedFields = true;
+            var root = new GameObject(typeof(T).Name);
+            root.SetActive(false);
+            var panel = root.AddComponent<T>();
+            foreach (var field in root.GetComponentsInChildren<InputField>(true)) field.gameObject.AddComponent<MaterialInputField>();
+            foreach (var button in root.GetComponentsInChildren<Button>(true))
+            {
+                button.gameObject.AddComponent<MaterialButton>();
+                new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(button.transform, false);
+            }
+            root.SetActive(true);
+            EngineLoop.RunFrame();
+            return panel;
+        }
+
+        private static TField Field<TField>(object owner, string name) =>
+            (TField)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
+
+        private static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) { EngineLoop.RunFrame(); Thread.Sleep(5); }
+        }
+
+        [Fact]
+        public void CreateLocalAndOnlineAccountsFromTheRegisterPanel()
+        {
+            var accounts = new UserAccounts();
+            var created = new List<RalbeVia.UserAccount>();
+            var panel = Screen<CreateAccountController>();
+            // as UserPanels.ShowCreateAccount joins the panel
+            panel.Initialize();
+            panel.OnAccountSuccess = (name, email, online) => created.Add(UserAccountFunctions.ConfirmCreateAccount(accounts, name, email, online));
+
+            panel.SetUiAsOnline(false);
+            Field<InputField>(panel, "_usernameInputField").text = "Bob ";
+            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+            Assert.Empty(created);
+            Assert.Contains("5", panel.FeedbackTextForUser.TextFiFoWidget.TextLine.text);
+
+            Field<InputField>(panel, "_usernameInputField").text = "Bobby";
+            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+            Assert.Equal("Bobby", created.Single().Config.DisplayName);
+            Assert.True(new UserAccounts().KnownAccounts.ContainsKey(created.Single().Username));
+
+            panel.SetUiAsOnline(true);
+            Field<InputField>(panel, "_usernameInputField").text = "";
+            Field<InputField>(panel, "_emailInputField").text = "New@Example.com";
+            Field<InputField>(panel, "_passwordInputField").text = "Abcdef1!";
+            Field<InputField>(panel, "_passwordConfirmInputField").text = "Abcdef1!";
+            Field<Toggle>(panel, "_agreeToPolicyToggle").isOn = true;
+            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+            Frames(200);
+            Assert.Equal("new@example.com", created.Last().Config.Email);
+            Assert.True(created.Last().IsCloudAccount);
+
+            // the stand-in counts each verification mail the app asks for
+            Assert.Equal("sent", Wait<string>(done => UserAccountUtils.SendVerification("new@example.com", () => done("sent"), (code, reason) => done(reason))));
         }
 
         [Fact]

@@ -61,7 +61,7 @@ namespace Assets.Scripts.Sync
             syncThreadController.OnSyncFlowSuccess += OnSyncFlowSuccessUpdate;
             syncThreadController.OnSyncFlowError += OnSyncFlowError;
 
-            _autoSyncTimer = new AutoSyncTimer(AutoSyncTimeElapsedCallback, SettingsSelectionDisplayInformation.AutoSaveNoteDelayData.TimeMsFromIndex(Settings.AutoSyncLocalChangeDelayIndex));
+            _autoSyncTimer = new AutoSyncTimer(AutoSyncTimeElapsedCallback, SettingsSelectionDisplayInformation.AutoSyncLocalChangeDelayData.TimeMsFromIndex(Settings.AutoSyncLocalChangeDelayIndex));
 
             Settings.SettingsChanged += OnSettingChange;
 

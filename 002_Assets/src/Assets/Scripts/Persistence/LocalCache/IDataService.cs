@@ -41,5 +41,10 @@ namespace Assets.Scripts.Persistence.LocalCache
         List<DiveLog> RemoveDiveLogsByIds(string[] diveIds);
         void SetDeletes(List<SyncV3Metadata> diveDeletesSyncMetadatas);
         LogDataSyncItem[] GetLogDataSyncInfo(string[] ids = null);
+        List<DiveLog> GetDiveLogsWithRaw();
+        IEnumerable<Schema.DeletedLogs> GetDeletedLogs();
+        void AddOrUpdateDiveLogSyncMetadata(SyncV3Metadata data);
+        void AddOrUpdateDiveLogDetailsSyncMetadata(SyncV3Metadata data);
+        void AddOrUpdateDeleteSyncMetadata(SyncV3Metadata data);
     }
 }

@@ -7,6 +7,7 @@ using ExtendedCoreParserUtilities;
 using MaterialUI;
 using I2.Loc;
 using UnityEngine;
+using DiveLogUtils = Assets.Scripts.DiveLogs.Utils.DiveLogUtils;
 
 namespace Assets.Scripts.Sync.SyncV3
 {

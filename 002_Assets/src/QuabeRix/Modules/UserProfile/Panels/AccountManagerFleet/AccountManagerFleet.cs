@@ -36,7 +36,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
             _registerButton?.onClick.AddListener(OnRegisterButtonClicked);
             _signInButton?.onClick.AddListener(OnSignInButtonClicked);
 
-            _userList.OnUserSelected += OnMoreUserSelectedCallback;
+            _userList.OnUserSelected += OnUserSelectedCallback;
             _userList.OnMoreUserSelected += OnMoreUserSelectedCallback;
 
             _userList.SetProfileData(userProfiles.KnownAccounts);

@@ -27,7 +27,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
 
         public void Close()
         {
-            if (_frame != null) return;
+            if (_frame == null) return;
             _frame?.Close();
         }
 
