@@ -18,6 +18,14 @@ using Assets.Scripts.Profile;
 using QuabeRix.Modules.UserProfile.Panels.CreateAccount;
 using QuabeRix.Modules.UserProfile.Panels.LoginAccount;
 using QuabeRix.Modules.UserProfile.View;
+using Assets.QuabeRix.Modules.UserProfile.AccountList;
+using Assets.Scripts.Persistence.LocalCache;
+using QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet;
+using QuabeRix.Modules.UserProfile.Panels.RecoverPassword;
+using QuabeRix.Modules.UserProfile.Panels.UserAccountMainController;
+using QuabeRix.Neptune.Sync;
+using QuabeRix.TELBETEC.Frames;
+using Assets.QuabeRix.Modules.CommonTools.Ui;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,6 +51,7 @@ namespace Enterprise.Tests
 
         public void Dispose()
         {
+            ProfileController.ClearEvents();
             _cloud.Dispose();
             CloudEndpoints.BaseUrl = null;
         }
@@ -161,6 +170,122 @@ namespace Enterprise.Tests
 
             // the stand-in counts each verification mail the app asks for
             Assert.Equal("sent", Wait<string>(done => UserAccountUtils.SendVerification("new@example.com", () => done("sent"), (code, reason) => done(reason))));
+        }
+
+        // the services as Main builds them (InitUserProfileAndCloud, InitAutoSyncController, InitProfileController)
+        private sealed class App
+        {
+            public readonly UserAccounts Accounts = new UserAccounts();
+            public readonly QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference Db = new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference();
+            public readonly CloudService Cloud = new CloudService();
+            public readonly ILocalCache Cache;
+            public readonly SWCNeptuneSync Neptune;
+            public readonly Assets.Scripts.Sync.SyncV4.SyncThreadController Threads;
+            public readonly SyncController Sync;
+            public readonly ProfileController Profiles = new ProfileController();
+
+            public App()
+            {
+                RalbeVia.UserAccount.UniqueDeviceId = Settings.DeviceUniqueIdentifier;
+                Cloud.Initialize();
+                Cache = LocalCacheInitializer.CreateNewLocalCache(Db);
+                Neptune = new SWCNeptuneSync(new QuabeRix.Neptune.NSQLLite.SWCNSQL(Db).NSQL);
+                Threads = new Assets.Scripts.Sync.SyncV4.SyncThreadController(Cloud, Cache, Neptune);
+                Sync = new SyncController(Threads, Cache, Cloud);
+                Profiles.Initialize(Cache, Accounts, Sync, Db);
+            }
+        }
+
+        private static DialogAlert LastAlert() => UnityEngine.Object.FindObjectsOfType<DialogAlert>().Last(alert => alert.gameObject.activeInHierarchy);
+
+        [Fact]
+        public void LogInWithPasswordThenWithTheStoredTokenAndRecoverThePassword()
+        {
+            var app = new App();
+            Wait<string>(done => LambdAuthLogin.InvokeRegister("diver@example.com", "Abcdef1!", done, done));
+            var panel = Screen<LoginAccountController>();
+            panel.Initialize(null, app.Profiles, app.Accounts);
+            RalbeVia.UserAccount signedIn = null;
+            panel.OnLoginSuccess = account => signedIn = account;
+            var tweet = Field<SimpleTweet>(panel, "_tweeter").TextFiFoWidget.TextLine;
+            void LogIn(string password)
+            {
+                Field<InputField>(panel, "EmailInputField").text = "Diver@Example.com ";
+                Field<InputField>(panel, "PasswordInputField").text = password;
+                Field<Button>(panel, "LogInButton").onClick.Invoke();
+                Frames(100);
+            }
+
+            LogIn("Abcdef2!");
+            Assert.Contains(I2.Loc.ScriptLocalization.profile.incorrect_password_error, tweet.text);
+            Assert.Contains("[Error Code: 2]", tweet.text);
+
+            // not verified yet: the panel offers to send the verification again
+            LogIn("Abcdef1!");
+            LastAlert().buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+            Frames(100);
+            Assert.Equal(I2.Loc.ScriptLocalization.profile.resend_verification_response_body, LastAlert().bodyText.text);
+
+            LogIn("Abcdef1!");
+            Assert.NotNull(signedIn);
+            Assert.False(string.IsNullOrEmpty(signedIn.Config.AuthWebToken));
+            Assert.True(app.Accounts.KnownAccounts.ContainsKey(signedIn.Username));
+
+            // the next start logs the active account in with its stored token
+            UserAccountsPersistence.SetActiveAccount(signedIn.Username, false);
+            var again = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithToken(app.Accounts.GetLocalAccount(signedIn.Username), done, (code, reason) => done(null)));
+            Assert.Equal(signedIn.Username, again?.Username);
+
+            var recover = Screen<RecoverPasswordController>();
+            string recovered = null;
+            recover.OnCompleteSuccessAction = email => recovered = email;
+            recover.SetEmail("diver@example.com");
+            Field<Button>(recover, "_recoverButton").onClick.Invoke();
+            Frames(100);
+            Assert.Equal("diver@example.com", recovered);
+        }
+
+        [Fact]
+        public void PickingAnAccountSwitchesTheDatabaseAndTheNextStartOpensIt()
+        {
+            var app = new App();
+            var alice = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Alice", string.Empty, false);
+            var bobby = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Bobby", string.Empty, false);
+            UserAccountsPersistence.SetActiveAccount(alice.Username, false);
+            var switched = new List<ProfileController.ProfileSwitchEvent>();
+            ProfileController.OnProfileSwitch += (sender, e) => switched.Add(e);
+
+            UserAccountMainController Start(App running)
+            {
+                var main = Screen<UserAccountMainController>();
+                main.Init(running.Profiles, running.Accounts, running.Threads, running.Cache, new FrameController(new FrameStackController(), new FrameLookup()));
+                main.StartLastActiveUser();
+                return main;
+            }
+            var first = Start(app);
+            Frames(200);
+            Assert.Equal(alice.Username, switched.Last().NewProfileModel.Username);
+
+            var fleet = Screen<AccountManagerFleet>();
+            fleet.Init(Field<UserPanels>(first, "_userPanels"), app.Accounts);
+            var row = fleet.UserList.GetComponentsInChildren<AccountListItemView>().Single(r => r.AccountName == bobby.Username);
+            Field<Button>(row, "_selectButton").onClick.Invoke();
+            Frames(400);
+
+            Assert.Equal(bobby.Username, switched.Last().NewProfileModel.Username);
+            var bobbyDb = ProfileDirectory.GetDataServicePath(bobby.Username);
+            Assert.Equal(Path.GetFullPath(bobbyDb), Path.GetFullPath(app.Db.Connection.DatabasePath));
+            Assert.NotEmpty(DatabaseBackupUtil.CreateBackupInfoList(bobbyDb, DatabaseBackupUtil.DefaultBackupIntervalsInDays));
+            Assert.True(app.Cache.GetActiveDataService().GetDBVersion() > 0);
+
+            // a new run of the app starts into the account picked last
+            UnityEngine.Object.DestroyImmediate(first.gameObject);
+            app.Db.Close();
+            switched.Clear();
+            var second = Start(new App());
+            Frames(200);
+            Assert.Equal(bobby.Username, switched.Last().NewProfileModel.Username);
+            UnityEngine.Object.DestroyImmediate(second.gameObject);
         }
 
         [Fact]

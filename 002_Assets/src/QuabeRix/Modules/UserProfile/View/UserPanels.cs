@@ -415,12 +415,13 @@ namespace QuabeRix.Modules.UserProfile.View
             cropperView.OnCapture += callback;
         }
 
-        internal void OpenAccountManagerFleet(UserAccounts userAccounts)
+        internal Frame OpenAccountManagerFleet(UserAccounts userAccounts)
         {
             _frameController.Load<AccountManagerFleet>("FAB_Frame_Desktop_AccountManagerFleet", out var frame, out var controller);
             frame.Open();
             controller.Init(this, userAccounts);
             frame.OnClosed = () => { frame = null; };
+            return frame;
         }
     }
 }

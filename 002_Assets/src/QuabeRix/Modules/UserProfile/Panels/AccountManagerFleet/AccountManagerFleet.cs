@@ -102,7 +102,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
                 return;
             }
 
-            UserAccountsPersistence.OnActiveUserChanged?.Invoke(accountName);
+            UserAccountsPersistence.SetActiveAccount(accountName, true);
             _userList.UpateContent();
             OnUserSelected?.Invoke(accountName);
         }

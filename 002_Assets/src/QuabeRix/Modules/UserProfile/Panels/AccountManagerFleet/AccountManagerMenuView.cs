@@ -22,7 +22,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
 
         public void Open()
         {
-            _userPanels.OpenAccountManagerFleet(_userAccounts);
+            _frame = _userPanels.OpenAccountManagerFleet(_userAccounts);
         }
 
         public void Close()
