@@ -26,6 +26,9 @@ using QuabeRix.Modules.UserProfile.Panels.UserAccountMainController;
 using QuabeRix.Neptune.Sync;
 using QuabeRix.TELBETEC.Frames;
 using Assets.QuabeRix.Modules.CommonTools.Ui;
+using Assets.PygmyMonkey.FileBrowser.Scripts;
+using QuabeRix.Modules.UserProfile.Panels.ManageUserAccount;
+using ExtendedCoreParserUtilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -286,6 +289,77 @@ namespace Enterprise.Tests
             Frames(200);
             Assert.Equal(bobby.Username, switched.Last().NewProfileModel.Username);
             UnityEngine.Object.DestroyImmediate(second.gameObject);
+        }
+
+        // dives in an account's logbook as the app stores them (raw log data; here the cloud's own form)
+        private static string[] AddDives(string accountName, params int[] numbers)
+        {
+            var dataService = new DataService(ProfileDirectory.GetDataServicePathAndCreatePath(accountName));
+            dataService.UpdateDbToMinVersion();
+            var ids = numbers.Select(number =>
+            {
+                var diveLog = new Assets.Scripts.DiveLog.DataModel.DiveLog();
+                diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+                diveLog.DiveLogHeader.Timestamp = 1704067200u + (uint)number * 7200u;
+                diveLog.DiveLogHeader.DiveNumber = number;
+                diveLog.DiveLogHeader.SampleRateMs = 10000;
+                diveLog.DiveLogFooter.Timestamp = diveLog.DiveLogHeader.Timestamp + 3600;
+                diveLog.DiveLogFooter.DiveTimeInSeconds = 3600;
+                diveLog.FinalLog.Product = 3;
+                diveLog.DiveLogSamples = Enumerable.Range(1, 3).Select(i => new Assets.Scripts.DiveLog.DataModel.DiveLogSample { Depth = i * 4, WaterTemperature = 20 }).ToList();
+                return dataService.UpsertLogData("sw-clouddb", System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(diveLog)), "dive.json");
+            }).ToArray();
+            dataService.CloseConnection();
+            return ids;
+        }
+
+        [Fact]
+        public void ManageAnAccountRenameTransferBackUpCleanSignOutAndDelete()
+        {
+            var app = new App();
+            var alice = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Alice", string.Empty, false);
+            var bobby = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Bobby", string.Empty, false);
+            AddDives(alice.Username, 1, 2);
+            UserAccountsPersistence.SetActiveAccount(alice.Username, false);
+            app.Profiles.SetActiveAccount(alice.Username);
+            var panel = Screen<ManageUserAccountController>();
+            panel.Setup(null, app.Profiles, app.Accounts);
+            panel.SetUserProfile(alice, false);
+            Button Click(string button) { var b = Field<Button>(panel, button); b.onClick.Invoke(); Frames(50); return b; }
+
+            Field<InputField>(panel, "_displayNameInput").onEndEdit.Invoke("Alice Diver");
+            Assert.Equal("Alice Diver", new UserAccounts().GetLocalAccount(alice.Username).Config.DisplayName);
+
+            Click("_transferButton");
+            var choice = UnityEngine.Object.FindObjectsOfType<DialogRadioList>().Last(d => d.gameObject.activeInHierarchy);
+            choice.GetComponentsInChildren<Toggle>().Single(t => t.GetComponentInChildren<Text>().text == bobby.Username).isOn = true;
+            choice.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+            Frames(100);
+            Assert.Equal(2, UserAccountFunctions.GetLocalDiveCount(bobby.Username));
+
+            var zip = Path.Combine(_root, "alice-backup.zip");
+            FileBrowserConsolePrompt.ReadLine = () => zip;
+            Click("_backupButton");
+            Frames(100);
+            Assert.Contains(new ICSharpCode.SharpZipLib.Zip.ZipFile(zip).Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), entry => entry.Name.EndsWith(ProfileDirectory.DATABASE_FILE_NAME));
+
+            // the repair rebuilds the logbook from its log data and keeps the old file beside it
+            Click("_repairDatabaseButton");
+            Frames(200);
+            Assert.Equal(I2.Loc.ScriptLocalization.profile.account_recovery_complete, LastAlert().bodyText.text);
+            Assert.Equal(2, UserAccountFunctions.GetLocalDiveCount(alice.Username));
+            Assert.True(File.Exists(alice.Config.DatabaseFilePath.Replace(".db", "_corrupt.db")));
+
+            Click("_cleanDatabaseButton");
+            Assert.Equal(0, UserAccountFunctions.GetLocalDiveCount(alice.Username));
+
+            Click("_signOutButton");
+            Assert.False(UserAccountsPersistence.HasActiveUser);
+
+            Click("_deleteButton");
+            LastAlert().buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+            Assert.False(new UserAccounts().KnownAccounts.ContainsKey(alice.Username));
+            Assert.True(new UserAccounts().KnownAccounts.ContainsKey(bobby.Username));
         }
 
         [Fact]

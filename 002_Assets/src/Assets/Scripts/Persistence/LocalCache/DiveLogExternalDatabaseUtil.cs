@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 
 namespace Assets.Scripts.Persistence.LocalCache
@@ -17,10 +18,13 @@ namespace Assets.Scripts.Persistence.LocalCache
 
             using (var connection = new SQLite.SQLiteConnection(databaseFilePath, SQLite.SQLiteOpenFlags.ReadOnly))
             {
-                if (connection.GetTableInfo("dive_logs").Count == 0)
+                // A dive stands in dive_logs (older logbooks) or as raw log data in log_data, or both.
+                var idQueries = new[] { ("dive_logs", "SELECT diveId FROM dive_logs"), ("log_data", "SELECT log_id FROM log_data") }
+                    .Where(table => connection.GetTableInfo(table.Item1).Count > 0).Select(table => table.Item2).ToList();
+                if (idQueries.Count == 0)
                     return 0;
 
-                return connection.ExecuteScalar<int>("SELECT COUNT(*) FROM dive_logs");
+                return connection.ExecuteScalar<int>("SELECT COUNT(*) FROM (" + string.Join(" UNION ", idQueries) + ")");
             }
         }
     }
