@@ -54,7 +54,10 @@ namespace Enterprise.Tests
 
         public void Dispose()
         {
+            // a run of the app has one profile controller: the next test's one is alone on the session events
             ProfileController.ClearEvents();
+            LambdAuthLogin.OnSessionRefreshSuccess = null;
+            LambdAuthLogin.OnSessionRefreshFailed = null;
             _cloud.Dispose();
             CloudEndpoints.BaseUrl = null;
         }
@@ -360,6 +363,51 @@ namespace Enterprise.Tests
             LastAlert().buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
             Assert.False(new UserAccounts().KnownAccounts.ContainsKey(alice.Username));
             Assert.True(new UserAccounts().KnownAccounts.ContainsKey(bobby.Username));
+        }
+
+        // one device of a cloud account: its own data folder, the account signed in and active, its own dives
+        private (App app, RalbeVia.UserAccount account) Device(string name, string email, params int[] dives)
+        {
+            Application.DataRoot = Path.Combine(_root, name);
+            Directory.CreateDirectory(UserAccountsPersistence.DefaultUsersPath);
+            Settings.Initialize();
+            var app = new App();
+            var account = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Diver", email, true);
+            AddDives(account.Username, dives);
+            account = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithPassword(account, "Abcdef1!", done, failure => done(null)));
+            account = UserAccountFunctions.UpsertAccount(app.Accounts, account);
+            UserAccountsPersistence.SetActiveAccount(account.Username, false);
+            Wait<RalbeVia.UserAccount>(done => app.Profiles.SetActiveAccount(account.Username, done, (code, reason) => done(null)));
+            for (int i = 0; i < 400 && app.Cache.IsLoading(); i++) Frames(1);
+            return (app, account);
+        }
+
+        private static Assets.Scripts.Sync.SyncV4.SyncProcessContext SyncNow((App app, RalbeVia.UserAccount account) device) =>
+            Wait<Assets.Scripts.Sync.SyncV4.SyncProcessContext>(done =>
+            {
+                device.app.Threads.OnSyncFlowSuccess += done;
+                device.app.Threads.OnSyncFlowError += done;
+                device.app.Profiles.PerformSync(device.account);
+            });
+
+        [Fact]
+        public void SyncSendsLocalDivesUpAndBringsDivesAddedOnlineDown()
+        {
+            SignedIn("sync@example.com", "Abcdef1!");
+            var phone = Device("phone", "sync@example.com", 3);
+            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, SyncNow(phone).ProcessMessageStatus);
+
+            var desktop = Device("desktop", "sync@example.com", 1, 2);
+            var synced = SyncNow(desktop);
+            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, synced.ProcessMessageStatus);
+            // the Neptune tables (dive sites) sync in the same run
+            Assert.False(synced.NeptuneSyncResults.Single().HasError);
+            Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(desktop.account.Username));
+
+            Application.DataRoot = Path.Combine(_root, "phone");
+            SyncNow(phone);
+            Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(phone.account.Username));
+            Assert.True(Wait<bool>(done => phone.app.Profiles.RepairMetadata(phone.account, () => done(true), (code, reason) => done(false))));
         }
 
         [Fact]

@@ -14,6 +14,8 @@ namespace QuabeRix.Neptune.NSQLLite
         public SWCNSQL(quaritor.Neptune.Stores.Database.SQLLite.SQLiteConnectionReference connectionReference)
         {
             NSQL = new NeptuneSQL(connectionReference);
+            connectionReference.OnConnectionOpened += connection => CreateTables();
+            CreateTables();
         }
 
         public void CreateTables()
