@@ -14,7 +14,24 @@ using CloudServer;
 using MaterialUI;
 using QuabeRix.Modules.UserProfile;
 using RalbeVia;
+using Assets.Scripts.Profile;
+using QuabeRix.Modules.UserProfile.Panels.CreateAccount;
+using QuabeRix.Modules.UserProfile.Panels.LoginAccount;
+using QuabeRix.Modules.UserProfile.View;
+using Assets.QuabeRix.Modules.UserProfile.AccountList;
+using Assets.Scripts.Persistence.LocalCache;
+using QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet;
+using QuabeRix.Modules.UserProfile.Panels.RecoverPassword;
+using QuabeRix.Modules.UserProfile.Panels.UserAccountMainController;
+using QuabeRix.Neptune.Sync;
+using QuabeRix.TELBETEC.Frames;
+using Assets.QuabeRix.Modules.CommonTools.Ui;
+using Assets.PygmyMonkey.FileBrowser.Scripts;
+using QuabeRix.Modules.UserProfile.Panels.ManageUserAccount;
+using ExtendedCoreParserUtilities;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -37,6 +54,10 @@ namespace Enterprise.Tests
 
         public void Dispose()
         {
+            // a run of the app has one profile controller: the next test's one is alone on the session events
+            ProfileController.ClearEvents();
+            LambdAuthLogin.OnSessionRefreshSuccess = null;
+            LambdAuthLogin.OnSessionRefreshFailed = null;
             _cloud.Dispose();
             CloudEndpoints.BaseUrl = null;
         }
@@ -92,6 +113,301 @@ namespace Enterprise.Tests
             row.Updates["deleted_at"] = deletedAt;
             foreach (var key in new[] { "Name", "modified_at", "deleted_at" }) row.UnixTimeStamps[key] = modifiedAt;
             return row;
+        }
+
+        // a screen as its scene holds it: the stand-in wires the panel's fields, and the widgets get the
+        // MaterialUI parts the panel asks them for
+        private static T Screen<T>() where T : MonoBehaviour
+        {
+            EngineLoop.WireSerializedFields = true;
+            var root = new GameObject(typeof(T).Name);
+            root.SetActive(false);
+            var panel = root.AddComponent<T>();
+            foreach (var field in root.GetComponentsInChildren<InputField>(true)) field.gameObject.AddComponent<MaterialInputField>();
+            foreach (var button in root.GetComponentsInChildren<Button>(true))
+            {
+                button.gameObject.AddComponent<MaterialButton>();
+                new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(button.transform, false);
+            }
+            root.SetActive(true);
+            EngineLoop.RunFrame();
+            return panel;
+        }
+
+        private static TField Field<TField>(object owner, string name) =>
+            (TField)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
+
+        private static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) { EngineLoop.RunFrame(); Thread.Sleep(5); }
+        }
+
+        [Fact]
+        public void CreateLocalAndOnlineAccountsFromTheRegisterPanel()
+        {
+            var accounts = new UserAccounts();
+            var created = new List<RalbeVia.UserAccount>();
+            var panel = Screen<CreateAccountController>();
+            // as UserPanels.ShowCreateAccount joins the panel
+            panel.Initialize();
+            panel.OnAccountSuccess = (name, email, online) => created.Add(UserAccountFunctions.ConfirmCreateAccount(accounts, name, email, online));
+
+            panel.SetUiAsOnline(false);
+            Field<InputField>(panel, "_usernameInputField").text = "Bob ";
+            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+            Assert.Empty(created);
+            Assert.Contains("5", panel.FeedbackTextForUser.TextFiFoWidget.TextLine.text);
+
+            Field<InputField>(panel, "_usernameInputField").text = "Bobby";
+            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+            Assert.Equal("Bobby", created.Single().Config.DisplayName);
+            Assert.True(new UserAccounts().KnownAccounts.ContainsKey(created.Single().Username));
+
+            panel.SetUiAsOnline(true);
+            Field<InputField>(panel, "_usernameInputField").text = "";
+            Field<InputField>(panel, "_emailInputField").text = "New@Example.com";
+            Field<InputField>(panel, "_passwordInputField").text = "Abcdef1!";
+            Field<InputField>(panel, "_passwordConfirmInputField").text = "Abcdef1!";
+            Field<Toggle>(panel, "_agreeToPolicyToggle").isOn = true;
+            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+            Frames(200);
+            Assert.Equal("new@example.com", created.Last().Config.Email);
+            Assert.True(created.Last().IsCloudAccount);
+
+            // the stand-in counts each verification mail the app asks for
+            Assert.Equal("sent", Wait<string>(done => UserAccountUtils.SendVerification("new@example.com", () => done("sent"), (code, reason) => done(reason))));
+        }
+
+        // the services as Main builds them (InitUserProfileAndCloud, InitAutoSyncController, InitProfileController)
+        private sealed class App
+        {
+            public readonly UserAccounts Accounts = new UserAccounts();
+            public readonly QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference Db = new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference();
+            public readonly CloudService Cloud = new CloudService();
+            public readonly ILocalCache Cache;
+            public readonly SWCNeptuneSync Neptune;
+            public readonly Assets.Scripts.Sync.SyncV4.SyncThreadController Threads;
+            public readonly SyncController Sync;
+            public readonly ProfileController Profiles = new ProfileController();
+
+            public App()
+            {
+                RalbeVia.UserAccount.UniqueDeviceId = Settings.DeviceUniqueIdentifier;
+                Cloud.Initialize();
+                Cache = LocalCacheInitializer.CreateNewLocalCache(Db);
+                Neptune = new SWCNeptuneSync(new QuabeRix.Neptune.NSQLLite.SWCNSQL(Db).NSQL);
+                Threads = new Assets.Scripts.Sync.SyncV4.SyncThreadController(Cloud, Cache, Neptune);
+                Sync = new SyncController(Threads, Cache, Cloud);
+                Profiles.Initialize(Cache, Accounts, Sync, Db);
+            }
+        }
+
+        private static DialogAlert LastAlert() => UnityEngine.Object.FindObjectsOfType<DialogAlert>().Last(alert => alert.gameObject.activeInHierarchy);
+
+        [Fact]
+        public void LogInWithPasswordThenWithTheStoredTokenAndRecoverThePassword()
+        {
+            var app = new App();
+            Wait<string>(done => LambdAuthLogin.InvokeRegister("diver@example.com", "Abcdef1!", done, done));
+            var panel = Screen<LoginAccountController>();
+            panel.Initialize(null, app.Profiles, app.Accounts);
+            RalbeVia.UserAccount signedIn = null;
+            panel.OnLoginSuccess = account => signedIn = account;
+            var tweet = Field<SimpleTweet>(panel, "_tweeter").TextFiFoWidget.TextLine;
+            void LogIn(string password)
+            {
+                Field<InputField>(panel, "EmailInputField").text = "Diver@Example.com ";
+                Field<InputField>(panel, "PasswordInputField").text = password;
+                Field<Button>(panel, "LogInButton").onClick.Invoke();
+                Frames(100);
+            }
+
+            LogIn("Abcdef2!");
+            Assert.Contains(I2.Loc.ScriptLocalization.profile.incorrect_password_error, tweet.text);
+            Assert.Contains("[Error Code: 2]", tweet.text);
+
+            // not verified yet: the panel offers to send the verification again
+            LogIn("Abcdef1!");
+            LastAlert().buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+            Frames(100);
+            Assert.Equal(I2.Loc.ScriptLocalization.profile.resend_verification_response_body, LastAlert().bodyText.text);
+
+            LogIn("Abcdef1!");
+            Assert.NotNull(signedIn);
+            Assert.False(string.IsNullOrEmpty(signedIn.Config.AuthWebToken));
+            Assert.True(app.Accounts.KnownAccounts.ContainsKey(signedIn.Username));
+
+            // the next start logs the active account in with its stored token
+            UserAccountsPersistence.SetActiveAccount(signedIn.Username, false);
+            var again = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithToken(app.Accounts.GetLocalAccount(signedIn.Username), done, (code, reason) => done(null)));
+            Assert.Equal(signedIn.Username, again?.Username);
+
+            var recover = Screen<RecoverPasswordController>();
+            string recovered = null;
+            recover.OnCompleteSuccessAction = email => recovered = email;
+            recover.SetEmail("diver@example.com");
+            Field<Button>(recover, "_recoverButton").onClick.Invoke();
+            Frames(100);
+            Assert.Equal("diver@example.com", recovered);
+        }
+
+        [Fact]
+        public void PickingAnAccountSwitchesTheDatabaseAndTheNextStartOpensIt()
+        {
+            var app = new App();
+            var alice = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Alice", string.Empty, false);
+            var bobby = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Bobby", string.Empty, false);
+            UserAccountsPersistence.SetActiveAccount(alice.Username, false);
+            var switched = new List<ProfileController.ProfileSwitchEvent>();
+            ProfileController.OnProfileSwitch += (sender, e) => switched.Add(e);
+
+            UserAccountMainController Start(App running)
+            {
+                var main = Screen<UserAccountMainController>();
+                main.Init(running.Profiles, running.Accounts, running.Threads, running.Cache, new FrameController(new FrameStackController(), new FrameLookup()));
+                main.StartLastActiveUser();
+                return main;
+            }
+            var first = Start(app);
+            Frames(200);
+            Assert.Equal(alice.Username, switched.Last().NewProfileModel.Username);
+
+            var fleet = Screen<AccountManagerFleet>();
+            fleet.Init(Field<UserPanels>(first, "_userPanels"), app.Accounts);
+            var row = fleet.UserList.GetComponentsInChildren<AccountListItemView>().Single(r => r.AccountName == bobby.Username);
+            Field<Button>(row, "_selectButton").onClick.Invoke();
+            Frames(400);
+
+            Assert.Equal(bobby.Username, switched.Last().NewProfileModel.Username);
+            var bobbyDb = ProfileDirectory.GetDataServicePath(bobby.Username);
+            Assert.Equal(Path.GetFullPath(bobbyDb), Path.GetFullPath(app.Db.Connection.DatabasePath));
+            Assert.NotEmpty(DatabaseBackupUtil.CreateBackupInfoList(bobbyDb, DatabaseBackupUtil.DefaultBackupIntervalsInDays));
+            Assert.True(app.Cache.GetActiveDataService().GetDBVersion() > 0);
+
+            // a new run of the app starts into the account picked last
+            UnityEngine.Object.DestroyImmediate(first.gameObject);
+            app.Db.Close();
+            switched.Clear();
+            var second = Start(new App());
+            Frames(200);
+            Assert.Equal(bobby.Username, switched.Last().NewProfileModel.Username);
+            UnityEngine.Object.DestroyImmediate(second.gameObject);
+        }
+
+        // dives in an account's logbook as the app stores them (raw log data; here the cloud's own form)
+        private static string[] AddDives(string accountName, params int[] numbers)
+        {
+            var dataService = new DataService(ProfileDirectory.GetDataServicePathAndCreatePath(accountName));
+            dataService.UpdateDbToMinVersion();
+            var ids = numbers.Select(number =>
+            {
+                var diveLog = new Assets.Scripts.DiveLog.DataModel.DiveLog();
+                diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+                diveLog.DiveLogHeader.Timestamp = 1704067200u + (uint)number * 7200u;
+                diveLog.DiveLogHeader.DiveNumber = number;
+                diveLog.DiveLogHeader.SampleRateMs = 10000;
+                diveLog.DiveLogFooter.Timestamp = diveLog.DiveLogHeader.Timestamp + 3600;
+                diveLog.DiveLogFooter.DiveTimeInSeconds = 3600;
+                diveLog.FinalLog.Product = 3;
+                diveLog.DiveLogSamples = Enumerable.Range(1, 3).Select(i => new Assets.Scripts.DiveLog.DataModel.DiveLogSample { Depth = i * 4, WaterTemperature = 20 }).ToList();
+                return dataService.UpsertLogData("sw-clouddb", System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(diveLog)), "dive.json");
+            }).ToArray();
+            dataService.CloseConnection();
+            return ids;
+        }
+
+        [Fact]
+        public void ManageAnAccountRenameTransferBackUpCleanSignOutAndDelete()
+        {
+            var app = new App();
+            var alice = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Alice", string.Empty, false);
+            var bobby = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Bobby", string.Empty, false);
+            AddDives(alice.Username, 1, 2);
+            UserAccountsPersistence.SetActiveAccount(alice.Username, false);
+            app.Profiles.SetActiveAccount(alice.Username);
+            var panel = Screen<ManageUserAccountController>();
+            panel.Setup(null, app.Profiles, app.Accounts);
+            panel.SetUserProfile(alice, false);
+            Button Click(string button) { var b = Field<Button>(panel, button); b.onClick.Invoke(); Frames(50); return b; }
+
+            Field<InputField>(panel, "_displayNameInput").onEndEdit.Invoke("Alice Diver");
+            Assert.Equal("Alice Diver", new UserAccounts().GetLocalAccount(alice.Username).Config.DisplayName);
+
+            Click("_transferButton");
+            var choice = UnityEngine.Object.FindObjectsOfType<DialogRadioList>().Last(d => d.gameObject.activeInHierarchy);
+            choice.GetComponentsInChildren<Toggle>().Single(t => t.GetComponentInChildren<Text>().text == bobby.Username).isOn = true;
+            choice.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+            Frames(100);
+            Assert.Equal(2, UserAccountFunctions.GetLocalDiveCount(bobby.Username));
+
+            var zip = Path.Combine(_root, "alice-backup.zip");
+            FileBrowserConsolePrompt.ReadLine = () => zip;
+            Click("_backupButton");
+            Frames(100);
+            Assert.Contains(new ICSharpCode.SharpZipLib.Zip.ZipFile(zip).Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), entry => entry.Name.EndsWith(ProfileDirectory.DATABASE_FILE_NAME));
+
+            // the repair rebuilds the logbook from its log data and keeps the old file beside it
+            Click("_repairDatabaseButton");
+            Frames(200);
+            Assert.Equal(I2.Loc.ScriptLocalization.profile.account_recovery_complete, LastAlert().bodyText.text);
+            Assert.Equal(2, UserAccountFunctions.GetLocalDiveCount(alice.Username));
+            Assert.True(File.Exists(alice.Config.DatabaseFilePath.Replace(".db", "_corrupt.db")));
+
+            Click("_cleanDatabaseButton");
+            Assert.Equal(0, UserAccountFunctions.GetLocalDiveCount(alice.Username));
+
+            Click("_signOutButton");
+            Assert.False(UserAccountsPersistence.HasActiveUser);
+
+            Click("_deleteButton");
+            LastAlert().buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+            Assert.False(new UserAccounts().KnownAccounts.ContainsKey(alice.Username));
+            Assert.True(new UserAccounts().KnownAccounts.ContainsKey(bobby.Username));
+        }
+
+        // one device of a cloud account: its own data folder, the account signed in and active, its own dives
+        private (App app, RalbeVia.UserAccount account) Device(string name, string email, params int[] dives)
+        {
+            Application.DataRoot = Path.Combine(_root, name);
+            Directory.CreateDirectory(UserAccountsPersistence.DefaultUsersPath);
+            Settings.Initialize();
+            var app = new App();
+            var account = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Diver", email, true);
+            AddDives(account.Username, dives);
+            account = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithPassword(account, "Abcdef1!", done, failure => done(null)));
+            account = UserAccountFunctions.UpsertAccount(app.Accounts, account);
+            UserAccountsPersistence.SetActiveAccount(account.Username, false);
+            Wait<RalbeVia.UserAccount>(done => app.Profiles.SetActiveAccount(account.Username, done, (code, reason) => done(null)));
+            for (int i = 0; i < 400 && app.Cache.IsLoading(); i++) Frames(1);
+            return (app, account);
+        }
+
+        private static Assets.Scripts.Sync.SyncV4.SyncProcessContext SyncNow((App app, RalbeVia.UserAccount account) device) =>
+            Wait<Assets.Scripts.Sync.SyncV4.SyncProcessContext>(done =>
+            {
+                device.app.Threads.OnSyncFlowSuccess += done;
+                device.app.Threads.OnSyncFlowError += done;
+                device.app.Profiles.PerformSync(device.account);
+            });
+
+        [Fact]
+        public void SyncSendsLocalDivesUpAndBringsDivesAddedOnlineDown()
+        {
+            SignedIn("sync@example.com", "Abcdef1!");
+            var phone = Device("phone", "sync@example.com", 3);
+            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, SyncNow(phone).ProcessMessageStatus);
+
+            var desktop = Device("desktop", "sync@example.com", 1, 2);
+            var synced = SyncNow(desktop);
+            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, synced.ProcessMessageStatus);
+            // the Neptune tables (dive sites) sync in the same run
+            Assert.False(synced.NeptuneSyncResults.Single().HasError);
+            Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(desktop.account.Username));
+
+            Application.DataRoot = Path.Combine(_root, "phone");
+            SyncNow(phone);
+            Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(phone.account.Username));
+            Assert.True(Wait<bool>(done => phone.app.Profiles.RepairMetadata(phone.account, () => done(true), (code, reason) => done(false))));
         }
 
         [Fact]

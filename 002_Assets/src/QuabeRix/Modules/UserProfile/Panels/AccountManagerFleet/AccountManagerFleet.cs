@@ -36,7 +36,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
             _registerButton?.onClick.AddListener(OnRegisterButtonClicked);
             _signInButton?.onClick.AddListener(OnSignInButtonClicked);
 
-            _userList.OnUserSelected += OnMoreUserSelectedCallback;
+            _userList.OnUserSelected += OnUserSelectedCallback;
             _userList.OnMoreUserSelected += OnMoreUserSelectedCallback;
 
             _userList.SetProfileData(userProfiles.KnownAccounts);
@@ -102,7 +102,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
                 return;
             }
 
-            UserAccountsPersistence.OnActiveUserChanged?.Invoke(accountName);
+            UserAccountsPersistence.SetActiveAccount(accountName, true);
             _userList.UpateContent();
             OnUserSelected?.Invoke(accountName);
         }

@@ -22,12 +22,12 @@ namespace QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet
 
         public void Open()
         {
-            _userPanels.OpenAccountManagerFleet(_userAccounts);
+            _frame = _userPanels.OpenAccountManagerFleet(_userAccounts);
         }
 
         public void Close()
         {
-            if (_frame != null) return;
+            if (_frame == null) return;
             _frame?.Close();
         }
 
