@@ -1,4 +1,4 @@
-using Assets.QuabeRix.Modules.GPS.Models;
+using GPSSearchResult = Assets.QuabeRix.Modules.Location.LocationCore.Models.GeolocationSite;
 using System;
 using UnityEngine;
 

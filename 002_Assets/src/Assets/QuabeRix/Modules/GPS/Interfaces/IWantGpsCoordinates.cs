@@ -1,4 +1,5 @@
-using Assets.QuabeRix.Modules.GPS.Models;
+using Assets.QuabeRix.Modules.Location.LocationCore.Models;
+using GPSWaypoint = Assets.QuabeRix.Modules.Location.LocationCore.Models.MapWaypoint;
 using System;
 using UnityEngine;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using Assets.QuabeRix.Modules.GPS.Models;
+using Assets.QuabeRix.Modules.Location.LocationCore.Models;
+using GPSWaypoint = Assets.QuabeRix.Modules.Location.LocationCore.Models.MapWaypoint;
 
 namespace Assets.QuabeRix.Modules.GPS.Interfaces {
     public interface IWantToEditWaypoints

@@ -1,4 +1,4 @@
-using Assets.QuabeRix.Modules.GPS.Views.ControlBar;
+using Assets.QuabeRix.Modules.Location.MapUI.ControlBar;
 using UnityEngine;
 
 namespace Assets.QuabeRix.Modules.Location.MapPanels.Overlays
