@@ -19,6 +19,7 @@ namespace Assets.Scripts.Persistence.LocalCache
             foreach (var diveLog in listWithRaw)
             {
                 _cache[DiveLogSerialNumberUtil.GetDiveID(diveLog)] = diveLog;
+                diveLog.DiveLogDetails?.SaveDiveLogDetails = () => dataService.AddOrUpdateDiveLogDetails(diveLog.DiveLogDetails);
             }
 
             // The circuit-mode dictionary is replaced wholesale, then every cached dive is
@@ -66,6 +67,7 @@ namespace Assets.Scripts.Persistence.LocalCache
             // consistent with AddDiveLogsToCache.
             var displayModes = dataService.GetCircuitModeByDiveId(DiveLogSerialNumberUtil.GetDiveID(log));
             _cache[DiveLogSerialNumberUtil.GetDiveID(log)] = log;
+            log.DiveLogDetails?.SaveDiveLogDetails = () => dataService.AddOrUpdateDiveLogDetails(log.DiveLogDetails);
             _circuitModeCache[DiveLogSerialNumberUtil.GetDiveID(log)] = displayModes.ToList();
 
             SetupDisplayModeFor(log, _circuitModeCache);
