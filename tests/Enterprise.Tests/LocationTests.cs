@@ -7,7 +7,18 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.DiveLogMapUtils;
+using Assets.QuabeRix.Modules.Location.Integrations;
 using Assets.QuabeRix.Modules.Location.Integrations.DataService;
+using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap;
+using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.SummaryPanelIntegration;
+using Assets.QuabeRix.Modules.Location.Integrations.SearchUI;
+using Assets.QuabeRix.Modules.Location.Map.Common;
+using Assets.QuabeRix.Modules.Location.MapUI.Menus;
+using Assets.QuabeRix.TELBETEC.Buttons;
+using Assets.QuabeRix.TELBETEC.Helpers;
+using Assets.QuabeRix.TELBETEC.Overlays;
+using UnityEngine.EventSystems;
+using Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.Utils;
 using Assets.QuabeRix.Modules.Location.LocationCore.GeoHashing;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
@@ -39,6 +50,7 @@ namespace Enterprise.Tests
 
         public void Dispose()
         {
+            EngineLoop.WireDepth = 3;
             _mapServer.Dispose();
         }
 
@@ -136,6 +148,96 @@ namespace Enterprise.Tests
                 DataService.OnUpsertDiveDetailsSiteUpdate -= integrator.UpdateSiteDataOnUpsertedLog;
                 dataService.CloseConnection();
             }
+        }
+
+        // a data folder with the app's Resources, a dive-site store holding one site and a dive imported beside it
+        private static (DiveSiteRepository, LocalCache, DataService, GeolocationSite) DataFolderWithADive()
+        {
+            EngineLoop.Reset();
+            EngineLoop.WireSerializedFields = true;
+            EngineLoop.WireDepth = 8;
+            Application.DataRoot = NewDir();
+            var root = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "002_Assets", "Resources"))) root = Path.GetDirectoryName(root);
+            Application.ResourcesRoot = Path.Combine(root, "002_Assets", "Resources");
+            var repository = new DiveSiteRepository(NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(Path.Combine(Application.DataRoot, "divesites.db")));
+            var site = Site("Coral Garden", 49.3722, -123.2917);
+            site.Location = "Horseshoe Bay";
+            repository.InsertOrUpdateDiveSite(site);
+            var dataService = new DataService(Path.Combine(Application.DataRoot, "dive_data.db"));
+            Assert.Equal(0, dataService.UpdateDbToMinVersion().Code);
+            UpsertDive(dataService, 7, 49.3723, -123.2916);
+            var cache = new LocalCache(dataService);
+            Pump(async () => { await cache.LoadAllDivesAsync(); return 0; });
+            return (repository, cache, dataService, site);
+        }
+
+        // the summary's location section as the details panel holds it: the full-screen swapper and its panel beside it
+        private static (DiveLogSummaryPanelLocation, DesktopDynamicPanelLocationSwapper) SummaryLocationPanel(DiveSiteRepository repository)
+        {
+            var swapper = new GameObject("LocationSwapper").AddComponent<DesktopDynamicPanelLocationSwapper>();
+            new GameObject("DiveLogLocationPanel").AddComponent<DiveLogLocationPanelController>().transform.SetParent(swapper.transform, false);
+            var section = new GameObject("SummaryLocation");
+            section.AddComponent<DiveLogFullScreenLocationInitializer>();
+            swapper.transform.SetParent(section.transform, false);
+            var panel = section.AddComponent<DiveLogSummaryPanelLocation>();
+            CompleteScene(section);
+            panel.InitDisplayPanel(repository);
+            return (panel, swapper);
+        }
+
+        // what the scene gives the panel's parts beside their scripts (looked up on the same object), by script or object name
+        private static readonly (string name, Type part)[] ScenePartsBeside =
+        {
+            (nameof(TELBETEC_ColumnTextButton), typeof(UnityEngine.UI.Button)),
+            (nameof(WaypointEditMenu), typeof(TELBETEC_MenuOverlay)),
+            (nameof(DiveSiteEditMenu), typeof(TELBETEC_MenuOverlay)),
+            ("_searchRect", typeof(CloseOnOutsideClick)),
+            ("_searchTextField", typeof(EventTrigger)),
+            ("_searchOptionsPanel", typeof(CloseOnOutsideClick)),
+        };
+
+        private static void CompleteScene(GameObject root)
+        {
+            foreach (var part in root.GetComponentsInChildren<Transform>(true).ToList())
+                foreach (var (name, type) in ScenePartsBeside)
+                    if ((part.name == name || part.GetComponents<Component>().Any(c => c.GetType().Name == name)) && part.GetComponent(type) == null)
+                        part.gameObject.AddComponent(type);
+        }
+
+        private static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(2);
+            }
+        }
+
+        [Fact]
+        public void LocationPanelShowsTheDiveOnServerTilesThroughTheDiskCacheAndOpensFullScreen()
+        {
+            var (repository, cache, dataService, site) = DataFolderWithADive();
+            PersistentMapTileCache.ClearPersistentStorage();
+            var (panel, swapper) = SummaryLocationPanel(repository);
+
+            panel.DisplayDives(cache.GetDiveLogList());
+            RunFrames(100);
+
+            var markers = UnityEngine.Object.FindObjectsOfType<MapWaypointMarker>().Where(marker => marker.IsActive).Select(marker => marker.GetMarkerWaypoint()).ToList();
+            Assert.Equal(new[] { MapWaypointType.DiveEntry, MapWaypointType.DiveExit }, markers.Select(w => w.MapWaypointInfo.MapWaypointType).OrderBy(t => t));
+            Assert.Equal(site.UniqueId, markers.Single(w => w.MapWaypointInfo.MapWaypointType == MapWaypointType.DiveEntry).LinkRefID);
+            Assert.Contains(panel.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), text => text.text.StartsWith("Coral Garden"));
+            var requested = _mapServer.TileRequests;
+            Assert.True(requested > 0);
+            Assert.Equal(requested, Directory.GetFiles(PersistentMapTileCache.CacheFolder, "*.tile").Length);
+
+            // full screen opens from the map image and closes with its back button
+            panel.transform.Find("_mapImageButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(swapper.gameObject.activeSelf);
+            swapper.transform.Find("_backButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(swapper.gameObject.activeSelf);
+            dataService.CloseConnection();
         }
 
         [Fact]

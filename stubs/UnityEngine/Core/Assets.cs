@@ -214,7 +214,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
+        // a renderer carries its default material
+        public Material material { get; set; } = new Material((Shader)null);
     }
 
     public sealed class SpriteRenderer : Renderer

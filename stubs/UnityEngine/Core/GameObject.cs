@@ -197,14 +197,19 @@ namespace UnityEngine
             // A prefab file names the root's components, one full type name a line; they are added while
             // the asset is inactive, so only its instances wake.
             g._activeSelf = false;
-            // After the type name, "field=." points a GameObject field of that component at the prefab's root.
+            // After the type name, "field=." points a GameObject field of that component at the prefab's root,
+            // "field=NAME" at the prefab NAME of the Resources; a component field gets that object's component of its type.
             foreach (var words in componentTypeNames.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).Select(l => l.Split(' ')))
             {
                 var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(words[0])).FirstOrDefault(t => t != null);
                 if (type == null) { Debug.LogWarning("Prefab " + name + ": no component type " + words[0]); continue; }
                 var c = g.GetComponent(type) ?? g.AddComponent(type);
-                foreach (var field in words.Skip(1).Where(w => w.EndsWith("=.")))
-                    type.GetField(field.TrimEnd('=', '.'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.SetValue(c, g);
+                foreach (var field in words.Skip(1).Select(w => w.Split('=')).Where(w => w.Length == 2))
+                {
+                    var f = type.GetField(field[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                    var target = field[1] == "." ? g : Resources.Load<GameObject>(field[1]);
+                    f?.SetValue(c, f.FieldType == typeof(GameObject) ? target : target.GetComponent(f.FieldType));
+                }
             }
             g._activeSelf = true;
             return g;

@@ -35,7 +35,8 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.SummaryPanelI
         DiveLogLocationPanelController LoadDesktopFullscreenLocation(Action frameClosed)
         {
             _desktopPanelLocationSwapper.Init(frameClosed);
-            return _desktopPanelLocationSwapper.GetComponentInChildren<DiveLogLocationPanelController>();
+            // Init has hidden the swapper, so its panel is looked up among inactive objects too.
+            return _desktopPanelLocationSwapper.GetComponentInChildren<DiveLogLocationPanelController>(true);
         }
 
         public LocationMap InstantiateLocationMapAndReturn()
