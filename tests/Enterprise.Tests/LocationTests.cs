@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,6 +15,9 @@ using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.SummaryPanelInteg
 using Assets.QuabeRix.Modules.Location.Integrations.SearchUI;
 using Assets.QuabeRix.Modules.Location.Map.Common;
 using Assets.QuabeRix.Modules.Location.MapUI.Menus;
+using Assets.QuabeRix.Modules.Location.MapUI.SearchUI;
+using Assets.QuabeRix.Modules.Location.Map;
+using Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.Map;
 using Assets.QuabeRix.TELBETEC.Buttons;
 using Assets.QuabeRix.TELBETEC.Helpers;
 using Assets.QuabeRix.TELBETEC.Overlays;
@@ -181,6 +185,11 @@ namespace Enterprise.Tests
             section.AddComponent<DiveLogFullScreenLocationInitializer>();
             swapper.transform.SetParent(section.transform, false);
             var panel = section.AddComponent<DiveLogSummaryPanelLocation>();
+            // the search column's five result rows
+            var results = section.GetComponentInChildren<GPSSearchColumnResults>(true);
+            var rows = Enumerable.Range(0, 5).Select(i => new GameObject("Row" + i).AddComponent<LocationSearchColumnButton>()).ToArray();
+            foreach (var row in rows) row.transform.SetParent(results.transform, false);
+            typeof(GPSSearchColumnResults).GetField("_rowButtons", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(results, rows);
             CompleteScene(section);
             panel.InitDisplayPanel(repository);
             return (panel, swapper);
@@ -189,6 +198,7 @@ namespace Enterprise.Tests
         // what the scene gives the panel's parts beside their scripts (looked up on the same object), by script or object name
         private static readonly (string name, Type part)[] ScenePartsBeside =
         {
+            (nameof(LocationSearchColumnButton), typeof(TELBETEC_ColumnTextButton)),
             (nameof(TELBETEC_ColumnTextButton), typeof(UnityEngine.UI.Button)),
             (nameof(WaypointEditMenu), typeof(TELBETEC_MenuOverlay)),
             (nameof(DiveSiteEditMenu), typeof(TELBETEC_MenuOverlay)),
@@ -237,6 +247,34 @@ namespace Enterprise.Tests
             Assert.True(swapper.gameObject.activeSelf);
             swapper.transform.Find("_backButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.False(swapper.gameObject.activeSelf);
+            dataService.CloseConnection();
+        }
+
+        [Fact]
+        public void SearchByNameOrCoordinatesListsStoredSitesAndPlacesAndThePickCentresTheMap()
+        {
+            var (repository, _, dataService, site) = DataFolderWithADive();
+            var (panel, swapper) = SummaryLocationPanel(repository);
+            var search = swapper.GetComponentInChildren<GeolocationSearchUI>(true);
+            var field = search.transform.Find("_searchTextField").GetComponent<UnityEngine.UI.InputField>();
+            var rows = search.GetComponentsInChildren<TELBETEC_ColumnTextButton>(true);
+            List<string> Shown(string typed)
+            {
+                field.text = typed;
+                RunFrames(100);
+                return rows.Where(row => row.gameObject.activeSelf).Select(row => row.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text).ToList();
+            }
+
+            Assert.Equal(new[] { "Blue Hole, EGY", "Great Blue Hole, BLZ" }, Shown("blue hole").OrderBy(n => n));
+            Assert.Equal(new[] { "49.37220 -123.29170", "Coral Garden, Horseshoe Bay", "Whytecliff Park, CAN" }, Shown("49.3722, -123.2917").Take(3));
+
+            // picking the stored site centres the map on it
+            Assert.Equal(new[] { "Coral Garden, Horseshoe Bay" }, Shown("coral"));
+            rows[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var map = UnityEngine.Object.FindObjectOfType<LocationMap>().GetComponent<SWMapController>();
+            Assert.Equal(site.Latitude, map.Latitude, 6);
+            Assert.Equal(site.Longitude, map.Longitude, 6);
+            Assert.Equal("Coral Garden, Horseshoe Bay", field.text);
             dataService.CloseConnection();
         }
 
