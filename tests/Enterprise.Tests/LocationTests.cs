@@ -16,9 +16,14 @@ using Assets.QuabeRix.Modules.Location.Integrations.SearchUI;
 using Assets.QuabeRix.Modules.Location.Map.Common;
 using Assets.QuabeRix.Modules.Location.MapUI.Menus;
 using Assets.QuabeRix.Modules.Location.MapUI.SearchUI;
+using Assets.QuabeRix.Modules.Location.MapUI.MapClick;
+using Assets.QuabeRix.Modules.Location.MapUI.ControlBar;
 using Assets.QuabeRix.Modules.Location.Map;
 using Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.Map;
+using Assets.QuabeRix.TELBETEC.Animators;
 using Assets.QuabeRix.TELBETEC.Buttons;
+using Assets.QuabeRix.TELBETEC.ControlBar;
+using Assets.QuabeRix.TELBETEC.Common;
 using Assets.QuabeRix.TELBETEC.Helpers;
 using Assets.QuabeRix.TELBETEC.Overlays;
 using UnityEngine.EventSystems;
@@ -185,12 +190,18 @@ namespace Enterprise.Tests
             section.AddComponent<DiveLogFullScreenLocationInitializer>();
             swapper.transform.SetParent(section.transform, false);
             var panel = section.AddComponent<DiveLogSummaryPanelLocation>();
-            // the search column's five result rows
-            var results = section.GetComponentInChildren<GPSSearchColumnResults>(true);
-            var rows = Enumerable.Range(0, 5).Select(i => new GameObject("Row" + i).AddComponent<LocationSearchColumnButton>()).ToArray();
-            foreach (var row in rows) row.transform.SetParent(results.transform, false);
-            typeof(GPSSearchColumnResults).GetField("_rowButtons", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(results, rows);
+            // the lists the scene fills: search result rows, placement menu buttons, control bar buttons and their icons
+            SceneList<LocationSearchColumnButton>(section.GetComponentInChildren<GPSSearchColumnResults>(true), "_rowButtons", 5);
+            SceneList<TELBETEC_ColumnTextButton>(section.GetComponentInChildren<RightClickMenu>(true), "_buttons", 3);
+            var controlBar = section.GetComponentInChildren<GPSControlBar>(true);
+            SceneList<GPSControlBarButton>(controlBar, "_controlBarButtons", 3);
+            typeof(GPSControlBar).GetField("_desktopSprites", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controlBar, new Sprite[3]);
+            new GameObject("CameraStack").AddComponent<Assets.Scripts.CameraStack>();
             CompleteScene(section);
+            // the panel's overlay controller holds its two edit menus
+            var overlays = section.GetComponentsInChildren<TELBETEC_MenuOverlay>(true);
+            typeof(TELBETEC_OverlayController).GetField("_menuOverlays", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(section.GetComponentInChildren<DiveLogLocationPanelController>(true).transform.Find("_overlayController").GetComponent<TELBETEC_OverlayController>(), overlays);
             panel.InitDisplayPanel(repository);
             return (panel, swapper);
         }
@@ -202,10 +213,18 @@ namespace Enterprise.Tests
             (nameof(TELBETEC_ColumnTextButton), typeof(UnityEngine.UI.Button)),
             (nameof(WaypointEditMenu), typeof(TELBETEC_MenuOverlay)),
             (nameof(DiveSiteEditMenu), typeof(TELBETEC_MenuOverlay)),
+            (nameof(TELBETEC_MenuOverlay), typeof(TELBETEC_ScaleAnimator)),
             ("_searchRect", typeof(CloseOnOutsideClick)),
             ("_searchTextField", typeof(EventTrigger)),
             ("_searchOptionsPanel", typeof(CloseOnOutsideClick)),
         };
+
+        private static void SceneList<T>(Component owner, string field, int count) where T : Component
+        {
+            var items = Enumerable.Range(0, count).Select(i => new GameObject(field + i).AddComponent<T>()).ToArray();
+            foreach (var item in items) item.transform.SetParent(owner.transform, false);
+            owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, items);
+        }
 
         private static void CompleteScene(GameObject root)
         {
@@ -275,6 +294,58 @@ namespace Enterprise.Tests
             Assert.Equal(site.Latitude, map.Latitude, 6);
             Assert.Equal(site.Longitude, map.Longitude, 6);
             Assert.Equal("Coral Garden, Horseshoe Bay", field.text);
+            dataService.CloseConnection();
+        }
+
+        [Fact]
+        public void MapClicksAddAndEditWaypointsAndSitesAndTheControlBarZooms()
+        {
+            var (repository, cache, dataService, site) = DataFolderWithADive();
+            var (panel, swapper) = SummaryLocationPanel(repository);
+            var dive = cache.GetDiveLogList().Single();
+            panel.DisplayDives(new List<DiveLog> { dive });
+            RunFrames(20);
+            var placement = swapper.GetComponentInChildren<ClickMarkerPlacementMenu>(true);
+            var placementButtons = placement.GetComponentsInChildren<TELBETEC_ColumnTextButton>(true);
+            void ClickMapAt(double latitude, double longitude, MapWaypointType type)
+            {
+                placement.ShowRightClickMenu(Vector3.zero, new GPSCoordinates(latitude, longitude));
+                placementButtons[(int)type].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                RunFrames(50);
+            }
+
+            // a click places the dive's exit there; its edit menu moves it to typed coordinates
+            ClickMapAt(49.38, -123.30, MapWaypointType.DiveExit);
+            Assert.Equal(49.38, DiveLogWaypointUtils.GetExitWaypoint(dataService.GetDiveLog(dive.DiveID)).Latitude);
+            var waypointMenu = swapper.GetComponentInChildren<WaypointEditMenu>(true);
+            Assert.True(waypointMenu.gameObject.activeSelf);
+            waypointMenu.transform.Find("_latitudeInputField").GetComponent<TELBETEC_InputField>().InputField.text = "49,385";
+            waypointMenu.transform.Find("_saveButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(49.385, DiveLogWaypointUtils.GetExitWaypoint(dataService.GetDiveLog(dive.DiveID)).Latitude);
+            Assert.Equal(site.UniqueId, DiveLogWaypointUtils.GetEntryWaypoint(dataService.GetDiveLog(dive.DiveID)).LinkRefID);
+
+            // a click adds a dive site named after the nearest place; moving it in its edit menu moves its geohash too
+            ClickMapAt(-35.4667, 174.7333, MapWaypointType.DiveSite);
+            var added = repository.GetAllUserDiveSites().Single(s => s.Name == "Poor Knights Islands");
+            var siteMenu = swapper.GetComponentInChildren<DiveSiteEditMenu>(true);
+            Assert.True(siteMenu.gameObject.activeSelf);
+            siteMenu.transform.Find("_siteEditField").GetComponent<TELBETEC_InputField>().InputField.text = "Northern Arch";
+            siteMenu.transform.Find("_latitudeInputField").GetComponent<TELBETEC_InputField>().InputField.text = "-35.48";
+            siteMenu.transform.Find("_overwriteButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("Northern Arch", added.Name);
+            Assert.Contains(added, Pump(() => repository.GetLocationsForCoordinates(new GPSCoordinates(-35.48, 174.7333))));
+
+            // the control bar's zoom buttons (terrain, in, out) scale the map
+            var map = UnityEngine.Object.FindObjectOfType<LocationMap>().GetComponent<SWMapController>();
+            float Span() => Vector3.Distance(map.LocationToPosition(49.37, -123.29), map.LocationToPosition(49.38, -123.29));
+            var before = Span();
+            var zoomButtons = swapper.GetComponentsInChildren<GPSControlBarButton>(true).Select(b => b.transform.Find("_button").GetComponent<UnityEngine.UI.Button>()).ToArray();
+            zoomButtons[1].onClick.Invoke();
+            RunFrames(20);
+            Assert.True(Span() > before * 1.2f);
+            zoomButtons[2].onClick.Invoke();
+            RunFrames(20);
+            Assert.Equal(before, Span(), 3);
             dataService.CloseConnection();
         }
 
