@@ -1,16 +1,45 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.DiveLogMapUtils;
+using Assets.QuabeRix.Modules.Location.Integrations;
+using Assets.QuabeRix.Modules.Location.Integrations.DataService;
+using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap;
+using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.SummaryPanelIntegration;
+using Assets.QuabeRix.Modules.Location.Integrations.SearchUI;
+using Assets.QuabeRix.Modules.Location.Map.Common;
+using Assets.QuabeRix.Modules.Location.MapUI.Menus;
+using Assets.QuabeRix.Modules.Location.MapUI.SearchUI;
+using Assets.QuabeRix.Modules.Location.MapUI.MapClick;
+using Assets.QuabeRix.Modules.Location.MapUI.ControlBar;
+using Assets.QuabeRix.Modules.Location.Map;
+using Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.Map;
+using Assets.QuabeRix.TELBETEC.Animators;
+using Assets.QuabeRix.TELBETEC.Buttons;
+using Assets.QuabeRix.TELBETEC.ControlBar;
+using Assets.QuabeRix.TELBETEC.Common;
+using Assets.QuabeRix.TELBETEC.Helpers;
+using Assets.QuabeRix.TELBETEC.Overlays;
+using UnityEngine.EventSystems;
+using Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.Utils;
 using Assets.QuabeRix.Modules.Location.LocationCore.GeoHashing;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.GeocodingSearch.PositionStack;
 using Assets.QuabeRix.Modules.Location.LocationCore.Models;
 using Assets.QuabeRix.Modules.Location.LocationCore.Util;
+using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.DiveLogMapUtils;
+using Assets.Scripts.Persistence.LocalCache;
+using Assets.Scripts.DiveLog.DataModel;
 using MapServer;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +59,7 @@ namespace Enterprise.Tests
 
         public void Dispose()
         {
+            EngineLoop.WireDepth = 3;
             _mapServer.Dispose();
         }
 
@@ -45,6 +75,278 @@ namespace Enterprise.Tests
             }
             Assert.True(task.IsCompleted, "task did not finish");
             return task.Result;
+        }
+
+        private static string NewDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "location-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        private static GeolocationSite Site(string name, double latitude, double longitude) => new GeolocationSite
+        {
+            Name = name, Latitude = latitude, Longitude = longitude, UniqueId = GeolocationSiteUtil.CreateUniqueGeoSiteId(),
+            GeoHash = GeoHasher.Encode(latitude, longitude, 7)
+        };
+
+        // a dive as the cloud database stores it, with its GNSS entry and exit fixes
+        private static string UpsertDive(DataService dataService, int number, double latitude, double longitude)
+        {
+            var dive = new DiveLog();
+            dive.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            dive.DiveLogHeader.Timestamp = (uint)(1704067200 + number * 7200);
+            dive.DiveLogHeader.DiveNumber = number;
+            dive.DiveLogHeader.SampleRateMs = 10000;
+            dive.DiveLogHeader.GnssStatus = dive.DiveLogFooter.GnssStatus = 2;
+            dive.DiveLogHeader.GnssLatitude = latitude;
+            dive.DiveLogHeader.GnssLongitude = longitude;
+            dive.DiveLogFooter.GnssLatitude = latitude + 0.001;
+            dive.DiveLogFooter.GnssLongitude = longitude + 0.001;
+            dive.DiveLogFooter.Timestamp = dive.DiveLogHeader.Timestamp + 3600;
+            dive.DiveLogFooter.MaxDiveDepth = 20f;
+            dive.DiveLogFooter.DiveTimeInSeconds = 3600;
+            dive.DiveLogSamples = Enumerable.Range(0, 3).Select(i => new DiveLogSample { Depth = i * 3 }).ToList();
+            return dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(dive)), "dive.json");
+        }
+
+        [Fact]
+        public void DiveSiteRepositoryKeepsSitesPerProfileAndTheUpsertedDiveGetsItsSite()
+        {
+            var dir = NewDir();
+            var profileDb = Path.Combine(dir, DiveSiteDBFactory.DiveSiteDatabaseName);
+            var repository = new DiveSiteRepository(NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(profileDb));
+            var reef = Site("Coral Garden", 49.3722, -123.2917);
+            repository.InsertOrUpdateDiveSite(reef);
+            repository.InsertOrUpdateDiveSite(Site("Sand Flats", 10, 10));
+
+            Assert.Same(reef, repository.GetDiveSiteWithID(reef.UniqueId));
+            Assert.Equal(new[] { reef }, Pump(() => repository.GetLocationsWithName("garden coral")));
+            reef.Name = "Coral Garden North";
+            repository.InsertOrUpdateDiveSite(reef);
+
+            // a profile switch moves the repository to the other profile's store and back
+            repository.UpdatePersistencePath(NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(Path.Combine(dir, "other.db")));
+            Assert.Empty(repository.GetAllUserDiveSites());
+            repository.UpdatePersistencePath(NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(profileDb));
+            Assert.Equal(new[] { "Coral Garden North", "Sand Flats" }, repository.GetAllUserDiveSites().Select(site => site.Name).OrderBy(n => n));
+
+            // an upserted dive's entry waypoint is linked to the stored site beside it
+            var dataService = new DataService(Path.Combine(dir, "dive_data.db"));
+            Assert.Equal(0, dataService.UpdateDbToMinVersion().Code);
+            var cache = new LocalCache(dataService);
+            var integrator = new UpsertDiveLogIntegrator(cache, repository);
+            DataService.OnUpsertDiveDetailsSiteUpdate += integrator.UpdateSiteDataOnUpsertedLog;
+            try
+            {
+                var id = UpsertDive(dataService, 7, 49.3723, -123.2916);
+                Pump(async () => { await cache.LoadAllDivesAsync(); return 0; });
+                var entry = Pump(async () =>
+                {
+                    for (int i = 0; i < 100; i++, await Task.Delay(20))
+                    {
+                        var waypoint = DiveLogWaypointUtils.GetEntryWaypoint(dataService.GetDiveLog(id));
+                        if (waypoint?.LinkRefID.Length > 0) return waypoint;
+                    }
+                    return null;
+                });
+                Assert.Equal(reef.UniqueId, entry.LinkRefID);
+            }
+            finally
+            {
+                DataService.OnUpsertDiveDetailsSiteUpdate -= integrator.UpdateSiteDataOnUpsertedLog;
+                dataService.CloseConnection();
+            }
+        }
+
+        // a data folder with the app's Resources, a dive-site store holding one site and a dive imported beside it
+        private static (DiveSiteRepository, LocalCache, DataService, GeolocationSite) DataFolderWithADive()
+        {
+            EngineLoop.Reset();
+            EngineLoop.WireSerializedFields = true;
+            EngineLoop.WireDepth = 8;
+            Application.DataRoot = NewDir();
+            var root = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "002_Assets", "Resources"))) root = Path.GetDirectoryName(root);
+            Application.ResourcesRoot = Path.Combine(root, "002_Assets", "Resources");
+            var repository = new DiveSiteRepository(NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(Path.Combine(Application.DataRoot, "divesites.db")));
+            var site = Site("Coral Garden", 49.3722, -123.2917);
+            site.Location = "Horseshoe Bay";
+            repository.InsertOrUpdateDiveSite(site);
+            var dataService = new DataService(Path.Combine(Application.DataRoot, "dive_data.db"));
+            Assert.Equal(0, dataService.UpdateDbToMinVersion().Code);
+            UpsertDive(dataService, 7, 49.3723, -123.2916);
+            var cache = new LocalCache(dataService);
+            Pump(async () => { await cache.LoadAllDivesAsync(); return 0; });
+            return (repository, cache, dataService, site);
+        }
+
+        // the summary's location section as the details panel holds it: the full-screen swapper and its panel beside it
+        private static (DiveLogSummaryPanelLocation, DesktopDynamicPanelLocationSwapper) SummaryLocationPanel(DiveSiteRepository repository)
+        {
+            var swapper = new GameObject("LocationSwapper").AddComponent<DesktopDynamicPanelLocationSwapper>();
+            new GameObject("DiveLogLocationPanel").AddComponent<DiveLogLocationPanelController>().transform.SetParent(swapper.transform, false);
+            var section = new GameObject("SummaryLocation");
+            section.AddComponent<DiveLogFullScreenLocationInitializer>();
+            swapper.transform.SetParent(section.transform, false);
+            var panel = section.AddComponent<DiveLogSummaryPanelLocation>();
+            // the lists the scene fills: search result rows, placement menu buttons, control bar buttons and their icons
+            SceneList<LocationSearchColumnButton>(section.GetComponentInChildren<GPSSearchColumnResults>(true), "_rowButtons", 5);
+            SceneList<TELBETEC_ColumnTextButton>(section.GetComponentInChildren<RightClickMenu>(true), "_buttons", 3);
+            var controlBar = section.GetComponentInChildren<GPSControlBar>(true);
+            SceneList<GPSControlBarButton>(controlBar, "_controlBarButtons", 3);
+            typeof(GPSControlBar).GetField("_desktopSprites", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controlBar, new Sprite[3]);
+            new GameObject("CameraStack").AddComponent<Assets.Scripts.CameraStack>();
+            CompleteScene(section);
+            // the panel's overlay controller holds its two edit menus
+            var overlays = section.GetComponentsInChildren<TELBETEC_MenuOverlay>(true);
+            typeof(TELBETEC_OverlayController).GetField("_menuOverlays", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(section.GetComponentInChildren<DiveLogLocationPanelController>(true).transform.Find("_overlayController").GetComponent<TELBETEC_OverlayController>(), overlays);
+            panel.InitDisplayPanel(repository);
+            return (panel, swapper);
+        }
+
+        // what the scene gives the panel's parts beside their scripts (looked up on the same object), by script or object name
+        private static readonly (string name, Type part)[] ScenePartsBeside =
+        {
+            (nameof(LocationSearchColumnButton), typeof(TELBETEC_ColumnTextButton)),
+            (nameof(TELBETEC_ColumnTextButton), typeof(UnityEngine.UI.Button)),
+            (nameof(WaypointEditMenu), typeof(TELBETEC_MenuOverlay)),
+            (nameof(DiveSiteEditMenu), typeof(TELBETEC_MenuOverlay)),
+            (nameof(TELBETEC_MenuOverlay), typeof(TELBETEC_ScaleAnimator)),
+            ("_searchRect", typeof(CloseOnOutsideClick)),
+            ("_searchTextField", typeof(EventTrigger)),
+            ("_searchOptionsPanel", typeof(CloseOnOutsideClick)),
+        };
+
+        private static void SceneList<T>(Component owner, string field, int count) where T : Component
+        {
+            var items = Enumerable.Range(0, count).Select(i => new GameObject(field + i).AddComponent<T>()).ToArray();
+            foreach (var item in items) item.transform.SetParent(owner.transform, false);
+            owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, items);
+        }
+
+        private static void CompleteScene(GameObject root)
+        {
+            foreach (var part in root.GetComponentsInChildren<Transform>(true).ToList())
+                foreach (var (name, type) in ScenePartsBeside)
+                    if ((part.name == name || part.GetComponents<Component>().Any(c => c.GetType().Name == name)) && part.GetComponent(type) == null)
+                        part.gameObject.AddComponent(type);
+        }
+
+        private static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(2);
+            }
+        }
+
+        [Fact]
+        public void LocationPanelShowsTheDiveOnServerTilesThroughTheDiskCacheAndOpensFullScreen()
+        {
+            var (repository, cache, dataService, site) = DataFolderWithADive();
+            PersistentMapTileCache.ClearPersistentStorage();
+            var (panel, swapper) = SummaryLocationPanel(repository);
+
+            panel.DisplayDives(cache.GetDiveLogList());
+            RunFrames(100);
+
+            var markers = UnityEngine.Object.FindObjectsOfType<MapWaypointMarker>().Where(marker => marker.IsActive).Select(marker => marker.GetMarkerWaypoint()).ToList();
+            Assert.Equal(new[] { MapWaypointType.DiveEntry, MapWaypointType.DiveExit }, markers.Select(w => w.MapWaypointInfo.MapWaypointType).OrderBy(t => t));
+            Assert.Equal(site.UniqueId, markers.Single(w => w.MapWaypointInfo.MapWaypointType == MapWaypointType.DiveEntry).LinkRefID);
+            Assert.Contains(panel.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), text => text.text.StartsWith("Coral Garden"));
+            var requested = _mapServer.TileRequests;
+            Assert.True(requested > 0);
+            Assert.Equal(requested, Directory.GetFiles(PersistentMapTileCache.CacheFolder, "*.tile").Length);
+
+            // full screen opens from the map image and closes with its back button
+            panel.transform.Find("_mapImageButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(swapper.gameObject.activeSelf);
+            swapper.transform.Find("_backButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(swapper.gameObject.activeSelf);
+            dataService.CloseConnection();
+        }
+
+        [Fact]
+        public void SearchByNameOrCoordinatesListsStoredSitesAndPlacesAndThePickCentresTheMap()
+        {
+            var (repository, _, dataService, site) = DataFolderWithADive();
+            var (panel, swapper) = SummaryLocationPanel(repository);
+            var search = swapper.GetComponentInChildren<GeolocationSearchUI>(true);
+            var field = search.transform.Find("_searchTextField").GetComponent<UnityEngine.UI.InputField>();
+            var rows = search.GetComponentsInChildren<TELBETEC_ColumnTextButton>(true);
+            List<string> Shown(string typed)
+            {
+                field.text = typed;
+                RunFrames(100);
+                return rows.Where(row => row.gameObject.activeSelf).Select(row => row.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text).ToList();
+            }
+
+            Assert.Equal(new[] { "Blue Hole, EGY", "Great Blue Hole, BLZ" }, Shown("blue hole").OrderBy(n => n));
+            Assert.Equal(new[] { "49.37220 -123.29170", "Coral Garden, Horseshoe Bay", "Whytecliff Park, CAN" }, Shown("49.3722, -123.2917").Take(3));
+
+            // picking the stored site centres the map on it
+            Assert.Equal(new[] { "Coral Garden, Horseshoe Bay" }, Shown("coral"));
+            rows[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var map = UnityEngine.Object.FindObjectOfType<LocationMap>().GetComponent<SWMapController>();
+            Assert.Equal(site.Latitude, map.Latitude, 6);
+            Assert.Equal(site.Longitude, map.Longitude, 6);
+            Assert.Equal("Coral Garden, Horseshoe Bay", field.text);
+            dataService.CloseConnection();
+        }
+
+        [Fact]
+        public void MapClicksAddAndEditWaypointsAndSitesAndTheControlBarZooms()
+        {
+            var (repository, cache, dataService, site) = DataFolderWithADive();
+            var (panel, swapper) = SummaryLocationPanel(repository);
+            var dive = cache.GetDiveLogList().Single();
+            panel.DisplayDives(new List<DiveLog> { dive });
+            RunFrames(20);
+            var placement = swapper.GetComponentInChildren<ClickMarkerPlacementMenu>(true);
+            var placementButtons = placement.GetComponentsInChildren<TELBETEC_ColumnTextButton>(true);
+            void ClickMapAt(double latitude, double longitude, MapWaypointType type)
+            {
+                placement.ShowRightClickMenu(Vector3.zero, new GPSCoordinates(latitude, longitude));
+                placementButtons[(int)type].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                RunFrames(50);
+            }
+
+            // a click places the dive's exit there; its edit menu moves it to typed coordinates
+            ClickMapAt(49.38, -123.30, MapWaypointType.DiveExit);
+            Assert.Equal(49.38, DiveLogWaypointUtils.GetExitWaypoint(dataService.GetDiveLog(dive.DiveID)).Latitude);
+            var waypointMenu = swapper.GetComponentInChildren<WaypointEditMenu>(true);
+            Assert.True(waypointMenu.gameObject.activeSelf);
+            waypointMenu.transform.Find("_latitudeInputField").GetComponent<TELBETEC_InputField>().InputField.text = "49,385";
+            waypointMenu.transform.Find("_saveButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(49.385, DiveLogWaypointUtils.GetExitWaypoint(dataService.GetDiveLog(dive.DiveID)).Latitude);
+            Assert.Equal(site.UniqueId, DiveLogWaypointUtils.GetEntryWaypoint(dataService.GetDiveLog(dive.DiveID)).LinkRefID);
+
+            // a click adds a dive site named after the nearest place; moving it in its edit menu moves its geohash too
+            ClickMapAt(-35.4667, 174.7333, MapWaypointType.DiveSite);
+            var added = repository.GetAllUserDiveSites().Single(s => s.Name == "Poor Knights Islands");
+            var siteMenu = swapper.GetComponentInChildren<DiveSiteEditMenu>(true);
+            Assert.True(siteMenu.gameObject.activeSelf);
+            siteMenu.transform.Find("_siteEditField").GetComponent<TELBETEC_InputField>().InputField.text = "Northern Arch";
+            siteMenu.transform.Find("_latitudeInputField").GetComponent<TELBETEC_InputField>().InputField.text = "-35.48";
+            siteMenu.transform.Find("_overwriteButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("Northern Arch", added.Name);
+            Assert.Contains(added, Pump(() => repository.GetLocationsForCoordinates(new GPSCoordinates(-35.48, 174.7333))));
+
+            // the control bar's zoom buttons (terrain, in, out) scale the map
+            var map = UnityEngine.Object.FindObjectOfType<LocationMap>().GetComponent<SWMapController>();
+            float Span() => Vector3.Distance(map.LocationToPosition(49.37, -123.29), map.LocationToPosition(49.38, -123.29));
+            var before = Span();
+            var zoomButtons = swapper.GetComponentsInChildren<GPSControlBarButton>(true).Select(b => b.transform.Find("_button").GetComponent<UnityEngine.UI.Button>()).ToArray();
+            zoomButtons[1].onClick.Invoke();
+            RunFrames(20);
+            Assert.True(Span() > before * 1.2f);
+            zoomButtons[2].onClick.Invoke();
+            RunFrames(20);
+            Assert.Equal(before, Span(), 3);
+            dataService.CloseConnection();
         }
 
         [Fact]
