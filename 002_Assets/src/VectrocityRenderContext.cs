@@ -69,8 +69,8 @@ public class VectrocityRenderContext : RenderContextBase
 		SetUpObjectPools();
 		_maskRectTransform = _vectrosityRenderingPrefabPackage.Mask.GetComponent<RectTransform>();
 
-	    _rectangleVectorLine = VectrosityLineBatchUtil.CreateVectrosityLine(RectBatchId, vrpp.Mask);
-        _segmentedVectorLine = VectrosityLineBatchUtil.CreateVectrosityLine(SegmentedBatchId, vrpp.VectorCanvas.gameObject);
+	    _rectangleVectorLine = VectrosityLineBatchUtil.CreateVectrosityLine(RectBatchId, vrpp.Mask, LineType.Discrete);
+        _segmentedVectorLine = VectrosityLineBatchUtil.CreateVectrosityLine(SegmentedBatchId, vrpp.VectorCanvas.gameObject, LineType.Discrete);
 
         _rectLineBatchData = VectrosityLineBatchUtil.CreateBatch();
         _segmentedLineBatchData = VectrosityLineBatchUtil.CreateBatch();
@@ -475,7 +475,7 @@ public class VectrocityRenderContext : RenderContextBase
 	    _linePool = Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectorLineObjectPoolFactory.CreateObjectPool(
             _vectrosityRenderingPrefabPackage.VectorCanvas, 
             5, 
-            instantiatePool: true);
+            autoResize: true);
 
         _linePool.InstantiatePool();
     }

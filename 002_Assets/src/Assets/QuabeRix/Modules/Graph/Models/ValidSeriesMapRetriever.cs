@@ -42,8 +42,8 @@ namespace Assets.QuabeRix.Modules.Graph.Models
             // -1 marks "unknown product", and GetValidityMap sends it to the post-Predator rules
             // rather than the older-model rules.
             var product = diveLog.FinalLog?.Product ?? -1;
-            var aiEnabled = diveLog.IsAIEnabled();
-            var sacEnabled = diveLog.IsSACEnabled();
+            var aiEnabled = Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogAIUtil.IsAIEnabled(diveLog);
+            var sacEnabled = Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogGtrUtil.GtrEnabled(diveLog) && aiEnabled;
             var diveLogMode = diveLog.DiveLogHeader.DisplayMode;
 
             return GetValidityMap(product, diveLog.DiveLogHeader.Oem, aiEnabled, diveLogMode,

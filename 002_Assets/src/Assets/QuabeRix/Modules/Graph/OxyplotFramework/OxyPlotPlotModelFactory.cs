@@ -39,7 +39,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
             plotModel.TextColor = OxyColors.White;
 
             plotModel.DefaultFontSize = OxyplotGraphConstants.DefaultFontSize;
-            plotModel.Background = graphStyleModel.BackgroundColor;
+            plotModel.Background = graphStyleModel.BackgroundOxyColor;
 
             // Hover handling is attached once here, so every model built by this factory gets
             // pointer highlighting.

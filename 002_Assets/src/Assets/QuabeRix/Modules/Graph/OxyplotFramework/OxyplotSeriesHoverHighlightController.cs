@@ -21,8 +21,8 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
             { typeof(LineSeries), ResetStaticLineSeries },
             { typeof(Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.AiLineSeries), ResetStaticLineSeries },
             { typeof(Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.FormattedLineSeries), ResetStaticLineSeries },
-            { typeof(DecoMessageAreaSeries), ResetStaticLineSeries },
-            { typeof(Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.LinearColourBarSeries), ResetLinearColourBarSeries },
+            { typeof(Graphs.GraphCore.CustomSeries.DecoMessageAreaSeries), ResetStaticLineSeries },
+            { typeof(Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.LinearColourBarSeries), ResetLinearColourBarSeries },
         };
 
         public static void OnMouseMove(object s, OxyMouseEventArgs e, PlotModel plotModel)
@@ -54,7 +54,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
                 }
                 catch (SystemException ex)
                 {
-                    Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.LogManager.Trace(String.Format("DiveLogDesktopModelFactor.ResetSeries: Series[{0}] Type[{1} threw an error\n{2}", series.Title, series.GetType(), ex), Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.LogManager.LOGLEVEL.ERROR);
+                    LogManager.Trace(String.Format("DiveLogDesktopModelFactor.ResetSeries: Series[{0}] Type[{1} threw an error\n{2}", series.Title, series.GetType(), ex), LogManager.LOGLEVEL.ERROR);
                 }
                
             }
@@ -78,7 +78,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
 
         private static bool ResetLinearColourBarSeries(Series inSeries)
         {
-            var barSeries = inSeries as Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.LinearColourBarSeries;
+            var barSeries = inSeries as Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.LinearColourBarSeries;
             // Zero or negative intensity counts as not highlighted, so there is nothing to
             // restore.
             if (barSeries.GetIntensity <= 0)
@@ -113,7 +113,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
 
         private static bool OnOverLinearColourBarSeries(PlotModel plotModel, Series series)
         {
-            var barSeries = series as Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.LinearColourBarSeries;
+            var barSeries = series as Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.LinearColourBarSeries;
             if (barSeries == null)
             {
                 return false;
@@ -140,7 +140,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework
                 {
                     axis.IsAxisVisible = true;
                 }
-                else if (axis.Key != Assets.QuabeRix.Modules.Graph.Models.GeneralGraphSeriesDictionaries.GraphKeys[Models.GraphSeriesType.Depth])
+                else if (axis.Key != Assets.QuabeRix.Modules.Graph.Models.GeneralGraphSeriesDictionaries.GraphKeys[Graphs.DiveGraph.GraphModels.GraphSeriesType.Depth])
                 {
                     axis.IsAxisVisible = false;
                 }

@@ -4,7 +4,7 @@ using static Assets.Scripts.DataModels.Variable_Classes.InfoEvent;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Utility;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
-using OxyPlot.Series;
+using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 
 namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler
 {
@@ -47,7 +47,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler
 			{
 				sampleData.MessagePoints.Add(new DecoMessageAreaSeries.MessagePoint()
 				{
-					X = timeSinceStartInSeconds,
+					TimePoint = timeSinceStartInSeconds,
 					Message = "NDL " + record.CurrentNoDecoLimit.ToString()
 				});
 			}
@@ -55,20 +55,20 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler
 			{
 				sampleData.MessagePoints.Add(new DecoMessageAreaSeries.MessagePoint()
 				{
-					X = timeSinceStartInSeconds,
+					TimePoint = timeSinceStartInSeconds,
 					Message = "<color=#BBBBBB> / </color>" + record.NextStopTime.ToString()
 				});
 			}
 
 			sampleData.TtsMessagePoints.Add(new DecoMessageAreaSeries.MessagePoint()
 			{
-				X = timeSinceStartInSeconds,
+				TimePoint = timeSinceStartInSeconds,
 				Message = record.TimeToSurface.ToString()
 			});
 
 			sampleData.TtsAtPlusFiveMessagePoints.Add(new DecoMessageAreaSeries.MessagePoint()
 			{
-				X = timeSinceStartInSeconds,
+				TimePoint = timeSinceStartInSeconds,
 				Message = record.AtPlusFive.ToString()
 			});
 		}

@@ -8,7 +8,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler
     /// Returns an untyped sample object. The plotter for the same series type has to know its real
     /// type.
     /// </summary>
-    object CreateSampleDataObject(Scripts.DiveLog.DataModel.DiveLog diveLog, List<Scripts.DiveLog.DataModel.DiveLogRecord> diveLogRecords);
+    object CreateSampleDataObject(Scripts.DiveLog.DataModel.DiveLog diveLog, List<DiveLogRecord> diveLogRecords);
     
   }
 }

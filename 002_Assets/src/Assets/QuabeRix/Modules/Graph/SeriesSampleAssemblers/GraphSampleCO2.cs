@@ -33,11 +33,11 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
 		{
 			if (record.RawBytes != null)
 			{
-				if (!Co2Event29.IsCo2Reading(record.RawBytes))
+				if (!GasUtil.Co2Event29.IsCo2Reading(record.RawBytes))
 				{
 					return;
 				}
-				var co2Reading = Co2Event29.ParseCo2ReadingPpMx10(record.RawBytes);
+				var co2Reading = GasUtil.Co2Event29.ParseCo2ReadingPpMx10(record.RawBytes);
 				// The reading is converted at the depth of the latest sample before this event.
 				sampleData.CurrentValue = GasUtil.GetCo2Mbar(diveLog, co2Reading, _lastKnownDepth);
 				sampleData.MaxValue = (sampleData.CurrentValue > sampleData.MaxValue) ? sampleData.CurrentValue : sampleData.MaxValue;

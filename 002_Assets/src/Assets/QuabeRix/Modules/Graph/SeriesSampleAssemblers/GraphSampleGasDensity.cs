@@ -26,7 +26,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
 
         private void SetSampleDataPoint(GraphGenericSampleData sampleData, DiveLog diveLog, DiveLogRecord record)
         {
-            float absolutePressureAta = GasUtil.GetAbsolutePressureATA(diveLog.DiveLogHeader.SurfacePressure, record.Depth, !diveLog.DiveLogHeader.DepthUnitsAreMetric());
+            float absolutePressureAta = GasUtil.GetAbsolutePressureATA(diveLog.DiveLogHeader.SurfacePressure, record.Depth, !Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils.DiveLogDepthUtil.DepthUnitsAreMetric(diveLog));
             // Display modes 0, 3 and 5 are treated as closed circuit; every other mode uses the
             // open circuit formula.
             bool closedCircuit = IsClosedCircuit(diveLog.DiveLogHeader.DisplayMode);

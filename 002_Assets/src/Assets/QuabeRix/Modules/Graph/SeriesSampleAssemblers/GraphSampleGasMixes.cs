@@ -1,6 +1,5 @@
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Graph.Extensions;
-using Assets.Scripts.Graph.Helpers;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,10 +46,10 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
                 sampleData.PreviousCurrentGasO2Percent = record.CurrentGasO2Percent;
                 sampleData.PreviousCurrentGasHePercent = record.CurrentGasHePercent;
                 sampleData.PreviousCircuitMode = record.CircuitMode;
-                string O2percent = record.CurrentGasO2Percent.CurrentGasPercentToString();
-                string Hepercent = record.CurrentGasHePercent.CurrentGasPercentToString();
+                string O2percent = Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogGasUtil.CurrentGasPercentToString(record.CurrentGasO2Percent);
+                string Hepercent = Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogGasUtil.CurrentGasPercentToString(record.CurrentGasHePercent);
                 // Only the text before the first '/' of the circuit mode name is shown.
-                string circuitMode = DiveLogCommonModelFactoryHelpers.GetCircuitModeName(DiveLogRecord.GetDiveMode(record.CircuitMode, record.CircuitSwitchType)).Split('/').FirstOrDefault();
+                string circuitMode = CoreParserUtilities.DiveLogModeUtils.GetCircuitModeName(DiveLogRecord.GetDiveMode(record.CircuitMode, record.CircuitSwitchType)).Split('/').FirstOrDefault();
                 string description = circuitMode + ": " + O2percent + "/" + Hepercent;
                 sampleData.GasSwitchTooltipGraphNodeDo.Add(new Scripts.Graph.AnnotationGraphOverlayDO((int)record.TimeSinceStartInSeconds, description));
 #pragma warning restore CS0618

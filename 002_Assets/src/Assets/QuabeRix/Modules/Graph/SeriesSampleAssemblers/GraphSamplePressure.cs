@@ -22,7 +22,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
             {
                 // IsAIEnabled is per dive, so when it is false every record is skipped and the
                 // output stays empty.
-                if (diveLog.IsAIEnabled() && diveLogRecord.RawBytes == null)
+                if (Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogAIUtil.IsAIEnabled(diveLog) && diveLogRecord.RawBytes == null)
                 {
                     SetSampleDataPoint(output, diveLog, diveLogRecord);
                 }

@@ -28,7 +28,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
 
         private void SetSampleDataPoint(GraphValidPointsData sampleData, DiveLog diveLog, DiveLogRecord record)
         {
-            if (!diveLog.IsAIEnabled()) { return; }
+            if (!Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogAIUtil.IsAIEnabled(diveLog)) { return; }
             // A non-empty sac_data string is shown as a message instead of a value and breaks the
             // line.
             if (!string.IsNullOrEmpty(record.sac_data))

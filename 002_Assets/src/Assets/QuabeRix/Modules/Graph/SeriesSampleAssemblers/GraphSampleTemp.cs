@@ -33,8 +33,8 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
         /// </summary>
         private void InitSampleData(GraphGenericSampleData sampleData)
         {
-            sampleData.MaxValue = UnitConverter.ConvertTemperature(46f, Settings.TemperatureUnits.Celcius, Settings.TemperatureUnit);
-            sampleData.MinValue = UnitConverter.ConvertTemperature(0f, Settings.TemperatureUnits.Celcius, Settings.TemperatureUnit);
+            sampleData.MaxValue = UnitConverter.ConvertTemperature(46f, CalraTo.SettingDefinitions.TemperatureUnits.Celcius, Settings.TemperatureUnit);
+            sampleData.MinValue = UnitConverter.ConvertTemperature(0f, CalraTo.SettingDefinitions.TemperatureUnits.Celcius, Settings.TemperatureUnit);
         }
 
         private void SetSampleDataPoint(GraphGenericSampleData sampleData, DiveLog diveLog, DiveLogRecord record)
@@ -44,7 +44,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
             int tempCorrected = ParsingUtil.CorrectByteForNegativeTemperature(record.WaterTemperature);
             // The source unit comes from the dive's depth unit system; the result is truncated to
             // a whole number.
-            int temperatureC = (int)UnitConverter.ConvertTemperature(tempCorrected, Settings.ToTemperatureUnits((Settings.LengthUnits)diveLog.DiveLogHeader.DepthUnitSystem), Settings.TemperatureUnit);
+            int temperatureC = (int)UnitConverter.ConvertTemperature(tempCorrected, Settings.ToTemperatureUnits((CalraTo.SettingDefinitions.LengthUnits)diveLog.DiveLogHeader.DepthUnitSystem), Settings.TemperatureUnit);
 #pragma warning disable CS0618
             sampleData.SamplePoints.Add(new Vector2(record.TimeSinceStartInSeconds, temperatureC));
 #pragma warning restore CS0618

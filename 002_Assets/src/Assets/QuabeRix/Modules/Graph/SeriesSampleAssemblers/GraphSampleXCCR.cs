@@ -19,7 +19,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
             GraphPressureData output = new GraphPressureData();
             foreach (DiveLogRecord diveLogRecord in diveLogRecords)
             {
-                if (diveLog.IsAIEnabled() && diveLogRecord.RawBytes == null)
+                if (Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogAIUtil.IsAIEnabled(diveLog) && diveLogRecord.RawBytes == null)
                 {
                     SetSampleDataPoint(output, diveLog, diveLogRecord);
                 }

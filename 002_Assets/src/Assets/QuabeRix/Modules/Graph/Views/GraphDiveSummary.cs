@@ -1,7 +1,5 @@
 using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.DiveLog.DataView.DiveGraph;
 using Assets.Scripts.PanelInterfaces;
-using Assets.Scripts.Scopes;
 using Assets.Scripts.Utility;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,7 +38,7 @@ namespace Assets.QuabeRix.Modules.Graph.Views
             _diveDate.SetTextValue(UnitFormatter.FormatDateString(diveLog.DiveLogDetails.DiveDate, Settings.DateFormat));
             _diveTime.SetTextValue(UnitFormatter.FormatTime(diveLog.DiveLogDetails.DiveDate, Settings.TimeFormat));
             // Max depth is formatted from the log's own depth unit system, with one decimal.
-            _maxDepth.SetTextValue(UnitFormatter.AutomaticConverterString(diveLog.DiveLogFooter.MaxDiveDepth, diveLog.DiveLogHeader.DepthUnitSystem, 1));
+            _maxDepth.SetTextValue(UnitFormatter.FormatDepth(diveLog.DiveLogFooter.MaxDiveDepth, diveLog.DiveLogHeader.DepthUnitSystem, (int)Settings.LengthUnit));
             _model.SetTextValue(diveLog.FinalLog.ProductName);
             // Length is given as dive time in seconds, turned into a friendly string.
             _diveLength.SetTextValue(UnitFormatter.FriendlyTimeFromSeconds(diveLog.DiveLogFooter.DiveTimeInSeconds));

@@ -52,7 +52,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphScriptSO
 
             GraphStyleModel.TextColour = UTextColor.Colour.ConvertToOxyColour();
 
-            GraphStyleModel.BackgroundColor = UBackgroundColor.Colour.ConvertToOxyColour();
+            GraphStyleModel.BackgroundOxyColor = UBackgroundColor.Colour.ConvertToOxyColour();
 
             GraphStyleModel.PlotMargins = ConvertToOxyThickness(Margins);
 

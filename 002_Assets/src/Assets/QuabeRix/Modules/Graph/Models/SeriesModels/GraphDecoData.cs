@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using OxyPlot.Series;
+using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using UnityEngine;
 
 namespace Assets.QuabeRix.Modules.Graph.Models.SeriesModels

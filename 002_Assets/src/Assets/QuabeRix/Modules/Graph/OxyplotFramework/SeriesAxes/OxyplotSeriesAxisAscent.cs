@@ -1,5 +1,4 @@
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
-using Assets.Scripts.Graph.Helpers;
 using Assets.QuabeRix.Modules.Graph.Models;
 using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
@@ -24,7 +23,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
             }
 
             // All four fill keys must exist in SeriesColourMap or the lookup throws.
-            var lineSeries = new LinearColourBarSeries();
+            var lineSeries = new Graphs.GraphCore.CustomSeries.LinearColourBarSeries();
             lineSeries.Title = styleContainer.GraphAxesSettings.GetAxisState(seriesType).Title;
             lineSeries.XAxisKey = OxyplotGraphConstants.XAxisKeyTime;
             lineSeries.YAxisKey = GeneralGraphSeriesDictionaries.GraphKeys[seriesType];
@@ -36,7 +35,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
             lineSeries.BarWidth = 100;
             lineSeries.MaximumY = ascentData.MaxAscent;
             lineSeries.IsVisible = GraphPreferences.GetGraphTogglePreference(seriesType);
-            lineSeries.Points.AddRange(DiveLogCommonModelFactoryHelpers.Vector2ToDataPoint(ascentData.DepthSamples));
+            lineSeries.Points.AddRange(OxyplotVector2ToDataPointConverter.ConvertVector2ListToDataPointList(ascentData.DepthSamples));
 
             // Captures the fills just set as the originals, so the hover reset returns to these
             // colours.
@@ -63,7 +62,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
 
             // Freedives are shown per second, other dives per minute, after the length unit.
             string timeBase = ascentData.isFreedive ? "/s" : "/min";
-            yAxis.Unit = Settings.FriendlyLengthUnit + timeBase;
+            yAxis.Unit = CalraTo.SettingDefinitions.FriendlyLengthUnit(Settings.LengthUnit) + timeBase;
             plotModel.Axes.Add(yAxis);
         }
     }

@@ -1,4 +1,3 @@
-using Assets.Scripts.Graph.Helpers;
 using Assets.QuabeRix.Modules.Graph.Controllers;
 using Assets.QuabeRix.Modules.Graph.Models;
 using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
@@ -30,12 +29,12 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
             // A colour missing from the map falls back to red instead of throwing.
             var testColorBecauseThisSeriesIsBeingKinky = styleContainer.SeriesColourMap.ContainsKey(keyVal) ? styleContainer.SeriesColourMap[keyVal] : OxyColors.Red;
 
-            var lineSeries = new DecoMessageAreaSeries
+            var lineSeries = new Graphs.GraphCore.CustomSeries.DecoMessageAreaSeries
             {
                 Title = GeneralGraphSeriesDictionaries.GraphKeys[seriesType],
                 Color = testColorBecauseThisSeriesIsBeingKinky,
                 XAxisKey = OxyplotGraphConstants.XAxisKeyTime,
-                YAxisKey = GeneralGraphSeriesDictionaries.GraphKeys[Models.GraphSeriesType.Depth],
+                YAxisKey = GeneralGraphSeriesDictionaries.GraphKeys[GraphSeriesType.Depth],
                 LineJoin = LineJoin.Miter,
                 TrackerKey = GeneralGraphSeriesDictionaries.GraphKeys[seriesType],
                 IsVisible = GraphPreferences.GetGraphTogglePreference(seriesType),
@@ -44,7 +43,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
             // Reduces the stop points to at most 1000 and writes the result back into decoData, so
             // the caller's data changes too.
             decoData.DecoStopPoints = Assets.Scripts.UI.Helpers.DownsampleUtility.LargestTriangleThreeBuckets(decoData.DecoStopPoints, 1000);
-            lineSeries.Points.AddRange(DiveLogCommonModelFactoryHelpers.Vector2ToDataPoint(decoData.DecoStopPoints));
+            lineSeries.Points.AddRange(OxyplotVector2ToDataPointConverter.ConvertVector2ListToDataPointList(decoData.DecoStopPoints));
             lineSeries.TtsMessagePoints = decoData.TtsMessagePoints;
             lineSeries.TtsAtPlusFiveMessagePoints = decoData.TtsAtPlusFiveMessagePoints;
             lineSeries.DecoMessagePoints = decoData.MessagePoints;

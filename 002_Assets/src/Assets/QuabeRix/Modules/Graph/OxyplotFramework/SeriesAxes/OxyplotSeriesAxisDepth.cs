@@ -44,7 +44,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
 
 
             var yAxis = OxyplotLinearAxisCreator.GetStandardLinearAxis(seriesType, axisSettings);
-            yAxis.Title = axisSettings.IsTitleVisible ? axisSettings.Title + " [" + Settings.FriendlyLengthUnit + "]" : "";
+            yAxis.Title = axisSettings.IsTitleVisible ? axisSettings.Title + " [" + CalraTo.SettingDefinitions.FriendlyLengthUnit(Settings.LengthUnit) + "]" : "";
             // 10% headroom below the deepest point: a maximum of 40 gives an axis of 0–44.
             yAxis.Maximum = generalSampleData.MaxValue * 1.1;
             yAxis.Minimum = 0;
@@ -55,7 +55,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
             yAxis.StartPosition = 1;
             yAxis.EndPosition = 0;
             yAxis.AxislineStyle = global::OxyPlot.LineStyle.Automatic;
-            yAxis.Unit = Settings.FriendlyLengthUnit;
+            yAxis.Unit = CalraTo.SettingDefinitions.FriendlyLengthUnit(Settings.LengthUnit);
             yAxis.MajorGridlineStyle = gridData.MajorGridLineStyle;
             yAxis.MinorGridlineStyle = gridData.MinorGridLineStyle;
             yAxis.MajorGridlineThickness = gridData.MajorGridLineThickness;

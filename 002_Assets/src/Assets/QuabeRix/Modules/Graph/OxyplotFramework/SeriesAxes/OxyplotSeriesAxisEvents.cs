@@ -1,4 +1,3 @@
-using Assets.Scripts.Graph.Helpers;
 using Assets.QuabeRix.Modules.Graph.Models;
 using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Models.SeriesModels;
@@ -32,7 +31,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
                 var newAnnotation = OxyplotLineAnnotationCreator.CreateLineAnnotation(eventDataObject.TimePoint, yOffset);
                 newAnnotation.YAxisKey = EventAnnotationAxis;
                 newAnnotation.Text = eventDataObject.Message;
-                newAnnotation.Color = DiveLogCommonModelFactoryHelpers.TagTypeToColour(eventDataObject.TagInfoEvent.TagType);
+                newAnnotation.Color = Graphs.DiveGraph.GraphAssembly.OxyplotFramework.AnnotationAxesAssemblers.OxyplotTagEventColours.TagTypeToColour(eventDataObject.TagInfoEvent.TagType);
                 plotModel.Annotations.Add(newAnnotation);
                 yOffset -= 10;
                 if (yOffset < 40)

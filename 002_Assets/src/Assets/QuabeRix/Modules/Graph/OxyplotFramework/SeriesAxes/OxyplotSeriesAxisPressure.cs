@@ -110,7 +110,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
 			linearAxis.Minimum = 0;
 			// The unit follows the user's tank unit setting, and the maximum comes from the data
 			// in that unit.
-			linearAxis.Unit = Settings.FriendlyTankUnit;
+			linearAxis.Unit = CalraTo.SettingDefinitions.FriendlyTankUnit(Settings.TankUnit);
 			plotModel.Axes.Add(linearAxis);
 		}
 	}

@@ -54,7 +54,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
 			sacAxis.Maximum = sacData.MaxValue;
 			sacAxis.Minimum = 0;
 			// For example, with bar as the tank unit the label reads bar/min.
-			sacAxis.Unit = $"{Settings.FriendlyTankUnit}/min";
+			sacAxis.Unit = $"{CalraTo.SettingDefinitions.FriendlyTankUnit(Settings.TankUnit)}/min";
 			plotModel.Axes.Add(sacAxis);
 		}
 	}

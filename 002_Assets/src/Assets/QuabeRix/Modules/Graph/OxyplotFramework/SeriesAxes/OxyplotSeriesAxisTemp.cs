@@ -47,7 +47,7 @@ namespace Assets.QuabeRix.Modules.Graph.OxyplotFramework.SeriesAxes
 			// A negative minimum gets 20% headroom: -5 becomes -6. A minimum of zero or above is
 			// kept as it is.
 			tempAxis.Minimum = tempData.MinValue >= 0 ? tempData.MinValue : tempData.MinValue*1.2f;
-			tempAxis.Unit = Settings.FriendlyTemperatureUnit;
+			tempAxis.Unit = CalraTo.SettingDefinitions.FriendlyTemperatureUnit(Settings.TemperatureUnit);
 			plotModel.Axes.Add(tempAxis);
 		}
 	}
