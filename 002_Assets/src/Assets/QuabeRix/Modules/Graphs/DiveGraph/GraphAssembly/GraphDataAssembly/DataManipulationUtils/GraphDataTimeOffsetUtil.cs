@@ -198,9 +198,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             {
                 var newValue = delta + pointsData.EventDataObjectList[i].TimePoint;
                 pointsData.EventDataObjectList[i].TimePoint = newValue;
-                // After the shift, OffsetValue holds the amount just applied. It is only updated
-                // when at least one event exists.
-                pointsData.OffsetValue = delta;
+                // After the shift, OffsetValue holds the new start, so the next shift is measured
+                // from it. It is only updated when at least one event exists.
+                pointsData.OffsetValue = timeToAdd;
             }
 
             pointsData.LargestTimePoint += delta;
