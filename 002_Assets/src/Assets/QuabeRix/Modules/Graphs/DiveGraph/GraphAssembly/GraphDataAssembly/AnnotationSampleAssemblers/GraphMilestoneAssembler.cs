@@ -134,7 +134,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                 var tankColour = DiveGraphOxyPlotLineSeriesUtils.GetColourForSubseries(seriesType,
                     GraphSeriesCategoryResolver.PressureSeriesTankSubtypes[i], styleContainer);
 
-                var tankLabel = GetTankLabelForSeries(GraphSeriesType.Pressure, i);
+                var tankLabel = GetTankLabelForSeries(seriesType, i);
 
                 // A negative component means that level was never crossed; -1000 is the "not
                 // found" marker.
