@@ -223,11 +223,11 @@ namespace Assets.Scripts.Printing.Printer.Pdf
             }
 
             // Example: a 200x100 image (aspect 2) in a 50x50 field gives widthConstrainedWidth 100
-            // and heightConstrainedHeight 25, so the width limits it and it is drawn 50x25.
+            // and heightConstrainedHeight 25; 100 is wider than the field, so the width limits it and it is drawn 50x25.
             double imageAspect = imageWidth / imageHeight;
             double widthConstrainedWidth = fieldHeight * imageAspect;
             double heightConstrainedHeight = fieldWidth / imageAspect;
-            if (widthConstrainedWidth < heightConstrainedHeight)
+            if (widthConstrainedWidth < fieldWidth)
             {
                 // The image size is constraint by the height of the cell.
                 position = GetAlignedPosition(field.Alignment, position, widthConstrainedWidth, fieldWidth, fieldHeight, fieldHeight, field.Field.Flags);
