@@ -1,3 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Assets.QuabeRix.Modules.Graph.DiveGraph.GraphModels;
+using Assets.QuabeRix.Modules.Graph.DiveGraph.GraphRender.Renderers;
+using Assets.QuabeRix.Modules.Graph.DiveGraph.Overlays;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.DataSelection;
+using Assets.QuabeRix.Modules.Graphs.GraphCore.Style;
+using Assets.QuabeRix.TELBETEC.Buttons;
+using Assets.QuabeRix.TELBETEC.Columns;
+using Assets.Scripts.DiveLog.DataModel;
+using Assets.Scripts.Graph.Styles.Scriptables;
+using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
+using UnityEngine;
+using UnityEngine.UI;
+using Vectrosity;
 using System.Linq;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.OxyplotFramework.AnnotationAxesAssemblers;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
@@ -16,6 +35,256 @@ namespace Enterprise.Tests
     [Collection("Engine")]
     public class GraphsTests
     {
+        // A dive picked in the list: its depth profile is drawn point by point through the
+        // Vectrosity lines with time and depth labels; the temperature toggle adds its line and
+        // takes it away again.
+        [Fact]
+        public void DiveGraphDrawsTheDiveAndTogglesASeries()
+        {
+            var graph = new DiveGraphScene();
+            var dive = SquareDive(30);
+            graph.Panel.DisplayDives(new List<DiveLog> { dive }, new List<List<DiveLogSample>> { dive.DiveLogSamples.ToList() });
+
+            var depth = Assert.Single(graph.Lines(61), IsProfile);
+            Assert.True(depth.drawnPoints[0].x < depth.drawnPoints[60].x);
+            Assert.Superset(new HashSet<string> { "0:00", "10:00", "Depth [m]", "Max depth" }, new HashSet<string>(graph.Texts()));
+            var lines = graph.Lines(61).Count;
+            var temperatureToggle = graph.Buttons(graph.ToggleGroups[0].GetComponent<TELBETEC_ToggleColumn>())[Array.IndexOf(GraphSeriesToggleCategories.StandardSeriesTypes, Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType.Temperature)];
+            temperatureToggle.onClick.Invoke();
+            Assert.Equal(lines + 1, graph.Lines(61).Count);
+            temperatureToggle.onClick.Invoke();
+            Assert.Equal(lines, graph.Lines(61).Count);
+        }
+
+        // Two dives: side by side in Standard, one after the other in Sequential (each with its
+        // "Dive #" marker), and as maximum, average and minimum lines in Range. Their events are
+        // back at 5:00 when Standard is picked again.
+        [Fact]
+        public void DiveGraphShowsSeveralDivesStandardSequentialAndRange()
+        {
+            var graph = new DiveGraphScene();
+            var dives = new List<DiveLog> { SquareDive(30), SquareDive(20) };
+            graph.Panel.DisplayDives(dives, dives.Select(d => d.DiveLogSamples.ToList()).ToList());
+            var comparison = graph.Buttons(graph.AnalysisColumns[0]);
+            var standard = graph.Lines(61).Where(IsProfile).ToList();
+            Assert.Equal(2, standard.Count);
+            Assert.Equal(standard[0].drawnPoints[60].x, standard[1].drawnPoints[60].x);
+
+            comparison[1].onClick.Invoke();
+            var sequential = graph.Lines(61).Where(IsProfile).OrderBy(l => l.drawnPoints[0].x).ToList();
+            Assert.Equal(2, sequential.Count);
+            Assert.True(sequential[1].drawnPoints[0].x > sequential[0].drawnPoints[60].x);
+            Assert.Superset(new HashSet<string> { "Dive #30", "Dive #20" }, new HashSet<string>(graph.Texts()));
+
+            comparison[2].onClick.Invoke();
+            var range = graph.Lines(61).Where(IsProfile).OrderBy(l => l.drawnPoints[30].y).ToList();
+            Assert.Equal(3, range.Count);
+            Assert.Equal(range[0].drawnPoints[0].y, range[2].drawnPoints[0].y);
+            Assert.NotEqual(range[0].drawnPoints[30].y, range[1].drawnPoints[30].y);
+
+            comparison[0].onClick.Invoke();
+            Assert.All(graph.Render.ActualModel.Annotations.OfType<OxyPlot.Annotations.LineAnnotation>().Where(a => a.Text.StartsWith("Tag")), a => Assert.Equal(300, a.X));
+        }
+
+        // Hovering shows the time and depth under the pointer; the wheel zooms around the pointer,
+        // keys and pinch zoom and pan, Home resets; a drag from 0:50 to 7:30 reads the maximum,
+        // minimum and average depth in between, and its zoom button zooms to it.
+        [Fact]
+        public void DiveGraphHoverZoomPanAndDragSelection()
+        {
+            var graph = new DiveGraphScene();
+            var dive = SquareDive(30);
+            graph.Panel.DisplayDives(new List<DiveLog> { dive }, new List<List<DiveLogSample>> { dive.DiveLogSamples.ToList() });
+            var view = graph.Render;
+            var time = view.ActualModel.Axes[0];
+            var depth = view.ActualModel.Axes.First(a => a.Key == "Depth");
+            OxyPlot.OxyMouseEventArgs At(double seconds) => new OxyPlot.OxyMouseEventArgs { Position = new OxyPlot.ScreenPoint(time.Transform(seconds), depth.Transform(30)) };
+
+            view.ActualController.HandleMouseEnter(view, At(50));
+            view.ActualController.HandleMouseMove(view, At(50));
+            var hover = graph.InfoText("_hoverInfoDisplayPanel", Field(view, "_userSelectionController"));
+            Assert.StartsWith("0:00:50", hover);
+            Assert.Contains("Depth: </color>15.0", hover);
+
+            var width = time.ActualMaximum - time.ActualMinimum;
+            var atQuarter = time.ActualMinimum + width / 4;
+            view.UserZoomedWithMouseWheel(true, 0.25f);
+            Assert.Equal(width / 1.15, time.ActualMaximum - time.ActualMinimum, 3);
+            Assert.Equal(atQuarter, time.ActualMinimum + (time.ActualMaximum - time.ActualMinimum) / 4, 3);
+            var zoomedMin = time.ActualMinimum;
+            view.HandleKeyDown(OxyPlot.OxyKey.Right, OxyPlot.OxyModifierKeys.None);
+            Assert.True(time.ActualMinimum > zoomedMin);
+            view.UserPanned(50);
+            view.UserZoomedWithPinchGesture(true, 0.5f, 2f);
+            view.HandleKeyDown(OxyPlot.OxyKey.Home, OxyPlot.OxyModifierKeys.None);
+            Assert.Equal(width, time.ActualMaximum - time.ActualMinimum, 3);
+
+            graph.Buttons(graph.AnalysisColumns[1])[1].onClick.Invoke();
+            view.UserInteractionBegan();
+            view.ActualController.HandleMouseMove(view, At(450));
+            var selection = Field(Field(view, "_userSelectionController"), "_selectionUiController");
+            var panels = graph.InfoText("_leftInfoDisplayPanel", selection) + graph.InfoText("_rightInfoDisplayPanel", selection);
+            Assert.Contains("Maximum abbreviation: 30,  Minimum abbreviation: 15", panels);
+            Assert.Contains("Average abbreviation: 28.9", panels);
+            view.UserInteractionEnded();
+            ((Button)Field(Field(selection, "_leftButtonPanel"), "_zoomButton")).onClick.Invoke();
+            Assert.Equal((50d, 450d), (time.ActualMinimum, time.ActualMaximum));
+        }
+
+        /// <summary>A drawn dive profile: down, flat bottom, back to the surface.</summary>
+        private static bool IsProfile(VectorLine line) =>
+            line.drawnPoints[0].y == line.drawnPoints[60].y && line.drawnPoints[10].y == line.drawnPoints[50].y && line.drawnPoints[0].y != line.drawnPoints[10].y;
+
+        /// <summary>A 10-minute dive to maxDepth at 10 s samples, with a tag event at 5:00.</summary>
+        private static DiveLog SquareDive(int maxDepth)
+        {
+            var dive = new DiveLog();
+            dive.DiveLogHeader.SurfacePressure = 1013;
+            dive.DiveLogHeader.DiveNumber = maxDepth;
+            dive.DiveLogHeader.Timestamp = 1700000000u;
+            dive.FinalLog.Product = 5;
+            var samples = Enumerable.Range(0, 61).Select(i => new DiveLogSample
+            {
+                TimeSinceStartInSeconds = i * 10,
+                Depth = i < 10 ? maxDepth * i / 10f : i > 50 ? maxDepth * (60 - i) / 10f : maxDepth,
+                WaterTemperature = 20 - i / 10,
+                CurrentGasO2Percent = 21,
+                CurrentNoDecoLimit = 99 - i,
+            }).ToList();
+            var tag = new byte[16] { 0x30, 0x26, 0, 0, 0x65, 0x53, 0xF2, 0x2C, 0xFF, 0xFF, 0xFF, 0xFF, 0, 0, 0, 1 };
+            samples.Insert(31, new DiveLogSample { TimeSinceStartInSeconds = 300, RawBytes = tag });
+            dive.DiveLogSamples = samples;
+            return dive;
+        }
+
+        private static object Field(object target, string name)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) is FieldInfo f) return f.GetValue(target);
+            throw new ArgumentException(name);
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) is FieldInfo f) { f.SetValue(target, value); return; }
+            throw new ArgumentException(name);
+        }
+
+        /// <summary>
+        /// The dive graph as its scene holds it: the panel, its display controller, menus with
+        /// toggle columns, the render interface with its renderer and Vectrosity objects, the
+        /// hover and selection panels, the camera, and a style asset with a colour for each
+        /// series key.
+        /// </summary>
+        private class DiveGraphScene
+        {
+            public readonly DiveGraphPanel Panel;
+            public readonly OxyplotRenderInterface Render;
+            public readonly TELBETEC_ToggleColumn[] AnalysisColumns;
+            public readonly GraphSeriesToggleGroup[] ToggleGroups;
+            private readonly Canvas _canvas;
+
+            public DiveGraphScene()
+            {
+                EngineLoop.WireSerializedFields = true;
+                VectorCanvas.Lines.Clear();
+                if (Camera.main == null)
+                {
+                    var camera = new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
+                    SetField(new GameObject("CameraStack").AddComponent<Assets.Scripts.CameraStack>(), "_mainCamera", camera);
+                }
+                var root = new GameObject("DiveGraph");
+                _canvas = Child<Canvas>("Canvas", root.transform);
+                var display = Child<RectTransform>("Display", _canvas.transform);
+                display.sizeDelta = new Vector2(800, 400);
+                var mask = Child<Canvas>("Mask", display).GetComponent<RectTransform>();
+                mask.sizeDelta = new Vector2(800, 400);
+                var package = root.AddComponent<VectrosityReferencePackage>();
+                package.VectorCanvas = _canvas;
+                package.GraphDisplayRect = package.anchorRectTransform = display;
+                package.Mask = mask.gameObject;
+                package.LabelPrefab = new GameObject("Label", typeof(RectTransform), typeof(Text));
+                package.TooltipPrefab = new GameObject("Tooltip", typeof(RectTransform));
+                Child<Text>("TooltipText", package.TooltipPrefab.transform);
+                package.CursorPrefab = new GameObject("Cursor", typeof(RectTransform));
+                package.PolygonPrefab = new GameObject("Polygon", typeof(RectTransform), typeof(CanvasRendererMeshDecorator));
+                package.PolygonMaterial = new Material((Shader)null);
+                package.BarMaterial = new Material((Shader)null);
+                package.DashedLineMaterial = new Material((Shader)null);
+
+                SetField(root.AddComponent<PlotModelRenderer>(), "_vectrosityReferencePackage", package);
+                Render = root.AddComponent<OxyplotRenderInterface>();
+                SetField(Render, "_vectrosityReferencePackage", package);
+                var selection = (Component)Field(Render, "_userSelectionController");
+                var selectionUi = selection.gameObject.AddComponent<GraphUserSelectionUIController>();
+                foreach (var side in new[] { "_left", "_right" })
+                {
+                    ((Component)Field(Field(selectionUi, side + "ButtonPanel"), "_zoomButton")).gameObject.AddComponent<LayoutElement>();
+                    SetField(Field(selectionUi, side + "InfoDisplayPanel"), "_vectrosityReferencePackage", package);
+                }
+                SetField(Field(selection, "_hoverInfoDisplayPanel"), "_vectrosityReferencePackage", package);
+
+                var style = ScriptableObject.CreateInstance<GraphStyleModelSO>();
+                style.GraphStyleModel = new GraphStyleModel();
+                style.UDefaultColours = new List<ColourItem> { new ColourItem { Colour = Color.white } };
+                style.UTextColor = new ColourItem { Colour = Color.white };
+                style.UBackgroundColor = new ColourItem { Colour = Color.black };
+                style.DefaultFontSize = 12;
+                style.DefaultTimeAxisSteps = 60;
+                style.UnitySeriesColourMap = new KeyColourList();
+                var keys = GraphSeriesDictionaries.GraphColourKeys.Values.Concat(GraphSeriesSubtypeDictionaries.SeriesSubtypeColourKeys.Values)
+                    .Concat(GraphSeriesSubtypeDictionaries.TankPressureRateColours.Values).Concat(new[] { "ascent_fill_neg_deep", "ascent_fill_pos", "ascent_fill_pos_deep" });
+                foreach (var key in keys.Distinct())
+                    style.UnitySeriesColourMap.Colours.Add(new ColourItem { Key = key, Colour = new Color(style.UnitySeriesColourMap.Colours.Count / 40f, 0.5f, 0.5f) });
+
+                var controller = Child<DiveGraphDisplayController>("Controller", root.transform);
+                SetField(controller, "_oxyplotRenderInterface", Render);
+                SetField(controller, "_graphStyleModelSO", style);
+                var menus = Field(controller, "_menuOverlayMenus");
+                SetField(Field(menus, "_analysisMenuOverlay"), "_graphDataToggleColumns", AnalysisColumns = Columns(3, 4));
+                SetField(Field(menus, "_analysisMenuOverlay"), "_graphUserSelectedDataDisplayController", selection);
+                SetField(Field(menus, "_displayMenuOverlay"), "_graphOptionToggleColumns", Columns(3, 8));
+                SetField(Field(menus, "_settingsMenuOverlay"), "_graphSettingsToggleColumns", Columns(3, 8));
+                ToggleGroups = Columns(6, 8).Select(c => c.gameObject.AddComponent<GraphSeriesToggleGroup>()).ToArray();
+                SetField(Field(menus, "_toggleMenuOverlay"), "_toggleColumnGroups", ToggleGroups);
+                Panel = root.AddComponent<DiveGraphPanel>();
+                SetField(Panel, "_diveGraphDisplayController", controller);
+                SetField(Panel, "_controlBar", null);
+                Panel.InitDisplayPanel();
+            }
+
+            private static T Child<T>(string name, Transform parent) where T : Component
+            {
+                var child = new GameObject(name, typeof(RectTransform));
+                child.transform.SetParent(parent, false);
+                return child.GetComponent<T>() ?? child.AddComponent<T>();
+            }
+
+            private static TELBETEC_ToggleColumn[] Columns(int count, int buttons) => Enumerable.Range(0, count).Select(i =>
+            {
+                var column = new GameObject("Column" + i).AddComponent<TELBETEC_ToggleColumn>();
+                SetField(column, "_columnToggleButtons", Enumerable.Range(0, buttons).Select(b =>
+                {
+                    var toggle = Child<TELBETEC_ToggleButton>("Toggle" + b, column.transform);
+                    toggle.gameObject.AddComponent<Image>();
+                    SetField(toggle, "_button", toggle.gameObject.AddComponent<Button>());
+                    return toggle;
+                }).ToArray());
+                return column;
+            }).ToArray();
+
+            public Button[] Buttons(TELBETEC_ToggleColumn column) =>
+                ((TELBETEC_ToggleButton[])Field(column, "_columnToggleButtons")).Select(t => (Button)Field(t, "_button")).ToArray();
+
+            /// <summary>The Vectrosity lines drawn now with the given number of points.</summary>
+            public List<VectorLine> Lines(int points) => VectorCanvas.Lines.Where(l => l.active && l.drawnPoints.Count == points).ToList();
+
+            public IEnumerable<string> Texts() => _canvas.GetComponentsInChildren<Text>().Select(t => t.text);
+
+            public string InfoText(string panelField, object owner) => ((GameObject)Field(Field(owner, panelField), "_infoPanel")).GetComponentInChildren<Text>(true).text;
+        }
+
         // A dive profile drawn by the graph's instruction factory: the depth line keeps its points,
         // the time axis labels read in minutes, and the ascent bars come out as rectangles.
         [Fact]
