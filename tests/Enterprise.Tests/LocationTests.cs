@@ -350,6 +350,31 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void EditingOneSelectedDivesWaypointLeavesTheOtherDivesWaypointsAlone()
+        {
+            var (repository, cache, dataService, site) = DataFolderWithADive();
+            var other = UpsertDive(dataService, 8, 28.5722, 34.5372);
+            Pump(async () => { await cache.LoadAllDivesAsync(); return 0; });
+            var (panel, swapper) = SummaryLocationPanel(repository);
+            panel.DisplayDives(cache.GetDiveLogList().OrderBy(dive => dive.DiveLogHeader.DiveNumber).ToList());
+            RunFrames(20);
+
+            // the first dive's exit opened from its marker and moved
+            var exit = UnityEngine.Object.FindObjectsOfType<MapWaypointMarker>().Where(marker => marker.IsActive).Select(marker => marker.GetMarkerWaypoint())
+                .Single(w => w.MapWaypointInfo.MapWaypointType == MapWaypointType.DiveExit && w.Latitude > 40);
+            swapper.GetComponentInChildren<DiveLogLocationPanelController>(true).OpenWaypointEditMenu(exit);
+            RunFrames(20);
+            var waypointMenu = swapper.GetComponentInChildren<WaypointEditMenu>(true);
+            waypointMenu.transform.Find("_latitudeInputField").GetComponent<TELBETEC_InputField>().InputField.text = "49.4";
+            waypointMenu.transform.Find("_saveButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+            var dives = dataService.GetDiveLogsByIds(dataService.GetAllIds().ToList()).OrderBy(dive => dive.DiveLogHeader.DiveNumber).ToList();
+            Assert.Equal(49.4, DiveLogWaypointUtils.GetExitWaypoint(dives[0]).Latitude);
+            Assert.Equal(28.5732, DiveLogWaypointUtils.GetExitWaypoint(dives[1]).Latitude, 4);
+            dataService.CloseConnection();
+        }
+
+        [Fact]
         public void GeoHashEncodesAndFindsTheEightNeighbours()
         {
             Assert.Equal("u4pruydqqvj", GeoHasher.Encode(57.64911, 10.40744, 11));

@@ -13,13 +13,15 @@ using I2.Loc;
 namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
 {
     /// <summary>
-    /// Creates GNSS entry and exit waypoints for the given dives when they are built. Saves and
-    /// deletes are applied to every dive in the list.
+    /// Creates GNSS entry and exit waypoints for the given dives when they are built. A waypoint
+    /// read from a dive is saved into that dive, a new one into every dive in the list; deletes
+    /// reach the dives that hold the waypoint.
     /// </summary>
     public class DiveLogWaypointContainer
     {
         Action _refreshAction;
         List<DiveLog> _diveLogList = new List<DiveLog>();
+        readonly Dictionary<MapWaypoint, DiveLog> _waypointDives = new Dictionary<MapWaypoint, DiveLog>();
 
         public DiveLogWaypointContainer(List<DiveLog> diveLogList, Action refreshAction)
         {
@@ -100,6 +102,7 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
 
                 for (int i = 0; i < diveLogWaypoints.Count; i++)
                 {
+                    _waypointDives[diveLogWaypoints[i]] = diveLog;
                     PopulateWaypointInfo(diveLogWaypoints[i], diveSiteRepository);
                 }
 
@@ -129,8 +132,9 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
         }
 
         /// <summary>
-        /// Writes the waypoint into every dive in the list. With several dives, each one receives a
-        /// copy.
+        /// A waypoint shown from a dive is written back into that dive only, so editing it leaves
+        /// the other selected dives' own waypoints alone. A new waypoint goes into every dive in the
+        /// list, each one receiving a copy.
         /// </summary>
         public void SaveWaypoint(MapWaypoint waypoint)
         {
@@ -139,7 +143,7 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap
                 return;
             }
 
-            foreach (DiveLog dive in _diveLogList)
+            foreach (DiveLog dive in _waypointDives.TryGetValue(waypoint, out DiveLog ownDive) ? new List<DiveLog> { ownDive } : _diveLogList)
             {
                 DiveLogWaypointPersistenceHelper.AddOrUpdateWaypointInDivelog(dive, waypoint);
             }
