@@ -35,7 +35,6 @@ using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.GeocodingSearch.PositionStack;
 using Assets.QuabeRix.Modules.Location.LocationCore.Models;
 using Assets.QuabeRix.Modules.Location.LocationCore.Util;
-using Assets.QuabeRix.Modules.Location.Integrations.DiveLogMap.DiveLogMapUtils;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.DiveLog.DataModel;
 using MapServer;
