@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.Communication.Firmware;
+using QuabeRix.Modules.DiveComputer.Firmware.FirmwareData;
 using Assets.Scripts.Extensions;
 
 namespace Assets.Scripts.DataModels.Extensions
@@ -12,7 +12,7 @@ namespace Assets.Scripts.DataModels.Extensions
     /// </summary>
     public static class FinalLogExtensions
     {
-        public static Dictionary<string, FirmwareDataModel> FWIDProductMap
+        public static Dictionary<string, FirmwareDataInfo> FWIDProductMap
         {
             get => FirmwareDataUtility.FWIDProductMap;
         }

@@ -202,7 +202,7 @@ namespace Assets.Scripts.FileFormats.Export
                     diveLogRecord.CurrentNoDecoLimit.ToString(),
                     diveLogRecord.CircuitMode.ToString(),
                     diveLogRecord.CcrMode.ToString(),
-                    CoreParserUtilities.ParsingUtil.CorrectByteForNegativeTemperature(diveLogRecord.WaterTemperature).ToString(),
+                    ParsingUtil.CorrectByteForNegativeTemperature(diveLogRecord.WaterTemperature).ToString(),
                     diveLogRecord.GasSwitchNeeded.ToString(),
                     (diveLogRecord.ExternalPPO2 == 1).ToString(),
                     diveLogRecord.SetPointType.ToString(),

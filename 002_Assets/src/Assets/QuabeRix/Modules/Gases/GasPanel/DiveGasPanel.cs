@@ -1,14 +1,11 @@
 using Assets.Scripts.DiveLogs.Utils.Gases;
 using Assets.Scripts.PanelInterfaces;
-using Assets.Scripts.QuabeRix.Modules.Gases.GasPanel;
-using Assets.Scripts.QuabeRix.Modules.Gases.GasPanel.CustomCommand;
 using Assets.Scripts.UI.GUI;
 using Assets.QuabeRix.Modules.DiveDetails;
 using Assets.QuabeRix.Modules.DiveDetails.Panels;
 using Assets.QuabeRix.TELBETEC.Helpers;
 using Castle.Core.Internal;
 using DiveLogModels;
-using QuabeRix.GasPanelCommands;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;

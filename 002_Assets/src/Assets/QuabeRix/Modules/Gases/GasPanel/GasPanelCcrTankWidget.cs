@@ -1,9 +1,7 @@
 using System;
 
-using Assets.Scripts.CloudServices.Data.DiveLogs.TankData;
 using Assets.Scripts.DiveLogs;
 using Assets.Scripts.DiveLogs.Utils.Gases.Models;
-using Assets.Scripts.DiveLogs.Utils.UI.Dropdown;
 using Assets.Scripts.QuabeRix.Modules.Gases.Util.Models;
 using Assets.Scripts.UI.GUI.Mobile.Details;
 using Assets.QuabeRix.Modules.OEMs.CCR;
@@ -13,7 +11,6 @@ using Assets.Scripts;
 
 using I2.Loc;
 
-using Tordefen.QuabeRix.Modules.Gases.Util;
 
 using TMPro;
 
@@ -22,7 +19,6 @@ using UnityEngine.UI;
 
 using DiveLogUtils = Assets.Scripts.DiveLogs.Utils.DiveLogUtils;
 using GasUtil = Assets.Scripts.Utility.GasUtil;
-using UIStandards = Assets.Scripts.UI.UIStandards;
 
 namespace Assets.QuabeRix.Modules.Gases.GasPanel
 {

@@ -47,6 +47,13 @@ namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareData
 
         public static Action<FirmwareProductSupportData> OnRebuildLiveComplete = (data => { });
 
+        /// <summary>
+        /// Firmware ID to the data of its product, from the firmware data that FirmwareDataSupport holds.
+        /// </summary>
+        public static Dictionary<string, FirmwareDataInfo> FWIDProductMap =>
+            FirmwareDataSupport.FirmwareData.Values.SelectMany(data => data.FWIDs.Select(fwid => (fwid, data)))
+                .GroupBy(pair => pair.fwid).ToDictionary(group => group.Key, group => group.First().data);
+
         public static FirmwareProductSupportData CreateFirmwareDataDictionaryFromXDocument(XDocument document)
         {
             return CreateFirmwareDataDictionary(FirmwareXMLSupport.GetFWIDModelNameMap(document));

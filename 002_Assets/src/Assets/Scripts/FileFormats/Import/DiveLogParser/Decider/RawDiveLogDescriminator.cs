@@ -6,13 +6,14 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Decider
         PNFv11,
         PNFv12,
         PNFv13,
+        PNFv14,
         PNFv15
     }
 
     /// <summary>
     /// Tells the layout of a decompressed log. A PNF log is a run of 32-byte records starting with
     /// opening record 0 (type 0x10); its log version is byte 16 of opening record 4 (type 0x14).
-    /// Anything else is a Predator-style memory dump. Versions 14 and 15 share the v15 layout.
+    /// Anything else is a Predator-style memory dump. Versions above 15 are read with the v15 layout.
     /// </summary>
     public static class RawDiveLogDescriminator
     {
@@ -41,6 +42,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Decider
             if (logVersion <= 11) return RawDiveLogKind.PNFv11;
             if (logVersion == 12) return RawDiveLogKind.PNFv12;
             if (logVersion == 13) return RawDiveLogKind.PNFv13;
+            if (logVersion == 14) return RawDiveLogKind.PNFv14;
             return RawDiveLogKind.PNFv15;
         }
     }

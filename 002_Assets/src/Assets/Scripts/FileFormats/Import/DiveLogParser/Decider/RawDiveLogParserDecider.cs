@@ -17,6 +17,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Decider
                     return new PetrelNativeLogV12Parser();
                 case RawDiveLogKind.PNFv13:
                     return new PetrelNativeLogV13Parser();
+                case RawDiveLogKind.PNFv14:
+                    return new PetrelNativeLogV14Parser();
                 case RawDiveLogKind.PNFv15:
                     return new PetrelNativeLogV15Parser();
                 default:

@@ -964,7 +964,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLog.DiveLogHeader.SwitchUpDepth = (int)(logData[offset + HEADER_SWITCH_UP_DEPTH_OFFSET]);
             diveLog.DiveLogHeader.SwitchDownSetting = (int)(logData[offset + HEADER_SWITCH_DOWN_SETTING_OFFSET]);
             diveLog.DiveLogHeader.SwitchDownDepth = (int)(logData[offset + HEADER_SWITCH_DOWN_DEPTH_OFFSET]);
-            diveLog.DiveLogHeader.O2SensorMode = (uint)(logData[offset + HEADER_O2_SENSOR_MODE_OFFSET]);
+            diveLog.DiveLogHeader.O2SensorMode = (int)(logData[offset + HEADER_O2_SENSOR_MODE_OFFSET]);
             diveLog.DiveLogHeader.SurfacePressure = (int)(logData[offset + HEADER_SURFACE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SURFACE_PRESSURE_2ND_BYTE_OFFSET];
             // The serial number is four bytes summed high first. Each byte sits in its own bit
             // range, so summing matches OR-ing. For example, 00 01 E2 40 gives 123456.
@@ -1011,7 +1011,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             // The deco model read here decides how every later dive sample reads bytes 24 and 25.
             diveLogHeader.DecoModel = logData[offset + HEADER_DECO_MODEL];
 
-            diveLogHeader.VpmbConservatism = (uint)(logData[offset + HEADER_VPMB_CONSERVATISM]);
+            diveLogHeader.VpmbConservatism = (int)(logData[offset + HEADER_VPMB_CONSERVATISM]);
             diveLogHeader.SolenoidDepthCompensation = (logData[offset + HEADER_SOLENOID_DEPTH_COMPENSATION]) != 0 ? true : false;
             diveLogHeader.OcMinimumPPO2 = (int)(logData[offset + HEADER_OCSC_MINIMUM_PPO2] / 100);
             diveLogHeader.OcMaximumPPO2 = (int)(logData[offset + HEADER_OCSC_MAXIMUM_PPO2] / 100);
@@ -1022,7 +1022,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.DecoViolatedDisplayed = logData[offset + HEADER_DECO_VIOLATED_MESSAGE] != 0;
             diveLogHeader.LastStopDepth = (int)(logData[offset + HEADER_LAST_STOP_DEPTH]);
             diveLogHeader.EndDiveDelay = (int)((logData[offset + HEADER_END_DIVE_DELAY_1ST_BYTE_OFFSET] << 8) + (logData[offset + HEADER_END_DIVE_DELAY_2ND_BYTE_OFFSET]));
-            diveLogHeader.ClockFormat = (uint)(logData[offset + HEADER_CLOCK_FORMAT]);
+            diveLogHeader.ClockFormat = (int)(logData[offset + HEADER_CLOCK_FORMAT]);
             diveLog.DiveLogHeader = diveLogHeader;
 
             return diveLog;
@@ -1108,7 +1108,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.Oem = (int)(logData[offset + HEADER_OEM]);
             // Depends on Mode from this record and DepthUnitSystem from opening record 0. Record 0
             // must come first, or the fallback takes whatever unit value the header held.
-            diveLogHeader.DiveSampleUnitSystem = diveLogHeader.Mode == (int)PnfNativeDiveMode.AUTO_GAUGE_MODE ? (int)Settings.LengthUnits.DepthM : diveLogHeader.DepthUnitSystem;
+            diveLogHeader.DiveSampleUnitSystem = diveLogHeader.Mode == (int)PnfNativeDiveMode.AUTO_GAUGE_MODE ? (int)CalraTo.SettingDefinitions.LengthUnits.DepthM : diveLogHeader.DepthUnitSystem;
             diveLog.DiveLogHeader = diveLogHeader;
 
             return diveLog;
@@ -1145,7 +1145,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             // Built from int shifts, so a set top bit gives a negative offset in minutes.
             diveLogHeader.TimeZoneOffsetInMinutes = (logData[offset + TIME_ZONE_OFFSET_BYTE_1] << 24) | (logData[offset + TIME_ZONE_OFFSET_BYTE_2] << 16) | (logData[offset + TIME_ZONE_OFFSET_BYTE_3] << 8) | logData[offset + TIME_ZONE_OFFSET_BYTE_4];
             diveLogHeader.DayLightSavings = logData[offset + DAYLIGHT_SAVINGS] > 0;
-            diveLogHeader.Language = (uint)(logData[offset + HEADER_LANGUAGE]);
+            diveLogHeader.Language = (int)(logData[offset + HEADER_LANGUAGE]);
             diveLog.DiveLogHeader = diveLogHeader;
 
             return diveLog;
@@ -1274,7 +1274,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             {
                 // Byte 10 holds two things. With no stop depth it is the no-deco limit, otherwise
                 // the next stop's time. Only one of the two fields is set per sample.
-                diveLogSample.CurrentNoDecoLimit = (uint)logData[offset + CURRENTNODECOLIMIT_OFFSET];
+                diveLogSample.CurrentNoDecoLimit = (int)logData[offset + CURRENTNODECOLIMIT_OFFSET];
             }
             else
             {
@@ -1408,7 +1408,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 // The temperature is in tenths of a °C, converted to the unit derived from the
                 // header's unit system value passed in, then truncated to int. For example, 215
                 // gives 21.5 °C before conversion.
-                fd.WaterTemperature = (int)UnitConverter.ConvertTemperature(Convert.ToInt32((logData[recordOffset + 3] << 8) | logData[recordOffset + 4]) / 10f, TemperatureUnits.Celcius, Settings.ToTemperatureUnits((LengthUnits)headingTemperatureUnit));
+                fd.WaterTemperature = (int)UnitConverter.ConvertTemperature(Convert.ToInt32((logData[recordOffset + 3] << 8) | logData[recordOffset + 4]) / 10f, CalraTo.SettingDefinitions.TemperatureUnits.Celcius, Settings.ToTemperatureUnits((CalraTo.SettingDefinitions.LengthUnits)headingTemperatureUnit));
                 // A signed 16-bit word in tenths. For example, 0xFF9C gives -100 and so -10.0.
                 fd.AscentRate = (short)((logData[recordOffset + 5] << 8) | logData[recordOffset + 6]) / 10f;
 
@@ -1478,7 +1478,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.SwitchUpDepth = (int)(logData[offset + FOOTER_SWITCH_UP_DEPTH_OFFSET]);
             diveLogFooter.SwitchDownSetting = (int)(logData[offset + FOOTER_SWITCH_DOWN_SETTING_OFFSET]);
             diveLogFooter.SwitchDownDepth = (int)(logData[offset + FOOTER_SWITCH_DOWN_DEPTH_OFFSET]);
-            diveLogFooter.O2SensorMode = (uint)(logData[offset + FOOTER_O2_SENSOR_MODE_OFFSET]);
+            diveLogFooter.O2SensorMode = (int)(logData[offset + FOOTER_O2_SENSOR_MODE_OFFSET]);
             diveLogFooter.GradientFactorLow = (int)(logData[offset + FOOTER_GRADIENT_FACTOR_LOW]);
             diveLogFooter.GradientFactorHigh = (int)(logData[offset + FOOTER_GRADIENT_FACTOR_HIGH]);
             diveLogFooter.SurfacePressure = (int)(logData[offset + FOOTER_SURFACE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SURFACE_PRESSURE_2ND_BYTE_OFFSET];
@@ -1532,7 +1532,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.DecoViolatedDisplayed = logData[offset + FOOTER_DECO_VIOLATED_MESSAGE] != 0;
             diveLogFooter.LastStopDepth = (int)(logData[offset + FOOTER_LAST_STOP_DEPTH]);
             diveLogFooter.EndDiveDelay = (int)((logData[offset + FOOTER_END_DIVE_DELAY_1ST_BYTE_OFFSET] << 8) + (logData[offset + FOOTER_END_DIVE_DELAY_2ND_BYTE_OFFSET]));
-            diveLogFooter.ClockFormat = (uint)(logData[offset + FOOTER_CLOCK_FORMAT]);
+            diveLogFooter.ClockFormat = (int)(logData[offset + FOOTER_CLOCK_FORMAT]);
 
             return diveLog;
         }
@@ -1631,7 +1631,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             // The SAC value is read as four bytes from this offset and divided by 100. For
             // example, 1234 gives 12.34.
             diveLogFooter.AverageSacPSIPerMin = (int)ParsingUtil.ParseQuad(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
-            diveLogFooter.Language = (uint)(logData[offset + HEADER_LANGUAGE]);
+            diveLogFooter.Language = (int)(logData[offset + HEADER_LANGUAGE]);
 
             return diveLog;
         }
