@@ -20,7 +20,12 @@ namespace Assets.Scripts.ImportExport
             _localCache = localCache;
             _exporters = new Dictionary<ExportFormat, IDiveExport>()
             {
+                { ExportFormat.CSV, new CSVExporter() },
+                { ExportFormat.CSV_SUMMARY, new CSVSummaryExporter() },
+                { ExportFormat.CSV_Albevia, new CSVAlbeviaExporter() },
                 { ExportFormat.UDDF, new UDDFExporter() },
+                { ExportFormat.XML, new XMLExporter() },
+                { ExportFormat.ZXU, new ZXUExporter() },
                 { ExportFormat.JSON, new JSONExporter() },
                 { ExportFormat.SOURCE, new SourceFileExporter() },
                 { ExportFormat.PDF, new DiveLogPdfExporter(localCache) }

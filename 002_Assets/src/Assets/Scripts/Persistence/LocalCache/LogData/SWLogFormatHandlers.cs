@@ -30,7 +30,10 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
 
         public DiveLogSample[] GetDiveLogSamples(log_data logData)
         {
-            return ParseDiveLog(logData).DiveLogSamples.ToArray();
+            var diveLog = ParseDiveLog(logData);
+            var samples = diveLog.DiveLogSamples.ToArray();
+            LogDataUtil.PopulateSampleTimeStamp(samples, diveLog.DiveLogHeader.SampleRateMs / 1000f);
+            return samples;
         }
 
         public DiveLogDetails GetDiveDetails(log_data logData)
@@ -113,7 +116,10 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
 
         public DiveLogSample[] GetDiveLogSamples(log_data logData)
         {
-            return Read(logData.data_bytes_1.FromCompressedByteArray()).DiveLogSamples.ToArray();
+            var diveLog = Read(logData.data_bytes_1.FromCompressedByteArray());
+            var samples = diveLog.DiveLogSamples.ToArray();
+            LogDataUtil.PopulateSampleTimeStamp(samples, diveLog.DiveLogHeader.SampleRateMs / 1000f);
+            return samples;
         }
 
         public DiveLogDetails GetDiveDetails(log_data logData)
