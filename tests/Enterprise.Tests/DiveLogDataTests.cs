@@ -244,6 +244,104 @@ namespace Enterprise.Tests
             Assert.Empty(dataService.GetAllIds());
             dataService.CloseConnection();
         }
+
+        [Fact]
+        public void ValuesDerivedFromTheSamplesAreCachedWhenTheDivesLoad()
+        {
+            var dataService = new DataService(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"));
+            dataService.UpdateDbToMinVersion();
+            var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            diveLog.DiveLogHeader.Timestamp = 1704067200;
+            diveLog.DiveLogHeader.SampleRateMs = 10000;
+            diveLog.DiveLogHeader.AI_Mode = 1;
+            diveLog.DiveLogHeader.AI_T1_On = true;
+            diveLog.FinalLog.LogVersion = 15;
+            // depth, temperature, GF99, NDL, next stop time, O2 %, tank 1 pressure (psi)
+            int[,] rows = { { 3, 22, 0, 99, 0, 32, 3000 }, { 10, 20, 10, 50, 0, 32, 2900 }, { 20, 18, 40, 12, 0, 32, 2700 },
+                            { 10, 18, 60, 5, 3, 32, 2500 }, { 3, 20, 80, 8, 1, 50, 2300 }, { 0, 22, 50, 99, 0, 50, 2200 } };
+            diveLog.DiveLogSamples = Enumerable.Range(0, 6).Select(i => new DiveLogSample
+            {
+                Depth = rows[i, 0], WaterTemperature = rows[i, 1], Gf99 = rows[i, 2], CurrentNoDecoLimit = rows[i, 3],
+                NextStopTime = rows[i, 4], CurrentGasO2Percent = rows[i, 5], CircuitMode = 1, WAISensor0Pressure = rows[i, 6]
+            }).ToList();
+            var id = dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), "dive.json");
+
+            var cache = new LocalCache(dataService);
+            RunUntilDone(cache.LoadAllDivesAsync());
+
+            var derived = cache.GetDiveLog(id).InterpretedLogData;
+            Assert.Equal(9.2f, derived.AverageDepth, 3);
+            Assert.Equal((18f, 22f), (derived.MinTemp, derived.MaxTemp));
+            Assert.Equal((80, 5, 3), ((int)derived.PeakEndGF99, (int)derived.LowestNDL, (int)derived.MaxDecoObligation));
+            var tanks = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertStringToTankProfileData(cache.GetDiveLog(id).DiveLogDetails.TankProfileData.Value);
+            Assert.Equal(new[] { (32, 0f, 40f), (50, 40f, 60f) }, tanks.GasProfiles.Select(gas => (gas.O2Percent, gas.StartTimeInSeconds, gas.EndTimeInSeconds)));
+            var tank = Assert.Single(tanks.TankData);
+            Assert.Equal(("3000", "2300", 32), (tank.StartPressurePSI, tank.EndPressurePSI, tank.GasProfile.O2Percent));
+            dataService.CloseConnection();
+        }
+
+        [Fact]
+        public void CacheStartsOnARebuiltDatabaseAndKeepsEachDivesDetailTimestamps()
+        {
+            UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            // A database whose version table refuses the upgrade's version row.
+            var path = Path.Combine(RalbeVia.UserAccountsPersistence.DefaultUsersPath, "loadinguser", "dive_data.db");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            var old = new DataService(path);
+            old.UpdateDbToMinVersion();
+            old.Connection.Execute("DROP TABLE SWC_TableVersion");
+            old.Connection.Execute("CREATE TABLE SWC_TableVersion (Id integer, DbVersion integer, Updated integer, Owner varchar NOT NULL)");
+            Assert.Equal(1, old.UpdateDbToMinVersion().Code);
+            old.CloseConnection();
+
+            var dataService = (DataService)LocalCacheInitializer.CreateNewLocalCache(new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference()).GetActiveDataService();
+            var details = new[] { 1, 2 }.Select(number =>
+            {
+                var diveLog = new DiveLog();
+                diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+                diveLog.DiveLogHeader.Timestamp = 1704067200u + (uint)number * 7200u;
+                diveLog.DiveLogSamples = new System.Collections.Generic.List<DiveLogSample> { new DiveLogSample { Depth = 5 } };
+                var edit = new DiveLogDetails(dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), "dive.json"));
+                edit.Notes.Value = "dive " + number;
+                edit.Notes.UpdateTimestamp(new DateTime(2024, 2, number, 0, 0, 0, DateTimeKind.Utc));
+                return edit;
+            }).ToList();
+            dataService.AddOrUpdateDiveLogDetails(details, new[] { DateTime.UtcNow, DateTime.UtcNow });
+
+            var reloaded = new LocalCache(dataService);
+            RunUntilDone(reloaded.LoadAllDivesAsync());
+            Assert.Equal(new[] { 1, 2 }, details.Select(edit => reloaded.GetDiveLog(edit.DiveID).DiveLogDetails.Notes)
+                .Select(notes => notes.Value == "dive " + notes.Timestamp.Value.Day ? notes.Timestamp.Value.Day : 0));
+            Assert.Equal(2, reloaded.GetDiveLogList(null).Count);
+            dataService.CloseConnection();
+        }
+
+        [Fact]
+        public void StoredDiveRowKeepsErrorAcknowledgementsStackTimesAndDepthAlert()
+        {
+            var dataService = new DataService(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"));
+            dataService.UpdateDbToMinVersion();
+            var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            diveLog.DiveLogHeader.Timestamp = 1704067200;
+            diveLog.DiveLogHeader.ErrorFlags0 = new System.Collections.Generic.List<bool> { false, true };
+            diveLog.DiveLogHeader.ErrorAcks0 = new System.Collections.Generic.List<bool> { true, false };
+            (diveLog.DiveLogHeader.TotalOnTimeInSeconds, diveLog.DiveLogHeader.TotalStackTimeInSeconds, diveLog.DiveLogHeader.RemainingStackTimeInSeconds) = (100, 200, 50);
+            (diveLog.DiveLogHeader.DepthAlertEnabled, diveLog.DiveLogHeader.DepthAlertValue) = (1, 30);
+            diveLog.DiveLogFooter.ErrorAcks0 = new System.Collections.Generic.List<bool> { false, true };
+            (diveLog.DiveLogFooter.TotalStackTimeInSeconds, diveLog.DiveLogFooter.RemainingStackTimeInSeconds) = (260, 40);
+            dataService.AddOrUpdateDiveLogAndDetailsWithUTCNow(diveLog);
+
+            var stored = Assert.Single(dataService.GetHydratedDiveLogs(new[] { diveLog.GetDiveID() }));
+
+            Assert.Equal(new[] { true, false }, stored.DiveLogHeader.ErrorAcks0);
+            Assert.Equal((100, 200, 50), (stored.DiveLogHeader.TotalOnTimeInSeconds, stored.DiveLogHeader.TotalStackTimeInSeconds, stored.DiveLogHeader.RemainingStackTimeInSeconds));
+            Assert.Equal(30f, stored.DiveLogHeader.DepthAlertValue);
+            Assert.Equal(new[] { false, true }, stored.DiveLogFooter.ErrorAcks0);
+            Assert.Equal((260, 40), (stored.DiveLogFooter.TotalStackTimeInSeconds, stored.DiveLogFooter.RemainingStackTimeInSeconds));
+            dataService.CloseConnection();
+        }
     }
 #endif
 }
