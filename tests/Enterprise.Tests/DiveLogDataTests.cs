@@ -342,6 +342,39 @@ namespace Enterprise.Tests
             Assert.Equal((260, 40), (stored.DiveLogFooter.TotalStackTimeInSeconds, stored.DiveLogFooter.RemainingStackTimeInSeconds));
             dataService.CloseConnection();
         }
+
+        [Fact]
+        public void AlbeviaDiveCachesBuoyancyRmvAndPressureAndItsModeFollowsTheBladder()
+        {
+            var dataService = new DataService(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"));
+            dataService.UpdateDbToMinVersion();
+            var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            diveLog.DiveLogHeader.Timestamp = 1704067200;
+            diveLog.DiveLogHeader.SampleRateMs = 2000;
+            diveLog.DiveLogHeader.Mode = CoreParserUtilities.Enums.DiveMode.Albevia;
+            // depth, buoyancy (g), RMV (1/100 l/min; 0xFFF5 is a message), bladder pressure
+            int[,] rows = { { 3, 500, 1850, 200 }, { 10, -200, 0xFFF5, 190 }, { 10, 300, 2000, 180 }, { 3, 100, 0, 170 } };
+            diveLog.DiveLogSamples = Enumerable.Range(0, 4).Select(i => new DiveLogSample
+                { Depth = rows[i, 0], AlbeviaBuoyancyGrams = rows[i, 1], AlbeviaRMV = rows[i, 2], WAISensor0Pressure = rows[i, 3] }).ToList();
+            var id = dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), "dive.json");
+            var cache = new LocalCache(dataService);
+            RunUntilDone(cache.LoadAllDivesAsync());
+
+            var derived = cache.GetDiveLog(id).InterpretedLogData;
+            Assert.Equal((200, -200, 500, 175), ((int)derived.AlbeviaMaxPressure, (int)derived.AlbeviaMinBuoyancy, (int)derived.AlbeviaMaxBuoyancy, (int)derived.AlbeviaAverageBuoyancy));
+            Assert.Equal((18.5f, 20f), (derived.AlbeviaMinRMV, derived.AlbeviaMaxRMV));
+            dataService.CloseConnection();
+
+            // Pumping from 3 to 4.5 bar: the bladder shrinks adiabatically and warms.
+            var mode = new Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.Models.AlbeviaModeData();
+            Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.AlbeviaMode.Init(mode, 2, 10, 0.9, 0.91, 470, 1025);
+            Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.AlbeviaMode.ProcessSample(mode, 0, 0, 3, 300);
+            Assert.Equal(100, Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.AlbeviaMode.AlbeviaModeAirRemainingPercentage(mode), 6);
+            Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.AlbeviaMode.ProcessSample(mode, 2, 5, 4.5, 300);
+            Assert.Equal(Assets.QuabeRix.Modules.OEMs.Albevia.DiveLogSamples.Models.AlbeviaPumpStatus.PUMPING, mode.PumpStatus);
+            Assert.Equal(96.3, Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.AlbeviaMode.AlbeviaModeAirRemainingPercentage(mode), 1);
+        }
     }
 #endif
 }
