@@ -375,6 +375,34 @@ namespace Enterprise.Tests
             Assert.Equal(Assets.QuabeRix.Modules.OEMs.Albevia.DiveLogSamples.Models.AlbeviaPumpStatus.PUMPING, mode.PumpStatus);
             Assert.Equal(96.3, Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm.AlbeviaMode.AlbeviaModeAirRemainingPercentage(mode), 1);
         }
+
+        [Fact]
+        public void NeptuneStoresKeepCommittedObjectsUntilDeleted()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var reference = new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference(Path.Combine(dir, "user.db"));
+            reference.Connection.CreateTable<quaritor.Neptune.Integrations.Sync.SyncableMeta>();
+            var sql = new QuabeRix.Neptune.NSQLLite.SWCNSQL(reference).NSQL;
+            var files = new quaritor.Neptune.Stores.Files.JsonFileStore(Directory.CreateDirectory(Path.Combine(dir, "json")).FullName);
+            T Wait<T>(System.Threading.Tasks.Task<T> task) { while (!task.IsCompleted) UnityEngine.EngineLoop.RunFrame(); return task.Result; }
+            quaritor.Neptune.Integrations.Sync.SyncableMeta Meta(string id, string table) => new() { Id = id, NId = id, TableName = table };
+
+            foreach (quaritor.Neptune.INeptuneStore store in new quaritor.Neptune.INeptuneStore[] { sql, files })
+            {
+                Wait(store.CommitAsync(new System.Collections.Generic.List<quaritor.Neptune.Integrations.Sync.SyncableMeta> { Meta("a", "dive_site"), Meta("b", "dive_site") }));
+                if (store == sql)
+                {
+                    var again = Wait(store.CommitAsync(new System.Collections.Generic.List<quaritor.Neptune.Integrations.Sync.SyncableMeta> { Meta("a", "gear"), Meta("c", "gear") }));
+                    Assert.Equal(("a", "c"), (Assert.Single(again.Updated).Id, Assert.Single(again.Added).Id));
+                    Assert.Equal("gear", Assert.Single(Wait(store.GetAsync<quaritor.Neptune.Integrations.Sync.SyncableMeta>(new() { "a" })).Items).TableName);
+                }
+                Wait(store.DeleteAsync<quaritor.Neptune.Integrations.Sync.SyncableMeta>(new() { "a" }));
+                Assert.DoesNotContain("a", Wait(store.GetNIds<quaritor.Neptune.Integrations.Sync.SyncableMeta>()));
+                Assert.Equal("dive_site", Assert.Single(Wait(store.GetAsync<quaritor.Neptune.Integrations.Sync.SyncableMeta>(new() { "b" })).Items).TableName);
+            }
+            reference.Close();
+        }
     }
 #endif
 }

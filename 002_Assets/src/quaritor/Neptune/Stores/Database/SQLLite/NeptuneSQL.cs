@@ -95,7 +95,7 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
                 var itemIds = items.Cast<INeptuneId>().Select(item => item.NId).ToList();
                 // Single quotes are doubled inside each id, so an id of O'Neil becomes 'O''Neil'
                 // in the IN list.
-                string query = $"SELECT {map.PK.Name} FROM {map.TableName} WHERE {map.PK.Name} IN ({string.Join(",", itemIds.Select(id => $"'{id?.Replace("'", "''")}'"))})";
+                string query = $"SELECT * FROM {map.TableName} WHERE {map.PK.Name} IN ({string.Join(",", itemIds.Select(id => $"'{id?.Replace("'", "''")}'"))})";
                 var existingIds = Connection.DeferredQuery(map, query).Cast<INeptuneId>().Select(item => item.NId).ToList();
 
                 Connection.InsertOrReplaceAll(items);
