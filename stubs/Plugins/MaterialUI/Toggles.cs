@@ -20,7 +20,11 @@ namespace MaterialUI
             }
         }
 
-        public Text labelText => GetComponentInChildren<Text>();
+        public string labelText
+        {
+            get => GetComponentInChildren<Text>()?.text;
+            set { if (GetComponentInChildren<Text>() is Text label) label.text = value; }
+        }
 
         public void Toggle() => toggle.isOn = !toggle.isOn;
         // Shows the toggle's present state at once (callers set the state first, without notifying); it does not flip it.

@@ -7,7 +7,7 @@ namespace Assets.Scripts.VectrocityOxyplot
     /// Sets up the chart's input: double-click resets the view at the cursor, the mouse pans, the
     /// wheel zooms, and arrow keys pan with Control for finer steps.
     /// </summary>
-    public class CombinedPlotController : ControllerBase
+    public class CombinedPlotController : ControllerBase, IPlotController
     {
         public CombinedPlotController()
         {

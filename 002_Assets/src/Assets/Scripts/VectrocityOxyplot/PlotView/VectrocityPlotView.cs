@@ -226,13 +226,13 @@ namespace Assets.Scripts.VectrocityOxyplot.PlotView
             {
                 if (currentModel != null)
                 {
-                    currentModel.AttachPlotView(null);
+                    ((IPlotModel)currentModel).AttachPlotView(null);
                     currentModel = null;
                 }
 
                 if (Model != null)
                 {
-                    Model.AttachPlotView(this);
+                    ((IPlotModel)Model).AttachPlotView(this);
                     currentModel = Model;
                 }
             }
@@ -300,8 +300,8 @@ namespace Assets.Scripts.VectrocityOxyplot.PlotView
         {
             // The order matters: OxyPlot lays out and emits primitives, batch transforms are
             // updated, and only then are batches drawn.
-            model.Update(updateDataFlag);
-            model.Render(renderContext, anchorRectTransform.rect.width, anchorRectTransform.rect.height);
+            ((IPlotModel)model).Update(updateDataFlag);
+            ((IPlotModel)model).Render(renderContext, anchorRectTransform.rect.width, anchorRectTransform.rect.height);
             renderContext.UpdateBatchTransforms();
             renderContext.DrawBatches();
             updateDataFlag = false;

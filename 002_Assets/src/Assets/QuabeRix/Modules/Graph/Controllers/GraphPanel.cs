@@ -44,7 +44,7 @@ namespace Assets.QuabeRix.Modules.Graph.Controllers
 
             // Records are trimmed once and the same list feeds both the summary and the graph, so
             // they agree.
-            var trimmedRecords = diveLog.GetTrimmedDiveLogRecords(diveLogRecords).ToList();
+            var trimmedRecords = Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils.DiveLogSampleTrimmer.GetTrimmedDiveLogRecords(diveLog, diveLogRecords).ToList();
 
             if(_graphDiveSummary != null)
             {

@@ -8,6 +8,7 @@ using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using Assets.QuabeRix.Modules.GraphRender;
 using Assets.QuabeRix.Modules.GraphRender.GraphScriptSO;
 using OxyPlot.Series;
+using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.Graph.Views
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using OxyPlot;
@@ -33,6 +34,51 @@ namespace Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries
             }
 
             base.Render(rc);
+        }
+
+        /// <summary>
+        /// The tracker point whose screen X is nearest the pointer, or null when there is none.
+        /// </summary>
+        public TrackerHitResult GetNearestTrackerDataPointToX(int startIdx, ScreenPoint point)
+        {
+            var candidates = TrackerDataPoints.Skip(startIdx).Where(p => XAxis.IsValidValue(p.X) && YAxis.IsValidValue(p.Y)).ToList();
+            if (candidates.Count == 0)
+            {
+                return null;
+            }
+
+            var nearest = candidates.OrderBy(p => Math.Abs(Transform(p).X - point.X)).First();
+            return new TrackerHitResult { Series = this, DataPoint = nearest, Position = Transform(nearest), Item = nearest };
+        }
+
+        /// <summary>
+        /// The deco message (NDL or stop time) nearest the pointer by screen X, with the units
+        /// appended; empty when there are no messages.
+        /// </summary>
+        public string GetNearestStringToX(int startIdx, ScreenPoint point, string numberFormat, string unitsString)
+        {
+            return GetNearestMessageToX(DecoMessagePoints, startIdx, point, unitsString);
+        }
+
+        public string GetNearestTtsStringToX(int startIdx, ScreenPoint point, string numberFormat, string unitsString)
+        {
+            return GetNearestMessageToX(TtsMessagePoints, startIdx, point, unitsString);
+        }
+
+        public string GetNearestTtsAtPlusFiveStringToX(int startIdx, ScreenPoint point, string numberFormat, string unitsString)
+        {
+            return GetNearestMessageToX(TtsAtPlusFiveMessagePoints, startIdx, point, unitsString);
+        }
+
+        private string GetNearestMessageToX(List<MessagePoint> messagePoints, int startIdx, ScreenPoint point, string unitsString)
+        {
+            var candidates = messagePoints.Skip(startIdx).ToList();
+            if (candidates.Count == 0)
+            {
+                return "";
+            }
+
+            return candidates.OrderBy(p => Math.Abs(XAxis.Transform(p.TimePoint) - point.X)).First().Message + unitsString;
         }
 
         public struct MessagePoint

@@ -6,20 +6,19 @@ using System;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
-using Assets.Scripts.Source.OxyPlot.Models.GraphSeriesDictionaries;
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using Assets.QuabeRix.Modules.Graph.Models;
 using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.Scripts.UI;
 using Assets.Scripts.Utility;
-using Assets.Scripts.Utility.Printer;
 using I2.Loc;
 using Assets.Scripts.UI.GUI.LanguageSource;
 using UnityEngine.Profiling;
 using Assets.Scripts.VectrocityOxyplot;
 using Assets.Scripts.Graph.VectrocityOxyplot.PloteView.VectrocityInfoPanel;
 using OxyPlot.Series;
+using DecoMessageAreaSeries = Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.DecoMessageAreaSeries;
 
 namespace Assets.Scripts.Graph.VectrocityOxyplot.PlotView.VectrocityInfoPanel
 {
@@ -408,7 +407,7 @@ namespace Assets.Scripts.Graph.VectrocityOxyplot.PlotView.VectrocityInfoPanel
                     LineAnnotation annot = (LineAnnotation)annotation;
                     // Only line annotations are tested; "nearby" means less than 10 screen units
                     // from the pointer horizontally, using the annotation's transformed X.
-                    if (Math.Abs(annotation.XAxis.Transform(annot.X, annot.Y, annot.YAxis).x - point.x) < 10)
+                    if (Math.Abs(annotation.XAxis.Transform(annot.X, annot.Y, annot.YAxis).X - point.X) < 10)
                     {
                         annotationsNearby.Add(annotation);
                     }
