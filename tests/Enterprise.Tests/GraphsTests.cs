@@ -131,6 +131,83 @@ namespace Enterprise.Tests
             Assert.Equal((50d, 450d), (time.ActualMinimum, time.ActualMaximum));
         }
 
+        // The older graph panel that the mobile dive details call: GraphPanel.DisplayDive builds
+        // the plot through GraphDataManager and the VectrocityPlotView draws it on the next frame;
+        // its temperature toggle shows the temperature line.
+        [Fact]
+        public void OlderGraphPanelDrawsTheDiveAndTogglesASeries()
+        {
+            var wiring = EngineLoop.WireSerializedFields;
+            EngineLoop.WireSerializedFields = false;
+            VectorCanvas.Lines.Clear();
+            var root = new GameObject("GraphPanel");
+            root.SetActive(false);
+            var view = new GameObject("GraphView", typeof(RectTransform));
+            view.transform.SetParent(root.transform, false);
+            var package = view.AddComponent<VectrosityReferencePackage>();
+            package.VectorCanvas = DiveGraphScene.Child<Canvas>("Canvas", view.transform);
+            package.GraphDisplayRect = package.anchorRectTransform = DiveGraphScene.Child<RectTransform>("Display", package.VectorCanvas.transform);
+            package.GraphDisplayRect.sizeDelta = new Vector2(800, 400);
+            package.Mask = DiveGraphScene.Child<Canvas>("Mask", package.GraphDisplayRect).gameObject;
+            package.Mask.AddComponent<Mask>();
+            package.LabelPrefab = new GameObject("Label", typeof(RectTransform), typeof(Text));
+            package.TooltipPrefab = new GameObject("Tooltip", typeof(RectTransform));
+            DiveGraphScene.Child<Text>("TooltipText", package.TooltipPrefab.transform);
+            package.CursorPrefab = new GameObject("Cursor", typeof(RectTransform));
+            package.PolygonPrefab = new GameObject("Polygon", typeof(RectTransform), typeof(Assets.OxyPlot.Scripts.Source.OxyPlot.Rendering.RenderContext.CanvasRendererMeshDecorator));
+            SetField(view.AddComponent<Assets.Scripts.Graph.VectrocityOxyplot.PlotView.VectrocityInfoPanel.VectrocityInfoPanel>(), "_vectrosityReferencePackage", package);
+            var plotView = view.AddComponent<Assets.Scripts.VectrocityOxyplot.PlotView.VectrocityPlotView>();
+            plotView.VectrosityReferencePackage = package;
+            plotView.anchorRectTransform = package.GraphDisplayRect;
+            var graphView = view.AddComponent<Assets.QuabeRix.Modules.Graph.Views.GraphView>();
+            SetField(graphView, "_vectrocityPlotView", plotView);
+            var style = ScriptableObject.CreateInstance<Assets.QuabeRix.Modules.GraphRender.GraphScriptSO.GraphStyleModelSO>();
+            style.GraphStyleModel = new GraphStyleModel();
+            style.UDefaultColours = new List<ColourItem> { new ColourItem { Colour = Color.white } };
+            style.UTextColor = style.UBackgroundColor = new ColourItem { Colour = Color.white };
+            style.Margins = new Assets.QuabeRix.Modules.GraphRender.GraphScriptSO.MarginItem();
+            style.UnitySeriesColourMap = new KeyColourList();
+            foreach (var key in Assets.QuabeRix.Modules.Graph.Models.GeneralGraphSeriesDictionaries.GraphColourKeys.Values.Concat(new[] { "ppO2", "ppHe", "ppN2", "O2Mv_low", "O2Mv_med", "O2Mv_high",
+                "t0_pressure", "t1_pressure", "t0_xccr_pressure", "t1_xccr_pressure", "ascent_fill_neg", "ascent_fill_neg_deep", "ascent_fill_pos", "ascent_fill_pos_deep" }).Distinct())
+                style.UnitySeriesColourMap.Colours.Add(new ColourItem { Key = key, Colour = Color.white });
+            SetField(graphView, "_graphStyleModelSO", style);
+            var axes = ScriptableObject.CreateInstance<Assets.QuabeRix.Modules.GraphRender.GraphScriptSO.GraphAxesSettingsSO>();
+            axes.AxesSettings = new[] { (Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType.Time, OxyPlot.Axes.AxisPosition.Bottom), (Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType.Depth, OxyPlot.Axes.AxisPosition.Left) }.Select(axis =>
+            {
+                var item = ScriptableObject.CreateInstance<Assets.QuabeRix.Modules.GraphRender.GraphScriptSO.GraphAxesDisplaySettingSO>();
+                item.AxisDisplaySettings = new Assets.QuabeRix.Modules.GraphRender.AxisDisplaySettings { Axis = axis.Item1, AxisPosition = axis.Item2, Title = axis.Item1.ToString(), IsTitleVisible = true, IsAxisVisible = true };
+                item.TitleColour = item.TextColour = item.AxislineColour = item.TicklineColour = new ColourItem { Colour = Color.white };
+                return item;
+            }).ToList();
+            SetField(graphView, "_graphAxesSettingsSO", axes);
+            var toggle = new GameObject("TemperatureToggle", typeof(RectTransform), typeof(Toggle), typeof(MaterialUI.MaterialCheckbox));
+            toggle.transform.SetParent(root.transform, false);
+            var toggleField = toggle.AddComponent<Assets.QuabeRix.Modules.Graph.Views.GraphToggleField>();
+            SetField(toggleField, "_seriesType", Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType.Temperature);
+            SetField(toggleField, "_colourList", new KeyColourList());
+            SetField(toggleField, "_label", DiveGraphScene.Child<Text>("Label", toggle.transform));
+            var toggles = root.AddComponent<Assets.QuabeRix.Modules.Graph.Views.GraphToggles>();
+            SetField(toggles, "_graphToggleFields", new[] { toggleField });
+            var panel = root.AddComponent<Assets.QuabeRix.Modules.Graph.Controllers.GraphPanel>();
+            SetField(panel, "_graphView", graphView);
+            SetField(panel, "_graphToggles", toggles);
+            SetField(panel, "_graphDisabledOverlay", new GameObject("GraphDisabled"));
+            root.SetActive(true);
+            EngineLoop.WireSerializedFields = wiring;
+            var dive = SquareDive(30);
+
+            panel.DisplayDive(dive, dive.DiveLogSamples.ToList());
+            EngineLoop.RunFrame();
+
+            var lines = VectorCanvas.Lines.Where(l => l.active && l.drawnPoints.Count == 61).ToList();
+            Assert.Single(lines, IsProfile);
+            Assert.Superset(new HashSet<string> { "0:00", "10:00", "30" }, new HashSet<string>(root.GetComponentsInChildren<Text>().Select(t => t.text)));
+            toggle.GetComponent<Toggle>().isOn = !toggle.GetComponent<Toggle>().isOn;
+            EngineLoop.RunFrame();
+            Assert.Equal(lines.Count + (toggle.GetComponent<Toggle>().isOn ? 1 : -1), VectorCanvas.Lines.Count(l => l.active && l.drawnPoints.Count == 61));
+            toggle.GetComponent<Toggle>().isOn = !toggle.GetComponent<Toggle>().isOn;
+        }
+
         /// <summary>A drawn dive profile: down, flat bottom, back to the surface.</summary>
         private static bool IsProfile(VectorLine line) =>
             line.drawnPoints[0].y == line.drawnPoints[60].y && line.drawnPoints[10].y == line.drawnPoints[50].y && line.drawnPoints[0].y != line.drawnPoints[10].y;
@@ -187,6 +264,7 @@ namespace Enterprise.Tests
 
             public DiveGraphScene()
             {
+                var wiring = EngineLoop.WireSerializedFields;
                 EngineLoop.WireSerializedFields = true;
                 VectorCanvas.Lines.Clear();
                 if (Camera.main == null)
@@ -252,9 +330,10 @@ namespace Enterprise.Tests
                 SetField(Panel, "_diveGraphDisplayController", controller);
                 SetField(Panel, "_controlBar", null);
                 Panel.InitDisplayPanel();
+                EngineLoop.WireSerializedFields = wiring;
             }
 
-            private static T Child<T>(string name, Transform parent) where T : Component
+            public static T Child<T>(string name, Transform parent) where T : Component
             {
                 var child = new GameObject(name, typeof(RectTransform));
                 child.transform.SetParent(parent, false);

@@ -26,7 +26,8 @@ namespace MaterialUI
             set { if (GetComponentInChildren<Text>() is Text label) label.text = value; }
         }
 
-        public void Toggle() => toggle.isOn = !toggle.isOn;
+        // Shows the toggle's new state (its caller runs inside the Toggle's own value change); it does not flip it again.
+        public void Toggle() { }
         // Shows the toggle's present state at once (callers set the state first, without notifying); it does not flip it.
         public void ToggleInstant() { }
         public void TurnOn() => toggle.isOn = true;
