@@ -1,5 +1,4 @@
 using DiveLogModels;
-using Neptune.BLEDiveComputer;
 using UnityEngine;
 
 namespace Assets.Scripts.UI

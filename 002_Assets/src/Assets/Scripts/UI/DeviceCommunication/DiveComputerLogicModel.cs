@@ -4,6 +4,7 @@ using Assets.Scripts.Communication.Firmware;
 using Assets.Scripts.DataModels.Variable_Classes;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

@@ -42,7 +42,7 @@ namespace Assets.QuabeRix.Modules.DiveComputerWindow.Development
             _bluetoothConnectionHelper.onConnected += OnConnected;
         }
 
-        private void OnConnected(Scripts.Communication.DeviceCommunication.Discovery.ConnectToDiveComputerResult obj)
+        private void OnConnected(Assets.Scripts.Communication.DeviceCommunication.Discovery.ConnectToDiveComputerResult obj)
         {
             var vectorIcon = MaterialIconHelper.GetIcon(MaterialIconEnum.BLUETOOTH_CONNECTED);
             _vectorImage.SetImage(vectorIcon);
@@ -51,7 +51,7 @@ namespace Assets.QuabeRix.Modules.DiveComputerWindow.Development
             _state = 1;
         }
 
-        private void BluetoothPersistentDeviceDiscoverOnDeviceUpdated(object sender, Scripts.Communication.DeviceCommunication.Discovery.DiscoveredDevice e)
+        private void BluetoothPersistentDeviceDiscoverOnDeviceUpdated(object sender, Assets.Scripts.Communication.DeviceCommunication.Discovery.DiscoveredDevice e)
         {
             _deviceUpdateNotices++;
             // Caps queued blinks at 10, so a burst of discoveries gives at most 10 toggles, about

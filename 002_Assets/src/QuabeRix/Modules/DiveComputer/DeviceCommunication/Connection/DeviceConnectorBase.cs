@@ -4,6 +4,7 @@ using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection
 {
+    using Application = UnityEngine.Application;
     /// <summary>
     /// Abstract class that defines a LogAction, the basic EmitConnectResult <c>event</c>, and logs background mode changes during connection.
     /// </summary>

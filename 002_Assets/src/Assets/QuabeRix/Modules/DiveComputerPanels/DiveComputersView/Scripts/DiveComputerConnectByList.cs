@@ -9,6 +9,7 @@ using Assets.Scripts.Extensions;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using UnityEngine;
 using CalraTo;
+using ConnectedOneTimeDevice = QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.ConnectedOneTimeDevice;
 
 namespace Assets.QuabeRix.Modules.DiveComputerPanels.DiveComputersView.Scripts
 {

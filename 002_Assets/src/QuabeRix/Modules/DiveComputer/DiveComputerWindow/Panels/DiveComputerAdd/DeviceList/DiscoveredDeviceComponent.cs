@@ -9,7 +9,7 @@ namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerAd
     /// <summary>
     /// Row view for one device found by a scan: its name, state and signal; a click selects it.
     /// </summary>
-    public class DiscoveredDeviceComponent : MonoBehaviour, IPointerClickHandler, ISubmitHandler
+    public class DiscoveredDeviceComponent : MonoBehaviour, IPointerClickHandler, ISubmitHandler, Assets.Scripts.UI.DeviceCommunication.ScanningPanel.DeviceList.IListComponent<DiscoveredDeviceModel>
     {
         [SerializeField] private Text _diveComputerName;
         [SerializeField] private Text _deviceState;
@@ -17,6 +17,8 @@ namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerAd
 
         private DiscoveredDeviceModel _model;
         private Action<DiscoveredDeviceModel> _onSelected;
+
+        public DiscoveredDeviceModel DiscoveredDeviceModel => _model;
 
         public void Initialize(DiscoveredDeviceModel model, Action<DiscoveredDeviceModel> onSelected)
         {
