@@ -15,6 +15,10 @@ using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
 using DiveCANNetwork.DiveCAN;
 using DiveCANNetwork.UDS;
 using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
+using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent;
+using QuabeRix.Modules.DiveComputer.Controllers.DownloadHandlers;
+using QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs;
+using QuabeRix.Modules.DiveComputer.Controllers.Firmware;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.Transport;
@@ -117,9 +121,9 @@ namespace Enterprise.Tests
         }
 
         /// <summary>Points SWC_BT_DEVICES at a file holding the scripted mock computer; returns the file.</summary>
-        static string UseScriptedDevice()
+        static string UseScriptedDevice(string script = null)
         {
-            var script = Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "petrel2.json");
+            script ??= Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "petrel2.json");
             var devicesFile = Path.GetTempFileName();
             File.WriteAllText(devicesFile, "[{\"Id\":\"" + Scripted + "\",\"Name\":\"DC Scripted\",\"ConnectionType\":1,\"Pin\":\"1234\",\"Bonded\":true,\"SignalStrength\":-50,\"Protocols\":[1],\"Script\":\"" + script.Replace("\\", "\\\\") + "\"}]");
             Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devicesFile);
@@ -182,21 +186,8 @@ namespace Enterprise.Tests
                 + "<firmware model=\"09-09\"><url>http://127.0.0.1/fw/petrel_94_fr.aes</url><version>94</version><language>French</language><productname>Petrel</productname></firmware>"
                 + "<firmware model=\"0C-0D\"><url>http://127.0.0.1/fw/perdix_80.aes</url><version>80</version><language>English</language></firmware>"
                 + "</firmwareupdates>";
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            using var server = new HttpListener();
-            server.Prefixes.Add($"http://127.0.0.1:{port}/");
-            server.Start();
-            _ = Task.Run(async () =>
-            {
-                var context = await server.GetContextAsync();
-                var body = Encoding.UTF8.GetBytes(manifest);
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            });
-            Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", $"http://127.0.0.1:{port}/liveupdates/firmwareupdate.xml");
+            using var server = Serve(Encoding.UTF8.GetBytes(manifest), out var address);
+            Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", address + "liveupdates/firmwareupdate.xml");
             try
             {
                 var cache = new FirmwareCache();
@@ -216,8 +207,14 @@ namespace Enterprise.Tests
         // a script line: the computer acknowledges exactly this write
         private static MockDataLinkLine Acknowledges(int identifier, byte[] payload)
         {
-            var request = new DiveCANLinkMessage(0xFF, 0x80, 0, new WriteDataByIdentifierMessage(identifier, payload).DataGram);
-            var reply = new DiveCANLinkMessage(0x80, 0xFF, 0, new WriteDataByIdentifierResponse(identifier).DataGram);
+            return Answers(new WriteDataByIdentifierMessage(identifier, payload).DataGram, new WriteDataByIdentifierResponse(identifier).DataGram);
+        }
+
+        // a script line: the computer answers exactly this request
+        private static MockDataLinkLine Answers(byte[] requestDataGram, byte[] replyDataGram)
+        {
+            var request = new DiveCANLinkMessage(0xFF, 0x80, 0, requestDataGram);
+            var reply = new DiveCANLinkMessage(0x80, 0xFF, 0, replyDataGram);
             return new MockDataLinkLine
             {
                 MatchMessage = DiveCANTransport.datagramHack(request), MatchIgnoreOffsets = new uint[0],
@@ -301,6 +298,123 @@ namespace Enterprise.Tests
             }
             finally
             {
+                File.Delete(devicesFile);
+            }
+        }
+
+        // a local server on this machine that answers one request with the body; gives its address
+        private static HttpListener Serve(byte[] body, out string address)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            address = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add(address);
+            server.Start();
+            _ = Task.Run(async () =>
+            {
+                var context = await server.GetContextAsync();
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            return server;
+        }
+
+        // the agent the app keeps for a stored computer, connected through the communicator
+        private static DCDeviceAgent ConnectedAgent(Assets.Scripts.Communication.DeviceCommunication.Application.IDiveComputerCommunicator communicator)
+        {
+            var agent = new DCDeviceAgent(new CachedLinkedDevice { SerialNumber = 0x10000004, DeviceID = Scripted, DeviceName = "Petrel 2" }, null,
+                serial => new System.Collections.Generic.List<Assets.Scripts.DiveLog.DataModel.DiveLog>());
+            agent.ConnectedDevice = new ConnectedOneTimeDevice { DeviceId = Scripted, Communicator = communicator };
+            return agent;
+        }
+
+        [Fact]
+        public void Job5_UploadsTheFetchedFirmwareToTheComputer()
+        {
+            var firmware = Encoding.ASCII.GetBytes("PETREL-FW-95");
+            var petrel = MockHelpers.GetMockComputers().Single(c => c.ConnectionId == "MOCK-PETREL");
+            petrel.DataLinkScript.InsertRange(0, new[]
+            {
+                Answers(new RequestDownloadMessage(0x00, 0x08000000, (uint)firmware.Length).DataGram, new RequestDownloadResponse(0x82).DataGram),
+                Answers(new TransferDataMessage(1, firmware).DataGram, new TransferDataResponse(1, null).DataGram),
+                Answers(new RequestTransferExitMessage(null).DataGram, new RequestTransferExitResponse(null).DataGram),
+            });
+            var agent = ConnectedAgent(Communicator(new MockDataLink(petrel.ConnectionType, new MockDataLinkScript(petrel.DataLinkScript)), "Petrel"));
+            using var server = Serve(firmware, out var address);
+            var information = new QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager.FirmwareInformation { Uri = new Uri(address + "fw/petrel_" + Guid.NewGuid() + ".aes"), Version = 95 };
+
+            DiveComputerResponse<bool> result = null;
+            Pump(async () => { await FirmwareSupportUtil.StartFirmwareUpdate(information, agent, r => result = r); return true; });
+            Assert.True(result.Success, result.ErrorMessage);
+
+            // firmware the computer does not take back is reported as a failure
+            Pump(async () => { await FirmwareSupportUtil.BeginFirmwareUpdate(agent, Encoding.ASCII.GetBytes("OTHER"), null, r => result = r); return true; });
+            Assert.False(result.Success);
+        }
+
+        // the computer's selective log compression: each row XORed with the one before, a run of zeros as
+        // bit 0 and its length, any other byte as bit 1 and the byte; a run of length 0 ends the data
+        private static byte[] Compress(byte[] log)
+        {
+            var bits = new System.Collections.Generic.List<bool>();
+            void Put(int value) { for (int b = 7; b >= 0; b--) bits.Add((value >> b & 1) == 1); }
+            int At(int i) => i < 32 ? log[i] : log[i] ^ log[i - 32];
+            for (int i = 0; i < log.Length;)
+            {
+                if (At(i) != 0) { bits.Add(true); Put(At(i++)); continue; }
+                int run = 0;
+                while (i < log.Length && run < 255 && At(i) == 0) { run++; i++; }
+                bits.Add(false); Put(run);
+            }
+            bits.Add(false); Put(0);
+            var bytes = new byte[(bits.Count + 7) / 8];
+            for (int i = 0; i < bits.Count; i++) if (bits[i]) bytes[i / 8] |= (byte)(0x80 >> (i % 8));
+            return bytes;
+        }
+
+        [Fact]
+        public void Job4_Daemon_DownloadsTheSelectedDiveIntoTheLocalCache()
+        {
+            var dive = new global::ManifestRecordParsers.ManifestRecord { DiveNumber = 7, StartTime = 1704103200, OpeningRecordAddress = 0x2000, ClosingRecordAddress = 0x2000 + 18 * 32 };
+            var petrel2 = MockHelpers.GetMockComputers().Single(c => c.ConnectionId == "MOCK-PETREL2");
+            petrel2.DataLinkScript.InsertRange(0, new[]
+            {
+                Answers(new RequestUploadMessage(0x10, 0x80000000 + dive.OpeningRecordAddress, dive.MemorySize).DataGram, new RequestUploadResponse(0x100).DataGram),
+                Answers(new TransferDataMessage(1, null).DataGram, new TransferDataResponse(1, Compress(DiveLogCacheTests.PnfLog(15, 2))).DataGram),
+                Answers(new RequestTransferExitMessage(null).DataGram, new RequestTransferExitResponse(null).DataGram),
+            });
+            var script = Path.GetTempFileName();
+            File.WriteAllText(script, Newtonsoft.Json.JsonConvert.SerializeObject(petrel2));
+            var devicesFile = UseScriptedDevice(script);
+            using var daemon = new BTDesktopDaemon(error => { }, log => { });
+            var dataService = new Assets.Scripts.Persistence.LocalCache.DataService(Path.GetTempFileName());
+            dataService.UpdateDbToMinVersion();
+            var cache = new Assets.Scripts.Persistence.LocalCache.LocalCache(dataService);
+            // the accounts folder the app's start creates
+            Directory.CreateDirectory(RalbeVia.UserAccountsPersistence.DefaultUsersPath);
+            try
+            {
+                var connection = Pump(() => daemon.ExpectResponse<ConnectionResultResponse>(20000,
+                    daemon.SendCommand(new ConnectCommand { CommandName = "connect", DeviceID = Scripted, ConnectionType = 1 })));
+                Assert.True(connection.Success, connection.ErrorMessage);
+                var agent = ConnectedAgent(Communicator(new ConsoleDaemonDiveComputerDataLinkAdaptor(Scripted, connection.ConnectionType, daemon), "Petrel 2"));
+                string added = null;
+                cache.OnAddedDiveLogIds += id => added = id;
+
+                DiveLogDownloadUtil.DownloadSelectedDives(agent, new System.Collections.Generic.List<global::ManifestRecordParsers.ManifestRecord> { dive },
+                    new DiveComputerDownloadHandlerFactory(cache).GetHandler(agent, DiveComputerDownloadHandlerFactory.TypeOfHandler.PNF));
+                Assert.True(Pump(() => Task.Run(() => SpinWait.SpinUntil(() => added != null, 10000))), "the dive was not stored");
+
+                var log = cache.GetDiveLog(added);
+                Assert.Equal(7, log.DiveLogHeader.DiveNumber);
+                Assert.Equal(2, cache.GetRawDiveLogRecords(added).Count(s => s.RawBytes == null));
+                Assert.False(agent.DownloadsManagement.IsInEitherQueue(dive.StartTime.ToString()));
+            }
+            finally
+            {
+                dataService.CloseConnection();
                 File.Delete(devicesFile);
             }
         }

@@ -65,7 +65,7 @@ namespace Enterprise.Tests
     // DIVE_LOG_CACHE_IN_BUILD then.
     public class DiveLogCacheTests
     {
-        private static byte[] PnfLog(int logVersion, int samples)
+        internal static byte[] PnfLog(int logVersion, int samples)
         {
             var records = new System.Collections.Generic.List<byte[]>();
             byte[] Record(byte type) { var r = new byte[32]; r[0] = type; records.Add(r); return r; }
