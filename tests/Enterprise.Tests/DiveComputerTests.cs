@@ -418,5 +418,79 @@ namespace Enterprise.Tests
                 File.Delete(devicesFile);
             }
         }
+
+        [Fact]
+        public void Job7_ThePanelsShowTheComputerAndActOnClicks()
+        {
+            EngineLoop.WireSerializedFields = true;
+            EngineLoop.WireDepth = 5;
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+            var reference = new SQLiteConnectionReference(Path.GetTempFileName());
+            reference.Connection.CreateTable<QuabeRix.Modules.DiveComputer.Persistence.StoredDiveComputer>();
+            reference.Connection.CreateTable<IdToDiveComputer>();
+            reference.Connection.CreateTable<QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputer>();
+            var stored = new StoredDiveComputerService(reference);
+            stored.Upsert(new CachedLinkedDevice { SerialNumber = 0x10000004, DeviceID = Scripted, DeviceName = "Petrel 2", ConnectionType = 1, FWID = "09-09", FirmwareVersion = 94, FirmwareLanguage = "English" }, Scripted);
+            var custom = new CustomDiveComputerService(reference, 2u);
+            var cache = new Assets.Scripts.Persistence.LocalCache.LocalCache(new Assets.Scripts.Persistence.LocalCache.DataService(Path.GetTempFileName()));
+
+            // the dive computer module's controllers on the mock path, as DiveComputerModule.InitializeControllers joins them
+            var firmware = new FirmwareCache();
+            using (Serve(Encoding.UTF8.GetBytes("<firmwareupdates><firmware model=\"09-09\"><url>http://127.0.0.1/fw/petrel_95.aes</url><version>95</version><language>English</language></firmware></firmwareupdates>"), out var address))
+            {
+                Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", address + "firmwareupdate.xml");
+                Assert.True(Pump(() => firmware.FetchXmlDataAsync()).Success);
+                Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", null);
+            }
+            var downloads = new DiveComputerDownloadHandlerFactory(cache);
+            var storedController = new QuabeRix.Modules.DiveComputer.Controllers.StoredDevices.StoredDiveComputerController(stored, custom);
+            var discover = new BluetoothPersistentDeviceDiscover(DiscovererFactory.GetDeviceDiscoverer(null, null, true, log => { }));
+            var agents = new DCAgentController(storedController, custom, firmware, serial => new System.Collections.Generic.List<Assets.Scripts.DiveLog.DataModel.DiveLog>());
+            var connections = new QuabeRix.Modules.DiveComputer.Bluetooth.Connection.DeviceConnectionController(
+                ConnectorFactory.GetDeviceConnector(cache, null, null, true, log => { }), discover, storedController, downloads, agents, firmware);
+            var frames = new QuabeRix.TELBETEC.Frames.FrameController(new QuabeRix.TELBETEC.Frames.FrameStackController(), new QuabeRix.TELBETEC.Frames.FrameLookup());
+            var panels = new QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DCPanels(frames, connections, agents, firmware, downloads, custom, discover,
+                storedController.RemoveDiveComputer, storedController.GetStoredDiveComputers);
+            agents.PreloadDCAgents();
+            var agent = agents.GetModelByDeviceId(Scripted);
+
+            // what the scene holds: the computers' image library, the buttons' labels
+            frames.GetOrLoad("FAB_Desktop_Panel_DiveComputer", out _, out QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DveComputerView.DiveComputerPanelView view);
+            var images = ScriptableObject.CreateInstance<QuabeRix.App.CommonTools.ScriptableObjects.ImageLibrarySo>();
+            images.RuntimeSpriteList = new();
+            SceneWire(view.gameObject, "_imageLib", images);
+            foreach (var button in new[] { "FirmwareButton", "DownloadNewDives" })
+                new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>().transform.SetParent(view.transform.Find(button), false);
+
+            try
+            {
+                panels.ShowDiveComputerPanel(agent);
+                Assert.Equal("Petrel 2", view.transform.Find("Title").GetComponent<UnityEngine.UI.Text>().text);
+                // version 95 on the list is newer than the computer's 94
+                Assert.Equal(I2.Loc.ScriptLocalization.update_firmware, view.transform.Find("FirmwareButton/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+                view.transform.Find("_moreButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var more = UnityEngine.Object.FindObjectOfType<QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DCMore.DCMorePanel>();
+                Assert.EndsWith("10000004", more.transform.Find("_dcPanelAbout/_infoBox/_serialNumberText").GetComponent<UnityEngine.UI.Text>().text);
+
+                // forgetting the computer removes it and its agent and goes back to the list
+                more.transform.Find("_optionsPanel/_forget").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.Null(stored.GetByConnectionId(Scripted));
+                Assert.Equal(0, agents.AgentCount);
+                Assert.NotNull(frames.GetFrameFromType<QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.DiveComputerList.DiveComputerScreenViewController>());
+            }
+            finally
+            {
+                EngineLoop.WireDepth = 3;
+                reference.Close();
+            }
+        }
+
+        // sets a reference the scene would hold on every component below root that has the field
+        static void SceneWire(GameObject root, string field, object value)
+        {
+            foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true))
+                c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.SetValue(c, value);
+        }
     }
 }
