@@ -416,6 +416,7 @@ namespace Enterprise.Tests
             {
                 dataService.CloseConnection();
                 File.Delete(devicesFile);
+                File.Delete(script);
             }
         }
 
