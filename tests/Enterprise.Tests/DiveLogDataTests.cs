@@ -66,7 +66,7 @@ namespace Enterprise.Tests
     [Collection("Engine")]
     public class DiveLogCacheTests
     {
-        private static byte[] PnfLog(int logVersion, int samples)
+        internal static byte[] PnfLog(int logVersion, int samples)
         {
             var records = new System.Collections.Generic.List<byte[]>();
             byte[] Record(byte type) { var r = new byte[32]; r[0] = type; records.Add(r); return r; }
