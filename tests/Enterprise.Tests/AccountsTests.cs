@@ -410,6 +410,59 @@ namespace Enterprise.Tests
             Assert.True(Wait<bool>(done => phone.app.Profiles.RepairMetadata(phone.account, () => done(true), (code, reason) => done(false))));
         }
 
+        // a run of the app with the watchdog as Main.InitSyncWatchdog joins it (a short delay after login);
+        // the account comes online and the login's checks have run
+        private static (App app, AutoSyncWatchDog watchDog, RalbeVia.UserAccount account) AutoSyncRun(string accountName)
+        {
+            ProfileController.ClearEvents();
+            LambdAuthLogin.OnSessionRefreshSuccess = null;
+            var app = new App();
+            var watchDog = new AutoSyncWatchDog(app.Profiles, app.Sync, app.Threads, app.Neptune, app.Accounts, (LocalCache)app.Cache, 100f);
+            var online = false;
+            app.Profiles.OnProfileLoggedInOnline += account => online = true;
+            app.Profiles.SetActiveAccount(accountName);
+            for (int i = 0; i < 600 && !(online && !app.Cache.IsLoading()); i++) Frames(1);
+            Frames(20);
+            return (app, watchDog, app.Accounts.GetLocalAccount(accountName));
+        }
+
+        [Fact]
+        public void AutoSyncCountsLocalChangesAsksBeforeQuittingAndSyncsThemOnTheNextLogin()
+        {
+            SignedIn("auto@example.com", "Abcdef1!");
+            var accounts = new UserAccounts();
+            var account = UserAccountFunctions.ConfirmCreateAccount(accounts, "Diver", "auto@example.com", true);
+            var dives = AddDives(account.Username, 1, 2);
+            UserAccountFunctions.UpsertAccount(accounts, Wait<RalbeVia.UserAccount>(done => UserAccountUtils.LogInOnlineWithPassword(account, "Abcdef1!", done, failure => done(null))));
+            UserAccountsPersistence.SetActiveAccount(account.Username, false);
+
+            var first = AutoSyncRun(account.Username);
+            first.app.Cache.InvalidateDiveIds(new[] { dives[0] }, InvalidateEvent<string>.ChangeSources.Local);
+            first.app.Cache.InvalidateDiveIds(new[] { dives[1] }, InvalidateEvent<string>.ChangeSources.Remote);
+            Assert.Equal(1, first.account.Config.SyncChangeCount);
+
+            // a quit with the change pending asks first; "exit" quits without syncing
+            Assert.False(first.watchDog.ApplicationOnWantsToQuit());
+            Assert.Equal(I2.Loc.ScriptLocalization.sync.prompt_quit_body, LastAlert().bodyText.text);
+            LastAlert().GetComponentsInChildren<MaterialButton>().Single(button => button.text.text == I2.Loc.ScriptLocalization.common.exit).buttonObject.onClick.Invoke();
+            Assert.True(EngineLoop.QuitRequested);
+            first.watchDog.Dispose();
+            first.app.Db.Close();
+            EngineLoop.Reset();
+
+            // the next run's login finds the pending change: its timer starts the sync, which updates the sync status
+            var synced = false;
+            var second = AutoSyncRun(account.Username);
+            second.app.Threads.OnSyncFlowSuccess += context => synced = true;
+            for (int i = 0; i < 600 && !synced; i++) Frames(1);
+            Assert.True(synced);
+            Assert.Equal(0, second.account.Config.SyncChangeCount);
+            Frames(50);
+            var status = Wait<ResponseDto<UserStatusModel>>(done => AppSyncServiceSync.AppSyncGetStatus(second.account.IdentityId, second.account.Credentials, done));
+            Assert.Equal(2, status.data.StoredOnlineDiveLogs);
+            second.watchDog.Dispose();
+        }
+
         [Fact]
         public void NeptuneTableQueryGivesRowsChangedOnlineButNotDeletedOrChangedHere()
         {
