@@ -272,13 +272,18 @@ namespace Enterprise.Tests
             Frames(200);
             Assert.Equal(alice.Username, switched.Last().NewProfileModel.Username);
 
-            var fleet = Screen<AccountManagerFleet>();
-            fleet.Init(Field<UserPanels>(first, "_userPanels"), app.Accounts);
+            // the header's accounts menu opens the account manager fleet (its prefab from the app's Resources)
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+            first.UserProfileHubView.Open();
+            Application.ResourcesRoot = null;
+            var fleet = UnityEngine.Object.FindObjectsOfType<AccountManagerFleet>().Last();
             var row = fleet.UserList.GetComponentsInChildren<AccountListItemView>().Single(r => r.AccountName == bobby.Username);
             Field<Button>(row, "_selectButton").onClick.Invoke();
             Frames(400);
 
             Assert.Equal(bobby.Username, switched.Last().NewProfileModel.Username);
+            first.UserProfileHubView.Close();
+            Assert.False(first.UserProfileHubView.IsOpen());
             var bobbyDb = ProfileDirectory.GetDataServicePath(bobby.Username);
             Assert.Equal(Path.GetFullPath(bobbyDb), Path.GetFullPath(app.Db.Connection.DatabasePath));
             Assert.NotEmpty(DatabaseBackupUtil.CreateBackupInfoList(bobbyDb, DatabaseBackupUtil.DefaultBackupIntervalsInDays));
