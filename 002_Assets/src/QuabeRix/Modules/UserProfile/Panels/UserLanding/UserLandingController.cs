@@ -21,9 +21,19 @@ namespace QuabeRix.Modules.UserProfile.Panels.UserLanding
 
         public void Awake()
         {
-            _createLocalAccountButton?.onClick.AddListener(() => _userPanels?.ShowCreateAccount(account => OnAccountSelected?.Invoke(account.Username), false));
-            _createCloudAccountButton?.onClick.AddListener(() => _userPanels?.ShowCreateAccount(account => OnAccountSelected?.Invoke(account.Username), true));
-            _signInButton?.onClick.AddListener(() => _userPanels?.ShowSignInChoice(account => OnAccountSelected?.Invoke(account.Username)));
+            _createLocalAccountButton?.onClick.AddListener(() => _userPanels?.ShowCreateAccount(Select, false));
+            _createCloudAccountButton?.onClick.AddListener(() => _userPanels?.ShowCreateAccount(Select, true));
+            _signInButton?.onClick.AddListener(() => _userPanels?.ShowSignInChoice(Select));
+        }
+
+        /// <summary>
+        /// The account created or signed in to becomes the active one; the account screens leave
+        /// landing mode on that change.
+        /// </summary>
+        private void Select(RalbeVia.UserAccount account)
+        {
+            OnAccountSelected?.Invoke(account.Username);
+            RalbeVia.UserAccountsPersistence.SetActiveAccount(account.Username, true);
         }
 
         public void Init(UserPanels userPanels)
