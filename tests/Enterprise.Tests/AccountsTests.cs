@@ -330,8 +330,9 @@ namespace Enterprise.Tests
             AddDives(alice.Username, 1, 2);
             UserAccountsPersistence.SetActiveAccount(alice.Username, false);
             app.Profiles.SetActiveAccount(alice.Username);
+            var panels = new UserPanels { Context = new UserPanelsContext(app.Profiles, app.Accounts, new FrameController(new FrameStackController(), new FrameLookup()), null, null, null) };
             var panel = Screen<ManageUserAccountController>();
-            panel.Setup(null, app.Profiles, app.Accounts);
+            panel.Setup(panels, app.Profiles, app.Accounts);
             panel.SetUserProfile(alice, false);
             Button Click(string button) { var b = Field<Button>(panel, button); b.onClick.Invoke(); Frames(50); return b; }
 
@@ -360,6 +361,17 @@ namespace Enterprise.Tests
 
             Click("_cleanDatabaseButton");
             Assert.Equal(0, UserAccountFunctions.GetLocalDiveCount(alice.Username));
+
+            // advanced options: the accounts folder backed up, emptied and restored
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+            Click("_advancedOptionsButton");
+            Application.ResourcesRoot = null;
+            var options = UnityEngine.Object.FindObjectsOfType<QuabeRix.Modules.UserProfile.Panels.AdvancedOptions.AdvancedOptionsPanel>().Last();
+            Field<Button>(options, "_backupUsers").onClick.Invoke();
+            Field<Button>(options, "_wipeUsers").onClick.Invoke();
+            Assert.Empty(app.Accounts.KnownAccounts);
+            Field<Button>(options, "_restoreUsers").onClick.Invoke();
+            Assert.True(app.Accounts.KnownAccounts.ContainsKey(alice.Username));
 
             Click("_signOutButton");
             Assert.False(UserAccountsPersistence.HasActiveUser);
