@@ -388,7 +388,10 @@ namespace Enterprise.Tests
             Application.DataRoot = Path.Combine(_root, name);
             Directory.CreateDirectory(UserAccountsPersistence.DefaultUsersPath);
             Settings.Initialize();
+            ProfileController.ClearEvents();
             var app = new App();
+            // Main's watchdog keeps the account's last sync time, which the next sync plans from
+            new AutoSyncWatchDog(app.Profiles, app.Sync, app.Threads, app.Neptune, app.Accounts, (LocalCache)app.Cache, 60000f);
             var account = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Diver", email, true);
             AddDives(account.Username, dives);
             account = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithPassword(account, "Abcdef1!", done, failure => done(null)));
@@ -421,9 +424,17 @@ namespace Enterprise.Tests
             Assert.False(synced.NeptuneSyncResults.Single().HasError);
             Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(desktop.account.Username));
 
+            // the phone's dive edited on the desktop goes up and comes down to the phone
+            var edited = desktop.app.Cache.GetDiveLogList(dive => dive.DiveLogHeader.DiveNumber == 3).Single();
+            edited.DiveLogDetails.Notes.Value = "wreck";
+            edited.DiveLogDetails.Notes.UpdateTimestamp(DateTime.UtcNow);
+            desktop.app.Cache.GetActiveDataService().AddOrUpdateDiveLogDetails(edited.DiveLogDetails);
+            SyncNow(desktop);
+
             Application.DataRoot = Path.Combine(_root, "phone");
             SyncNow(phone);
             Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(phone.account.Username));
+            Assert.Equal("wreck", phone.app.Cache.GetDiveLog(edited.GetDiveID()).DiveLogDetails.Notes.Value);
             Assert.True(Wait<bool>(done => phone.app.Profiles.RepairMetadata(phone.account, () => done(true), (code, reason) => done(false))));
         }
 
