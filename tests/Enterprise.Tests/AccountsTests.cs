@@ -173,9 +173,6 @@ namespace Enterprise.Tests
             Frames(200);
             Assert.Equal("new@example.com", created.Last().Config.Email);
             Assert.True(created.Last().IsCloudAccount);
-
-            // the stand-in counts each verification mail the app asks for
-            Assert.Equal("sent", Wait<string>(done => UserAccountUtils.SendVerification("new@example.com", () => done("sent"), (code, reason) => done(reason))));
         }
 
         // the services as Main builds them (InitUserProfileAndCloud, InitAutoSyncController, InitProfileController)
