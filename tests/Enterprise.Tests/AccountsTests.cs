@@ -123,16 +123,23 @@ namespace Enterprise.Tests
             var root = new GameObject(typeof(T).Name);
             root.SetActive(false);
             var panel = root.AddComponent<T>();
+            Dress(root);
+            root.SetActive(true);
+            EngineLoop.RunFrame();
+            return panel;
+        }
+
+        private static void Dress(GameObject root)
+        {
             foreach (var field in root.GetComponentsInChildren<InputField>(true)) field.gameObject.AddComponent<MaterialInputField>();
             foreach (var button in root.GetComponentsInChildren<Button>(true))
             {
                 button.gameObject.AddComponent<MaterialButton>();
                 new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(button.transform, false);
             }
-            root.SetActive(true);
-            EngineLoop.RunFrame();
-            return panel;
         }
+
+        private static readonly string AppResources = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
 
         private static TField Field<TField>(object owner, string name) =>
             (TField)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
@@ -143,36 +150,55 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void CreateLocalAndOnlineAccountsFromTheRegisterPanel()
+        public void FirstStartCreatesALocalAccountFromTheLandingPanelThenAnOnlineOne()
         {
-            var accounts = new UserAccounts();
-            var created = new List<RalbeVia.UserAccount>();
-            var panel = Screen<CreateAccountController>();
-            // as UserPanels.ShowCreateAccount joins the panel
-            panel.Initialize();
-            panel.OnAccountSuccess = (name, email, online) => created.Add(UserAccountFunctions.ConfirmCreateAccount(accounts, name, email, online));
+            var app = new App();
+            var switched = new List<string>();
+            ProfileController.OnProfileSwitch += (sender, e) => switched.Add(e.NewProfileModel.Username);
+            var main = Screen<UserAccountMainController>();
+            main.Init(app.Profiles, app.Accounts, app.Threads, app.Cache, new FrameController(new FrameStackController(), new FrameLookup()));
+            Application.ResourcesRoot = AppResources;
+            Dress((GameObject)Resources.Load("FAB_Frame_Desktop_RegisterUserPanel"));
+            try
+            {
+                // no account yet: the landing panel, and its "local account" button opens the register panel
+                main.StartLastActiveUser();
+                Frames(100);
+                Field<Button>(UnityEngine.Object.FindObjectsOfType<QuabeRix.Modules.UserProfile.Panels.UserLanding.UserLandingController>().Last(), "_createLocalAccountButton").onClick.Invoke();
+                var panel = UnityEngine.Object.FindObjectsOfType<CreateAccountController>().Last();
 
-            panel.SetUiAsOnline(false);
-            Field<InputField>(panel, "_usernameInputField").text = "Bob ";
-            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-            Assert.Empty(created);
-            Assert.Contains("5", panel.FeedbackTextForUser.TextFiFoWidget.TextLine.text);
+                Field<InputField>(panel, "_usernameInputField").text = "Bob ";
+                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+                Assert.Contains("5", panel.FeedbackTextForUser.TextFiFoWidget.TextLine.text);
+                Assert.Empty(app.Accounts.KnownAccounts);
 
-            Field<InputField>(panel, "_usernameInputField").text = "Bobby";
-            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-            Assert.Equal("Bobby", created.Single().Config.DisplayName);
-            Assert.True(new UserAccounts().KnownAccounts.ContainsKey(created.Single().Username));
+                Field<InputField>(panel, "_usernameInputField").text = "Bobby";
+                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+                Frames(300);
+                var bobby = app.Accounts.KnownAccounts.Values.Single();
+                Assert.Equal("Bobby", bobby.Config.DisplayName);
+                Assert.Equal(bobby.Username, UserAccountsPersistence.ActiveUser);
+                Assert.Equal(bobby.Username, switched.Last());
 
-            panel.SetUiAsOnline(true);
-            Field<InputField>(panel, "_usernameInputField").text = "";
-            Field<InputField>(panel, "_emailInputField").text = "New@Example.com";
-            Field<InputField>(panel, "_passwordInputField").text = "Abcdef1!";
-            Field<InputField>(panel, "_passwordConfirmInputField").text = "Abcdef1!";
-            Field<Toggle>(panel, "_agreeToPolicyToggle").isOn = true;
-            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-            Frames(200);
-            Assert.Equal("new@example.com", created.Last().Config.Email);
-            Assert.True(created.Last().IsCloudAccount);
+                // an online account, registered with the sign-in stand-in
+                var created = new List<RalbeVia.UserAccount>();
+                Field<UserPanels>(main, "_userPanels").ShowCreateAccount(created.Add, true);
+                panel = UnityEngine.Object.FindObjectsOfType<CreateAccountController>().Last();
+                Field<InputField>(panel, "_usernameInputField").text = "";
+                Field<InputField>(panel, "_emailInputField").text = "New@Example.com";
+                Field<InputField>(panel, "_passwordInputField").text = "Abcdef1!";
+                Field<InputField>(panel, "_passwordConfirmInputField").text = "Abcdef1!";
+                Field<Toggle>(panel, "_agreeToPolicyToggle").isOn = true;
+                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+                Frames(200);
+                Assert.Equal("new@example.com", created.Single().Config.Email);
+                Assert.True(created.Single().IsCloudAccount);
+            }
+            finally
+            {
+                Application.ResourcesRoot = null;
+                UnityEngine.Object.DestroyImmediate(main.gameObject);
+            }
         }
 
         // the services as Main builds them (InitUserProfileAndCloud, InitAutoSyncController, InitProfileController)
@@ -270,7 +296,7 @@ namespace Enterprise.Tests
             Assert.Equal(alice.Username, switched.Last().NewProfileModel.Username);
 
             // the header's accounts menu opens the account manager fleet (its prefab from the app's Resources)
-            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+            Application.ResourcesRoot = AppResources;
             first.UserProfileHubView.Open();
             Application.ResourcesRoot = null;
             var fleet = UnityEngine.Object.FindObjectsOfType<AccountManagerFleet>().Last();
@@ -360,7 +386,7 @@ namespace Enterprise.Tests
             Assert.Equal(0, UserAccountFunctions.GetLocalDiveCount(alice.Username));
 
             // advanced options: the accounts folder backed up, emptied and restored
-            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+            Application.ResourcesRoot = AppResources;
             Click("_advancedOptionsButton");
             Application.ResourcesRoot = null;
             var options = UnityEngine.Object.FindObjectsOfType<QuabeRix.Modules.UserProfile.Panels.AdvancedOptions.AdvancedOptionsPanel>().Last();
