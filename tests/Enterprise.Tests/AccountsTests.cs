@@ -123,16 +123,23 @@ namespace Enterprise.Tests
             var root = new GameObject(typeof(T).Name);
             root.SetActive(false);
             var panel = root.AddComponent<T>();
+            Dress(root);
+            root.SetActive(true);
+            EngineLoop.RunFrame();
+            return panel;
+        }
+
+        private static void Dress(GameObject root)
+        {
             foreach (var field in root.GetComponentsInChildren<InputField>(true)) field.gameObject.AddComponent<MaterialInputField>();
             foreach (var button in root.GetComponentsInChildren<Button>(true))
             {
                 button.gameObject.AddComponent<MaterialButton>();
                 new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(button.transform, false);
             }
-            root.SetActive(true);
-            EngineLoop.RunFrame();
-            return panel;
         }
+
+        private static readonly string AppResources = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
 
         private static TField Field<TField>(object owner, string name) =>
             (TField)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
@@ -143,39 +150,55 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void CreateLocalAndOnlineAccountsFromTheRegisterPanel()
+        public void FirstStartCreatesALocalAccountFromTheLandingPanelThenAnOnlineOne()
         {
-            var accounts = new UserAccounts();
-            var created = new List<RalbeVia.UserAccount>();
-            var panel = Screen<CreateAccountController>();
-            // as UserPanels.ShowCreateAccount joins the panel
-            panel.Initialize();
-            panel.OnAccountSuccess = (name, email, online) => created.Add(UserAccountFunctions.ConfirmCreateAccount(accounts, name, email, online));
+            var app = new App();
+            var switched = new List<string>();
+            ProfileController.OnProfileSwitch += (sender, e) => switched.Add(e.NewProfileModel.Username);
+            var main = Screen<UserAccountMainController>();
+            main.Init(app.Profiles, app.Accounts, app.Threads, app.Cache, new FrameController(new FrameStackController(), new FrameLookup()));
+            Application.ResourcesRoot = AppResources;
+            Dress((GameObject)Resources.Load("FAB_Frame_Desktop_RegisterUserPanel"));
+            try
+            {
+                // no account yet: the landing panel, and its "local account" button opens the register panel
+                main.StartLastActiveUser();
+                Frames(100);
+                Field<Button>(UnityEngine.Object.FindObjectsOfType<QuabeRix.Modules.UserProfile.Panels.UserLanding.UserLandingController>().Last(), "_createLocalAccountButton").onClick.Invoke();
+                var panel = UnityEngine.Object.FindObjectsOfType<CreateAccountController>().Last();
 
-            panel.SetUiAsOnline(false);
-            Field<InputField>(panel, "_usernameInputField").text = "Bob ";
-            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-            Assert.Empty(created);
-            Assert.Contains("5", panel.FeedbackTextForUser.TextFiFoWidget.TextLine.text);
+                Field<InputField>(panel, "_usernameInputField").text = "Bob ";
+                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+                Assert.Contains("5", panel.FeedbackTextForUser.TextFiFoWidget.TextLine.text);
+                Assert.Empty(app.Accounts.KnownAccounts);
 
-            Field<InputField>(panel, "_usernameInputField").text = "Bobby";
-            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-            Assert.Equal("Bobby", created.Single().Config.DisplayName);
-            Assert.True(new UserAccounts().KnownAccounts.ContainsKey(created.Single().Username));
+                Field<InputField>(panel, "_usernameInputField").text = "Bobby";
+                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+                Frames(300);
+                var bobby = app.Accounts.KnownAccounts.Values.Single();
+                Assert.Equal("Bobby", bobby.Config.DisplayName);
+                Assert.Equal(bobby.Username, UserAccountsPersistence.ActiveUser);
+                Assert.Equal(bobby.Username, switched.Last());
 
-            panel.SetUiAsOnline(true);
-            Field<InputField>(panel, "_usernameInputField").text = "";
-            Field<InputField>(panel, "_emailInputField").text = "New@Example.com";
-            Field<InputField>(panel, "_passwordInputField").text = "Abcdef1!";
-            Field<InputField>(panel, "_passwordConfirmInputField").text = "Abcdef1!";
-            Field<Toggle>(panel, "_agreeToPolicyToggle").isOn = true;
-            Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-            Frames(200);
-            Assert.Equal("new@example.com", created.Last().Config.Email);
-            Assert.True(created.Last().IsCloudAccount);
-
-            // the stand-in counts each verification mail the app asks for
-            Assert.Equal("sent", Wait<string>(done => UserAccountUtils.SendVerification("new@example.com", () => done("sent"), (code, reason) => done(reason))));
+                // an online account, registered with the sign-in stand-in
+                var created = new List<RalbeVia.UserAccount>();
+                Field<UserPanels>(main, "_userPanels").ShowCreateAccount(created.Add, true);
+                panel = UnityEngine.Object.FindObjectsOfType<CreateAccountController>().Last();
+                Field<InputField>(panel, "_usernameInputField").text = "";
+                Field<InputField>(panel, "_emailInputField").text = "New@Example.com";
+                Field<InputField>(panel, "_passwordInputField").text = "Abcdef1!";
+                Field<InputField>(panel, "_passwordConfirmInputField").text = "Abcdef1!";
+                Field<Toggle>(panel, "_agreeToPolicyToggle").isOn = true;
+                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
+                Frames(200);
+                Assert.Equal("new@example.com", created.Single().Config.Email);
+                Assert.True(created.Single().IsCloudAccount);
+            }
+            finally
+            {
+                Application.ResourcesRoot = null;
+                UnityEngine.Object.DestroyImmediate(main.gameObject);
+            }
         }
 
         // the services as Main builds them (InitUserProfileAndCloud, InitAutoSyncController, InitProfileController)
@@ -272,13 +295,18 @@ namespace Enterprise.Tests
             Frames(200);
             Assert.Equal(alice.Username, switched.Last().NewProfileModel.Username);
 
-            var fleet = Screen<AccountManagerFleet>();
-            fleet.Init(Field<UserPanels>(first, "_userPanels"), app.Accounts);
+            // the header's accounts menu opens the account manager fleet (its prefab from the app's Resources)
+            Application.ResourcesRoot = AppResources;
+            first.UserProfileHubView.Open();
+            Application.ResourcesRoot = null;
+            var fleet = UnityEngine.Object.FindObjectsOfType<AccountManagerFleet>().Last();
             var row = fleet.UserList.GetComponentsInChildren<AccountListItemView>().Single(r => r.AccountName == bobby.Username);
             Field<Button>(row, "_selectButton").onClick.Invoke();
             Frames(400);
 
             Assert.Equal(bobby.Username, switched.Last().NewProfileModel.Username);
+            first.UserProfileHubView.Close();
+            Assert.False(first.UserProfileHubView.IsOpen());
             var bobbyDb = ProfileDirectory.GetDataServicePath(bobby.Username);
             Assert.Equal(Path.GetFullPath(bobbyDb), Path.GetFullPath(app.Db.Connection.DatabasePath));
             Assert.NotEmpty(DatabaseBackupUtil.CreateBackupInfoList(bobbyDb, DatabaseBackupUtil.DefaultBackupIntervalsInDays));
@@ -325,8 +353,9 @@ namespace Enterprise.Tests
             AddDives(alice.Username, 1, 2);
             UserAccountsPersistence.SetActiveAccount(alice.Username, false);
             app.Profiles.SetActiveAccount(alice.Username);
+            var panels = new UserPanels { Context = new UserPanelsContext(app.Profiles, app.Accounts, new FrameController(new FrameStackController(), new FrameLookup()), null, null, null) };
             var panel = Screen<ManageUserAccountController>();
-            panel.Setup(null, app.Profiles, app.Accounts);
+            panel.Setup(panels, app.Profiles, app.Accounts);
             panel.SetUserProfile(alice, false);
             Button Click(string button) { var b = Field<Button>(panel, button); b.onClick.Invoke(); Frames(50); return b; }
 
@@ -356,6 +385,17 @@ namespace Enterprise.Tests
             Click("_cleanDatabaseButton");
             Assert.Equal(0, UserAccountFunctions.GetLocalDiveCount(alice.Username));
 
+            // advanced options: the accounts folder backed up, emptied and restored
+            Application.ResourcesRoot = AppResources;
+            Click("_advancedOptionsButton");
+            Application.ResourcesRoot = null;
+            var options = UnityEngine.Object.FindObjectsOfType<QuabeRix.Modules.UserProfile.Panels.AdvancedOptions.AdvancedOptionsPanel>().Last();
+            Field<Button>(options, "_backupUsers").onClick.Invoke();
+            Field<Button>(options, "_wipeUsers").onClick.Invoke();
+            Assert.Empty(app.Accounts.KnownAccounts);
+            Field<Button>(options, "_restoreUsers").onClick.Invoke();
+            Assert.True(app.Accounts.KnownAccounts.ContainsKey(alice.Username));
+
             Click("_signOutButton");
             Assert.False(UserAccountsPersistence.HasActiveUser);
 
@@ -371,7 +411,10 @@ namespace Enterprise.Tests
             Application.DataRoot = Path.Combine(_root, name);
             Directory.CreateDirectory(UserAccountsPersistence.DefaultUsersPath);
             Settings.Initialize();
+            ProfileController.ClearEvents();
             var app = new App();
+            // Main's watchdog keeps the account's last sync time, which the next sync plans from
+            new AutoSyncWatchDog(app.Profiles, app.Sync, app.Threads, app.Neptune, app.Accounts, (LocalCache)app.Cache, 60000f);
             var account = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Diver", email, true);
             AddDives(account.Username, dives);
             account = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithPassword(account, "Abcdef1!", done, failure => done(null)));
@@ -404,10 +447,71 @@ namespace Enterprise.Tests
             Assert.False(synced.NeptuneSyncResults.Single().HasError);
             Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(desktop.account.Username));
 
+            // the phone's dive edited on the desktop goes up and comes down to the phone
+            var edited = desktop.app.Cache.GetDiveLogList(dive => dive.DiveLogHeader.DiveNumber == 3).Single();
+            edited.DiveLogDetails.Notes.Value = "wreck";
+            edited.DiveLogDetails.Notes.UpdateTimestamp(DateTime.UtcNow);
+            desktop.app.Cache.GetActiveDataService().AddOrUpdateDiveLogDetails(edited.DiveLogDetails);
+            SyncNow(desktop);
+
             Application.DataRoot = Path.Combine(_root, "phone");
             SyncNow(phone);
             Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(phone.account.Username));
+            Assert.Equal("wreck", phone.app.Cache.GetDiveLog(edited.GetDiveID()).DiveLogDetails.Notes.Value);
             Assert.True(Wait<bool>(done => phone.app.Profiles.RepairMetadata(phone.account, () => done(true), (code, reason) => done(false))));
+        }
+
+        // a run of the app with the watchdog as Main.InitSyncWatchdog joins it (a short delay after login);
+        // the account comes online and the login's checks have run
+        private static (App app, AutoSyncWatchDog watchDog, RalbeVia.UserAccount account) AutoSyncRun(string accountName)
+        {
+            ProfileController.ClearEvents();
+            LambdAuthLogin.OnSessionRefreshSuccess = null;
+            var app = new App();
+            var watchDog = new AutoSyncWatchDog(app.Profiles, app.Sync, app.Threads, app.Neptune, app.Accounts, (LocalCache)app.Cache, 100f);
+            var online = false;
+            app.Profiles.OnProfileLoggedInOnline += account => online = true;
+            app.Profiles.SetActiveAccount(accountName);
+            for (int i = 0; i < 600 && !(online && !app.Cache.IsLoading()); i++) Frames(1);
+            Frames(20);
+            return (app, watchDog, app.Accounts.GetLocalAccount(accountName));
+        }
+
+        [Fact]
+        public void AutoSyncCountsLocalChangesAsksBeforeQuittingAndSyncsThemOnTheNextLogin()
+        {
+            SignedIn("auto@example.com", "Abcdef1!");
+            var accounts = new UserAccounts();
+            var account = UserAccountFunctions.ConfirmCreateAccount(accounts, "Diver", "auto@example.com", true);
+            var dives = AddDives(account.Username, 1, 2);
+            UserAccountFunctions.UpsertAccount(accounts, Wait<RalbeVia.UserAccount>(done => UserAccountUtils.LogInOnlineWithPassword(account, "Abcdef1!", done, failure => done(null))));
+            UserAccountsPersistence.SetActiveAccount(account.Username, false);
+
+            var first = AutoSyncRun(account.Username);
+            first.app.Cache.InvalidateDiveIds(new[] { dives[0] }, InvalidateEvent<string>.ChangeSources.Local);
+            first.app.Cache.InvalidateDiveIds(new[] { dives[1] }, InvalidateEvent<string>.ChangeSources.Remote);
+            Assert.Equal(1, first.account.Config.SyncChangeCount);
+
+            // a quit with the change pending asks first; "exit" quits without syncing
+            Assert.False(first.watchDog.ApplicationOnWantsToQuit());
+            Assert.Equal(I2.Loc.ScriptLocalization.sync.prompt_quit_body, LastAlert().bodyText.text);
+            LastAlert().GetComponentsInChildren<MaterialButton>().Single(button => button.text.text == I2.Loc.ScriptLocalization.common.exit).buttonObject.onClick.Invoke();
+            Assert.True(EngineLoop.QuitRequested);
+            first.watchDog.Dispose();
+            first.app.Db.Close();
+            EngineLoop.Reset();
+
+            // the next run's login finds the pending change: its timer starts the sync, which updates the sync status
+            var synced = false;
+            var second = AutoSyncRun(account.Username);
+            second.app.Threads.OnSyncFlowSuccess += context => synced = true;
+            for (int i = 0; i < 600 && !synced; i++) Frames(1);
+            Assert.True(synced);
+            Assert.Equal(0, second.account.Config.SyncChangeCount);
+            Frames(50);
+            var status = Wait<ResponseDto<UserStatusModel>>(done => AppSyncServiceSync.AppSyncGetStatus(second.account.IdentityId, second.account.Credentials, done));
+            Assert.Equal(2, status.data.StoredOnlineDiveLogs);
+            second.watchDog.Dispose();
         }
 
         [Fact]
