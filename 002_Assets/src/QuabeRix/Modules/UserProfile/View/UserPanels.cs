@@ -110,7 +110,6 @@ namespace QuabeRix.Modules.UserProfile.View
             ShowLandingPanel((accountName) =>
             {
                 flyoutFrame?.Close();
-                UserAccountsPersistence.SetActiveAccount(accountName);
             });
         }
 
