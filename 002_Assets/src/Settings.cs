@@ -210,6 +210,10 @@ public class Settings
         TankUnit = unit;
         SetPrefIntUnit("TankUnits", (int)(unit));
     }
+
+    public static string FriendlyLengthUnit => SettingDefinitions.FriendlyLengthUnit(LengthUnit);
+    public static string FriendlyTankUnit => SettingDefinitions.FriendlyTankUnit(TankUnit);
+    public static string FriendlyTemperatureUnit => SettingDefinitions.FriendlyTemperatureUnit(TemperatureUnit);
     
     public static LengthUnits VolumeUnit
     {

@@ -75,7 +75,7 @@ namespace Assets.Scripts
 			{
 				if ( _selectionState.SelectedDives.Count == 1 )
 				{
-					DiveLog diveLog = _localCache.GetDiveLog( _selectionState.SelectedDives[ 0 ] );
+					DiveLog.DataModel.DiveLog diveLog = _localCache.GetDiveLog( _selectionState.SelectedDives[ 0 ] );
 					List<DiveLogRecord> rawRecords = _localCache.GetRawDiveLogRecords(_selectionState.SelectedDives[ 0 ] );
 					_displayPanel.DisplayDive( diveLog, rawRecords );
 				}

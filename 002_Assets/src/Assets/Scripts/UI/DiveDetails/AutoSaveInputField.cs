@@ -58,7 +58,7 @@ namespace Assets.Scripts.UI.DiveDetails
             //This stops the auto save action firing if an exception has occured, or the timer has just been stopped
             await new WaitForEndOfFrame();
             LogManager.Trace($"AutoSaveInputField.OnTimerAction: Result [{result}] Error[{e}]");
-            if(result == PendingTaskTimer.TimerResult.TaskCompleted)
+            if(result == PendingTaskTimer.TimerResult.Complete)
             {
                 _autoSaveAction();
             }

@@ -1,5 +1,5 @@
 using System;
-using Assets.Scripts.UI.DiveDetails.Config;
+using Assets.QuabeRix.Modules.DiveDetails.Config;
 using Assets.Scripts.UI.GUI.CommonUI.SettingsSelection;
 using I2.Loc;
 using UnityEngine;

@@ -79,7 +79,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
             return UnitConverter.MetersToFeet(calculatedMeters);
         }
 
-        public static bool DepthUnitsAreMetric(DiveLog.DataModel.DiveLog diveLog)
+        public static bool DepthUnitsAreMetric(this DiveLog.DataModel.DiveLog diveLog)
         {
             return diveLog.DiveLogHeader.DepthUnitSystem == 0;
         }

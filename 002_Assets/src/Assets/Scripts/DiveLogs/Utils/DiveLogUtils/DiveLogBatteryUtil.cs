@@ -13,7 +13,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// Takes the battery type indicator from the DiveLogHeader and returns the appropriate string for the AI battery type at the time of this logs creation.
         /// </summary>
         /// <returns>The AI Battery Type</returns>
-        public static string GetBatteryType(DiveLogHeader header)
+        public static string GetBatteryType(this DiveLogHeader header)
         {
             // Codes 1 to 5 map to fixed English names. Any other code, including 0, gives the
             // localized not-applicable text.

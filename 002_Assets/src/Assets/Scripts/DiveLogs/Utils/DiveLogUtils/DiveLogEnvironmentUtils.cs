@@ -23,7 +23,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// <summary>
         /// Converts the salinity integer into a formatted string.
         /// </summary>
-        public static string GetSalinityString(int salinity)
+        public static string GetSalinityString(this int salinity)
         {
             // Salinity appears to be a density-like value. 1000 to 1019 gives "Fresh" and 1020 to
             // 1029 gives "EN13319".

@@ -1,4 +1,4 @@
-using Assets.Scripts.UI.DiveDetails.Config;
+using Assets.QuabeRix.Modules.DiveDetails.Config;
 using UnityEngine;
 using UnityEngine.UI;
 

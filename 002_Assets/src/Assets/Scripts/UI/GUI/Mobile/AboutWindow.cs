@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.Utility;
 
 namespace Assets.Scripts.UI.GUI.Mobile
 {

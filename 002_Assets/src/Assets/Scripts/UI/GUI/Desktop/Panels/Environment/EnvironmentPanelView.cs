@@ -2,6 +2,7 @@ using System;
 using Assets.Scripts.Autocomplete.Model;
 using Assets.Scripts.Autocomplete.View.Common;
 using Assets.Scripts.Autocomplete.View.Desktop;
+using Assets.Scripts.Utility;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
