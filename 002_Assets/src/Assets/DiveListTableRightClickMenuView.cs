@@ -9,10 +9,6 @@ using Assets.QuabeRix.Modules.GraphRender;
 using EZObjectPools;
 
 using QuabeRix;
-using QuabeRix.InputFieldFormatting;
-using QuabeRix.Localization;
-using QuabeRix.UI;
-using DiveCAN;
 
 using Crosstales.FB;
 

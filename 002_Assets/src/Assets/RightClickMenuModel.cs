@@ -1,6 +1,5 @@
 using Assets;
 
-using QuabeRix.Utility;
 
 namespace Assets
 {

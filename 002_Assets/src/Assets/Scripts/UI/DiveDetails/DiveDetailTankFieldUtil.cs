@@ -6,7 +6,7 @@ using MaterialUI;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
-using static Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.LogManager;
+using static LogManager;
 
 namespace Assets.Scripts.UI.DiveDetails
 {

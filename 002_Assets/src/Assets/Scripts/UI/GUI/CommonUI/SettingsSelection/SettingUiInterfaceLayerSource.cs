@@ -9,15 +9,7 @@ using CalraTo;
 using I2.Loc;
 
 using Assets.Scripts.UI.GUI.LanguageSource;
-using Assets.Repositories;
-using NeptuneLocalDatabase.DatabaseModels;
-using Assets.Scripts.DownloadWidgetBackend;
-using Assets.Scripts.UI.Zeus.PostDiveScreen.LogEditDropdownWidget;
-using NeptuneSync.Snapshot;
-using Assets.Scripts.UI.GUI.ToastNotification;
 using System.Runtime.ConstrainedExecution;
-using RalbeVia.API.Response;
-using NeptuneSourceSync.Models;
 
 namespace Assets.Scripts.UI.GUI.CommonUI.SettingsSelection
 {

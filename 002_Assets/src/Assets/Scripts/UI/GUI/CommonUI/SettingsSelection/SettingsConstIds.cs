@@ -34,7 +34,7 @@ namespace Assets.Scripts.UI.GUI.CommonUI.SettingsSelection
 		public const string AutoSyncMiniStatusVisible = nameof(Settings.AutoSyncMiniStatusVisible);
 		public const string ToastEnabledState = nameof(Settings.ToastEnabledState);
 		public const string DisplayLanguage = nameof(Settings.DisplayLanguage);
-		public const string BluetoothTechStack = nameof(Settings.BluetoothTechStack);
+		public const string BluetoothTechStack = "BluetoothTechStack";
 		public const string BluetoothScanPriority = nameof(Settings.BluetoothScanPriority);
 		public const string MobileDeviceOrientation = "MobileDeviceOrientation";
 		public const string VolumeUnits = nameof(Settings.VolumeUnit);
