@@ -63,6 +63,7 @@ namespace Enterprise.Tests
     // The cache jobs (native import, UDDF import, local cache) rest on DataService, which builds
     // once Settings (its analytics tracker, which needs Main and SWCApp) compiles; define
     // DIVE_LOG_CACHE_IN_BUILD then.
+    [Collection("Engine")]
     public class DiveLogCacheTests
     {
         private static byte[] PnfLog(int logVersion, int samples)

@@ -15,6 +15,7 @@ namespace Enterprise.Tests
 {
     // The .db export and import rest on DataService, which builds once Settings compiles; define
     // DIVE_LOG_CACHE_IN_BUILD then.
+    [Collection("Engine")]
     public class FileImportExportTests
     {
         private static DataService NewDatabase(string dir, string name)

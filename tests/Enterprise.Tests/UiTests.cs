@@ -2,7 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Autocomplete.LuceneIntegration;
+using System.IO;
 using System.Reflection;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
+using Assets.Scripts.DiveLog.DataModel;
+using Assets.Scripts.Persistence.LocalCache;
+using ExtendedCoreParserUtilities;
+using Assets.Scripts.UI.GUI;
+using Assets.Scripts.UI.GUI.Desktop;
+using Assets.Scripts.UI.ViewState;
+using QuabeRix.Neptune.NSQLLite;
 using Assets.Scripts.UI.GUI.CommonUI;
 using Assets.Scripts.UI.GUI.Desktop.HeaderMenu;
 using EnhancedUI.EnhancedScroller;
@@ -23,6 +33,90 @@ namespace Enterprise.Tests
         {
             // The scene would wire the panels' serialized references.
             EngineLoop.WireSerializedFields = true;
+        }
+
+        private static string _root;
+
+        /// <summary>A logbook in a fresh data folder holding imported UDDF dives numbered 1..n at these sites, each
+        /// a day later, 5 m deeper and 10 minutes shorter than the one before.</summary>
+        private static LocalCache NewLogbook(params string[] sites)
+        {
+            _root = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
+            Application.DataRoot = _root;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            var dataService = new DataService(Path.Combine(_root, "dive_data.db"));
+            dataService.UpdateDbToMinVersion();
+            var uddf = "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\"><divesite>" +
+                string.Concat(sites.Select((site, i) => $"<site id=\"s{i}\"><name>{site}</name><geography><location>Bay</location></geography></site>")) + "</divesite><profiledata><repetitiongroup id=\"r1\">" +
+                string.Concat(sites.Select((site, i) => $"<dive id=\"d{i}\"><informationbeforedive><link ref=\"s{i}\"/><divenumber>{i + 1}</divenumber>" +
+                    $"<datetime>2024-01-0{i + 1}T09:00:00</datetime></informationbeforedive><samples><waypoint><depth>{10 + 5 * i}</depth><divetime>10</divetime></waypoint></samples>" +
+                    $"<informationafterdive><greatestdepth>{10 + 5 * i}</greatestdepth><diveduration>{3000 - 600 * i}</diveduration></informationafterdive></dive>")) +
+                "</repetitiongroup></profiledata></uddf>";
+            foreach (var part in Assets.QuabeRix.Modules.UDDF.UDDFFormatting.UDDFFormatSplitter.Split(uddf))
+                dataService.UpsertLogData("uddf", part, "dives.uddf");
+            var cache = new LocalCache(dataService);
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) EngineLoop.RunFrame();
+            return cache;
+        }
+
+        /// <summary>The desktop dive list as DesktopPlatformUiController starts it, its column component on the scene's object.</summary>
+        private static DesktopDiveList NewDesktopDiveList(ILocalCache cache)
+        {
+            var list = new GameObject("DiveList").AddComponent<DesktopDiveList>();
+            list.ColumnComponentGameObject.AddComponent<DiveListColumnComponent>();
+            var computers = new QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService(new SQLiteConnectionReference(Path.Combine(_root, "dive_data.db")), 2u);
+            list.Initialize(cache, computers, SelectionState.Instance, new DiveSiteRepository(new DiveSiteDB(Path.Combine(_root, "sites.db"))));
+            return list;
+        }
+
+        private static string[] RowNumbers(DesktopDiveList list) => list.Table.data.Select(d => d.elements[0]).ToArray();
+
+        private static void Click(Component root, string path)
+        {
+            EngineLoop.RunFrame();  // the redrawn table replaces its rows at the end of the frame
+            root.transform.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        }
+
+        [Fact]
+        public void DiveList_SortsByTheClickedColumnSelectsWithShiftCtrlAndArrowsAndKeepsTheSortOverARestart()
+        {
+            var cache = NewLogbook("Reef", "Wreck", "Cave");
+            SelectionState.Instance.ClearSelectedDives();
+            var list = NewDesktopDiveList(cache);
+
+            Click(list.Table, "Header/Column5");  // max depth: deepest first, then shallowest first
+            Assert.Equal(new[] { "3", "2", "1" }, RowNumbers(list));
+            Click(list.Table, "Header/Column5");
+            Assert.Equal(new[] { "1", "2", "3" }, RowNumbers(list));
+            Click(list.Table, "Header/Column6");  // duration: longest first
+            Assert.Equal(new[] { "1", "2", "3" }, RowNumbers(list));
+            Click(list.Table, "Header/Column4");  // location: Wreck, Reef, Cave
+            Assert.Equal(new[] { "2", "1", "3" }, RowNumbers(list));
+
+            var ids = list.Table.data.Select(d => d.uid).ToArray();
+            Click(list.Table, "Rows/Row" + ids[0]);
+            Input.HeldKeys.Add(KeyCode.LeftShift);
+            Click(list.Table, "Rows/Row" + ids[2]);
+            Input.HeldKeys.Clear();
+            Assert.Equal(ids, SelectionState.Instance.SelectedDives);
+            Input.HeldKeys.Add(KeyCode.LeftControl);
+            Click(list.Table, "Rows/Row" + ids[1]);
+            Input.HeldKeys.Clear();
+            Assert.Equal(new[] { ids[0], ids[2] }, SelectionState.Instance.SelectedDives);
+            Input.KeysDown.Add(KeyCode.UpArrow);
+            list.TableOnUpdateSelected(null);
+            Input.KeysDown.Clear();
+            Assert.Equal(new[] { ids[0] }, SelectionState.Instance.SelectedDives);
+            EngineLoop.RunFrame();
+            Assert.Equal("*", list.Table.transform.Find("Rows/Row" + ids[0] + "/Selected").GetComponent<UnityEngine.UI.Text>().text);
+
+            // A restart: the settings are read again from the stored preferences.
+            typeof(Settings).GetField("_sortSetting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Application.DataRoot = Application.DataRoot;
+            var restarted = NewDesktopDiveList(cache);
+            Assert.Equal(new[] { "2", "1", "3" }, RowNumbers(restarted));
+            Assert.EndsWith("▴", restarted.Table.columns[4].headerValue);
         }
 
         [Fact]

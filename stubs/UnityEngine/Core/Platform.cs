@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Screen, Input, Camera, SystemInfo, Cursor and the other device services, answering as an idle desktop does.
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine
@@ -53,17 +54,20 @@ namespace UnityEngine
         public Vector2 position { get; set; }
     }
 
-    /// <summary>No keyboard, mouse or touch screen is attached: nothing is ever pressed.</summary>
+    /// <summary>No mouse or touch screen is attached; keys are pressed only as the host holds them in HeldKeys (GetKey)
+    /// and KeysDown (GetKeyDown, the keys pressed this frame).</summary>
     public static class Input
     {
+        public static readonly HashSet<KeyCode> HeldKeys = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         public static Vector3 mousePosition => Vector3.zero;
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static Touch[] touches => new Touch[0];
         public static int touchCount => 0;
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => HeldKeys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
