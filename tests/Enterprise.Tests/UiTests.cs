@@ -11,6 +11,8 @@ using Assets.Scripts.Persistence.LocalCache;
 using ExtendedCoreParserUtilities;
 using Assets.Scripts.UI.GUI;
 using Assets.Scripts.UI.GUI.Desktop;
+using Assets.Scripts.UI.GUI.Panels.Gear;
+using QuabeRix.Modules.DiveDetails;
 using Assets.Scripts.UI.ViewState;
 using QuabeRix.Neptune.NSQLLite;
 using Assets.Scripts.UI.GUI.CommonUI;
@@ -117,6 +119,47 @@ namespace Enterprise.Tests
             var restarted = NewDesktopDiveList(cache);
             Assert.Equal(new[] { "2", "1", "3" }, RowNumbers(restarted));
             Assert.EndsWith("▴", restarted.Table.columns[4].headerValue);
+        }
+
+        [Fact]
+        public void FilterByText_ShowsOnlyTheDivesHoldingEveryWord()
+        {
+            var list = NewDesktopDiveList(NewLogbook("Reef", "Wreck", "Blue Reef"));
+            var filter = new GameObject("FilterDives").AddComponent<FilterDivesByText>();
+            filter.FilterInputField = new GameObject("FilterInput").AddComponent<UnityEngine.UI.InputField>();
+            filter.FilterInputField.onValueChanged.AddListener(_ => filter.OnFilterChanged());
+
+            filter.FilterInputField.text = "REEF";
+            Assert.Equal(new[] { "1", "3" }, RowNumbers(list).OrderBy(n => n));
+            filter.FilterInputField.text = "reef blue";
+            Assert.Equal(new[] { "3" }, RowNumbers(list));
+            filter.FilterInputField.text = "";
+            Assert.Equal(3, RowNumbers(list).Length);
+        }
+
+        [Fact]
+        public void DiveDetails_AnEditedFieldIsSavedToTheLocalCacheAndReadBackAfterARestart()
+        {
+            var cache = NewLogbook("Reef", "Wreck");
+            var autoComplete = new GameObject("AutoComplete", typeof(UnityEngine.UI.Image));
+            autoComplete.AddComponent<QuabeRix.Modules.AutoComplete.AutoCompleteCanvas>();
+            autoComplete.AddComponent<QuabeRix.Modules.AutoComplete.MainAutoCompleteController>().InitController(cache);
+            var gear = new GameObject("Gear").AddComponent<GearPanel>();
+            var details = new GameObject("DiveDetails").AddComponent<DiveDisplayPanelController>();
+            SetField(details, typeof(DiveDisplayPanelController), "_displayPanelReferences", new[] { gear.gameObject });
+            details.InitializePanelControllers(cache, SelectionState.Instance, new DiveSiteRepository(new DiveSiteDB(Path.Combine(_root, "sites.db"))));
+            var wreck = cache.GetDiveLogList(null).Single(d => d.DiveLogDetails.Site.Value == "Wreck").GetDiveID();
+
+            SelectionState.Instance.SelectedDives = new List<string> { wreck };
+            var notes = (TMPro.TMP_InputField)typeof(GearPanel).GetField("_gearNotesInputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gear);
+            Assert.True(gear.gameObject.activeSelf);
+            notes.text = "Twin 12s";
+            notes.onEndEdit.Invoke(notes.text);
+
+            var restarted = new LocalCache(new DataService(Path.Combine(_root, "dive_data.db")));
+            var load = restarted.LoadAllDivesAsync();
+            while (!load.IsCompleted) EngineLoop.RunFrame();
+            Assert.Equal("Twin 12s", restarted.GetDiveLog(wreck).DiveLogDetails.GearNotes.Value);
         }
 
         [Fact]

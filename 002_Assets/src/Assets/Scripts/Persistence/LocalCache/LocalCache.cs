@@ -84,6 +84,7 @@ namespace Assets.Scripts.Persistence.LocalCache
                 _diveListCache.Clear();
                 _diveLogRecordsCache.Clear();
                 _diveListCache.AddDiveLogsToCache(diveLogs, _dataService);
+                diveLogs.ForEach(HandOnSave);
             }
             catch (Exception e)
             {
@@ -116,6 +117,7 @@ namespace Assets.Scripts.Persistence.LocalCache
                 if (storedIds.Contains(diveId))
                 {
                     _diveListCache.SetDiveLog(_dataService, diveId);
+                    HandOnSave(_diveListCache.GetDiveLog(diveId));
                     addedOrDeleted += wasCached ? 0 : 1;
                 }
                 else if (wasCached)
@@ -186,6 +188,15 @@ namespace Assets.Scripts.Persistence.LocalCache
         {
             _dataService.AddOrUpdateDiveLogAndDetailsWithUTCNow(diveLog);
             ReloadDives(new[] { diveLog.GetDiveID() });
+        }
+
+        /// <summary>
+        /// The details panels edit a cached dive's details in place and then call their save.
+        /// </summary>
+        private void HandOnSave(DiveLog diveLog)
+        {
+            var details = diveLog?.DiveLogDetails;
+            if (details != null) details.SaveDiveLogDetails = () => UpdateDiveLogDetails(details);
         }
 
         public void UpdateDiveLogDetails(DiveLogDetails details)
