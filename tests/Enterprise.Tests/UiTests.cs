@@ -9,6 +9,7 @@ using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persi
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Persistence.LocalCache;
 using ExtendedCoreParserUtilities;
+using Assets.Scripts.UI;
 using Assets.Scripts.UI.GUI;
 using Assets.Scripts.UI.GUI.Desktop;
 using Assets.Scripts.UI.GUI.Panels.Gear;
@@ -18,6 +19,8 @@ using QuabeRix.Neptune.NSQLLite;
 using Assets.Scripts.UI.GUI.CommonUI;
 using Assets.Scripts.UI.GUI.Desktop.HeaderMenu;
 using EnhancedUI.EnhancedScroller;
+using MaterialUI;
+using QuabeRix.Modules.DesktopPanels;
 using QuabeRix.TELBETEC.Widgets;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using UnityEngine;
@@ -160,6 +163,42 @@ namespace Enterprise.Tests
             var load = restarted.LoadAllDivesAsync();
             while (!load.IsCompleted) EngineLoop.RunFrame();
             Assert.Equal("Twin 12s", restarted.GetDiveLog(wreck).DiveLogDetails.GearNotes.Value);
+        }
+
+        /// <summary>The File menu as the header's File button opens it (DestopHeaderPanelsFactory, its prefab).</summary>
+        private static DesktopFileMenuController OpenFileMenu(ILocalCache cache)
+        {
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+            Directory.CreateDirectory(RalbeVia.UserAccountsPersistence.DefaultUsersPath);
+            var fileMenu = DestopHeaderPanelsFactory.SetupFileMenu(new GameObject("Runner").AddComponent<DesktopFileMenuController>(), cache, new RalbeVia.UserAccounts());
+            fileMenu.Open();
+            return fileMenu.Frame.GetComponent<DesktopFileMenuController>();
+        }
+
+        /// <summary>Answers the open dialog with its affirmative button.</summary>
+        private static void Confirm()
+        {
+            EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<DialogAlert>().Any(), 100);
+            var dialog = UnityEngine.Object.FindObjectsOfType<DialogAlert>().Last();
+            dialog.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+        }
+
+        [Fact]
+        public void DeleteDives_TheSelectedDivesLeaveTheLogbookAfterTheConfirmation()
+        {
+            var cache = NewLogbook("Reef", "Wreck", "Cave");
+            var list = NewDesktopDiveList(cache);
+            var menu = OpenFileMenu(cache);
+            var ids = list.Table.data.Select(d => d.uid).ToArray();
+            SelectionState.Instance.SelectedDives = new List<string> { ids[0], ids[2] };
+
+            menu.DeleteDives();
+            Confirm();
+
+            EngineLoop.RunUntil(() => list.Table.data.Count == 1, 100);
+            Assert.Equal(new[] { ids[1] }, list.Table.data.Select(d => d.uid));
+            Assert.Empty(SelectionState.Instance.SelectedDives);
+            Assert.Equal(new[] { ids[1] }, cache.GetActiveDataService().GetAllIds());
         }
 
         [Fact]
