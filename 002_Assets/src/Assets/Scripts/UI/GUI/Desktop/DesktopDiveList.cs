@@ -345,6 +345,9 @@ namespace Assets.Scripts.UI.GUI.Desktop
             // once, and only when something actually changed.
             changes += Table.data.UpdateAllNoFinish(datumUpdateList);
             watch.Restart();
+            // A refresh that ran while this one computed (an import invalidates the same dives
+            // twice) may have inserted these rows already.
+            datumInsertList.RemoveAll(datum => Table.data.Contains(datum.uid));
             changes += Table.data.AddAllNoFinish(datumInsertList);
             watch.Restart();
             changes += Table.data.RemoveAllNoFinish(datumRemoveList);
