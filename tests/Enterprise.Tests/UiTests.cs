@@ -134,6 +134,19 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void CardFeedSort_EachChoiceOrdersTheFeedAsItsNameSays()
+        {
+            var dives = NewLogbook("Reef", "Wreck", "Cave").GetDiveLogList(null);
+            string[] Order(CalraTo.SettingDefinitions.SORT_SETTINGS sort) =>
+                Assets.QuabeRix.Modules.CardFeedDiveLogs.DiveLogListSorting.Sort(dives, sort).Select(d => d.DiveLogDetails.DiveNumber.Value).ToArray();
+
+            Assert.Equal(new[] { "3", "2", "1" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.NEWEST_FIRST));
+            Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.OLDEST_FIRST));
+            Assert.Equal(new[] { "3", "2", "1" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.DIVE_NUMBER_HIGHEST_FIRST));
+            Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.LENGTH_LONGEST_FIRST));
+        }
+
+        [Fact]
         public void FilterByText_ShowsOnlyTheDivesHoldingEveryWord()
         {
             var list = NewDesktopDiveList(NewLogbook("Reef", "Wreck", "Blue Reef"));
