@@ -12,6 +12,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+// The engine stand-in, PlayerPrefs and the accounts live in static state: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Enterprise.Tests
 {
     /// <summary>

@@ -2,10 +2,27 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Autocomplete.LuceneIntegration;
+using System.IO;
 using System.Reflection;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
+using Assets.Scripts.DiveLog.DataModel;
+using Assets.Scripts.ImportExport;
+using Assets.QuabeRix.Modules.OEMs.Albevia;
+using Assets.Scripts.Persistence.LocalCache;
+using ExtendedCoreParserUtilities;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.GUI;
+using Assets.Scripts.UI.GUI.Desktop;
+using Assets.Scripts.UI.GUI.Panels.Gear;
+using QuabeRix.Modules.DiveDetails;
+using Assets.Scripts.UI.ViewState;
+using QuabeRix.Neptune.NSQLLite;
 using Assets.Scripts.UI.GUI.CommonUI;
 using Assets.Scripts.UI.GUI.Desktop.HeaderMenu;
 using EnhancedUI.EnhancedScroller;
+using MaterialUI;
+using QuabeRix.Modules.DesktopPanels;
 using QuabeRix.TELBETEC.Widgets;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using UnityEngine;
@@ -17,12 +34,283 @@ namespace Enterprise.Tests
     /// Part F: the UI shell, dive list, dive details and autocomplete, through the app's own classes.
     /// </summary>
     [Collection("Engine")]
-    public class UiTests
+    public class UiTests : IDisposable
     {
+        /// <summary>The screens made here go, as the app's one set of screens would at its end.</summary>
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            foreach (var type in typeof(DiveSiteRepository).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (var e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+        }
+
         static UiTests()
         {
             // The scene would wire the panels' serialized references.
             EngineLoop.WireSerializedFields = true;
+        }
+
+        private static string _root;
+
+        /// <summary>A logbook in a fresh data folder holding imported UDDF dives numbered 1..n at these sites, each
+        /// a day later, 5 m deeper and 10 minutes shorter than the one before.</summary>
+        private static LocalCache NewLogbook(params string[] sites)
+        {
+            _root = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
+            Application.DataRoot = _root;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            var dataService = new DataService(Path.Combine(_root, "dive_data.db"));
+            dataService.UpdateDbToMinVersion();
+            var uddf = "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\"><divesite>" +
+                string.Concat(sites.Select((site, i) => $"<site id=\"s{i}\"><name>{site}</name><geography><location>Bay</location></geography></site>")) + "</divesite><profiledata><repetitiongroup id=\"r1\">" +
+                string.Concat(sites.Select((site, i) => $"<dive id=\"d{i}\"><informationbeforedive><link ref=\"s{i}\"/><divenumber>{i + 1}</divenumber>" +
+                    $"<datetime>2024-01-0{i + 1}T09:00:00</datetime></informationbeforedive><samples><waypoint><depth>{10 + 5 * i}</depth><divetime>10</divetime></waypoint></samples>" +
+                    $"<informationafterdive><greatestdepth>{10 + 5 * i}</greatestdepth><diveduration>{3000 - 600 * i}</diveduration></informationafterdive></dive>")) +
+                "</repetitiongroup></profiledata></uddf>";
+            foreach (var part in Assets.QuabeRix.Modules.UDDF.UDDFFormatting.UDDFFormatSplitter.Split(uddf))
+                dataService.UpsertLogData("uddf", part, "dives.uddf");
+            var cache = new LocalCache(dataService);
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) EngineLoop.RunFrame();
+            return cache;
+        }
+
+        /// <summary>The desktop dive list as DesktopPlatformUiController starts it, its column component on the scene's object.</summary>
+        private static DesktopDiveList NewDesktopDiveList(ILocalCache cache)
+        {
+            var list = new GameObject("DiveList").AddComponent<DesktopDiveList>();
+            list.ColumnComponentGameObject.AddComponent<DiveListColumnComponent>();
+            var computers = new QuabeRix.Modules.DiveComputer.Persistence.CustomDiveComputerService(new SQLiteConnectionReference(Path.Combine(_root, "dive_data.db")), 2u);
+            list.Initialize(cache, computers, SelectionState.Instance, new DiveSiteRepository(new DiveSiteDB(Path.Combine(_root, "sites.db"))));
+            return list;
+        }
+
+        /// <summary>Pumps frames until the condition holds (background imports and exports take real time).</summary>
+        private static void WaitFor(Func<bool> condition)
+        {
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (!condition() && DateTime.UtcNow < until) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(5); }
+        }
+
+        private static string[] RowNumbers(DesktopDiveList list) => list.Table.data.Select(d => d.elements[0]).ToArray();
+
+        private static void Click(Component root, string path)
+        {
+            EngineLoop.RunFrame();  // the redrawn table replaces its rows at the end of the frame
+            root.transform.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        }
+
+        [Fact]
+        public void DiveList_SortsByTheClickedColumnSelectsWithShiftCtrlAndArrowsAndKeepsTheSortOverARestart()
+        {
+            var cache = NewLogbook("Reef", "Wreck", "Cave");
+            SelectionState.Instance.ClearSelectedDives();
+            var list = NewDesktopDiveList(cache);
+
+            Click(list.Table, "Header/Column5");  // max depth: deepest first, then shallowest first
+            Assert.Equal(new[] { "3", "2", "1" }, RowNumbers(list));
+            Click(list.Table, "Header/Column5");
+            Assert.Equal(new[] { "1", "2", "3" }, RowNumbers(list));
+            Click(list.Table, "Header/Column6");  // duration: longest first
+            Assert.Equal(new[] { "1", "2", "3" }, RowNumbers(list));
+            Click(list.Table, "Header/Column4");  // location: Wreck, Reef, Cave
+            Assert.Equal(new[] { "2", "1", "3" }, RowNumbers(list));
+
+            var ids = list.Table.data.Select(d => d.uid).ToArray();
+            Click(list.Table, "Rows/Row" + ids[0]);
+            Input.HeldKeys.Add(KeyCode.LeftShift);
+            Click(list.Table, "Rows/Row" + ids[2]);
+            Input.HeldKeys.Clear();
+            Assert.Equal(ids, SelectionState.Instance.SelectedDives);
+            Input.HeldKeys.Add(KeyCode.LeftControl);
+            Click(list.Table, "Rows/Row" + ids[1]);
+            Input.HeldKeys.Clear();
+            Assert.Equal(new[] { ids[0], ids[2] }, SelectionState.Instance.SelectedDives);
+            Input.KeysDown.Add(KeyCode.UpArrow);
+            list.TableOnUpdateSelected(null);
+            Input.KeysDown.Clear();
+            Assert.Equal(new[] { ids[0] }, SelectionState.Instance.SelectedDives);
+            EngineLoop.RunFrame();
+            Assert.Equal("*", list.Table.transform.Find("Rows/Row" + ids[0] + "/Selected").GetComponent<UnityEngine.UI.Text>().text);
+
+            // A restart: the settings are read again from the stored preferences.
+            typeof(Settings).GetField("_sortSetting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Application.DataRoot = Application.DataRoot;
+            var restarted = NewDesktopDiveList(cache);
+            Assert.Equal(new[] { "2", "1", "3" }, RowNumbers(restarted));
+            Assert.EndsWith("▴", restarted.Table.columns[4].headerValue);
+        }
+
+        [Fact]
+        public void CardFeedSort_EachChoiceOrdersTheFeedAsItsNameSays()
+        {
+            var dives = NewLogbook("Reef", "Wreck", "Cave").GetDiveLogList(null);
+            string[] Order(CalraTo.SettingDefinitions.SORT_SETTINGS sort) =>
+                Assets.QuabeRix.Modules.CardFeedDiveLogs.DiveLogListSorting.Sort(dives, sort).Select(d => d.DiveLogDetails.DiveNumber.Value).ToArray();
+
+            Assert.Equal(new[] { "3", "2", "1" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.NEWEST_FIRST));
+            Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.OLDEST_FIRST));
+            Assert.Equal(new[] { "3", "2", "1" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.DIVE_NUMBER_HIGHEST_FIRST));
+            Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.LENGTH_LONGEST_FIRST));
+        }
+
+        [Fact]
+        public void FilterByText_ShowsOnlyTheDivesHoldingEveryWord()
+        {
+            var list = NewDesktopDiveList(NewLogbook("Reef", "Wreck", "Blue Reef"));
+            var filter = new GameObject("FilterDives").AddComponent<FilterDivesByText>();
+            filter.FilterInputField = new GameObject("FilterInput").AddComponent<UnityEngine.UI.InputField>();
+            filter.FilterInputField.onValueChanged.AddListener(_ => filter.OnFilterChanged());
+
+            filter.FilterInputField.text = "REEF";
+            Assert.Equal(new[] { "1", "3" }, RowNumbers(list).OrderBy(n => n));
+            filter.FilterInputField.text = "reef blue";
+            Assert.Equal(new[] { "3" }, RowNumbers(list));
+            filter.FilterInputField.text = "";
+            Assert.Equal(3, RowNumbers(list).Length);
+        }
+
+        [Fact]
+        public void DiveDetails_AnEditedFieldIsSavedToTheLocalCacheAndReadBackAfterARestart()
+        {
+            var cache = NewLogbook("Reef", "Wreck");
+            var autoComplete = new GameObject("AutoComplete", typeof(UnityEngine.UI.Image));
+            autoComplete.AddComponent<QuabeRix.Modules.AutoComplete.AutoCompleteCanvas>();
+            autoComplete.AddComponent<QuabeRix.Modules.AutoComplete.MainAutoCompleteController>().InitController(cache);
+            var gear = new GameObject("Gear").AddComponent<GearPanel>();
+            var details = new GameObject("DiveDetails").AddComponent<DiveDisplayPanelController>();
+            SetField(details, typeof(DiveDisplayPanelController), "_displayPanelReferences", new[] { gear.gameObject });
+            details.InitializePanelControllers(cache, SelectionState.Instance, new DiveSiteRepository(new DiveSiteDB(Path.Combine(_root, "sites.db"))));
+            var wreck = cache.GetDiveLogList(null).Single(d => d.DiveLogDetails.Site.Value == "Wreck").GetDiveID();
+
+            SelectionState.Instance.SelectedDives = new List<string> { wreck };
+            var notes = (TMPro.TMP_InputField)typeof(GearPanel).GetField("_gearNotesInputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gear);
+            Assert.True(gear.gameObject.activeSelf);
+            notes.text = "Twin 12s";
+            notes.onEndEdit.Invoke(notes.text);
+
+            var restarted = new LocalCache(new DataService(Path.Combine(_root, "dive_data.db")));
+            var load = restarted.LoadAllDivesAsync();
+            while (!load.IsCompleted) EngineLoop.RunFrame();
+            Assert.Equal("Twin 12s", restarted.GetDiveLog(wreck).DiveLogDetails.GearNotes.Value);
+        }
+
+        /// <summary>The File menu as the header's File button opens it (DestopHeaderPanelsFactory, its prefab).</summary>
+        private static DesktopFileMenuController OpenFileMenu(ILocalCache cache)
+        {
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+            Directory.CreateDirectory(RalbeVia.UserAccountsPersistence.DefaultUsersPath);
+            var accounts = new RalbeVia.UserAccounts();
+            if (UnityEngine.Object.FindAnyObjectByType<AlbeviaController>() == null)
+                new GameObject("Albevia", typeof(AlbeviaController).Assembly.GetType("Assets.QuabeRix.Modules.OEMs.Albevia.Export.AlbeviaDiveLogExport")).AddComponent<AlbeviaController>().Init(cache, SelectionState.Instance, accounts);
+            var fileMenu = DestopHeaderPanelsFactory.SetupFileMenu(new GameObject("Runner").AddComponent<DesktopFileMenuController>(), cache, accounts);
+            fileMenu.Open();
+            return fileMenu.Frame.GetComponent<DesktopFileMenuController>();
+        }
+
+        /// <summary>Runs the action and answers the dialog it opens with its affirmative button.</summary>
+        private static void Confirm(Action action)
+        {
+            var before = UnityEngine.Object.FindObjectsOfType<DialogAlert>().ToList();
+            action();
+            EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<DialogAlert>().Except(before).Any(), 100);
+            var dialog = UnityEngine.Object.FindObjectsOfType<DialogAlert>().Except(before).Single();
+            dialog.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
+        }
+
+        [Fact]
+        public void DeleteDives_TheSelectedDivesLeaveTheLogbookAfterTheConfirmation()
+        {
+            var cache = NewLogbook("Reef", "Wreck", "Cave");
+            var list = NewDesktopDiveList(cache);
+            var menu = OpenFileMenu(cache);
+            var ids = list.Table.data.Select(d => d.uid).ToArray();
+            SelectionState.Instance.SelectedDives = new List<string> { ids[0], ids[2] };
+
+            Confirm(menu.DeleteDives);
+
+            EngineLoop.RunUntil(() => list.Table.data.Count == 1, 100);
+            Assert.Equal(new[] { ids[1] }, list.Table.data.Select(d => d.uid));
+            Assert.Empty(SelectionState.Instance.SelectedDives);
+            Assert.Equal(new[] { ids[1] }, cache.GetActiveDataService().GetAllIds());
+        }
+
+        [Fact]
+        public void FileMenu_ExportsTheSelectedDiveAsJsonAndUddfThatAnotherLogbookImports()
+        {
+            var source = NewLogbook("Reef", "Wreck");
+            var exportDir = Path.Combine(_root, "export");
+            Directory.CreateDirectory(exportDir);
+            var menu = OpenFileMenu(source);
+            SelectionState.Instance.SelectedDives = new List<string> { source.GetDiveLogList(null).Single(d => d.DiveLogDetails.Site.Value == "Wreck").GetDiveID() };
+            var answers = new Queue<string>(new[] { Path.Combine(exportDir, "wreck.json"), Path.Combine(exportDir, "wreck.uddf") });
+            Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = () => answers.Dequeue();
+            try
+            {
+                foreach (var format in new[] { ExportFormat.JSON, ExportFormat.UDDF })
+                {
+                    var button = new GameObject("Export" + format).AddComponent<UnityEngine.UI.Button>();
+                    button.gameObject.AddComponent<ExportFormatButtonOption>().ExportFormat = format;
+                    menu.ExportAs(button);
+                }
+                WaitFor(() => File.Exists(Path.Combine(exportDir, "wreck.uddf")));
+
+                var target = NewLogbook("Cave");
+                var list = NewDesktopDiveList(target);
+                menu = OpenFileMenu(target);
+                answers.Enqueue(Path.Combine(exportDir, "wreck.uddf"));
+                Confirm(menu.BrowseForUDDFFiles);
+                WaitFor(() => list.Table.data.Count == 2);
+                Assert.Equal(new[] { "1", "2" }, RowNumbers(list).OrderBy(n => n));
+
+                answers.Enqueue(Path.Combine(exportDir, "wreck.json"));
+                menu.BrowseForJsonFiles();
+                WaitFor(() => list.Table.data.Count == 3);
+                Assert.Equal(3, list.Table.data.Count);
+            }
+            finally
+            {
+                Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = Console.ReadLine;
+            }
+        }
+
+        [Fact]
+        public void LayoutMenu_SavesTheLayoutToAFileAndLoadsItBack()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+            var canvas = new GameObject("PanelsCanvas").AddComponent<DynamicPanels.DynamicPanelsCanvas>();
+            var panel = new GameObject("DetailsPanel").AddComponent<DynamicPanels.Panel>();
+            panel.transform.SetParent(canvas.transform, false);
+            foreach (var label in new[] { "Summary", "Gear" })
+            {
+                var tab = new GameObject(label).AddComponent<DynamicPanels.PanelTab>();
+                tab.transform.SetParent(panel.transform, false);
+                tab.Label = label;
+            }
+            var view = new GameObject("DynamicPanelView").AddComponent<DynamicPanelView>();
+            view._canvas = canvas;
+            var layoutFrame = DestopHeaderPanelsFactory.SetupLayoutMenu();
+            layoutFrame.Open();
+            var menu = layoutFrame.Frame.GetComponent<DiveLogLayoutMenu>();
+            Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = () => Path.Combine(root, "mine.layout");
+            try
+            {
+                panel.ActiveTab = 1;
+                ((UnityEngine.UI.Button)typeof(DiveLogLayoutMenu).GetField("_saveLayoutButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu)).onClick.Invoke();
+                Assert.True(File.Exists(Path.Combine(root, "mine.layout")));
+
+                panel.ActiveTab = 0;
+                ((UnityEngine.UI.Button)typeof(DiveLogLayoutMenu).GetField("_loadLayoutButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu)).onClick.Invoke();
+                Assert.Equal(1, panel.ActiveTab);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(view.gameObject);
+                Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = Console.ReadLine;
+            }
         }
 
         [Fact]

@@ -51,7 +51,8 @@ namespace Assets.Scripts.Sync
             _syncThreadController = syncThreadController;
 
             localCache.Invalidated += OnInvalidatedDiveList;
-            AutoSyncWatchDogNeptuneEvents.BindNeptuneSync(neptuneSWCSync, x => localCache.InvalidateDiveIds(x, InvalidateEvent<string>.ChangeSources.Local), () => _currentProfile, TriggerAutoSyncTimer);
+            // Site data that a sync brought in is the server's change: counted as local, every sync with a dive selected scheduled another.
+            AutoSyncWatchDogNeptuneEvents.BindNeptuneSync(neptuneSWCSync, x => localCache.InvalidateDiveIds(x, InvalidateEvent<string>.ChangeSources.Remote), () => _currentProfile, TriggerAutoSyncTimer);
 
             ProfileController.OnProfileSwitch += ProfileControllerOnOnProfileSwitch;
             _profileController.OnProfileLoggedInOnline += (account) => ProfileLoggedInOnline(account, localCache.IsLoading);
