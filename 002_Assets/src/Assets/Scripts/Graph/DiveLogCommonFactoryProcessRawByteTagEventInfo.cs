@@ -4,12 +4,12 @@ using System.Linq;
 using Assets.Scripts.DataModels.Variable_Classes;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
-using Assets.Scripts.Graph.Helpers;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.OxyplotFramework.AnnotationAxesAssemblers;
 using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Series;
 using UnityEngine;
-using LineSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.LineSeries;
+using LineSeries = OxyPlot.Series.LineSeries;
 
 namespace Assets.Scripts.Graph
 {
@@ -90,7 +90,7 @@ namespace Assets.Scripts.Graph
                 X = timeSinceDiveStart.TotalSeconds,
                 XAxisKey = "TIME",
                 YAxisKey = "TagAnnotationAxis",
-                Color = DiveLogCommonModelFactoryHelpers.TagTypeToColour(tagInfo.TagType),
+                Color = OxyplotTagEventColours.TagTypeToColour(tagInfo.TagType),
                 Text = tagString,
                 StrokeThickness = 2
             });

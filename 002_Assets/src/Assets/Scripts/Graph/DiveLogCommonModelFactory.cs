@@ -6,6 +6,7 @@ using Assets.QuabeRix.Modules.GraphRender;
 using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Series;
+using DiveLogSeriesAxesEnum = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 
 namespace Assets.Scripts.Graph
 {

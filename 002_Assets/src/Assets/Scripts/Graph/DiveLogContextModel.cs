@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.DiveLog.DataModel.Segmentation;
+using DiveLogSeriesAxesEnum = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.Scripts.Graph.AxesSeries;
 using Assets.QuabeRix.Modules.GraphRender;
 using OxyPlot;

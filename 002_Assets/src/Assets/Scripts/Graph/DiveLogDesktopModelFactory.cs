@@ -5,7 +5,8 @@ using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using OxyPlot;
 using OxyPlot.Series;
 using LineSeries = OxyPlot.Series.LineSeries;
-using LinearBarSeries = Assets.OxyPlot.Scripts.VectrocityOxyplot.Series.LinearColourBarSeries;
+using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
+using LinearBarSeries = Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries.LinearColourBarSeries;
 
 namespace Assets.Scripts.Graph
 {

@@ -37,10 +37,10 @@ namespace Assets.Scripts.Graph
         {
             return GetValidityMap(diveLog.FinalLog?.Product ?? -1,
                 diveLog.DiveLogHeader.Oem,
-                diveLog.IsAIEnabled(),
+                Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogAIUtil.IsAIEnabled(diveLog),
                 diveLog.DiveLogHeader.DisplayMode,
                 diveLog.DiveLogHeader.DecoModel,
-                diveLog.IsSACEnabled());
+                Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogGtrUtil.GtrEnabled(diveLog) && Assets.Scripts.DiveLogs.Utils.DiveLogUtils.DiveLogAIUtil.IsAIEnabled(diveLog));
         }
 
         /// <summary>
@@ -209,7 +209,8 @@ namespace Assets.Scripts.Graph
             [CNS] = false,
             [GF99] = false,
             [ASCENT] = true,
-            [GASDENSITY] = false
+            [GASDENSITY] = false,
+            [CO2] = false
         };
 
         #region Old Toggle validity System

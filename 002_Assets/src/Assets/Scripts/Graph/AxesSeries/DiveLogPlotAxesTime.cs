@@ -1,4 +1,4 @@
-using Assets.QuabeRix.Source.App.Dc2.Common.Model.Contexts;
+using DiveLogSeriesAxesEnum = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 
 namespace Assets.Scripts.Graph.AxesSeries
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
-using Assets.QuabeRix.Source.App.Dc2.Common.Model.Contexts;
-using Assets.QuabeRix.Source.App.Dc2.Common.Utility;
+using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
+using DiveLogSeriesAxesEnum = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using OxyPlot.Axes;
 using UnityEngine;
 
@@ -84,7 +84,7 @@ namespace Assets.Scripts.Graph.AxesSeries
             context.PlotModel.Series.Add(_data.Series);
         }
 
-        public void AddSample(DiveLogContextModel context, DiveLog.DataModel.DiveLogRecord record, float interval)
+        public void AddSample(DiveLogContextModel context, DiveLogRecord record, float interval)
         {
             float ascentValue = CalculateDepthSampling(context, record);
 
@@ -104,7 +104,7 @@ namespace Assets.Scripts.Graph.AxesSeries
             _data.MinAscent = Math.Abs(ascentRate) < _data.MinAscent ? Math.Abs(ascentRate) : _data.MinAscent;
         }
 
-        private float CalculateDepthSampling(DiveLogContextModel context, DiveLog.DataModel.DiveLogRecord record)
+        private float CalculateDepthSampling(DiveLogContextModel context, DiveLogRecord record)
         {
             // The rate is positive when the diver gets shallower. Example: going from 20 to 18
             // with a factor of 6 gives +12.
@@ -115,12 +115,12 @@ namespace Assets.Scripts.Graph.AxesSeries
             // before the length unit is applied.
             if (context.DiveLog.DiveLogHeader.DisplayMode == 7)
             {
-                ascent = Utility.UnitConverter.Convert_pressure_mBars_to_depth_m_f(ascent, 0, context.DiveLog.DiveLogHeader.Salinity);
-                ascent = Utility.UnitConverter.ConvertDepth(ascent, 0, (int) Settings.LengthUnit);
+                ascent = CalraTo.UnitConverter.Convert_pressure_mBars_to_depth_m_f(ascent, 0, context.DiveLog.DiveLogHeader.Salinity);
+                ascent = CalraTo.UnitConverter.ConvertDepth(ascent, 0, (int) Settings.LengthUnit);
             }
             else
             {
-                ascent = Utility.UnitConverter.ConvertDepth(ascent, context.DiveLog.DiveLogHeader.DepthUnitSystem, (int) Settings.LengthUnit);
+                ascent = CalraTo.UnitConverter.ConvertDepth(ascent, context.DiveLog.DiveLogHeader.DepthUnitSystem, (int) Settings.LengthUnit);
             }
             
             return ascent;
@@ -131,7 +131,7 @@ namespace Assets.Scripts.Graph.AxesSeries
         /// </summary>
         public void CompleteAxes(DiveLogContextModel context)
         {
-            _data.Series.Points.AddRange(Helpers.DiveLogCommonModelFactoryHelpers.Vector2ToDataPoint(_data.DepthSamples));
+            _data.Series.Points.AddRange(global::Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.OxyplotUtils.OxyplotVector2ToDataPointConverter.ConvertVector2ListToDataPointList(_data.DepthSamples));
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Assets.Scripts.Graph.AxesSeries
                 Minimum = _data.MaxAscent * GraphAscentRateScale * -1,
                 StartPosition = 0,
                 EndPosition = 1,
-                Unit = Settings.FriendlyLengthUnit + bottomTimeSampleRateUnit,
+                Unit = CalraTo.SettingDefinitions.FriendlyLengthUnit(Settings.LengthUnit) + bottomTimeSampleRateUnit,
                 TitleColor = axis.TitleColour,
                 TextColor = axis.TextColour,
                 AxislineColor = axis.AxislineColour,

@@ -1,9 +1,7 @@
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
-using Assets.Scripts.DataModels.Variable_Classes.InfoEvent;
-using Assets.Scripts.Translation;
+using static Assets.Scripts.Utility.GasUtil;
+using DiveLogSeriesAxesEnum = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.Scripts.Utility;
-using Assets.QuabeRix.Source.App.Dc2.Common.Model.Contexts;
-using Assets.QuabeRix.Source.App.Dc2.Common.Utility;
 using OxyPlot.Axes;
 
 namespace Assets.Scripts.Graph.AxesSeries
@@ -52,7 +50,7 @@ namespace Assets.Scripts.Graph.AxesSeries
         /// A reading uses the depth of the most recent regular sample. Before any sample, that
         /// depth is 0.
         /// </summary>
-        public void AddRawBytes(DiveLogContextModel context, DiveLog.DataModel.DiveLogRecord record, float interval)
+        public void AddRawBytes(DiveLogContextModel context, DiveLogRecord record, float interval)
         {
             if (!Co2Event29.IsCo2Reading(record.RawBytes)) return;
             _data.CO2 = GetCo2Mbar(context, record, _data.LastKnownDepth);
@@ -63,7 +61,7 @@ namespace Assets.Scripts.Graph.AxesSeries
         /// <summary>
         /// Until the first CO2 reading arrives, points are drawn at 0.
         /// </summary>
-        public void AddSample(DiveLogContextModel context, DiveLog.DataModel.DiveLogRecord record, float interval)
+        public void AddSample(DiveLogContextModel context, DiveLogRecord record, float interval)
         {
             _data.LastKnownDepth = record.Depth;
             _data.Series.Points.Add(new global::OxyPlot.DataPoint(interval, _data.LastCO2)); 
@@ -71,7 +69,7 @@ namespace Assets.Scripts.Graph.AxesSeries
 
         private float GetCo2Mbar(
             DiveLogContextModel context,
-            DiveLog.DataModel.DiveLogRecord record,
+            DiveLogRecord record,
             float sampleDepthMeters)
         {
             var co2PartsPerMillion = Co2Event29.ParseCo2ReadingPpMx10(record.RawBytes);

@@ -1,11 +1,7 @@
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
-using Assets.Scripts.Translation;
-using Assets.QuabeRix.Source.App.Dc2.Common.Model.Contexts;
-using Assets.QuabeRix.Source.App.Dc2.Common.Utility;
+using DiveLogSeriesAxesEnum = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using OxyPlot.Axes;
 using UnityEngine;
-using Assets.QuabeRix.Source.App.Dc2.Common.Extensions;
-using Assets.QuabeRix.Source.App.Dc2.ViewModels.Common;
 
 namespace Assets.Scripts.Graph.AxesSeries
 {
@@ -45,7 +41,7 @@ namespace Assets.Scripts.Graph.AxesSeries
             context.PlotModel.Series.Add(_data.CnsSeries);
         }
 
-        public void AddSample(DiveLogContextModel context, DiveLog.DataModel.DiveLogRecord record, float interval)
+        public void AddSample(DiveLogContextModel context, DiveLogRecord record, float interval)
         {
             _data.CnsSeries.Points.Add(new global::OxyPlot.DataPoint(interval, record.CentralNervousSystemPercentage)); 
             if (record.CentralNervousSystemPercentage > _data.MaxCNS)

@@ -5,6 +5,7 @@ using Assets.QuabeRix.Modules.GraphRender;
 using OxyPlot;
 using OxyPlot.Axes;
 using System.Collections.Generic;
+using DiveLogSeriesAxesEnum = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 
 namespace Assets.Scripts.Graph.AxesSeries
 {
@@ -146,7 +147,7 @@ namespace Assets.Scripts.Graph.AxesSeries
                 Minimum = 0,
                 StartPosition = 0,
                 EndPosition = 1,
-                Unit = Settings.FriendlyTankUnit,
+                Unit = CalraTo.SettingDefinitions.FriendlyTankUnit(Settings.TankUnit),
                 TitleColor = axisSettings.TitleColour,
                 TextColor = axisSettings.TextColour,
                 AxislineColor = axisSettings.AxislineColour,
