@@ -7,20 +7,14 @@ using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using Assets.Scripts.Printing.Printer.PrintableOxyplot;
 using SkiaSharp;
 using OxyPlot;
-using OxyPlot.Annotations;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using Xunit;
-using System.Collections.Generic;
-using Assets.Scripts.DiveLog.DataModel;
-using Assets.Scripts.Graph;
-using Assets.QuabeRix.Modules.GraphRender;
-using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
 
 namespace Enterprise.Tests
 {
     [Collection("Engine")]
-    public class GraphsTests
+    public partial class GraphsTests
     {
         // A dive profile drawn by the graph's instruction factory: the depth line keeps its points,
         // the time axis labels read in minutes, and the ascent bars come out as rectangles.
@@ -83,54 +77,6 @@ namespace Enterprise.Tests
             Assert.Equal(OxyColors.Aquamarine, OxyplotTagEventColours.TagTypeToColour((uint)AlbeviaTagTypes.StartOfDive));
             Assert.Equal(OxyColors.DarkRed, OxyplotTagEventColours.TagTypeToColour((uint)AlbeviaTagTypes.SurfacingEvent));
             Assert.Equal(OxyColors.DarkViolet, OxyplotTagEventColours.TagTypeToColour((uint)DiveGraphTagTypes.CustomTag));
-        }
-
-        internal static readonly string[] SeriesColourKeys = { "depth", "temp", "deco_fill", "gf", "ppO2", "ppHe", "ppN2", "O2Mv_low", "O2Mv_med", "O2Mv_high",
-            "t0_pressure", "t1_pressure", "t0_xccr_pressure", "t1_xccr_pressure", "sac", "gasdensity", "gas_switches", "battery", "cns", "co2",
-            "ascent_fill_pos", "ascent_fill_pos_deep", "ascent_fill_neg", "ascent_fill_neg_deep" };
-
-        // A 50 s square profile at 10 s samples, metric, in open circuit on air then nitrox 32.
-        internal static (DiveLog, List<DiveLogSample>) SquareDive()
-        {
-            var dive = new DiveLog();
-            dive.DiveLogHeader.SampleRateMs = 10000;
-            dive.DiveLogHeader.SurfacePressure = 1013;
-            dive.DiveLogHeader.DisplayMode = 1;
-            var depths = new[] { 0f, 10f, 20f, 20f, 10f, 0f };
-            var samples = depths.Select((depth, i) => new DiveLogSample { TimeSinceStartInSeconds = i * 10, Depth = depth, WaterTemperature = 20 - i,
-                CurrentGasO2Percent = i < 3 ? 21 : 32, CircuitMode = 1, Gf99 = i * 10, CentralNervousSystemPercentage = i, NextStopDepth = i == 3 ? 3 : 0 }).ToList();
-            return (dive, samples);
-        }
-
-        // The graph screen that GraphManager drives builds its plot through the desktop factory, and
-        // the mobile layout through its own: each series carries the dive's values on its axis.
-        [Fact]
-        public void OlderGraphFactoriesPlotTheDiveForDesktopAndMobile()
-        {
-            var (dive, samples) = SquareDive();
-            var context = new DiveLogContextModel
-            {
-                AxesAssemblers = DiveLogCommonModelFactory.AxesAssemblers,
-                SeriesMap = DiveLogCommonModelFactory.SeriesMap,
-                DiveLog = dive,
-                DiveLogRecords = samples,
-                GridLineModel = Assets.Scripts.Graph.Style.GraphGridLineStyleData._empty,
-                GraphAxesSettings = new GraphAxesSettings { AxesVisibilityStatus = new() },
-                SeriesColourMap = SeriesColourKeys.ToDictionary(key => key, key => OxyColors.Blue)
-            };
-
-            var desktop = DiveLogDesktopModelFactory.GetDiveLogModel(context);
-            var depth = desktop.Series.OfType<FormattedLineSeries>().Single(series => series.YAxisKey == "DEPTH");
-            Assert.Equal(new[] { 0.0, 10, 20, 20, 10, 0 }, depth.Points.Select(point => point.Y));
-            Assert.Equal(4, depth.StrokeThickness);
-            Assert.Equal(50, desktop.Axes.Single(axis => axis.Key == "TIME").Maximum);
-            Assert.Equal(new[] { 0.0, 10, 20, 30, 40, 50 }, desktop.Series.OfType<FormattedLineSeries>().Single(series => series.YAxisKey == "GF99").Points.Select(point => point.Y));
-            Assert.Equal(new[] { "21/00", "32/00" }, desktop.Annotations.OfType<PointAnnotation>().Select(mark => mark.Text));
-            Assert.Equal(3, desktop.Series.OfType<DecoMessageAreaSeries>().Single().Points[3].Y);
-
-            var mobile = DiveLogMobileModelFactory.GetDiveLogModel(context);
-            Assert.Equal(1, mobile.Series.OfType<FormattedLineSeries>().Single(series => series.YAxisKey == "DEPTH").StrokeThickness);
-            Assert.False(DiveLogCommonModelFactory.SeriesMap["Battery"].IsVisible);
         }
     }
 }

@@ -27,13 +27,13 @@ namespace Assets.Scripts.Graph.Style
         }
         /// <summary>
         /// Returns the style for the given display type, or the shared fallback when the lookup
-        /// throws; the error is only logged.
+        /// fails (the store logs a missing key and gives null); the error is only logged.
         /// </summary>
         public static DiveLogGridLineModel Get(int gridDisplayType)
         {
             try
             {
-                return DataObjectStore.Get<DiveLogGridLineModel>(gridDisplayType);
+                return DataObjectStore.Get<DiveLogGridLineModel>(gridDisplayType) ?? _empty;
             }
             catch (Exception ex)
             {

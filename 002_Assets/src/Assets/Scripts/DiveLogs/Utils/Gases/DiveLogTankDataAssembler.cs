@@ -9,7 +9,7 @@ namespace Assets.Scripts.DiveLogs.Utils.Gases
     using DiveLog = DiveLog.DataModel.DiveLog;
 
     /// <summary>
-    /// The tanks of a dive: each transmitter the computer had on, with the first and last
+    /// The tanks of a dive: each of the computer's transmitters, with the first and last
     /// pressure it sent and the gas breathed from it.
     /// </summary>
     public static class DiveLogTankDataAssembler
@@ -35,14 +35,15 @@ namespace Assets.Scripts.DiveLogs.Utils.Gases
         private static List<DiveLogTankData> Assemble(DiveLog diveLog, List<DiveLogSample> samples, List<DiveGasProfile> gasProfiles)
         {
             var tanks = new List<DiveLogTankData>();
-            var onTransmitters = TankTransmitterProfileRetriever.GetTransmitterProfileForDive(diveLog)
-                .Where(transmitter => transmitter.IsOn)
+            // One entry for each of the four transmitters, in transmitter order: callers index the
+            // list by tank number (the GTR tanks, the printed sheet's four tank rows).
+            var transmitters = TankTransmitterProfileRetriever.GetTransmitterProfileForDive(diveLog)
                 .Take(TanksToSupport)
                 .ToList();
 
-            for (int i = 0; i < onTransmitters.Count; i++)
+            for (int i = 0; i < transmitters.Count; i++)
             {
-                var transmitter = onTransmitters[i];
+                var transmitter = transmitters[i];
                 int start = samples == null ? -1 : DiveLogGasUtil.GetTankPressurePsi(diveLog, samples, transmitter.TankIndex);
                 int end = samples == null ? -1 : DiveLogGasUtil.GetTankPressurePsi(diveLog, Enumerable.Reverse(samples).ToList(), transmitter.TankIndex);
                 tanks.Add(new DiveLogTankData
