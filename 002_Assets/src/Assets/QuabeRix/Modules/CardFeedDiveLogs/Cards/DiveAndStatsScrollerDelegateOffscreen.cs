@@ -62,13 +62,13 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.Cards
 		{
 			switch (_cardDecider.GetCardType(dataIndex))
 			{
-				case CardType.DIVE_CARD:
+				case CardDataType.DiveCard:
 					return _diveCardPrefab.Height;
-				case CardType.PERIOD_STATS_CARD:
+				case CardDataType.PeriodStatsCard:
 					return _periodStatsCardPeriodPrefab.Height;
-				case CardType.LIFETIME_STATS_CARD:
+				case CardDataType.LifetimeStatsCard:
 					return _lifetimeStatsCardPrefab.Height;
-				case CardType.MESSAGE_CARD:
+				case CardDataType.MessageCard:
 					return _messageCardPrefab.Height;
 				default:
 					return _diveCardPrefab.Height;

@@ -51,7 +51,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
             GraphPendingUpdate.enabled = false;
             if (width <= 0 || height <= 0 )
             {
-                Scripts.FileFormats.Import.DiveLogParser.Utility.LogManager.Trace($"Unable to create render texture due to ui dimensions [w{width}:h{height}]");
+                LogManager.Trace($"Unable to create render texture due to ui dimensions [w{width}:h{height}]");
                 return;
             }
 
