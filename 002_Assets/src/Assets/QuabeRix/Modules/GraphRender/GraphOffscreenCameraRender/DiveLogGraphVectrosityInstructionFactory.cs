@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Analysis.Breadcrumbs;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
@@ -13,6 +12,10 @@ using OxyPlot;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {
+    using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
+    using VectrosityRenderInstructionPackage = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.InstructionModels.VectrosityRenderInstructionPackage;
+    using OffscreenPlotModelWithDataGenerator = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCameraRender.OffscreenPlotModelWithDataGenerator;
+    using UnityRenderingDecorator = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext.UnityRenderingDecorator;
     public class DiveLogGraphVectrosityInstructionFactory
     {
         private GraphRawDiveLogDataCollector _graphRawDiveLogDataCollector;

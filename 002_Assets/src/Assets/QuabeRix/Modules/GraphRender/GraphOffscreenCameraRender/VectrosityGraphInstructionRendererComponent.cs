@@ -4,6 +4,10 @@ using UnityEngine.UI;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {
+    using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
+    using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.Renderers;
+    using VectrosityRenderInstructionPackage = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.InstructionModels.VectrosityRenderInstructionPackage;
+    using VectrosityRenderInstructionPackageUtils = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetails.VectrosityRenderInstructionPackageUtils;
     /// <summary>
     /// Renders one instruction package straight to the Vectrosity objects, with no queue or sizing
     /// step.
@@ -40,7 +44,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
         {
             // Background colour is set before drawing so the frame shows the package's colour.
             _background.color = instructionPackage.BackgroundColour;
-            _vectrosityInstructionPackageRenderer.Render(instructionPackage);
+            _vectrosityInstructionPackageRenderer.RenderInstructionPackage(instructionPackage);
         }
     }
 }
