@@ -255,5 +255,67 @@ namespace Enterprise.Tests
                 EngineLoop.WireSerializedFields = wire;
             }
         }
+
+        // The older graph screen: GraphManager shows a dive through the desktop factory, shows only
+        // the toggles its validity map allows, and a toggle switches its series. A free dive after a
+        // dive with CO2 hides the CO2 toggle again.
+        [Fact]
+        public void GraphManagerDisplaysTheDiveWithTheTogglesItAllows()
+        {
+            var wire = EngineLoop.WireSerializedFields;
+            EngineLoop.WireSerializedFields = true;
+            try
+            {
+                var root = new GameObject("GraphManager");
+                root.SetActive(false);
+                var manager = root.AddComponent<GraphManager>();
+                manager.gassesToggle.gameObject.AddComponent<MaterialUI.MaterialCheckbox>();
+                var style = ScriptableObject.CreateInstance<Assets.QuabeRix.Modules.GraphRender.GraphScriptSO.GraphStyleModelSO>();
+                style.GraphStyleModel = new GraphStyleModel();
+                style.UDefaultColours = new List<Assets.Scripts.Graph.Styles.Scriptables.ColourItem>();
+                style.UnitySeriesColourMap = new Assets.Scripts.Graph.Styles.Scriptables.KeyColourList
+                {
+                    Colours = SeriesColourKeys.Select(key => new Assets.Scripts.Graph.Styles.Scriptables.ColourItem { Key = key, Colour = Color.white }).ToList()
+                };
+                style.UTextColor = style.UBackgroundColor = new Assets.Scripts.Graph.Styles.Scriptables.ColourItem { Colour = Color.black };
+                style.Margins = new Assets.QuabeRix.Modules.GraphRender.GraphScriptSO.MarginItem();
+                manager._styleGraphSettings = style;
+                manager._graphAxesSettingsSo = ScriptableObject.CreateInstance<Assets.QuabeRix.Modules.GraphRender.GraphScriptSO.GraphAxesSettingsSO>();
+                manager._graphAxesSettingsSo.AxesSettings = new();
+                var plotObject = new GameObject("PlotView");
+                plotObject.SetActive(false);
+                manager.PlotView = plotObject.AddComponent<Assets.Scripts.VectrocityOxyplot.PlotView.VectrocityPlotView>();
+                root.SetActive(true);
+
+                var (dive, samples) = OlderGraphDive();
+                dive.DiveLogHeader.DisplayMode = 0;
+                dive.DiveLogHeader.Oem = 13;
+                dive.FinalLog.Product = 3;
+                var done = false;
+                manager.DisplayDiveGraph(dive, samples, ok => done = ok);
+
+                Assert.True(done);
+                var model = ((IPlotView)manager.PlotView).ActualModel;
+                var depth = model.Series.OfType<FormattedLineSeries>().Single(series => series.YAxisKey == "DEPTH");
+                Assert.Equal(new[] { 0.0, 10, 20, 20, 10, 0 }, depth.Points.Select(point => point.Y));
+                Assert.True(depth.IsVisible);
+                Assert.True(manager.co2Toggle.gameObject.activeSelf);
+                Assert.False(DiveLogCommonModelFactory.SeriesMap["Temp"].IsVisible);
+                manager.ToggleTempGraph();
+                Assert.True(DiveLogCommonModelFactory.SeriesMap["Temp"].IsVisible);
+
+                var (freeDive, freeSamples) = OlderGraphDive();
+                freeDive.DiveLogHeader.DisplayMode = 7;
+                freeDive.FinalLog.Product = 3;
+                manager.DisplayDiveGraph(freeDive, freeSamples);
+                Assert.False(manager.co2Toggle.gameObject.activeSelf);
+                Assert.False(manager.gassesToggle.gameObject.activeSelf);
+                Assert.True(manager.tempToggle.gameObject.activeSelf);
+            }
+            finally
+            {
+                EngineLoop.WireSerializedFields = wire;
+            }
+        }
     }
 }
