@@ -126,7 +126,9 @@ namespace Enterprise.Tests
         {
             if (Camera.main == null) new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
             var renderer = new GameObject("GraphRenderer").AddComponent<VectrosityGraphInstructionRendererMonobehaviour>();
-            var package = renderer.GetComponentInChildren<Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage>();
+            var package = new GameObject("VectrosityReferences").AddComponent<Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage>();
+            package.transform.SetParent(renderer.transform, false);
+            typeof(VectrosityGraphInstructionRendererMonobehaviour).GetField("_vectrosityReferencePackage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(renderer, package);
             package.Mask.AddComponent<Canvas>();
             package.Mask.AddComponent<UnityEngine.UI.Mask>();
             package.LabelPrefab = new GameObject("Label", typeof(RectTransform), typeof(UnityEngine.UI.Text));
