@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using Assets.Scripts.Graph;
 using Assets.Scripts.Graph.Style;
 using Assets.Scripts.VectrocityOxyplot;
+using Assets.Scripts.VectrocityOxyplot.PlotView;
+using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 using Assets.QuabeRix.Modules.GraphRender;
 using Assets.QuabeRix.Modules.GraphRender.GraphScriptSO;
 using Assets.Scripts.DiveLog.DataModel;
