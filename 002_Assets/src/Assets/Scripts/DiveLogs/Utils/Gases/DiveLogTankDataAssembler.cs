@@ -36,7 +36,9 @@ namespace Assets.Scripts.DiveLogs.Utils.Gases
         {
             var tanks = new List<DiveLogTankData>();
             // One entry for each of the four transmitters, in transmitter order: callers index the
-            // list by tank number (the GTR tanks, the printed sheet's four tank rows).
+            // list by tank number (the GTR tanks, the printed sheet's four tank rows). The gases go
+            // to the transmitters that are on, in order.
+            var onCount = 0;
             var transmitters = TankTransmitterProfileRetriever.GetTransmitterProfileForDive(diveLog)
                 .Take(TanksToSupport)
                 .ToList();
@@ -51,7 +53,7 @@ namespace Assets.Scripts.DiveLogs.Utils.Gases
                     DiveTransmitter = transmitter,
                     StartPressurePSI = start < 0 ? "" : start.ToString(),
                     EndPressurePSI = end < 0 ? "" : end.ToString(),
-                    GasProfile = i < gasProfiles.Count ? gasProfiles[i] : null,
+                    GasProfile = transmitter.IsOn && onCount < gasProfiles.Count ? gasProfiles[onCount++] : null,
                     SurfacePressureMBar = diveLog.DiveLogHeader.SurfacePressure,
                     Salinity = diveLog.DiveLogHeader.Salinity
                 });
