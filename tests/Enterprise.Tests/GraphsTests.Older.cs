@@ -249,6 +249,7 @@ namespace Enterprise.Tests
                 var pdf = PdfSharpCore.Pdf.IO.PdfReader.Open(output, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import);
                 Assert.Equal(2, pdf.PageCount);
                 Assert.All(pdf.Pages.Cast<PdfSharpCore.Pdf.PdfPage>(), page => Assert.Equal(0, page.Annotations.Count));
+                Assert.All(pdf.Pages.Cast<PdfSharpCore.Pdf.PdfPage>(), page => Assert.NotEmpty(page.Resources.Elements.GetDictionary("/XObject").Elements));
             }
             finally
             {
