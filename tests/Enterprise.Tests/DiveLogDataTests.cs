@@ -276,7 +276,8 @@ namespace Enterprise.Tests
             Assert.Equal((80, 5, 3), ((int)derived.PeakEndGF99, (int)derived.LowestNDL, (int)derived.MaxDecoObligation));
             var tanks = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertStringToTankProfileData(cache.GetDiveLog(id).DiveLogDetails.TankProfileData.Value);
             Assert.Equal(new[] { (32, 0f, 40f), (50, 40f, 60f) }, tanks.GasProfiles.Select(gas => (gas.O2Percent, gas.StartTimeInSeconds, gas.EndTimeInSeconds)));
-            var tank = Assert.Single(tanks.TankData);
+            Assert.Equal(4, tanks.TankData.Count);
+            var tank = tanks.TankData[0];
             Assert.Equal(("3000", "2300", 32), (tank.StartPressurePSI, tank.EndPressurePSI, tank.GasProfile.O2Percent));
             dataService.CloseConnection();
         }

@@ -33,7 +33,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
     [Collection("Engine")]
-    public class GraphsTests
+    public partial class GraphsTests
     {
         // A dive picked in the list: its depth profile is drawn point by point through the
         // Vectrosity lines with time and depth labels; the temperature toggle adds its line and
