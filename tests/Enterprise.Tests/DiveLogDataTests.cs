@@ -150,6 +150,8 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 5f, 30.5f, 3f }, samples.Select(sample => sample.Depth));
             Assert.All(samples, sample => Assert.Equal(32, sample.CurrentGasO2Percent));
             Assert.Equal(20, samples[2].WaterTemperature);
+            // the file's metres and Celsius are what the header says they are
+            Assert.Equal(((int)DiveLogModels.DepthUnit.Meters, (int)DiveLogModels.TempUnit.Celsius), (dive.DiveLogHeader.DepthUnitSystem, dive.DiveLogHeader.TempUnitSystem));
             dataService.CloseConnection();
         }
 

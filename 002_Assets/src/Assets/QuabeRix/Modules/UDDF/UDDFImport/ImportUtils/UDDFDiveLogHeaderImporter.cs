@@ -58,10 +58,10 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
 
         private static void SetDepthAndTemp(DiveLogHeader header)
         {
-            // Units are always fixed to feet and Fahrenheit here, whatever the source file uses.
-            header.DepthUnitSystem = (int)DepthUnit.Feet;
+            // UDDF holds metres, and its kelvins are read as Celsius: the header says so (feet and Fahrenheit showed a 10 m dive as 3 m).
+            header.DepthUnitSystem = (int)DepthUnit.Meters;
             header.DiveSampleUnitSystem = header.DepthUnitSystem;
-            header.TempUnitSystem = (int)TempUnit.Farenheit;
+            header.TempUnitSystem = (int)TempUnit.Celsius;
         }
 
         private static void SetDiveMode(DiveLogHeader header, uddf diveUddf, ReferencedUDDFDiveData referencedUddfDiveData)
