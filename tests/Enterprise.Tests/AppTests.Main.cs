@@ -120,7 +120,7 @@ namespace Enterprise.Tests
         }
 
         /// <summary>Starts the app through AppHost, as README says, feeding it stdin; gives what it printed.</summary>
-        static string RunApp(string platform, string dataFolder, params string[] lines)
+        internal static string RunApp(string platform, string dataFolder, params string[] lines)
         {
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
             foreach (var arg in new[] { Path.Combine(System.AppContext.BaseDirectory, "AppHost.dll"), platform, "--data", dataFolder }) start.ArgumentList.Add(arg);

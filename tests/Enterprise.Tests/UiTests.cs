@@ -314,6 +314,24 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void MobileShell_TheTabsSwitchWindows_FromTheAppsStart()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "mobile-shell-" + Guid.NewGuid().ToString("N"));
+            const string tabs = "click Main/HomeNavigationController/NavigationWidgets";
+
+            var stats = AppTests.RunApp("--mobile", data, "frames 200", tabs + "1/Button", "frames 20", "tree");
+            var statsTree = stats.Substring(stats.LastIndexOf("InternetVerifier", StringComparison.Ordinal));
+            Assert.Contains("FAB_Frame_Mobile_Root_LogStats", statsTree);
+
+            var more = AppTests.RunApp("--mobile", data, "frames 200", tabs + "4/Button", "frames 20",
+                "click FAB_Frame_Mobile_Root_More (Instantiated)/SettingsButton", "frames 20", "tree");
+            Assert.DoesNotContain("Exception", more);
+            Assert.Contains("FAB_Frame_Mobile_Root_More", more);
+            Assert.Contains("MetricToggle [x]", more);
+            Assert.DoesNotContain("FAB_Frame_Mobile_Root_LogStats", more.Substring(more.LastIndexOf("InternetVerifier", StringComparison.Ordinal)));
+        }
+
+        [Fact]
         public void DesktopShell_HeaderButtonsOpenOneMenuAtATime()
         {
             var header = new GameObject("HeaderMenu").AddComponent<HeaderMenu>();

@@ -80,7 +80,7 @@ namespace Assets.QuabeRix.Modules.Analytics.AppUse
             // Counts stored profile files on the device, independent of the account passed in.
             analysis.ProfileCount = UserAccountsPersistence.GetNumberOfUserAccountFiles(true);
             // A null account yields false, so missing consent is never reported as granted.
-            var fbData = userAccount?.Config.AnalyticsAgreement.IsGranted() ?? false;
+            var fbData = userAccount?.Config.AnalyticsAgreement?.IsGranted() ?? false;
             analysis.ThirdPartyCollection = fbData;
             analysis.zDeviceId = Settings.DeviceUniqueIdentifier;
         }
