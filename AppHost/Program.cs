@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -22,13 +23,34 @@ namespace AppHost
             "Assets.Scripts.Utility.InternetVerifier", "QuabeRix.Modules.DiveComputer.Legacy.CommandManager.CommandManager",
             "Assets.Scripts.UI.GUI.CommonUI.Sync.SyncUiController", "QuabeRix.Modules.AutoComplete.MainAutoCompleteController+QuabeRix.Modules.AutoComplete.AutoCompleteCanvas+UnityEngine.UI.Image+UnityEngine.Canvas",
             "Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaController+Assets.QuabeRix.Modules.OEMs.Albevia.Export.AlbeviaDiveLogExport", "Assets.Scripts.Utility.SWCConsoleCommands", "Assets.Scripts.CameraStack",
+            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage",
         };
         // What the scenes set on the objects they hold: "OwnerType.gameObjectField=ComponentType" adds that component
-        // to the object the field holds; "OwnerType.arrayField=N" fills a component array with N new objects.
+        // to the object the field holds; "OwnerType.arrayField=N" fills a component array with N new objects;
+        // "OwnerType.arrayField=A+B,C" fills an array with one new object an item, carrying its components;
+        // "OwnerType.assetField=@NAME" sets the Resources asset NAME.
         static readonly string[] SceneSettings =
         {
             "Assets.Scripts.UI.GUI.Desktop.DesktopDiveList.ColumnComponentGameObject=Assets.Scripts.UI.GUI.DiveListColumnComponent",
             "Assets.Scripts.UI.GUI.Mobile.HomeNavigationController.NavigationWidgets=5",
+            "QuabeRix.Modules.DiveDetails.DiveDisplayPanelController._displayPanelReferences=" +
+                "Assets.Scripts.UI.GUI.Panels.Summary.DiveSummaryPanel,Assets.Scripts.UI.GUI.Panels.Environment.EnvironmentPanel,Assets.Scripts.UI.GUI.Panels.Gear.GearPanel," +
+                "Assets.Scripts.UI.GUI.Panels.Problems.ProblemsPanel,Assets.Scripts.UI.GUI.Panels.Computer.ComputerPanel," +
+                "Assets.QuabeRix.Modules.DiveDetails.Panels.AlbeviaPanel",
+            "QuabeRix.Modules.DiveDetails.DiveDisplayPanelController._displayPanelRefsThatNeedSamples=Assets.QuabeRix.Modules.Graphs.DiveGraph.DiveGraphPanel",
+            "Assets.QuabeRix.TELBETEC.ControlBar.TELBETEC_ControlBarForTextButtons._controlButtons=4",
+            "Assets.QuabeRix.TELBETEC.ControlBar.TELBETEC_ControlBarForTextButtons._backButton=UnityEngine.UI.Image",
+            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.DiveGraphAnalysisMenu._graphDataToggleColumns=3",
+            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.DiveGraphDisplayMenu._graphOptionToggleColumns=3",
+            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.DiveGraphSettingsMenu._graphSettingsToggleColumns=3",
+            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.GraphSeriesToggleMenu._toggleColumnGroups=" +
+                string.Join(",", Enumerable.Repeat("Assets.QuabeRix.TELBETEC.Columns.TELBETEC_ToggleColumn+Assets.QuabeRix.Modules.Graph.DiveGraph.Overlays.GraphSeriesToggleGroup", 6)),
+            "Assets.QuabeRix.TELBETEC.Columns.TELBETEC_ToggleColumn._columnToggleButtons=8",
+            "Assets.QuabeRix.TELBETEC.Buttons.TELBETEC_ToggleButton._button=UnityEngine.UI.Image",
+            "Assets.QuabeRix.Modules.Graphs.DiveGraph.DiveGraphDisplayController._graphStyleModelSO=@DiveGraphStyleModel",
+            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage.PolygonMaterial=@GraphPolygon",
+            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage.BarMaterial=@GraphBar",
+            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage.DashedLineMaterial=@GraphDashedLine",
         };
 
         public static int Main(string[] args)
@@ -41,6 +63,7 @@ namespace AppHost
             Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
             Application.platform = mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
             EngineLoop.WireSerializedFields = true;
+            EngineLoop.WireDepth = 8;
             EngineLoop.EnsureInit();
             Debug.Log("AppHost: " + (mobile ? "mobile" : "desktop") + ", data folder " + Application.DataRoot);
 
@@ -50,16 +73,41 @@ namespace AppHost
                 var go = new GameObject(names[0].Split('.').Last());
                 foreach (var typeName in names) Create(go, typeName);
             }
+            new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
             var main = new GameObject("Main");
             foreach (var typeName in mobile ? MobileMain : DesktopMain) Create(main, typeName);
             foreach (var setting in SceneSettings.Select(n => n.Split('=')))
             {
                 int dot = setting[0].LastIndexOf('.');
                 var owner = System.Type.GetType(setting[0].Substring(0, dot) + ", Assets");
-                var field = owner.GetField(setting[0].Substring(dot + 1));
-                foreach (var component in main.GetComponentsInChildren<Component>(true).Where(owner.IsInstanceOfType))
+                var field = owner.GetField(setting[0].Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                foreach (var component in Roots().SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(owner.IsInstanceOfType))
                 {
-                    if (!int.TryParse(setting[1], out int count)) { Create((GameObject)field.GetValue(component), setting[1]); continue; }
+                    if (setting[1].StartsWith("@")) { field.SetValue(component, Resources.Load(setting[1].Substring(1), field.FieldType)); continue; }
+                    if (field.FieldType.IsArray && !int.TryParse(setting[1], out _))
+                    {
+                        // One new object an item, carrying the item's components ("A+B").
+                        var element = field.FieldType.GetElementType();
+                        var objects = setting[1].Split(',').Select(item =>
+                        {
+                            var go = new GameObject(item.Split('+')[0].Split('.').Last());
+                            go.transform.SetParent(component.transform, false);
+                            foreach (var typeName in item.Split('+')) Create(go, typeName);
+                            return element == typeof(GameObject) ? (object)go : go.GetComponent(element);
+                        }).ToArray();
+                        var array = Array.CreateInstance(element, objects.Length);
+                        Array.Copy(objects, array, objects.Length);
+                        field.SetValue(component, array);
+                        continue;
+                    }
+                    if (!int.TryParse(setting[1], out int count))
+                    {
+                        // A Selectable's object that gets an Image takes it as its graphic, as the editor sets it.
+                        var value = field.GetValue(component);
+                        var added = Create(value as GameObject ?? ((Component)value).gameObject, setting[1]);
+                        if (value is Selectable selectable && added is Image image) selectable.image = image;
+                        continue;
+                    }
                     var items = Array.CreateInstance(field.FieldType.GetElementType(), count);
                     for (int i = 0; i < count; i++)
                     {
@@ -95,11 +143,11 @@ namespace AppHost
             return 0;
         }
 
-        static void Create(GameObject go, string typeName)
+        static Component Create(GameObject go, string typeName)
         {
             var type = System.Type.GetType(typeName + ", Assets") ?? typeof(GameObject).Assembly.GetType(typeName) ?? typeof(Image).Assembly.GetType(typeName);
-            if (type == null) { Debug.LogWarning("AppHost: no type " + typeName + " in the build"); return; }
-            go.AddComponent(type);
+            if (type == null) { Debug.LogWarning("AppHost: no type " + typeName + " in the build"); return null; }
+            return go.AddComponent(type);
         }
 
         /// <summary>Runs one stdin line; false ends the host.</summary>

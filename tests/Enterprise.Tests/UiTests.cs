@@ -332,6 +332,30 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void DesktopApp_ClickingADiveRowShowsItInTheDetailsAndGraphPanels()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "desktop-details-" + Guid.NewGuid().ToString("N"));
+            const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+            AppTests.RunApp("--desktop", data, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
+                "type \"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
+                "click " + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
+            var dataService = new DataService(Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
+            dataService.UpdateDbToMinVersion();
+            var id = dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+                "<profiledata><repetitiongroup id=\"r1\"><dive id=\"d1\"><informationbeforedive><datetime>2024-01-01T10:00:00</datetime></informationbeforedive><samples>" +
+                "<waypoint><depth>5</depth><divetime>10</divetime></waypoint><waypoint><depth>30.5</depth><divetime>20</divetime></waypoint>" +
+                "<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>30.5</greatestdepth>" +
+                "<diveduration>2400</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>"), "dive.uddf");
+            dataService.CloseConnection();
+
+            var shown = AppTests.RunApp("--desktop", data, "frames 300", "click Main/_desktopDiveList/Table/Rows/Row" + id, "frames 100", "tree");
+            Assert.Contains("_maxDepthValue: <color=#E8E8E8>30.5", shown);
+            Assert.Contains("LabelPrefab: Depth [m]", shown);
+            // The only exception logged is the grid-line style store's miss, which the graph answers with its no-grid fallback.
+            Assert.All(System.Text.RegularExpressions.Regex.Matches(shown, @"\w+Exception"), m => Assert.Equal("KeyNotFoundException", m.Value));
+        }
+
+        [Fact]
         public void DesktopShell_HeaderButtonsOpenOneMenuAtATime()
         {
             var header = new GameObject("HeaderMenu").AddComponent<HeaderMenu>();

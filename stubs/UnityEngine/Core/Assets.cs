@@ -281,7 +281,13 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject))
                 return GameObject.CreateAsset(Path.GetFileName(path), file != null && file.EndsWith(".prefab") ? File.ReadAllLines(file) : null);
-            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return ScriptableObject.CreateInstance(type);
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                var asset = ScriptableObject.CreateInstance(type);
+                // An asset's serialized values stand in a NAME.json file.
+                if (file != null && file.EndsWith(".json")) Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(file), asset);
+                return asset;
+            }
             if (type == typeof(Material)) return new Material((Shader)null);
             if (type == typeof(Font)) return new Font();
             return null;
