@@ -36,7 +36,8 @@ namespace AppHost
             "QuabeRix.Modules.DiveDetails.DiveDisplayPanelController._displayPanelReferences=" +
                 "Assets.Scripts.UI.GUI.Panels.Summary.DiveSummaryPanel,Assets.Scripts.UI.GUI.Panels.Environment.EnvironmentPanel,Assets.Scripts.UI.GUI.Panels.Gear.GearPanel," +
                 "Assets.Scripts.UI.GUI.Panels.Problems.ProblemsPanel,Assets.Scripts.UI.GUI.Panels.Computer.ComputerPanel," +
-                "Assets.QuabeRix.Modules.DiveDetails.Panels.AlbeviaPanel",
+                "Assets.QuabeRix.Modules.Gases.GasPanel.DiveGasPanel,Assets.QuabeRix.Modules.DiveDetails.Panels.AlbeviaPanel",
+            "Assets.QuabeRix.Modules.Gases.GasPanel.DiveGasPanel._tankWidgets=4",
             "QuabeRix.Modules.DiveDetails.DiveDisplayPanelController._displayPanelRefsThatNeedSamples=Assets.QuabeRix.Modules.Graphs.DiveGraph.DiveGraphPanel",
             "Assets.QuabeRix.TELBETEC.ControlBar.TELBETEC_ControlBarForTextButtons._controlButtons=4",
             "Assets.QuabeRix.TELBETEC.ControlBar.TELBETEC_ControlBarForTextButtons._backButton=UnityEngine.UI.Image",

@@ -46,8 +46,9 @@ namespace Assets.Scripts.DiveLogs.Utils.Gases
             for (int i = 0; i < transmitters.Count; i++)
             {
                 var transmitter = transmitters[i];
-                int start = samples == null ? -1 : DiveLogGasUtil.GetTankPressurePsi(diveLog, samples, transmitter.TankIndex);
-                int end = samples == null ? -1 : DiveLogGasUtil.GetTankPressurePsi(diveLog, Enumerable.Reverse(samples).ToList(), transmitter.TankIndex);
+                // A transmitter that is off sent no pressures: its tank has none to show.
+                int start = samples == null || !transmitter.IsOn ? -1 : DiveLogGasUtil.GetTankPressurePsi(diveLog, samples, transmitter.TankIndex);
+                int end = samples == null || !transmitter.IsOn ? -1 : DiveLogGasUtil.GetTankPressurePsi(diveLog, Enumerable.Reverse(samples).ToList(), transmitter.TankIndex);
                 tanks.Add(new DiveLogTankData
                 {
                     DiveTransmitter = transmitter,
