@@ -36,14 +36,8 @@ namespace Enterprise.Tests
     [Collection("Engine")]
     public class UiTests : IDisposable
     {
-        /// <summary>The screens made here go, as the app's one set of screens would at its end.</summary>
-        public void Dispose()
-        {
-            EngineLoop.Reset();
-            foreach (var type in typeof(DiveSiteRepository).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-                foreach (var e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
-        }
+        /// <summary>The dive lists made here stay subscribed to the static dive-site event, as the app's one list is: drop them.</summary>
+        public void Dispose() => typeof(DiveSiteRepository).GetField(nameof(DiveSiteRepository.DiveSitesUpdated), BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
         static UiTests()
         {

@@ -8,8 +8,8 @@ namespace Assets.Scripts.FileFormats.Export
     using DiveLog = DiveLog.DataModel.DiveLog;
 
     /// <summary>
-    /// An exporter that writes one text file a dive from the dive's stored log data (the CSV, XML
-    /// and ZXU formats of the export menu).
+    /// An exporter that writes one text file a dive from the dive's stored log data (the CSV, XML,
+    /// ZXU and JSON formats of the export menu).
     /// </summary>
     public abstract class LogDataFileExporter : IDiveExport
     {
