@@ -61,9 +61,10 @@ namespace CalraTo
         /// </summary>
         public enum SORT_SETTINGS
         {
-            // Legacy names, still restored from older preferences.
+            // Legacy names, still restored from older preferences. DIVE_DATE_TIME, the stored default, is
+            // the feed's date pair read reversed (its odd parity), so the feed's sort map holds it.
             DIVE_DEPTH = 0,
-            DIVE_DATE_TIME = 1,
+            DIVE_DATE_TIME = SORT_DATE2,
             DIVE_TIME = 2,
             NUMBER_GAS_CHANGES = 3,
             DIVER_HISTORY = 4,

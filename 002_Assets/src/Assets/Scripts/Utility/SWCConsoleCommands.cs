@@ -191,7 +191,7 @@ namespace Assets.Scripts.Utility
         {
             var nshare = new NativeShare();
             var dbPath = AccountManager.Instance.GetCurrentDataPath();
-            var dbSource = string.Format("{0}{1}TordefenDesktop.db", dbPath, Path.DirectorySeparatorChar);
+            var dbSource = string.Format("{0}{1}{2}", dbPath, Path.DirectorySeparatorChar, ProfileDirectory.DATABASE_FILE_NAME);
             nshare.AddFile(dbSource);
             nshare.SetSubject("Database").SetTitle("Pick an app to share with.");
             nshare.Share();
@@ -294,7 +294,8 @@ namespace Assets.Scripts.Utility
             // held open.
             dataService.CloseConnection();
             File.Delete(dbPath);
-            dataService = new DataService(dbPath);
+            // Main's shared connection, which the cache's service and the other stores hold, opens the new file.
+            GetFieldInstanceFromMain<global::QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference>().Open();
             // The new database is brought to the minimum schema before the cache switches to it,
             // so nothing reads an unmigrated file.
             dataService.UpdateDbToMinVersion();
