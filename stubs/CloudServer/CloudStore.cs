@@ -69,6 +69,22 @@ namespace CloudServer
             return data;
         }
 
+        /// <summary>
+        /// The developer options that the cloud's operators gave a user: the data folder's dev_options.json maps
+        /// the user's email to the options text (for example "MCPLevel:5" or "[ver,sharedb]"); null when none.
+        /// </summary>
+        public string DevOptionsOf(string identityId)
+        {
+            var file = Path.Combine(_folder, "dev_options.json");
+            if (!File.Exists(file)) return null;
+            var options = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(file));
+            foreach (var user in State.Users.Values)
+            {
+                if (user.IdentityId == identityId && options.TryGetValue(user.Email, out var text)) return text;
+            }
+            return null;
+        }
+
         public void Save()
         {
             File.WriteAllText(_file, JsonConvert.SerializeObject(State, Formatting.Indented));

@@ -145,7 +145,14 @@ namespace CloudServer
                 }
                 if (query.Contains("getUserSyncStatus"))
                 {
-                    return new JObject { ["data"] = new JObject { ["getUserSyncStatus"] = (JToken)data.SyncStatus ?? JValue.CreateNull() } };
+                    var status = (JObject)data.SyncStatus?.DeepClone();
+                    var devOptions = _store.DevOptionsOf(identity);
+                    if (devOptions != null)
+                    {
+                        status = status ?? new JObject { ["id"] = identity };
+                        status["UserDevOptions"] = devOptions;
+                    }
+                    return new JObject { ["data"] = new JObject { ["getUserSyncStatus"] = (JToken)status ?? JValue.CreateNull() } };
                 }
                 return new JObject { ["data"] = null, ["errors"] = new JArray(new JObject { ["message"] = "unknown query" }) };
             }
