@@ -15,44 +15,9 @@ namespace AppHost
 {
     public static class Program
     {
-        // The scene: one object holding Main and the platform UI controller, and the objects Main and the controllers find.
+        // The scene: the objects of AppHost/Scenes (prefab lines), then one object holding Main and the platform UI controller.
         static readonly string[] DesktopMain = { "Assets.Scripts.Main", "Assets.Scripts.DesktopPlatformUiController", "Assets.Scripts.ApplicationWatchDog" };
         static readonly string[] MobileMain = { "Assets.Scripts.Main", "Assets.Scripts.MobilePlatformUiController" };
-        static readonly string[] SceneObjects =
-        {
-            "Assets.Scripts.Utility.InternetVerifier", "QuabeRix.Modules.DiveComputer.Legacy.CommandManager.CommandManager",
-            "Assets.Scripts.UI.GUI.CommonUI.Sync.SyncUiController", "QuabeRix.Modules.AutoComplete.MainAutoCompleteController+QuabeRix.Modules.AutoComplete.AutoCompleteCanvas+UnityEngine.UI.Image+UnityEngine.Canvas",
-            "Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaController+Assets.QuabeRix.Modules.OEMs.Albevia.Export.AlbeviaDiveLogExport", "Assets.Scripts.Utility.SWCConsoleCommands", "Assets.Scripts.CameraStack",
-            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage",
-        };
-        // What the scenes set on the objects they hold: "OwnerType.gameObjectField=ComponentType" adds that component
-        // to the object the field holds; "OwnerType.arrayField=N" fills a component array with N new objects;
-        // "OwnerType.arrayField=A+B,C" fills an array with one new object an item, carrying its components;
-        // "OwnerType.assetField=@NAME" sets the Resources asset NAME.
-        static readonly string[] SceneSettings =
-        {
-            "Assets.Scripts.UI.GUI.Desktop.DesktopDiveList.ColumnComponentGameObject=Assets.Scripts.UI.GUI.DiveListColumnComponent",
-            "Assets.Scripts.UI.GUI.Mobile.HomeNavigationController.NavigationWidgets=5",
-            "QuabeRix.Modules.DiveDetails.DiveDisplayPanelController._displayPanelReferences=" +
-                "Assets.Scripts.UI.GUI.Panels.Summary.DiveSummaryPanel,Assets.Scripts.UI.GUI.Panels.Environment.EnvironmentPanel,Assets.Scripts.UI.GUI.Panels.Gear.GearPanel," +
-                "Assets.Scripts.UI.GUI.Panels.Problems.ProblemsPanel,Assets.Scripts.UI.GUI.Panels.Computer.ComputerPanel," +
-                "Assets.QuabeRix.Modules.Gases.GasPanel.DiveGasPanel,Assets.QuabeRix.Modules.DiveDetails.Panels.AlbeviaPanel",
-            "Assets.QuabeRix.Modules.Gases.GasPanel.DiveGasPanel._tankWidgets=4",
-            "QuabeRix.Modules.DiveDetails.DiveDisplayPanelController._displayPanelRefsThatNeedSamples=Assets.QuabeRix.Modules.Graphs.DiveGraph.DiveGraphPanel",
-            "Assets.QuabeRix.TELBETEC.ControlBar.TELBETEC_ControlBarForTextButtons._controlButtons=4",
-            "Assets.QuabeRix.TELBETEC.ControlBar.TELBETEC_ControlBarForTextButtons._backButton=UnityEngine.UI.Image",
-            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.DiveGraphAnalysisMenu._graphDataToggleColumns=3",
-            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.DiveGraphDisplayMenu._graphOptionToggleColumns=3",
-            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.DiveGraphSettingsMenu._graphSettingsToggleColumns=3",
-            "Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus.GraphSeriesToggleMenu._toggleColumnGroups=" +
-                string.Join(",", Enumerable.Repeat("Assets.QuabeRix.TELBETEC.Columns.TELBETEC_ToggleColumn+Assets.QuabeRix.Modules.Graph.DiveGraph.Overlays.GraphSeriesToggleGroup", 6)),
-            "Assets.QuabeRix.TELBETEC.Columns.TELBETEC_ToggleColumn._columnToggleButtons=8",
-            "Assets.QuabeRix.TELBETEC.Buttons.TELBETEC_ToggleButton._button=UnityEngine.UI.Image",
-            "Assets.QuabeRix.Modules.Graphs.DiveGraph.DiveGraphDisplayController._graphStyleModelSO=@DiveGraphStyleModel",
-            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage.PolygonMaterial=@GraphPolygon",
-            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage.BarMaterial=@GraphBar",
-            "Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage.DashedLineMaterial=@GraphDashedLine",
-        };
 
         public static int Main(string[] args)
         {
@@ -68,57 +33,10 @@ namespace AppHost
             EngineLoop.EnsureInit();
             Debug.Log("AppHost: " + (mobile ? "mobile" : "desktop") + ", data folder " + Application.DataRoot);
 
-            // "A+B": one object carrying both components.
-            foreach (var names in SceneObjects.Select(n => n.Split('+')))
-            {
-                var go = new GameObject(names[0].Split('.').Last());
-                foreach (var typeName in names) Create(go, typeName);
-            }
-            new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Assembly.Load("Assets");
+            LoadScene(mobile ? "Mobile" : "Desktop");
             var main = new GameObject("Main");
             foreach (var typeName in mobile ? MobileMain : DesktopMain) Create(main, typeName);
-            foreach (var setting in SceneSettings.Select(n => n.Split('=')))
-            {
-                int dot = setting[0].LastIndexOf('.');
-                var owner = System.Type.GetType(setting[0].Substring(0, dot) + ", Assets");
-                var field = owner.GetField(setting[0].Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                foreach (var component in Roots().SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(owner.IsInstanceOfType))
-                {
-                    if (setting[1].StartsWith("@")) { field.SetValue(component, Resources.Load(setting[1].Substring(1), field.FieldType)); continue; }
-                    if (field.FieldType.IsArray && !int.TryParse(setting[1], out _))
-                    {
-                        // One new object an item, carrying the item's components ("A+B").
-                        var element = field.FieldType.GetElementType();
-                        var objects = setting[1].Split(',').Select(item =>
-                        {
-                            var go = new GameObject(item.Split('+')[0].Split('.').Last());
-                            go.transform.SetParent(component.transform, false);
-                            foreach (var typeName in item.Split('+')) Create(go, typeName);
-                            return element == typeof(GameObject) ? (object)go : go.GetComponent(element);
-                        }).ToArray();
-                        var array = Array.CreateInstance(element, objects.Length);
-                        Array.Copy(objects, array, objects.Length);
-                        field.SetValue(component, array);
-                        continue;
-                    }
-                    if (!int.TryParse(setting[1], out int count))
-                    {
-                        // A Selectable's object that gets an Image takes it as its graphic, as the editor sets it.
-                        var value = field.GetValue(component);
-                        var added = Create(value as GameObject ?? ((Component)value).gameObject, setting[1]);
-                        if (value is Selectable selectable && added is Image image) selectable.image = image;
-                        continue;
-                    }
-                    var items = Array.CreateInstance(field.FieldType.GetElementType(), count);
-                    for (int i = 0; i < count; i++)
-                    {
-                        var item = new GameObject(field.Name + i);
-                        item.transform.SetParent(component.transform, false);
-                        items.SetValue(item.AddComponent(field.FieldType.GetElementType()), i);
-                    }
-                    field.SetValue(component, items);
-                }
-            }
 
             var lines = new BlockingCollection<string>();
             new Thread(() =>
@@ -142,6 +60,35 @@ namespace AppHost
             }
             EngineLoop.Quit();
             return 0;
+        }
+
+        /// <summary>
+        /// Reads Scenes/Common.*.scene and Scenes/PLATFORM.*.scene in name order: "OWNER | LINE" is a scene setting (LINE applied to
+        /// each OWNER component when it is created); "/ROOT[/PATH]: ..." a line about the scene object ROOT. The roots are built
+        /// inactive from their lines, then wake in the order they were named.
+        /// </summary>
+        static void LoadScene(string platform)
+        {
+            var files = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Scenes"), "*.scene")
+                .Where(f => Path.GetFileName(f).StartsWith("Common.") || Path.GetFileName(f).StartsWith(platform + ".")).OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal);
+            var roots = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>();
+            foreach (var line in files.SelectMany(File.ReadAllLines).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            {
+                int bar = line.IndexOf(" | ", StringComparison.Ordinal);
+                if (bar > 0) { PrefabLines.AddSceneSetting(line.Substring(0, bar).Trim(), line.Substring(bar + 3)); continue; }
+                int end = line.IndexOfAny(new[] { '/', ':' }, 1);
+                var root = line.Substring(1, end - 1);
+                if (!roots.ContainsKey(root)) roots[root] = new System.Collections.Generic.List<string>();
+                roots[root].Add(line.Substring(end + 1));
+            }
+            var built = roots.Select(r =>
+            {
+                var go = new GameObject(r.Key);
+                go.SetActive(false);
+                PrefabLines.Build(go, r.Value);
+                return go;
+            }).ToList();
+            foreach (var go in built) go.SetActive(true);
         }
 
         static Component Create(GameObject go, string typeName)

@@ -236,7 +236,7 @@ namespace UnityEngine
     /// <summary>
     /// Loads from Application.ResourcesRoot: a text asset is the file of that name (any extension); a missing
     /// sprite, texture, prefab or ScriptableObject is a blank placeholder; a missing text asset is null. A prefab
-    /// is a NAME.prefab file that lists the root's component types, one full type name a line.
+    /// is a NAME.prefab file of PrefabLines.
     /// </summary>
     public static class Resources
     {

@@ -74,6 +74,7 @@ namespace UnityEngine
             c.go = this;
             components.Add(c);
             Wiring.Wire(c);
+            PrefabLines.ApplySceneSettings(c);
             if (activeInHierarchy) Lifecycle.Awake(c);
             return c;
         }
@@ -196,28 +197,17 @@ namespace UnityEngine
         }
         public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => !g.destroyed && !g.pendingDestroy && g.activeInHierarchy && g.tag == tag);
         /// <summary>A prefab-like object outside the scene: searches don't see it; Instantiate clones it into the scene.</summary>
-        internal static GameObject CreateAsset(string name, IEnumerable<string> componentTypeNames = null)
+        internal static GameObject CreateAsset(string name, IEnumerable<string> lines = null)
         {
             var g = new GameObject(name);
             all.Remove(g);
-            if (componentTypeNames == null) return g;
-            // A prefab file names the root's components, one full type name a line; they are added while
-            // the asset is inactive, so only its instances wake.
+            if (lines == null) return g;
+            // A prefab file's lines (PrefabLines) are applied while the asset is inactive, so only its instances wake.
             g._activeSelf = false;
-            // After the type name, "field=." points a GameObject field of that component at the prefab's root,
-            // "field=NAME" at the prefab NAME of the Resources; a component field gets that object's component of its type.
-            foreach (var words in componentTypeNames.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).Select(l => l.Split(' ')))
-            {
-                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(words[0])).FirstOrDefault(t => t != null);
-                if (type == null) { Debug.LogWarning("Prefab " + name + ": no component type " + words[0]); continue; }
-                var c = g.GetComponent(type) ?? g.AddComponent(type);
-                foreach (var field in words.Skip(1).Select(w => w.Split('=')).Where(w => w.Length == 2))
-                {
-                    var f = type.GetField(field[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                    var target = field[1] == "." ? g : Resources.Load<GameObject>(field[1]);
-                    f?.SetValue(c, f.FieldType == typeof(GameObject) ? target : target.GetComponent(f.FieldType));
-                }
-            }
+            PrefabLines.Build(g, lines);
+            var tree = new List<GameObject>();
+            g.Collect(tree);
+            foreach (var child in tree) all.Remove(child);
             g._activeSelf = true;
             return g;
         }

@@ -34,7 +34,14 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map != null && map.TryGetValue(o, out var m) ? m : o;
                 case string _: return v;
-                case UnityEventBase e: return Activator.CreateInstance(e.GetType(), true);
+                case UnityEventBase e:
+                {
+                    // The copy's persistent listeners call the copies of their objects.
+                    var copy = (UnityEventBase)Activator.CreateInstance(e.GetType(), true);
+                    foreach (var (target, method, arguments) in e.persistent)
+                        copy.AddPersistent(map != null && map.TryGetValue(target, out var mapped) ? mapped : target, method, arguments);
+                    return copy;
+                }
                 case Array a:
                 {
                     var copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
@@ -64,7 +71,7 @@ namespace UnityEngine
     /// With EngineLoop.WireSerializedFields on, fills what a scene would have wired: a null serialized field of one of
     /// the project's component types gets the component on a top-level scene object when one exists (the objects a host
     /// creates for the scene); otherwise a GameObject or Component field gets a new child object (named after the field)
-    /// carrying that component;
+    /// carrying that component, or takes a direct child that has the field's name (one a prefab file made);
     /// null strings, arrays, lists and [Serializable] objects get empty values, as the serializer leaves them.
     /// </summary>
     internal static class Wiring
@@ -73,7 +80,7 @@ namespace UnityEngine
 
         internal static void Wire(Component c)
         {
-            if (!EngineLoop.WireSerializedFields) return;
+            if (!EngineLoop.WireSerializedFields || PrefabLines.building > 0) return;
             chain = chain ?? new List<Type>();
             if (chain.Count >= EngineLoop.WireDepth) return;
             chain.Add(c.GetType());
@@ -111,6 +118,9 @@ namespace UnityEngine
                 return ScriptableObject.CreateInstance(ft);
             bool isGo = ft == typeof(GameObject);
             if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.ContainsGenericParameters)) return null;
+            var named = owner?.transform.Cast<Transform>().FirstOrDefault(t => t.name == name)?.gameObject;
+            if (named != null && (isGo || typeof(Transform).IsAssignableFrom(ft))) return isGo ? (object)named : named.transform;
+            if (named != null && (named.components.FirstOrDefault(ft.IsInstanceOfType) ?? (ft.IsAbstract ? null : named.AddComponent(ft))) is Component held) return held;
             if (!isGo && ft.Assembly != typeof(Object).Assembly)
             {
                 var sceneObject = GameObject.all.Where(g => g.transform.parent == null && !g.destroyed)

@@ -29,7 +29,12 @@ namespace UnityEngine.UI
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        /// <summary>The target graphic, or the object's graphic when none is set (an Image a prefab line adds after the Selectable).</summary>
+        public Image image
+        {
+            get { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); return m_TargetGraphic as Image; }
+            set => m_TargetGraphic = value;
+        }
 
         /// <summary>Interactable, and no CanvasGroup above it blocks interaction.</summary>
         public virtual bool IsInteractable()
