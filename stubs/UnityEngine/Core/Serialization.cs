@@ -88,7 +88,8 @@ namespace UnityEngine
             {
                 foreach (var f in Cloning.SerializedFields(c.GetType()))
                 {
-                    if (f.DeclaringType.Assembly == typeof(Object).Assembly && !c.gameObject.wired) continue;
+                    // A toggle the editor makes belongs to no group.
+                    if (f.DeclaringType.Assembly == typeof(Object).Assembly && (!c.gameObject.wired || f.FieldType == typeof(UI.ToggleGroup))) continue;
                     var value = f.GetValue(c);
                     if (value != null && !(value is Object o && !o)) continue;
                     var filled = Fill(c, f.FieldType, f.Name);

@@ -105,16 +105,26 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
+        [SerializeField] ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
+        public ToggleGroup group { get => m_Group; set => m_Group = value; }
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         void Set(bool value, bool notify)
         {
-            if (m_IsOn == value) return;
+            if (m_IsOn == value || (!value && m_Group != null && m_Group.KeepsOn(this))) return;
             m_IsOn = value;
+            if (value && m_Group != null) m_Group.NotifyToggleOn(this, notify);
             if (notify) onValueChanged.Invoke(m_IsOn);
+        }
+
+        internal void TurnOff(bool notify)
+        {
+            if (!m_IsOn) return;
+            m_IsOn = false;
+            if (notify) onValueChanged.Invoke(false);
         }
 
         void InternalToggle() { if (IsActive() && IsInteractable()) isOn = !isOn; }
