@@ -169,6 +169,7 @@ namespace UnityEngine
                 foreach (var x in array) list.Add(x);
                 return list;
             }
+            if (v.StartsWith("@") && typeof(Component).IsAssignableFrom(type)) return ((GameObject)Resources.Load(v.Substring(1), typeof(GameObject)))?.GetComponent(type);
             if (v.StartsWith("@")) return Resources.Load(v.Substring(1), type);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) return Reference(type, v, root, null);
             throw new FormatException("Prefab line: no value of " + type.Name + " is written " + v);
