@@ -10,7 +10,6 @@ using QuabeRix.Modules.SWCConsole.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static CalraTo.SettingDefinitions;
 
 namespace Enterprise.Tests
 {
@@ -49,57 +48,6 @@ namespace Enterprise.Tests
             PlayerPrefs.SetInt("LengthUnits", 1);
             SWConsoleFunctions.CommandInvoke(commands.Single(c => c.Command == "wipesettings"), null);
             Assert.False(PlayerPrefs.HasKey("LengthUnits"));
-        }
-
-        [Fact]
-        public void Settings_PersistAcrossRuns()
-        {
-            Settings.Initialize();
-            var ui = new GameObject("SettingsUI").AddComponent<SettingsUI>();
-            EngineLoop.RunFrame();
-            Assert.True(ui.MetricToggle.isOn);
-
-            ui.MetricToggle.isOn = false;
-            ui.SetLengthUnits();
-            ui.PSIToggle.isOn = true;
-            ui.SetTankUnits();
-
-            // A new run: the scene is gone and the stored settings are read again.
-            EngineLoop.Reset();
-            Application.DataRoot = Application.DataRoot;
-            Settings.LengthUnit = LengthUnits.Meters;
-            Settings.TankUnit = TankUnits.Bar;
-            Settings.Initialize();
-            ui = new GameObject("SettingsUI").AddComponent<SettingsUI>();
-            EngineLoop.RunFrame();
-
-            Assert.Equal(LengthUnits.Feet, Settings.LengthUnit);
-            Assert.True(ui.ImperialToggle.isOn);
-            Assert.False(ui.MetricToggle.isOn);
-            Assert.True(ui.PSIToggle.isOn);
-        }
-
-        [Fact]
-        public void DisplayLanguage_SwitchesTheTermsAndTheVersionText()
-        {
-            var version = new GameObject("Version", typeof(Text)).AddComponent<PopulateVersionOnStart>();
-            EngineLoop.RunFrame();
-            int changes = 0;
-            Settings.displayLanguageChanged += () => changes++;
-            try
-            {
-                Settings.DisplayLanguage = "German";
-                Assert.Equal("Abbrechen", ScriptLocalization.common.cancel);
-                Assert.Equal("German", PlayerPrefs.GetString("I2 Language"));
-                Settings.DisplayLanguage = "English";
-                Assert.Equal("Cancel", ScriptLocalization.common.cancel);
-                Assert.Equal(2, changes);
-                Assert.Equal("Version: 1.0.0", version.GetComponent<Text>().text);
-            }
-            finally
-            {
-                Settings.displayLanguageChanged = null;
-            }
         }
 
         [Fact]

@@ -150,22 +150,6 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void FilterByText_ShowsOnlyTheDivesHoldingEveryWord()
-        {
-            var list = NewDesktopDiveList(NewLogbook("Reef", "Wreck", "Blue Reef"));
-            var filter = new GameObject("FilterDives").AddComponent<FilterDivesByText>();
-            filter.FilterInputField = new GameObject("FilterInput").AddComponent<UnityEngine.UI.InputField>();
-            filter.FilterInputField.onValueChanged.AddListener(_ => filter.OnFilterChanged());
-
-            filter.FilterInputField.text = "REEF";
-            Assert.Equal(new[] { "1", "3" }, RowNumbers(list).OrderBy(n => n));
-            filter.FilterInputField.text = "reef blue";
-            Assert.Equal(new[] { "3" }, RowNumbers(list));
-            filter.FilterInputField.text = "";
-            Assert.Equal(3, RowNumbers(list).Length);
-        }
-
-        [Fact]
         public void DiveDetails_AnEditedFieldIsSavedToTheLocalCacheAndReadBackAfterARestart()
         {
             var cache = NewLogbook("Reef", "Wreck");

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Assets.Scripts.Persistence.LocalCache;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// Issue 17: the shell's jobs (settings and language, filter, layout, mobile feed, in-app commands) from AppHost's typed lines.
+    /// </summary>
+    [Collection("Engine")]
+    public class ShellTests
+    {
+        const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+        const string Settings = "FAB_Frame_Desktop_Overlay_Settings(Clone)/";
+        const string Dialog = "DialogManager/DialogRadioList/";
+
+        /// <summary>A data folder with a local account made on the landing panel; its logbook holds UDDF dives 1..n at
+        /// these sites, dive n on day 2(n-1) of month n, 10 + 5n m deep.</summary>
+        static string NewAccountWithDives(params string[] sites)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N"));
+            AppTests.RunApp("--desktop", data, "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
+                "type \"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
+                "click " + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
+            var dataService = new DataService(Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
+            dataService.UpdateDbToMinVersion();
+            for (int i = 0; i < sites.Length; i++)
+                dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+                    $"<divesite><site id=\"s{i}\"><name>{sites[i]}</name><geography><location>Bay</location></geography></site></divesite><profiledata><repetitiongroup id=\"r1\"><dive id=\"d{i}\"><informationbeforedive>" +
+                    $"<link ref=\"s{i}\"/><divenumber>{i + 1}</divenumber><datetime>2024-0{i + 1}-2{i}T10:00:00</datetime></informationbeforedive><samples>" +
+                    $"<waypoint><depth>3</depth><divetime>10</divetime></waypoint><waypoint><depth>{15 + 5 * i}</depth><divetime>600</divetime></waypoint></samples>" +
+                    $"<informationafterdive><greatestdepth>{15 + 5 * i}</greatestdepth><diveduration>1800</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>"), $"dive{i}.uddf");
+            dataService.CloseConnection();
+            return data;
+        }
+
+        /// <summary>The trees the run printed (each starts at the scene's first root).</summary>
+        static string[] Trees(string output) => output.Split("\nInternetVerifier\n").Skip(1).ToArray();
+
+        static int Rows(string tree) => Regex.Matches(tree, @"^        Rowd\d", RegexOptions.Multiline).Count;
+
+        [Fact]
+        public void Settings_UnitsFormatsTextSizeAndLanguageChosenOnTheScreenAreKeptAndUsedAfterARestart()
+        {
+            var data = NewAccountWithDives("Reef");
+            var chosen = AppTests.RunApp("--desktop", data, "frames 300", "click Main/HeaderMenu/SettingsButton/Button", "frames 10",
+                "click " + Settings + "Depth/ImperialToggle", "click " + Settings + "Pressure/PSIToggle", "click " + Settings + "DateFormat/DMYToggle",
+                "click " + Settings + "TimeFormat/Clock24HourToggle",
+                "click " + Settings + "TextSize/_button", "click " + Dialog + "List/Option2", "click " + Dialog + "Buttons/AffirmativeButton",
+                "click " + Settings + "Language/_button", "click " + Dialog + "List/Option1", "click " + Dialog + "Buttons/AffirmativeButton", "tree");
+            Assert.Contains("Depth: Tiefeneinheit", chosen);
+            Assert.Contains("_label: Computersprache", chosen);
+
+            var again = AppTests.RunApp("--desktop", data, "frames 300", "click Main/HeaderMenu/SettingsButton/Button", "frames 10", "tree");
+            foreach (var on in new[] { "ImperialToggle [x]", "PSIToggle [x]", "DMYToggle [x]", "Clock24HourToggle [x]", "_textState: Medium", "Depth: Tiefeneinheit" })
+                Assert.Contains(on, again);
+            Assert.Contains("Cell1: 20/01/2024 10:00", again);
+            Assert.Contains("Cell5: 49.2 ft", again);
+        }
+
+        [Fact]
+        public void Filter_TypedWordsNarrowTheDiveList_TextMatchingNothingEmptiesIt()
+        {
+            var data = NewAccountWithDives("Blue Reef", "Wreck", "Reef");
+            const string filter = "type Main/_desktopDiveList/Header/Filter/FilterInputField ";
+            var trees = Trees(AppTests.RunApp("--desktop", data, "frames 300", filter + "reef", "frames 20", "tree",
+                filter + "reef blue", "frames 20", "tree", filter + "zzz", "frames 20", "tree"));
+            Assert.Equal(new[] { 2, 1, 0 }, trees.Select(Rows));
+        }
+
+        [Fact]
+        public void Commands_VerSharedbAndResetdbLeaveAWorkingEmptyLogbook()
+        {
+            var data = NewAccountWithDives("Reef", "Wreck");
+            var output = AppTests.RunApp("--desktop", data, "frames 300", "ver", "sharedb", "tree", "resetdb", "frames 60", "tree");
+            Assert.Contains("Version: 1.0.0", output);
+            Assert.Single(Directory.GetFiles(Path.Combine(data, "persistent", "Shared"), "dive_data.db", SearchOption.AllDirectories));
+            Assert.Equal(new[] { 2, 0 }, Trees(output).Select(Rows));
+            Assert.DoesNotContain("Exception", output);
+
+            var again = AppTests.RunApp("--desktop", data, "frames 300", "tree");
+            Assert.Equal(0, Rows(Trees(again).Single()));
+            Assert.DoesNotContain("Exception", again);
+        }
+    }
+}
