@@ -1,5 +1,6 @@
 // The app's start: plays the engine's part. It creates the objects the app's scenes would hold,
-// pumps frames, and reads stdin: an in-app console command, `tree`, `click PATH`, `type PATH TEXT`, `quit`.
+// pumps frames, and reads stdin: an in-app console command, `tree`, the user's hands (`click`, `type`, keys, mouse, pointer,
+// `pick`), the IMGUI windows (`gui`, `guiclick`), `frames N`, `quit`.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -8,6 +9,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Assets.PygmyMonkey.FileBrowser.Scripts;
 
@@ -62,6 +64,7 @@ namespace AppHost
                 ? args[dataIndex + 1]
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".enterprise-divelog");
             Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+            Application.StreamingAssetsRoot = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
             Application.platform = mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
             EngineLoop.WireSerializedFields = true;
             EngineLoop.WireDepth = 8;
@@ -140,7 +143,7 @@ namespace AppHost
                 }
                 if (!Run(line.Trim())) break;
             }
-            EngineLoop.Quit();
+            if (!EngineLoop.QuitRequested) EngineLoop.Quit();
             return 0;
         }
 
@@ -155,25 +158,52 @@ namespace AppHost
         public static bool Run(string line)
         {
             if (line.Length == 0) return true;
-            var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            if (parts[0] == "quit") return false;
+            var parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            // The words after a PATH (which may hold spaces) are the last ones of the line.
+            string PathBefore(int last) => string.Join(" ", words.Take(words.Length - last)).Trim('"');
             // As the engine does, an exception in a handler is logged and the frame loop goes on.
             try
             {
                 switch (parts[0])
                 {
+                    // The app is asked as the engine asks it (Application.wantsToQuit); it ends only when all allow.
+                    case "quit": Application.Quit(); return !EngineLoop.QuitRequested;
                     case "tree": Console.Write(Tree()); break;
                     case "frames":
                         // At the display's pace, so that work the app awaits off the main thread lands between frames.
                         for (int i = parts.Length > 1 ? int.Parse(parts[1]) : 60; i > 0; i--) { EngineLoop.RunFrame(); Thread.Sleep(16); }
                         break;
-                    case "click": Click(Find(line.Substring(5).Trim())); break;
+                    case "click": Click(Find(rest.Trim('"'))); break;
                     case "type":
                         // A path holding spaces is quoted: type "A/B (Instantiated)/C" TEXT
-                        var rest = line.Substring(4).Trim();
                         int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
                         if (end < 0) end = rest.Length;
                         Type(Find(rest.Substring(0, end).Trim('"')), end + 1 < rest.Length ? rest.Substring(end + 1).Trim() : "");
+                        break;
+                    case "pick": Pick(Find(PathBefore(1)), int.Parse(words.Last())); break;
+                    case "pointer":
+                        bool drag = words.Length > 3 && words[words.Length - 3] == "drag";
+                        Pointer(Find(PathBefore(drag ? 3 : 1)), drag ? "drag" : words.Last(), drag ? new Vector2(float.Parse(words[words.Length - 2]), float.Parse(words.Last())) : Vector2.zero);
+                        break;
+                    // Keys go down (and up) through the Input stand-in for the frames they last.
+                    case "key": Keys(rest, true); Keys(rest, false); break;
+                    case "hold": Keys(rest, true); break;
+                    case "release": Keys(rest, false); break;
+                    case "mouse":
+                        Input.mousePosition = new Vector3(float.Parse(words[0]), float.Parse(words[1]), 0f);
+                        var button = (KeyCode.Mouse0 + (words.Length > 2 ? int.Parse(words[2]) : 0)).ToString();
+                        var action = words.Length > 3 ? words[3] : words.Length > 2 ? "click" : "move";
+                        if (action != "up") Keys(action == "move" ? "" : button, true);
+                        if (action == "up" || action == "click") Keys(button, false);
+                        break;
+                    case "wheel": Input.mouseScrollDelta = new Vector2(0f, float.Parse(rest)); EngineLoop.RunFrame(); break;
+                    case "gui": foreach (var text in GUI.Shown) Console.WriteLine(text); break;
+                    case "guiclick":
+                        GUI.PressNext = rest;
+                        EngineLoop.RunFrame();
+                        if (GUI.PressNext != null) { Console.WriteLine("no gui button " + rest); GUI.PressNext = null; }
                         break;
                     default: IngameDebugConsole.DebugLogConsole.ExecuteCommand(line); break;
                 }
@@ -185,7 +215,7 @@ namespace AppHost
         static GameObject[] Roots() => Resources.FindObjectsOfTypeAll<Transform>()
             .Where(t => t.parent == null && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToArray();
 
-        /// <summary>The active hierarchy with its texts (the renderer's stand-in).</summary>
+        /// <summary>What would be drawn, with its texts (the renderer's stand-in).</summary>
         public static string Tree()
         {
             var sb = new StringBuilder();
@@ -196,8 +226,14 @@ namespace AppHost
         static void Tree(Transform t, string indent, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
+            // A disabled canvas or a transparent canvas group draws nothing below it.
+            var canvas = Has<Canvas>(t.gameObject);
+            var group = Has<CanvasGroup>(t.gameObject);
+            if ((canvas != null && !canvas.enabled) || (group != null && group.enabled && group.alpha <= 0f)) return;
+            var dropdown = Has<Dropdown>(t.gameObject);
             var text = Has<Text>(t.gameObject)?.text ?? Has<TMPro.TMP_Text>(t.gameObject)?.text
-                       ?? Has<InputField>(t.gameObject)?.text ?? Has<TMPro.TMP_InputField>(t.gameObject)?.text;
+                       ?? Has<InputField>(t.gameObject)?.text ?? Has<TMPro.TMP_InputField>(t.gameObject)?.text
+                       ?? dropdown?.options.ElementAtOrDefault(dropdown.value)?.text;
             var toggle = Has<Toggle>(t.gameObject);
             sb.Append(indent).Append(t.name);
             if (Has<Button>(t.gameObject) != null) sb.Append(" [button]");
@@ -207,42 +243,119 @@ namespace AppHost
             foreach (Transform child in t) Tree(child, indent + "  ", sb);
         }
 
-        /// <summary>Finds an active object by its path of names from a root, A/B/C.</summary>
+        /// <summary>Finds an active object by its path of names from a root, A/B/C; NAME#K is the K-th of the same-named (from 1).</summary>
         public static GameObject Find(string path)
         {
             var names = path.Split('/');
-            foreach (var root in Roots().Where(r => r.name == names[0]))
+            foreach (var root in Named(Roots(), names[0]))
             {
                 var t = root.transform;
                 for (int i = 1; i < names.Length && t != null; i++)
-                    t = t.Cast<Transform>().FirstOrDefault(c => c.name == names[i] && c.gameObject.activeInHierarchy);
+                    t = Named(t.Cast<Transform>().Where(c => c.gameObject.activeInHierarchy).Select(c => c.gameObject), names[i]).FirstOrDefault()?.transform;
                 if (t != null) return t.gameObject;
             }
             Console.WriteLine("no active object " + path);
             return null;
         }
 
+        static GameObject[] Named(System.Collections.Generic.IEnumerable<GameObject> objects, string name)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int k))
+                return objects.Where(o => o.name == name.Substring(0, hash)).Skip(k - 1).Take(1).ToArray();
+            return objects.Where(o => o.name == name).ToArray();
+        }
+
         /// <summary>What the object holds (GetComponent would give a wired placeholder the component).</summary>
         static T Has<T>(GameObject go) => go.TryGetComponent<T>(out var component) ? component : default;
 
+        /// <summary>Sends a pointer event as the input module does: to the nearest object up from go that handles it; gives that object.</summary>
+        static GameObject Send<T>(GameObject go, ExecuteEvents.EventFunction<T> handler, PointerEventData e) where T : IEventSystemHandler
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (ExecuteEvents.Execute(t.gameObject, e, handler)) return t.gameObject;
+            return null;
+        }
+
+        static PointerEventData PointerAt(GameObject go, Vector2 delta = default) => new PointerEventData(EventSystem.current)
+        {
+            position = Input.mousePosition, delta = delta, pointerCurrentRaycast = new RaycastResult { worldPosition = go.transform.position },
+        };
+
+        /// <summary>A left click on the object: the selection moves to what is pressed, then pointer down, up and click.</summary>
         static void Click(GameObject go)
         {
             if (go == null) return;
-            var toggle = Has<Toggle>(go.gameObject);
-            if (toggle != null) { toggle.isOn = !toggle.isOn; return; }
-            var button = Has<Button>(go.gameObject);
-            if (button != null && button.interactable) button.onClick.Invoke();
-            else Console.WriteLine("no clickable button on " + go.name);
+            var selectable = go.GetComponentInParent<Selectable>();
+            if (selectable != null && !selectable.IsInteractable()) { Console.WriteLine("not interactable: " + go.name); return; }
+            var e = PointerAt(go);
+            if (EventSystem.current.currentSelectedGameObject != selectable?.gameObject) EventSystem.current.SetSelectedGameObject(null, e);
+            Send(go, ExecuteEvents.pointerDownHandler, e);
+            Send(go, ExecuteEvents.pointerUpHandler, e);
+            if (Send(go, ExecuteEvents.pointerClickHandler, e) == null) Console.WriteLine("no clickable object " + go.name);
         }
 
+        static void Pointer(GameObject go, string action, Vector2 delta)
+        {
+            if (go == null) return;
+            var e = PointerAt(go);
+            switch (action)
+            {
+                case "enter": ExecuteEvents.Execute(go, e, ExecuteEvents.pointerEnterHandler); break;
+                case "exit": ExecuteEvents.Execute(go, e, ExecuteEvents.pointerExitHandler); break;
+                case "down": Send(go, ExecuteEvents.pointerDownHandler, e); break;
+                case "up": Send(go, ExecuteEvents.pointerUpHandler, e); break;
+                case "click": Send(go, ExecuteEvents.pointerClickHandler, e); break;
+                case "drag":
+                    // Begin, one move by (DX, DY), end; the mouse ends where the drag ends.
+                    var target = Send(go, ExecuteEvents.beginDragHandler, e) ?? go;
+                    Input.mousePosition += (Vector3)delta;
+                    ExecuteEvents.Execute(target, PointerAt(go, delta), ExecuteEvents.dragHandler);
+                    ExecuteEvents.Execute(target, PointerAt(go), ExecuteEvents.endDragHandler);
+                    break;
+                default: Console.WriteLine("pointer: enter, exit, down, up, click or drag DX DY"); break;
+            }
+        }
+
+        /// <summary>Keys (NAME+NAME, KeyCode names) go down or up together, and a frame sees it.</summary>
+        static void Keys(string names, bool down)
+        {
+            foreach (var name in names.Split('+', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var key = Enum.Parse<KeyCode>(name, true);
+                if (down) Input.Press(key); else Input.Release(key);
+            }
+            EngineLoop.RunFrame();
+        }
+
+        /// <summary>Typing: the field is selected (focus), the keys change its text, the edit ends and the field loses focus.</summary>
         static void Type(GameObject go, string text)
         {
             if (go == null) return;
             var input = Has<InputField>(go.gameObject);
-            if (input != null) { input.text = text; input.onEndEdit.Invoke(text); return; }
             var tmp = Has<TMPro.TMP_InputField>(go.gameObject);
-            if (tmp != null) { tmp.text = text; tmp.onEndEdit.Invoke(text); return; }
-            Console.WriteLine("no input field on " + go.name);
+            var field = (Selectable)input ?? tmp;
+            if (field == null) { Console.WriteLine("no input field on " + go.name); return; }
+            if (!field.IsInteractable()) { Console.WriteLine("not interactable: " + go.name); return; }
+            EventSystem.current.SetSelectedGameObject(go);
+            EngineLoop.RunFrame();
+            // The keys replace the text that focus selected; no key at all clears it.
+            if (text.Length == 0) { if (input != null) input.text = ""; else tmp.text = ""; }
+            if (input != null) input.Append(text); else tmp.Append(text);
+            EngineLoop.RunFrame();
+            if (input != null) input.DeactivateInputField(); else tmp.DeactivateInputField();
+            EventSystem.current.SetSelectedGameObject(null);
+        }
+
+        /// <summary>Option N (from 0) of a dropdown, as a user picks it from the open list.</summary>
+        static void Pick(GameObject go, int option)
+        {
+            if (go == null) return;
+            var dropdown = Has<Dropdown>(go);
+            var tmp = Has<TMPro.TMP_Dropdown>(go);
+            if (dropdown != null) dropdown.value = option;
+            else if (tmp != null) tmp.value = option;
+            else Console.WriteLine("no dropdown on " + go.name);
         }
     }
 }

@@ -515,6 +515,32 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void QuittingTheAppWithAnUnsyncedChangeAsksFirst()
+        {
+            // a cloud account made on the landing screen, holding a dive whose buddy is typed in: a change not yet synced
+            const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+            const string register = "\"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/";
+            Environment.SetEnvironmentVariable(CloudEndpoints.SETTING_NAME, _cloud.BaseUrl);
+            try
+            {
+                AppTests.RunApp("--desktop", _root, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createCloudAccountButton",
+                    "type " + register + "_usernameInputField\" cloud diver", "type " + register + "_emailInputField\" quit@example.com",
+                    "type " + register + "_passwordInputField\" Abcdef1!", "type " + register + "_passwordConfirmInputField\" Abcdef1!",
+                    "click " + register.Trim('"') + "_agreeToPolicyToggle", "click " + register.Trim('"') + "_createAccountButton", "frames 200");
+                var dive = AddDives("quit@example.com", 1)[0];
+
+                var output = AppTests.RunApp("--desktop", _root, "frames 300", "click Main/_desktopDiveList/Table/Rows/Row" + dive,
+                    "type Main/_diveDisplayPanelController/DiveSummaryPanel/_buddyInputField Jane", "quit", "frames 20", "tree");
+                // the app went on after the refused quit: its tree shows the question
+                Assert.Contains("Body: " + I2.Loc.ScriptLocalization.sync.prompt_quit_body, output);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(CloudEndpoints.SETTING_NAME, null);
+            }
+        }
+
+        [Fact]
         public void NeptuneTableQueryGivesRowsChangedOnlineButNotDeletedOrChangedHere()
         {
             var session = SignedIn("tables@example.com", "Abcdef1!");

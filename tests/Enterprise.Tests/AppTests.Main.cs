@@ -128,6 +128,8 @@ namespace Enterprise.Tests
             var error = app.StandardError.ReadToEndAsync();
             foreach (var line in lines) app.StandardInput.WriteLine(line);
             app.StandardInput.WriteLine("quit");
+            // The app may refuse to quit (it asks first); the end of its input ends it then.
+            app.StandardInput.Close();
             var output = app.StandardOutput.ReadToEnd() + error.Result;
             app.WaitForExit();
             return output;

@@ -325,8 +325,9 @@ namespace Enterprise.Tests
             Assert.DoesNotContain("FAB_Frame_Mobile_Root_LogStats", more.Substring(more.LastIndexOf("InternetVerifier", StringComparison.Ordinal)));
         }
 
-        [Fact]
-        public void DesktopApp_ClickingADiveRowShowsItInTheDetailsAndGraphPanels()
+        /// <summary>A data folder whose local account "diver one" is made through the landing screen and holds one UDDF dive a day
+        /// from 2024-01-01 for each greatest depth given; gives the folder and the dives' ids.</summary>
+        private static (string data, string[] ids) DesktopAccountWithDives(params string[] depths)
         {
             var data = Path.Combine(Path.GetTempPath(), "desktop-details-" + Guid.NewGuid().ToString("N"));
             const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
@@ -335,18 +336,45 @@ namespace Enterprise.Tests
                 "click " + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
             var dataService = new DataService(Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
             dataService.UpdateDbToMinVersion();
-            var id = dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
-                "<profiledata><repetitiongroup id=\"r1\"><dive id=\"d1\"><informationbeforedive><datetime>2024-01-01T10:00:00</datetime></informationbeforedive><samples>" +
-                "<waypoint><depth>5</depth><divetime>10</divetime></waypoint><waypoint><depth>30.5</depth><divetime>20</divetime></waypoint>" +
-                "<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>30.5</greatestdepth>" +
-                "<diveduration>2400</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>"), "dive.uddf");
+            var ids = depths.Select((depth, i) => dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+                $"<profiledata><repetitiongroup id=\"r1\"><dive id=\"d{i}\"><informationbeforedive><datetime>2024-01-0{i + 1}T10:00:00</datetime></informationbeforedive><samples>" +
+                $"<waypoint><depth>5</depth><divetime>10</divetime></waypoint><waypoint><depth>{depth}</depth><divetime>20</divetime></waypoint>" +
+                $"<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>{depth}</greatestdepth>" +
+                "<diveduration>2400</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>"), "dive.uddf")).ToArray();
             dataService.CloseConnection();
+            return (data, ids);
+        }
 
-            var shown = AppTests.RunApp("--desktop", data, "frames 300", "click Main/_desktopDiveList/Table/Rows/Row" + id, "frames 100", "tree");
+        [Fact]
+        public void DesktopApp_ClickingADiveRowShowsItInTheDetailsAndGraphPanels()
+        {
+            var (data, ids) = DesktopAccountWithDives("30.5");
+            var shown = AppTests.RunApp("--desktop", data, "frames 300", "click Main/_desktopDiveList/Table/Rows/Row" + ids[0], "frames 100", "tree");
             Assert.Contains("_maxDepthValue: <color=#E8E8E8>30.5", shown);
             Assert.Contains("LabelPrefab: Depth [m]", shown);
             // The only exception logged is the grid-line style store's miss, which the graph answers with its no-grid fallback.
             Assert.All(System.Text.RegularExpressions.Regex.Matches(shown, @"\w+Exception"), m => Assert.Equal("KeyNotFoundException", m.Value));
+        }
+
+        [Fact]
+        public void DesktopApp_TypingADivesBuddyStoresItWhenTheFieldLosesFocus()
+        {
+            var (data, ids) = DesktopAccountWithDives("30.5");
+            var row = "click Main/_desktopDiveList/Table/Rows/Row" + ids[0];
+            AppTests.RunApp("--desktop", data, "frames 300", row, "frames 50", "type Main/_diveDisplayPanelController/DiveSummaryPanel/_buddyInputField Jane Doe", "frames 50");
+
+            var again = AppTests.RunApp("--desktop", data, "frames 300", row, "frames 50", "tree");
+            Assert.Contains("_buddyInputField: Jane Doe", again);
+        }
+
+        [Fact]
+        public void DesktopApp_ShiftClickingADiveRowSelectsTheRangeFromTheLastClicked()
+        {
+            var (data, ids) = DesktopAccountWithDives("10", "20", "30");
+            const string rows = "Main/_desktopDiveList/Table/Rows/Row";
+            var shown = AppTests.RunApp("--desktop", data, "frames 300", "click " + rows + ids[0], "hold LeftShift", "click " + rows + ids[2], "release LeftShift", "frames 20", "tree");
+            var table = shown.Substring(shown.LastIndexOf("      Rows", StringComparison.Ordinal));
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(table, "Selected: \\*").Count);
         }
 
         [Fact]

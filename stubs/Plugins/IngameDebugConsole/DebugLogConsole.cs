@@ -64,7 +64,7 @@ namespace IngameDebugConsole
             foreach (var method in methods.OrderBy(m => Math.Abs(m.GetParameters().Length - arguments.Count)))
             {
                 if (!TryParseArguments(method.GetParameters(), arguments, out var values)) continue;
-                var result = method.Invoke(null, values);
+                var result = method.Invoke(null, BindingFlags.DoNotWrapExceptions, null, values, null);
                 if (method.ReturnType != typeof(void))
                     Debug.Log("Returned: " + (result ?? "null"));
                 return true;

@@ -12,7 +12,7 @@ namespace UnityEngine
     /// <summary>
     /// The host's entry to the engine stand-in. A host creates GameObjects and adds components
     /// (AddComponent calls Awake/OnEnable), then calls <see cref="RunFrame"/> or <see cref="RunFrames"/>:
-    /// each frame advances Time, runs posted main-thread work, Start, Update, coroutines and LateUpdate, then the end of frame.
+    /// each frame advances Time, runs posted main-thread work, Start, Update, coroutines, LateUpdate and OnGUI, then the end of frame.
     /// </summary>
     public static class EngineLoop
     {
@@ -86,10 +86,14 @@ namespace UnityEngine
             ForEachActive("Update");
             StepCoroutines(false);
             ForEachActive("LateUpdate");
+            GUI.BeginPass();
+            ForEachActive("OnGUI");
+            GUI.EndPass();
             StepCoroutines(true);
             var eof = endOfFrame.ToArray();
             endOfFrame.Clear();
             foreach (var a in eof) Safe(a);
+            Input.EndFrame();
         }
 
         static void ForEachActive(string message)

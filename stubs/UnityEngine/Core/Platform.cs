@@ -54,25 +54,38 @@ namespace UnityEngine
         public Vector2 position { get; set; }
     }
 
-    /// <summary>No mouse or touch screen is attached; keys are pressed only as the host holds them in HeldKeys (GetKey)
-    /// and KeysDown (GetKeyDown, the keys pressed this frame).</summary>
+    /// <summary>No device is attached: the host presses and releases keys and mouse buttons (Mouse0..Mouse2) with Press and
+    /// Release, moves the mouse and turns the wheel. GetKey holds while a key is held (HeldKeys), GetKeyDown and GetKeyUp for the
+    /// frame after it went down or up (KeysDown, KeysUp), mouseScrollDelta for one frame; no touch screen.</summary>
     public static class Input
     {
         public static readonly HashSet<KeyCode> HeldKeys = new HashSet<KeyCode>();
         public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-        public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
+        public static readonly HashSet<KeyCode> KeysUp = new HashSet<KeyCode>();
+        public static Vector3 mousePosition { get; set; }
+        public static Vector2 mouseScrollDelta { get; set; }
         public static Touch[] touches => new Touch[0];
         public static int touchCount => 0;
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
         public static bool GetKey(KeyCode key) => HeldKeys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetKeyUp(KeyCode key) => KeysUp.Contains(key);
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => 0f;
+
+        public static void Press(KeyCode key) { if (HeldKeys.Add(key)) KeysDown.Add(key); }
+        public static void Release(KeyCode key) { if (HeldKeys.Remove(key)) KeysUp.Add(key); }
+
+        /// <summary>The frame ended: what went down or up in it, and the wheel's turn, are over.</summary>
+        internal static void EndFrame()
+        {
+            KeysDown.Clear();
+            KeysUp.Clear();
+            mouseScrollDelta = Vector2.zero;
+        }
     }
 
     public sealed class SystemInfo

@@ -122,7 +122,10 @@ namespace UnityEngine
             child.transform.SetParent(owner.transform, false);
             if (isGo) return child;
             if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
-            return child.AddComponent(ft);
+            var component = child.AddComponent(ft);
+            // A button carries an Image as its image, as the editor makes one.
+            if (component is UI.Button button && button.image == null) button.image = child.AddComponent<UI.Image>();
+            return component;
         }
     }
 }

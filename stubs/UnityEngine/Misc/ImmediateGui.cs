@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine: the immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin); the frame loop never calls OnGUI, so nothing is drawn or clicked.
+// Stand-in for the Unity engine: the immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin). The frame loop calls OnGUI once a frame;
+// nothing is drawn: a window runs its function, labels and buttons record their texts for the pass, and a button the host names is pressed.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class GUIStyle
@@ -10,10 +13,26 @@ namespace UnityEngine
 
     public static class GUI
     {
+        static List<string> _pass = new List<string>();
+
+        /// <summary>Host: what the last OnGUI pass showed, one text a line (a window's title as "== TITLE ==", a button as "[TEXT]").</summary>
+        public static IReadOnlyList<string> Shown { get; private set; } = new List<string>();
+        /// <summary>Host: the text of the button that the next pass presses (GUILayout.Button returns true for it); cleared when pressed.</summary>
+        public static string PressNext { get; set; }
+
+        internal static void BeginPass() => _pass = new List<string>();
+        internal static void EndPass() => Shown = _pass;
+        internal static void Show(string text) => _pass.Add(text);
+
         public delegate void WindowFunction(int id);
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => clientRect;
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
+        {
+            Show("== " + text + " ==");
+            func(id);
+            return clientRect;
+        }
         public static void DragWindow(Rect position) { }
     }
 
@@ -21,8 +40,14 @@ namespace UnityEngine
     {
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            GUI.Show("[" + text + "]");
+            if (text != GUI.PressNext) return false;
+            GUI.PressNext = null;
+            return true;
+        }
+        public static void Label(string text, params GUILayoutOption[] options) => GUI.Show(text);
     }
 
     public sealed class GUILayoutOption { }

@@ -99,20 +99,24 @@ namespace TMPro
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
 
-        /// <summary>Types characters as a keyboard would (host entry): each passes onValidateInput, the validation and the limit.</summary>
+        /// <summary>Types characters at the caret as a keyboard would (host entry): the first replaces the selection (all of the
+        /// text once focus selected it); each passes onValidateInput, the validation and the limit.</summary>
         public void Append(string input)
         {
             if (m_ReadOnly) return;
             foreach (var c0 in input ?? "")
             {
-                var c = m_OnValidateInput != null ? m_OnValidateInput(m_Text, m_Text.Length, c0) : c0;
+                int from = Math.Min(_anchor, _caret);
+                var before = m_Text.Remove(from, Math.Abs(_caret - _anchor));
+                var c = m_OnValidateInput != null ? m_OnValidateInput(before, from, c0) : c0;
                 if (c == 0) continue;
-                SetText(m_Text + c, true);
-                _caret = _anchor = m_Text.Length;
+                SetText(before.Insert(from, c.ToString()), true);
+                _caret = _anchor = Math.Min(from + 1, m_Text.Length);
             }
         }
 
-        public void ActivateInputField() { if (IsActive() && IsInteractable() && !_focused) { _focused = true; Select(); } }
+        /// <summary>Focus selects all of the text, as the field's select-all-on-focus does.</summary>
+        public void ActivateInputField() { if (IsActive() && IsInteractable() && !_focused) { _focused = true; _anchor = 0; _caret = m_Text.Length; Select(); } }
         public void DeactivateInputField()
         {
             if (!_focused) return;
