@@ -185,6 +185,7 @@ namespace AppHost
             sb.Append(indent).Append(t.name);
             if (Has<Button>(t.gameObject) != null) sb.Append(" [button]");
             if (toggle != null) sb.Append(toggle.isOn ? " [x]" : " [ ]");
+            if (Has<RawImage>(t.gameObject)?.texture is Texture picture) sb.Append(" [image ").Append(picture.width).Append('x').Append(picture.height).Append(']');
             if (!string.IsNullOrEmpty(text)) sb.Append(": ").Append(text.Replace("\n", " "));
             sb.AppendLine();
             foreach (Transform child in t) Tree(child, indent + "  ", sb);

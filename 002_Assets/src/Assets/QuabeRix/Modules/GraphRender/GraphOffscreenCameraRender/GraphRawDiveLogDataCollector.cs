@@ -29,21 +29,20 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
         }
 
         /// <summary>
-        /// Collects off the calling thread; a cancel before or after the read gives no result.
+        /// Collects off the calling thread; a cancel before or after the read ends the task as cancelled, so a
+        /// request that a newer one replaced gives no result (not a "no graph" one).
         /// </summary>
         public async Task<(bool Success, DiveLog DiveLog, List<DiveLogSample> DiveLogSamples)> CollectAsync(string diveId,
             CancellationTokenSource cancellationTokenSource)
         {
             var token = cancellationTokenSource.Token;
-            if (token.IsCancellationRequested)
-            {
-                return (false, null, null);
-            }
+            token.ThrowIfCancellationRequested();
 
             return await Task.Run(() =>
             {
                 var success = Collect(diveId, out var diveLog, out var diveLogSamples);
-                return token.IsCancellationRequested ? (false, null, null) : (success, diveLog, diveLogSamples);
+                token.ThrowIfCancellationRequested();
+                return (success, diveLog, diveLogSamples);
             });
         }
     }
