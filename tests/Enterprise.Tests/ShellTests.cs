@@ -72,6 +72,33 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void Layout_SavedToAFileAndLoadedBackFromTheLayoutMenu()
+        {
+            var data = NewAccountWithDives("Reef");
+            var file = Path.Combine(data, "mine.layout");
+            const string menu = "click FAB_Frame_Desktop_Overlay_Layout(Clone)/";
+            var trees = Trees(AppTests.RunApp("--desktop", data, "frames 300", "click Main/HeaderMenu/LayoutButton/Button", menu + "_saveLayoutButton", file,
+                "frames 20", menu + "_loadFullscreenLayoutButton", "tree", menu + "_loadLayoutButton", file, "frames 20", "tree"));
+            Assert.True(File.Exists(file));
+            Assert.DoesNotContain("\n  _desktopDiveList\n", trees[0]);
+            Assert.Contains("\n  _diveDisplayPanelController\n", trees[0]);
+            Assert.Contains("\n  _desktopDiveList\n", trees[1]);
+        }
+
+        [Fact]
+        public void MobileFeed_ShowsTheDivesAsCardsWithTheirGraphs_ACardOpensItsDetails()
+        {
+            var data = NewAccountWithDives("Reef", "Wreck");
+            const string cards = "FAB_Frame_Mobile_Root_TabletDualColumn (Instantiated)/_tabletDualColumn/LeftColumn/FAB_Frame_Mobile_Root_DiveFeed (Instantiated)/EnhancedScroller/m_Content/";
+            var trees = Trees(AppTests.RunApp("--mobile", data, "frames 300", "tree", "click " + cards + "Template_DiveCard#2/MainButton", "frames 60", "tree"));
+            Assert.Equal(2, Regex.Matches(trees[0], @"GraphImage \[image \d+x\d+\]").Count);
+            Assert.DoesNotContain("NoGraphAvailable", trees[0]);
+            Assert.Contains("DiveNumberText: 2", trees[0]);
+            Assert.Contains("_maxDepthValue: <color=#E8E8E8>20.0<", trees[1]);
+            Assert.Contains("_labels0: Model: ", trees[1]);
+        }
+
+        [Fact]
         public void Commands_VerSharedbAndResetdbLeaveAWorkingEmptyLogbook()
         {
             var data = NewAccountWithDives("Reef", "Wreck");

@@ -254,44 +254,6 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void LayoutMenu_SavesTheLayoutToAFileAndLoadsItBack()
-        {
-            var root = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(root);
-            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
-            var canvas = new GameObject("PanelsCanvas").AddComponent<DynamicPanels.DynamicPanelsCanvas>();
-            var panel = new GameObject("DetailsPanel").AddComponent<DynamicPanels.Panel>();
-            panel.transform.SetParent(canvas.transform, false);
-            foreach (var label in new[] { "Summary", "Gear" })
-            {
-                var tab = new GameObject(label).AddComponent<DynamicPanels.PanelTab>();
-                tab.transform.SetParent(panel.transform, false);
-                tab.Label = label;
-            }
-            var view = new GameObject("DynamicPanelView").AddComponent<DynamicPanelView>();
-            view._canvas = canvas;
-            var layoutFrame = DestopHeaderPanelsFactory.SetupLayoutMenu();
-            layoutFrame.Open();
-            var menu = layoutFrame.Frame.GetComponent<DiveLogLayoutMenu>();
-            Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = () => Path.Combine(root, "mine.layout");
-            try
-            {
-                panel.ActiveTab = 1;
-                ((UnityEngine.UI.Button)typeof(DiveLogLayoutMenu).GetField("_saveLayoutButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu)).onClick.Invoke();
-                Assert.True(File.Exists(Path.Combine(root, "mine.layout")));
-
-                panel.ActiveTab = 0;
-                ((UnityEngine.UI.Button)typeof(DiveLogLayoutMenu).GetField("_loadLayoutButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu)).onClick.Invoke();
-                Assert.Equal(1, panel.ActiveTab);
-            }
-            finally
-            {
-                UnityEngine.Object.DestroyImmediate(view.gameObject);
-                Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = Console.ReadLine;
-            }
-        }
-
-        [Fact]
         public void MobileShell_TheTabsSwitchWindows_FromTheAppsStart()
         {
             var data = Path.Combine(Path.GetTempPath(), "mobile-shell-" + Guid.NewGuid().ToString("N"));
