@@ -115,9 +115,9 @@ namespace Enterprise.Tests
 
         private static string UddfDive(string id, int number, int hour) =>
             $"<dive id=\"{id}\"><informationbeforedive><link ref=\"s1\"/><divenumber>{number}</divenumber>" +
-            $"<datetime>2024-01-01T{hour:00}:00:00</datetime></informationbeforedive><samples>" +
+            $"<datetime>2024-01-01T{hour:00}:00:00</datetime><surfacepressure>101300</surfacepressure></informationbeforedive><samples>" +
             "<waypoint><depth>5</depth><divetime>10</divetime><switchmix ref=\"OC1:32/00\"/><temperature>293.15</temperature></waypoint>" +
-            "<waypoint><depth>30.5</depth><divetime>20</divetime></waypoint>" +
+            "<waypoint><depth>30.5</depth><divetime>20</divetime><calculatedpo2>1.3</calculatedpo2></waypoint>" +
             "<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples>" +
             "<informationafterdive><greatestdepth>30.5</greatestdepth><diveduration>2400</diveduration>" +
             "<notes><para>Summary: calm reef dive</para></notes></informationafterdive></dive>";
@@ -150,6 +150,9 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 5f, 30.5f, 3f }, samples.Select(sample => sample.Depth));
             Assert.All(samples, sample => Assert.Equal(32, sample.CurrentGasO2Percent));
             Assert.Equal(20, samples[2].WaterTemperature);
+            // the surface pressure's pascals read as millibars; a waypoint's ppO2 is its own sample's
+            Assert.Equal(1013, dive.DiveLogHeader.SurfacePressure);
+            Assert.Equal(new[] { 0f, 1.3f, 1.3f }, samples.Select(sample => sample.AveragePPO2));
             // the file's metres and Celsius are what the header says they are
             Assert.Equal(((int)DiveLogModels.DepthUnit.Meters, (int)DiveLogModels.TempUnit.Celsius), (dive.DiveLogHeader.DepthUnitSystem, dive.DiveLogHeader.TempUnitSystem));
             dataService.CloseConnection();

@@ -5,6 +5,7 @@ using Assets.QuabeRix.Modules.Graph.DiveGraph.GraphModels;
 using Assets.QuabeRix.Modules.Graph.DiveGraph.GraphRender.Renderers;
 using Assets.QuabeRix.Modules.Graph.DiveGraph.Overlays;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph;
+using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssembly;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.DataSelection;
@@ -413,6 +414,29 @@ namespace Enterprise.Tests
                 for (var y = 0; y < bitmap.Height; y++)
                     if (bitmap.GetPixel(x, y).Blue > 200 && bitmap.GetPixel(x, y).Red < 100) bluePixels++;
             Assert.True(bluePixels > 100);
+        }
+
+        // Each dive's series are moved to start at 0 alike: a Gf99 line without alert messages too,
+        // and back from its sequential offset when Standard is picked again.
+        [Fact]
+        public void SeriesOfADiveKeepInStepOverDisplayTypes()
+        {
+            var depth = new Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels.LineGraphGenericSeriesData();
+            var gf99 = new Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels.GraphValidPointsData();
+            foreach (var time in new[] { 60f, 120f })
+            {
+                depth.SamplePoints.Add(new Vector2(time, 10));
+                gf99.SamplePoints.Add(new Vector2(time, 20));
+            }
+            var dives = new[] { 1, 2 }.Select(n => new GraphableDataContainer(new Dictionary<GraphSeriesType, object>
+                { { GraphSeriesType.Depth, n == 1 ? depth : new Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels.LineGraphGenericSeriesData { SamplePoints = { new Vector2(60, 5) } } },
+                  { GraphSeriesType.GF99, n == 1 ? gf99 : new Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels.GraphValidPointsData() } }, n.ToString())).ToList();
+
+            DiveGraphDataConverter.GetModifiedDataForDisplayType(dives, GraphDisplayType.Sequential);
+            DiveGraphDataConverter.GetModifiedDataForDisplayType(dives, GraphDisplayType.Standard);
+
+            Assert.Equal(new[] { 0f, 60f }, depth.SamplePoints.Select(p => p.x));
+            Assert.Equal(new[] { 0f, 60f }, gf99.SamplePoints.Select(p => p.x));
         }
 
         // Event markers: the device's own tag types (0 to 5) keep the default blue, while the OEM

@@ -345,8 +345,7 @@ namespace Enterprise.Tests
             var shown = AppTests.RunApp("--desktop", data, "frames 300", "click Main/_desktopDiveList/Table/Rows/Row" + id, "frames 100", "tree");
             Assert.Contains("_maxDepthValue: <color=#E8E8E8>30.5", shown);
             Assert.Contains("LabelPrefab: Depth [m]", shown);
-            // The only exception logged is the grid-line style store's miss, which the graph answers with its no-grid fallback.
-            Assert.All(System.Text.RegularExpressions.Regex.Matches(shown, @"\w+Exception"), m => Assert.Equal("KeyNotFoundException", m.Value));
+            Assert.DoesNotContain("Exception", shown);
         }
 
         [Fact]

@@ -283,6 +283,9 @@ namespace UnityEngine
                 return GameObject.CreateAsset(Path.GetFileName(path), file != null && file.EndsWith(".prefab") ? File.ReadAllLines(file) : null);
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
             {
+                // As a Unity asset names its script, "m_Script" may name the asset's class, one derived from the type asked for.
+                var script = file != null && file.EndsWith(".json") ? (string)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file))["m_Script"] : null;
+                type = AppDomain.CurrentDomain.GetAssemblies().Select(a => script == null ? null : a.GetType(script)).FirstOrDefault(t => t != null && type.IsAssignableFrom(t)) ?? type;
                 var asset = ScriptableObject.CreateInstance(type);
                 // An asset's serialized values stand in a NAME.json file.
                 if (file != null && file.EndsWith(".json")) Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(file), asset);

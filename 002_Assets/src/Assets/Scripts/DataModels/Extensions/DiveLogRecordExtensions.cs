@@ -1,6 +1,9 @@
 using Assets.Scripts.DiveLog.DataModel;
+using Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Utility;
+using CalraTo;
+using static CalraTo.SettingDefinitions;
 using static Settings;
 
 namespace Assets.Scripts.DataModels.Extensions
@@ -24,12 +27,12 @@ namespace Assets.Scripts.DataModels.Extensions
             return new DiveLogSample
             {
                 TimeSinceStartInSeconds = sample.TimeSinceStartInSeconds,
-                Depth = divelog.DiveLogHeader.DepthUnitsAreMetric() ? sample.Depth : sample.Depth.FeetToMeters(),
+                Depth = divelog.DepthUnitsAreMetric() ? sample.Depth : sample.Depth.FeetToMeters(),
                 Time = sample.Time,
                 CentralNervousSystemPercentage = sample.CentralNervousSystemPercentage,
                 WaterTemperature =
-                    (int)ParsingUtil.CorrectByteForNegativeTemperature(sample.WaterTemperature)
-                        .ConvertTemperature(Settings.ToTemperatureUnits((LengthUnits)divelog.DiveLogHeader.DepthUnitSystem), TemperatureUnits.Celcius),
+                    (int)UnitConverter.ConvertTemperature(ParsingUtil.CorrectByteForNegativeTemperature(sample.WaterTemperature),
+                        Settings.ToTemperatureUnits((LengthUnits)divelog.DiveLogHeader.DepthUnitSystem), TemperatureUnits.Celcius),
                 CurrentPPO2SetPoint = sample.CurrentPPO2SetPoint,
                 CurrentNoDecoLimit = sample.CurrentNoDecoLimit,
                 SAC = sample.SAC,
@@ -47,7 +50,7 @@ namespace Assets.Scripts.DataModels.Extensions
                 Sensor1Millivolts = sample.Sensor1Millivolts,
                 CircuitMode = sample.CircuitMode,
                 CcrMode = sample.CcrMode,
-                DecoCeiling = divelog.DiveLogHeader.DepthUnitsAreMetric() ? sample.DecoCeiling : (int)sample.DecoCeiling.FeetToMeters(),
+                DecoCeiling = divelog.DepthUnitsAreMetric() ? sample.DecoCeiling : (int)((float)sample.DecoCeiling).FeetToMeters(),
                 Gf99 = sample.Gf99,
                 GasSwitchNeeded = sample.GasSwitchNeeded,
                 CircuitSwitchType = sample.CircuitSwitchType,

@@ -39,7 +39,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
             diveHeader.AI_Mode = GetAiMode(dive);
             diveHeader.CnsPercent = (int)referencedUddfDiveData.StartCNS;
             diveHeader.DiveAutoIncValue = dive?.informationbeforedive?.internaldivenumber?.IntTryParseOrDefault(0) ?? 0;
-            diveHeader.SurfacePressure = UnitConverter.PascalToPsi(dive.informationbeforedive.surfacepressure);
+            diveHeader.SurfacePressure = (int)Math.Round(dive.informationbeforedive.surfacepressure / 100f); // pascals to millibars
             diveHeader.Salinity = GetSalinity(diveUddf, dive);
             SetDepthAndTemp(diveHeader);
             SetDiveMode(diveHeader, diveUddf, referencedUddfDiveData);

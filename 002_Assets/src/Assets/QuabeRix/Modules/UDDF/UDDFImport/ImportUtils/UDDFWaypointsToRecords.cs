@@ -75,11 +75,9 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
                 lastBatteryCharge = sample.BatteryVoltage;
 
                 lastMix = GetWayPointGasMix(refData, waypoint) ?? lastMix;
-                // The ppO2 passed here is the previous waypoint's value, because lastPO2 is only
-                // updated after this call.
+                lastPO2 = waypoint.calculatedpo2Specified ? waypoint.calculatedpo2 : lastPO2;
                 SetRecordGases(sample, lastMix, lastPO2);
 
-                lastPO2 = waypoint.calculatedpo2Specified ? waypoint.calculatedpo2 : lastPO2;
                 samples.Add(sample);
             }
 

@@ -136,10 +136,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             }
 
             var startingPoint = pointsData.SamplePoints.FirstOrDefault().x;
-            var aiOffset = pointsData.AiMessagePoints.FirstOrDefault().TimePoint;
+            var aiOffset = pointsData.AiMessagePoints.Count > 0 ? pointsData.AiMessagePoints[0].TimePoint : startingPoint;
             // The earlier of the first sample and the first AI message sets the start, so neither
-            // one lands before timeToAdd. An empty message list gives a time of 0, which then
-            // counts as the start whenever the samples begin later.
+            // one lands before timeToAdd; without messages the first sample sets it.
             var startingPointToUse = startingPoint <= aiOffset ? startingPoint : aiOffset;
             var delta = timeToAdd - startingPointToUse;
             if (delta == 0)
