@@ -235,6 +235,27 @@ namespace Enterprise.Tests
             return dive;
         }
 
+        /// <summary>
+        /// A desktop data folder whose local account (made through AppHost's lines) holds one UDDF dive of these
+        /// waypoints, as an import leaves it; gives the folder and the path of the dive's row in the dive list.
+        /// </summary>
+        internal static (string data, string row) DesktopAccountWithADive(string waypoints)
+        {
+            var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "desktop-dive-" + Guid.NewGuid().ToString("N"));
+            const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+            AppTests.RunApp("--desktop", data, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
+                "type \"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
+                "click " + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
+            var dataService = new Assets.Scripts.Persistence.LocalCache.DataService(System.IO.Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
+            dataService.UpdateDbToMinVersion();
+            var id = dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+                "<profiledata><repetitiongroup id=\"r1\"><dive id=\"d1\"><informationbeforedive><divenumber>7</divenumber><surfacepressure>101300</surfacepressure>" +
+                "<datetime>2024-01-01T10:00:00</datetime></informationbeforedive><samples>" + waypoints + "</samples><informationafterdive><greatestdepth>30</greatestdepth>" +
+                "</informationafterdive></dive></repetitiongroup></profiledata></uddf>"), "dive.uddf");
+            dataService.CloseConnection();
+            return (data, "Main/_desktopDiveList/Table/Rows/Row" + id);
+        }
+
         private static object Field(object target, string name)
         {
             for (var t = target.GetType(); t != null; t = t.BaseType)

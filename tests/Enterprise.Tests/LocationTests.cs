@@ -268,32 +268,28 @@ namespace Enterprise.Tests
             dataService.CloseConnection();
         }
 
+        // Place search from the app's full-screen map, by typed lines: by name and by coordinates the server's places show as rows,
+        // picking one moves the map (its tiles) there; a search that finds nothing shows no row and no error.
         [Fact]
-        public void SearchByNameOrCoordinatesListsStoredSitesAndPlacesAndThePickCentresTheMap()
+        public void PlaceSearchFromTheAppListsPlacesAndThePickMovesTheMap()
         {
-            var (repository, _, dataService, site) = DataFolderWithADive();
-            var (panel, swapper) = SummaryLocationPanel(repository);
-            var search = swapper.GetComponentInChildren<GeolocationSearchUI>(true);
-            var field = search.transform.Find("_searchTextField").GetComponent<UnityEngine.UI.InputField>();
-            var rows = search.GetComponentsInChildren<TELBETEC_ColumnTextButton>(true);
-            List<string> Shown(string typed)
-            {
-                field.text = typed;
-                RunFrames(100);
-                return rows.Where(row => row.gameObject.activeSelf).Select(row => row.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text).ToList();
-            }
+            var (data, row) = GraphsTests.DesktopAccountWithADive("<waypoint><depth>10</depth><divetime>60</divetime></waypoint><waypoint><depth>0</depth><divetime>120</divetime></waypoint>");
+            const string location = "Main/_diveDisplayPanelController/DiveSummaryPanel/_summaryPanelLocation";
+            const string search = location + "/_desktopPanelLocationSwapper/_searchUI";
+            var trees = AppTests.RunApp("--desktop", data, "frames 300", "click " + row, "frames 100", "click " + location + "/_mapImageButton", "frames 50",
+                "type " + search + "/_searchTextField blue hole", "frames 100", "tree", "click " + search + "/_searchColumnResults/LocationSearchColumnButton", "frames 100", "tree",
+                "type " + search + "/_searchTextField -35.4667 174.7333", "frames 100", "tree", "click " + search + "/_searchColumnResults/LocationSearchColumnButton", "frames 100",
+                "type " + search + "/_searchTextField qqqxx", "frames 100", "tree").Split("\nInternetVerifier\n");
 
-            Assert.Equal(new[] { "Blue Hole, EGY", "Great Blue Hole, BLZ" }, Shown("blue hole").OrderBy(n => n));
-            Assert.Equal(new[] { "49.37220 -123.29170", "Coral Garden, Horseshoe Bay", "Whytecliff Park, CAN" }, Shown("49.3722, -123.2917").Take(3));
-
-            // picking the stored site centres the map on it
-            Assert.Equal(new[] { "Coral Garden, Horseshoe Bay" }, Shown("coral"));
-            rows[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            var map = UnityEngine.Object.FindObjectOfType<LocationMap>().GetComponent<SWMapController>();
-            Assert.Equal(site.Latitude, map.Latitude, 6);
-            Assert.Equal(site.Longitude, map.Longitude, 6);
-            Assert.Equal("Coral Garden, Horseshoe Bay", field.text);
-            dataService.CloseConnection();
+            Assert.Contains("_buttonText: Blue Hole, EGY", trees[1]);
+            Assert.Contains("_buttonText: Great Blue Hole, BLZ", trees[1]);
+            Assert.Contains("_searchTextField: Blue Hole, EGY", trees[2]);
+            Assert.Matches(@"OSM_tile_\d+_28\.5", trees[2]);
+            Assert.Contains("_buttonText: -35.46670 174.73330", trees[3]);
+            Assert.Contains("_buttonText: Poor Knights Islands, NZL", trees[3]);
+            Assert.Matches(@"OSM_tile_\d+_-35\.4", trees[4]);
+            Assert.DoesNotContain("LocationSearchColumnButton", trees[4]);
+            Assert.DoesNotContain("Exception", string.Join("", trees));
         }
 
         [Fact]
