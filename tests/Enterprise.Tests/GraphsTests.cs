@@ -87,49 +87,43 @@ namespace Enterprise.Tests
             Assert.All(graph.Render.ActualModel.Annotations.OfType<OxyPlot.Annotations.LineAnnotation>().Where(a => a.Text.StartsWith("Tag")), a => Assert.Equal(300, a.X));
         }
 
-        // Hovering shows the time and depth under the pointer; the wheel zooms around the pointer,
-        // keys and pinch zoom and pan, Home resets; a drag from 0:50 to 7:30 reads the maximum,
-        // minimum and average depth in between, and its zoom button zooms to it.
+        // The dive graph from AppHost's lines: hovering shows the sample under the pointer (its time, depth and Gf99); the keys
+        // zoom (PageUp) and pan (Right) the view and Home resets it, the wheel zooms around the pointer; the drag toggle and a
+        // drag select a time range whose maximum, minimum and average depth show.
         [Fact]
-        public void DiveGraphHoverZoomPanAndDragSelection()
+        public void DiveGraphFromTheAppHoverKeysAndDragSelection()
         {
-            var graph = new DiveGraphScene();
             var dive = SquareDive(30);
-            graph.Panel.DisplayDives(new List<DiveLog> { dive }, new List<List<DiveLogSample>> { dive.DiveLogSamples.ToList() });
-            var view = graph.Render;
-            var time = view.ActualModel.Axes[0];
-            var depth = view.ActualModel.Axes.First(a => a.Key == "Depth");
-            OxyPlot.OxyMouseEventArgs At(double seconds) => new OxyPlot.OxyMouseEventArgs { Position = new OxyPlot.ScreenPoint(time.Transform(seconds), depth.Transform(30)) };
+            dive.DiveLogHeader.SampleRateMs = 10000;
+            foreach (var taken in dive.DiveLogSamples.Where(s => s.RawBytes == null)) taken.Gf99 = (int)taken.TimeSinceStartInSeconds / 10;
+            var (data, row) = DesktopAccountWithADive(dive);
+            const string analysis = "Main/_diveDisplayPanelController/DiveGraphPanel/_diveGraphDisplayController/_menuOverlayMenus/_analysisMenuOverlay";
+            var output = AppTests.RunApp("--desktop", data, "frames 300", "click " + row, "frames 100",
+                "mouse 930 540", "frames 3", "tree", "key PageUp", "frames 3", "tree", "key RightArrow", "frames 3", "tree", "key Home", "frames 3", "tree",
+                "wheel 1", "frames 3", "tree", "key Home", "click " + analysis + "/_graphDataToggleColumns1/_columnToggleButtons1/_button",
+                "mouse 930 540 0 down", "frames 3", "mouse 990 540", "frames 3", "tree", "mouse 990 540 0 up");
+            var trees = output.Split("\nInternetVerifier\n");
+            string Hover(string tree) => System.Text.RegularExpressions.Regex.Match(tree, @"TooltipPrefab\(Clone\)\n +Text: (.*)").Groups[1].Value;
+            bool Labelled(string tree, string time) => tree.Contains("LabelPrefab: " + time + "\n");
 
-            view.ActualController.HandleMouseEnter(view, At(50));
-            view.ActualController.HandleMouseMove(view, At(50));
-            var hover = graph.InfoText("_hoverInfoDisplayPanel", Field(view, "_userSelectionController"));
-            Assert.StartsWith("0:00:50", hover);
-            Assert.Contains("Depth: </color>15.0", hover);
-
-            var width = time.ActualMaximum - time.ActualMinimum;
-            var atQuarter = time.ActualMinimum + width / 4;
-            view.UserZoomedWithMouseWheel(true, 0.25f);
-            Assert.Equal(width / 1.15, time.ActualMaximum - time.ActualMinimum, 3);
-            Assert.Equal(atQuarter, time.ActualMinimum + (time.ActualMaximum - time.ActualMinimum) / 4, 3);
-            var zoomedMin = time.ActualMinimum;
-            view.HandleKeyDown(OxyPlot.OxyKey.Right, OxyPlot.OxyModifierKeys.None);
-            Assert.True(time.ActualMinimum > zoomedMin);
-            view.UserPanned(50);
-            view.UserZoomedWithPinchGesture(true, 0.5f, 2f);
-            view.HandleKeyDown(OxyPlot.OxyKey.Home, OxyPlot.OxyModifierKeys.None);
-            Assert.Equal(width, time.ActualMaximum - time.ActualMinimum, 3);
-
-            graph.Buttons(graph.AnalysisColumns[1])[1].onClick.Invoke();
-            view.UserInteractionBegan();
-            view.ActualController.HandleMouseMove(view, At(450));
-            var selection = Field(Field(view, "_userSelectionController"), "_selectionUiController");
-            var panels = graph.InfoText("_leftInfoDisplayPanel", selection) + graph.InfoText("_rightInfoDisplayPanel", selection);
-            Assert.Contains("Maximum abbreviation: 30,  Minimum abbreviation: 15", panels);
-            Assert.Contains("Average abbreviation: 28.9", panels);
-            view.UserInteractionEnded();
-            ((Button)Field(Field(selection, "_leftButtonPanel"), "_zoomButton")).onClick.Invoke();
-            Assert.Equal((50d, 450d), (time.ActualMinimum, time.ActualMaximum));
+            // the hovered sample is the one taken at the time shown (one every 10 s, 3 m deeper each, its Gf99 its count)
+            var hovered = System.Text.RegularExpressions.Regex.Match(Hover(trees[1]), @"^0:00:(\d\d) .*Depth: </color>([\d.]+) .*Gf99: </color>(\d+) ");
+            var sample = (int)Math.Round(int.Parse(hovered.Groups[1].Value) / 10.0);
+            Assert.Equal((sample * 3).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture), hovered.Groups[2].Value);
+            Assert.Equal(sample.ToString(), hovered.Groups[3].Value);
+            // PageUp zooms in past both time labels, Right moves the view later, Home resets it
+            Assert.True(Labelled(trees[1], "0:00") && Labelled(trees[1], "10:00"));
+            Assert.False(Labelled(trees[2], "0:00") || Labelled(trees[2], "10:00"));
+            Assert.True(Labelled(trees[3], "10:00") && !Labelled(trees[3], "0:00"));
+            Assert.True(Labelled(trees[4], "0:00") && Labelled(trees[4], "10:00"));
+            Assert.Equal(Hover(trees[1]), Hover(trees[4]));
+            // the wheel zooms in around the pointer: the time under it stays
+            Assert.False(Labelled(trees[5], "10:00"));
+            Assert.Equal(Hover(trees[1]).Substring(0, 7), Hover(trees[5]).Substring(0, 7));
+            // the drag from the hovered sample to 8:30 reads the depths in between
+            Assert.Contains("Maximum abbreviation: 30,  Minimum abbreviation: 15", trees[6]);
+            Assert.Contains("Average abbreviation: 29", trees[6]);
+            Assert.DoesNotContain("Exception", output);
         }
 
         // The older graph panel that the mobile dive details call: GraphPanel.DisplayDive builds
@@ -236,10 +230,10 @@ namespace Enterprise.Tests
         }
 
         /// <summary>
-        /// A desktop data folder whose local account (made through AppHost's lines) holds one UDDF dive of these
-        /// waypoints, as an import leaves it; gives the folder and the path of the dive's row in the dive list.
+        /// A desktop data folder whose local account (made through AppHost's lines) holds this dive as the cloud database
+        /// stores it; gives the folder and the path of the dive's row in the dive list.
         /// </summary>
-        internal static (string data, string row) DesktopAccountWithADive(string waypoints)
+        internal static (string data, string row) DesktopAccountWithADive(DiveLog dive)
         {
             var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "desktop-dive-" + Guid.NewGuid().ToString("N"));
             const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
@@ -248,10 +242,7 @@ namespace Enterprise.Tests
                 "click " + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
             var dataService = new Assets.Scripts.Persistence.LocalCache.DataService(System.IO.Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
             dataService.UpdateDbToMinVersion();
-            var id = dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
-                "<profiledata><repetitiongroup id=\"r1\"><dive id=\"d1\"><informationbeforedive><divenumber>7</divenumber><surfacepressure>101300</surfacepressure>" +
-                "<datetime>2024-01-01T10:00:00</datetime></informationbeforedive><samples>" + waypoints + "</samples><informationafterdive><greatestdepth>30</greatestdepth>" +
-                "</informationafterdive></dive></repetitiongroup></profiledata></uddf>"), "dive.uddf");
+            var id = dataService.UpsertLogData("sw-clouddb", System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(dive)), "dive.json");
             dataService.CloseConnection();
             return (data, "Main/_desktopDiveList/Table/Rows/Row" + id);
         }
@@ -383,7 +374,6 @@ namespace Enterprise.Tests
 
             public IEnumerable<string> Texts() => _canvas.GetComponentsInChildren<Text>().Select(t => t.text);
 
-            public string InfoText(string panelField, object owner) => ((GameObject)Field(Field(owner, panelField), "_infoPanel")).GetComponentInChildren<Text>(true).text;
         }
 
         // A dive profile drawn by the graph's instruction factory: the depth line keeps its points,

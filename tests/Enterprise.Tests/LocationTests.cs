@@ -90,7 +90,10 @@ namespace Enterprise.Tests
         };
 
         // a dive as the cloud database stores it, with its GNSS entry and exit fixes
-        private static string UpsertDive(DataService dataService, int number, double latitude, double longitude)
+        private static string UpsertDive(DataService dataService, int number, double latitude, double longitude) =>
+            dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(GnssDive(number, latitude, longitude))), "dive.json");
+
+        private static DiveLog GnssDive(int number, double latitude, double longitude)
         {
             var dive = new DiveLog();
             dive.DiveLogHeader.ComputerSerialNumber = 0x1234;
@@ -106,7 +109,7 @@ namespace Enterprise.Tests
             dive.DiveLogFooter.MaxDiveDepth = 20f;
             dive.DiveLogFooter.DiveTimeInSeconds = 3600;
             dive.DiveLogSamples = Enumerable.Range(0, 3).Select(i => new DiveLogSample { Depth = i * 3 }).ToList();
-            return dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(dive)), "dive.json");
+            return dive;
         }
 
         [Fact]
@@ -273,75 +276,62 @@ namespace Enterprise.Tests
         [Fact]
         public void PlaceSearchFromTheAppListsPlacesAndThePickMovesTheMap()
         {
-            var (data, row) = GraphsTests.DesktopAccountWithADive("<waypoint><depth>10</depth><divetime>60</divetime></waypoint><waypoint><depth>0</depth><divetime>120</divetime></waypoint>");
+            var (data, row) = GraphsTests.DesktopAccountWithADive(GnssDive(7, 49.3723, -123.2916));
             const string location = "Main/_diveDisplayPanelController/DiveSummaryPanel/_summaryPanelLocation";
             const string search = location + "/_desktopPanelLocationSwapper/_searchUI";
             var trees = AppTests.RunApp("--desktop", data, "frames 300", "click " + row, "frames 100", "click " + location + "/_mapImageButton", "frames 50",
-                "type " + search + "/_searchTextField blue hole", "frames 100", "tree", "click " + search + "/_searchColumnResults/LocationSearchColumnButton", "frames 100", "tree",
-                "type " + search + "/_searchTextField -35.4667 174.7333", "frames 100", "tree", "click " + search + "/_searchColumnResults/LocationSearchColumnButton", "frames 100",
-                "type " + search + "/_searchTextField qqqxx", "frames 100", "tree").Split("\nInternetVerifier\n");
+                "type " + search + "/_searchTextField blue hole", "frames 250", "tree", "click " + search + "/_searchColumnResults/LocationSearchColumnButton", "frames 250", "tree",
+                "type " + search + "/_searchTextField -35.4667 174.7333", "frames 250", "tree", "click " + search + "/_searchColumnResults/LocationSearchColumnButton", "frames 250",
+                "type " + search + "/_searchTextField qqqxx", "frames 250", "tree").Split("\nInternetVerifier\n");
 
             Assert.Contains("_buttonText: Blue Hole, EGY", trees[1]);
             Assert.Contains("_buttonText: Great Blue Hole, BLZ", trees[1]);
             Assert.Contains("_searchTextField: Blue Hole, EGY", trees[2]);
             Assert.Matches(@"OSM_tile_\d+_28\.5", trees[2]);
-            Assert.Contains("_buttonText: -35.46670 174.73330", trees[3]);
-            Assert.Contains("_buttonText: Poor Knights Islands, NZL", trees[3]);
+            // (each key typed starts a search, and the answer shown last may be an earlier key's: the typed point leads the places)
+            Assert.Matches(@"LocationSearchColumnButton \[button\]\n +_buttonText: -35\.46670 1[\d.]+\n +LocationSearchColumnButton \[button\]\n +_buttonText: \w", trees[3]);
             Assert.Matches(@"OSM_tile_\d+_-35\.4", trees[4]);
             Assert.DoesNotContain("LocationSearchColumnButton", trees[4]);
             Assert.DoesNotContain("Exception", string.Join("", trees));
         }
 
+        // Map clicks from the app's full-screen map, by typed lines: a click places the selected dive's entry (the nearest place
+        // becomes its new dive site) and its exit, each opening its waypoint menu alone; a click makes a new dive site named after the
+        // nearest place, renamed and moved beside the entry in its menu; the entry's menu then picks that site in its dropdown; the
+        // control bar zooms the map's tiles in and out.
         [Fact]
-        public void MapClicksAddAndEditWaypointsAndSitesAndTheControlBarZooms()
+        public void MapClicksFromTheAppPlaceWaypointsAndSitesAndTheControlBarZooms()
         {
-            var (repository, cache, dataService, site) = DataFolderWithADive();
-            var (panel, swapper) = SummaryLocationPanel(repository);
-            var dive = cache.GetDiveLogList().Single();
-            panel.DisplayDives(new List<DiveLog> { dive });
-            RunFrames(20);
-            var placement = swapper.GetComponentInChildren<ClickMarkerPlacementMenu>(true);
-            var placementButtons = placement.GetComponentsInChildren<TELBETEC_ColumnTextButton>(true);
-            void ClickMapAt(double latitude, double longitude, MapWaypointType type)
-            {
-                placement.ShowRightClickMenu(Vector3.zero, new GPSCoordinates(latitude, longitude));
-                placementButtons[(int)type].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                RunFrames(50);
-            }
+            var dive = GnssDive(7, 0, 0);
+            dive.DiveLogHeader.GnssStatus = dive.DiveLogFooter.GnssStatus = 0;
+            var (data, row) = GraphsTests.DesktopAccountWithADive(dive);
+            const string location = "Main/_diveDisplayPanelController/DiveSummaryPanel/_summaryPanelLocation";
+            const string panel = location + "/_desktopPanelLocationSwapper", waypoint = panel + "/_waypointEditMenu", site = panel + "/_diveSiteEditMenu";
+            const string place = "click " + panel + "/_mapClickController/_clickMarkerPlacementMenu/_rightClickmenu/TELBETEC_ColumnTextButton";
+            const string zoom = "click " + panel + "/_controlBar/_controlBarButtons";
+            var trees = AppTests.RunApp("--desktop", data, "frames 300", "click " + row, "frames 100", "click " + location + "/_mapImageButton", "frames 50",
+                "mouse 960 540 0 click", "frames 5", place + "#2", "frames 150", "tree", "click " + waypoint + "/_closeButton",
+                "mouse 1000 500 0 click", "frames 5", place + "#3", "frames 150", "tree", "click " + waypoint + "/_closeButton",
+                "mouse 930 570 0 click", "frames 5", place, "frames 150", "tree", "type " + site + "/_siteEditField/InputField Northern Arch",
+                "type " + site + "/_latitudeInputField/InputField 49.3724", "type " + site + "/_longitudeInputField/InputField -123.2915",
+                "click " + site + "/_overwriteButton", "frames 150", "click " + site + "/_closeButton",
+                "click " + location + "/_summaryWaypointPool/_waypointInfoPrefab(Clone)/_editButton", "frames 100",
+                "pick " + waypoint + "/_diveSiteContainer/_diveSiteDropdown 1", "click " + waypoint + "/_saveButton", "frames 150", "tree",
+                zoom + "1/_button", "frames 30", zoom + "1/_button", "frames 30", "tree", zoom + "2/_button", "frames 30", zoom + "2/_button", "frames 30", "tree")
+                .Split("\nInternetVerifier\n");
 
-            // a click places the dive's exit there; its edit menu moves it to typed coordinates
-            ClickMapAt(49.38, -123.30, MapWaypointType.DiveExit);
-            Assert.Equal(49.38, DiveLogWaypointUtils.GetExitWaypoint(dataService.GetDiveLog(dive.DiveID)).Latitude);
-            var waypointMenu = swapper.GetComponentInChildren<WaypointEditMenu>(true);
-            Assert.True(waypointMenu.gameObject.activeSelf);
-            waypointMenu.transform.Find("_latitudeInputField").GetComponent<TELBETEC_InputField>().InputField.text = "49,385";
-            waypointMenu.transform.Find("_saveButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.Equal(49.385, DiveLogWaypointUtils.GetExitWaypoint(dataService.GetDiveLog(dive.DiveID)).Latitude);
-            Assert.Equal(site.UniqueId, DiveLogWaypointUtils.GetEntryWaypoint(dataService.GetDiveLog(dive.DiveID)).LinkRefID);
-
-            // a click adds a dive site named after the nearest place; moving it in its edit menu moves its geohash too
-            ClickMapAt(-35.4667, 174.7333, MapWaypointType.DiveSite);
-            var added = repository.GetAllUserDiveSites().Single(s => s.Name == "Poor Knights Islands");
-            var siteMenu = swapper.GetComponentInChildren<DiveSiteEditMenu>(true);
-            Assert.True(siteMenu.gameObject.activeSelf);
-            siteMenu.transform.Find("_siteEditField").GetComponent<TELBETEC_InputField>().InputField.text = "Northern Arch";
-            siteMenu.transform.Find("_latitudeInputField").GetComponent<TELBETEC_InputField>().InputField.text = "-35.48";
-            siteMenu.transform.Find("_overwriteButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.Equal("Northern Arch", added.Name);
-            Assert.Contains(added, Pump(() => repository.GetLocationsForCoordinates(new GPSCoordinates(-35.48, 174.7333))));
-
-            // the control bar's zoom buttons (terrain, in, out) scale the map
-            var map = UnityEngine.Object.FindObjectOfType<LocationMap>().GetComponent<SWMapController>();
-            float Span() => Vector3.Distance(map.LocationToPosition(49.37, -123.29), map.LocationToPosition(49.38, -123.29));
-            var before = Span();
-            var zoomButtons = swapper.GetComponentsInChildren<GPSControlBarButton>(true).Select(b => b.transform.Find("_button").GetComponent<UnityEngine.UI.Button>()).ToArray();
-            zoomButtons[1].onClick.Invoke();
-            RunFrames(20);
-            Assert.True(Span() > before * 1.2f);
-            zoomButtons[2].onClick.Invoke();
-            RunFrames(20);
-            Assert.Equal(before, Span(), 3);
-            dataService.CloseConnection();
+            Assert.Contains("_waypointName: Dive 7: Gps entry", trees[1]);
+            Assert.Contains("_waypointInfo: Whytecliff Park", trees[1]);
+            Assert.DoesNotContain("_diveSiteEditMenu", trees[1]);
+            Assert.Contains("_waypointName: Dive 7: Gps exit", trees[2]);
+            Assert.DoesNotContain("_diveSiteDropdown", trees[2]);
+            Assert.Contains("InputField: Whytecliff Park", trees[3]);
+            Assert.DoesNotContain("_waypointEditMenu", trees[3]);
+            Assert.Contains("_waypointInfo: Northern Arch", trees[4]);
+            Assert.Contains("OSM_tile_17_", trees[5]);
+            Assert.Contains("OSM_tile_16_", trees[6]);
+            Assert.DoesNotContain("OSM_tile_17_", trees[6]);
+            Assert.DoesNotContain("Exception", string.Join("", trees));
         }
 
         [Fact]

@@ -74,7 +74,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axisName) => 0f;
+        /// <summary>The wheel's axis, as the default input settings give it (0.1 a notch); no other axis moves.</summary>
+        public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y * 0.1f : 0f;
 
         public static void Press(KeyCode key) { if (HeldKeys.Add(key)) KeysDown.Add(key); }
         public static void Release(KeyCode key) { if (HeldKeys.Remove(key)) KeysUp.Add(key); }

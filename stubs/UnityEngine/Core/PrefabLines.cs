@@ -153,6 +153,7 @@ namespace UnityEngine
             if (type == typeof(string)) return v;
             if (type.IsEnum) return Enum.Parse(type, v.Replace('|', ','));
             if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
+            if (type == typeof(Vector2)) { var xy = v.Trim('(', ')').Split(','); return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)); }
             var item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
             if (item != null)
             {

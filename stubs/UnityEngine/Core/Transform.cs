@@ -109,7 +109,17 @@ namespace UnityEngine
         public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
         public Vector2 pivot { get => _pivot; set => _pivot = value; }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-        public Vector2 anchoredPosition { get => new Vector2(localPosition.x, localPosition.y); set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        /// <summary>The pivot's position from the anchors' reference point in the parent's rect (the parent's centre for centred anchors).</summary>
+        public Vector2 anchoredPosition { get => new Vector2(localPosition.x, localPosition.y) - AnchorReference; set { var a = value + AnchorReference; localPosition = new Vector3(a.x, a.y, localPosition.z); } }
+        Vector2 AnchorReference
+        {
+            get
+            {
+                if (!(parent is RectTransform p)) return Vector2.zero;
+                var r = p.rect;
+                return new Vector2(r.x + r.width * (_anchorMin.x + (_anchorMax.x - _anchorMin.x) * _pivot.x), r.y + r.height * (_anchorMin.y + (_anchorMax.y - _anchorMin.y) * _pivot.y));
+            }
+        }
         public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 
         Vector2 ParentSize => parent is RectTransform p ? p.rect.size : Vector2.zero;
