@@ -144,7 +144,13 @@ namespace UnityEngine
         {
             var m = Member(target.GetType(), name);
             if (m == null) { Debug.LogWarning("Prefab line: " + target.GetType().Name + " has no " + name); return; }
-            Put(m, target, Value(TypeOf(m), value, root, holder, name));
+            var old = Get(m, target);
+            var set = Value(TypeOf(m), value, root, holder, name);
+            Put(m, target, set);
+            // A placeholder that the wiring made for this member before the line set it is no part of the prefab or scene.
+            var placeholder = old is Component c ? c.gameObject : old as GameObject;
+            var now = set is Component n ? n.gameObject : set as GameObject;
+            if (placeholder != null && placeholder.wired && placeholder.name == name && !ReferenceEquals(placeholder, now)) Object.DestroyImmediate(placeholder);
         }
 
         /// <summary>A value read by the member's type.</summary>
