@@ -17,6 +17,7 @@ using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.QUARAREL;
+using Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
 using ezobjectpools;
 using QuabeRix.App;
@@ -215,6 +216,7 @@ namespace Assets.Scripts
 
             //create the repository from parts
             _diveSiteRepository = new DiveSiteRepository(masterDb, locationList, lookupList);
+            UDDFDiveLogDetailsImporter.DiveSiteRepository = _diveSiteRepository;
            
             //create the integrator for the repository
             _upsertDiveLogIntegrator = new UpsertDiveLogIntegrator(_localCache, _diveSiteRepository);

@@ -73,8 +73,9 @@ namespace Assets.Scripts.ImportExport
         public void ExportDives(ExportFormat exportFormat, Action<string, DiveExportResult[]> completeAction, Action<string, Exception> errorAction)
         {
             // More than one selected dive uses a folder picker; otherwise a single-file save
-            // dialog opens. With no selection, SelectedDives[0] throws.
-            if (_selectionState.SelectedDives.Count > 1)
+            // dialog opens. With no selection, SelectedDives[0] throws. The source exporter names its
+            // file itself in the folder it is given, so it always asks the folder.
+            if (_selectionState.SelectedDives.Count > 1 || exportFormat == ExportFormat.SOURCE)
             {
                 ExportMultipleDives(exportFormat, completeAction, errorAction);
             }

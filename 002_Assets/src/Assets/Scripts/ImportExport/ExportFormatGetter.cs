@@ -41,7 +41,9 @@ namespace Assets.Scripts.ImportExport
 
         public object[] GetExportData(ExportDataType[] exportDataTypes, string diveId)
         {
-            return exportDataTypes.Select(type => (object)_localCache.GetActiveDataService().LogDataTablePersistence.GetLogData(diveId)).ToArray();
+            return exportDataTypes.Select(type => type == ExportDataType.DiveLog
+                ? _localCache.GetDiveLog(diveId)
+                : (object)_localCache.GetActiveDataService().LogDataTablePersistence.GetLogData(diveId)).ToArray();
         }
     }
 }

@@ -7,7 +7,9 @@ namespace Assets.Scripts.FileFormats.Export
     /// </summary>
     public enum ExportDataType
     {
-        LogData
+        LogData,
+        /// <summary>The dive as the app holds it, with the details it stores.</summary>
+        DiveLog
     }
 
     /// <summary>

@@ -8,12 +8,12 @@ namespace Assets.Scripts.FileFormats.Export
     using DiveLog = DiveLog.DataModel.DiveLog;
 
     /// <summary>
-    /// An exporter that writes one text file a dive from the dive's stored log data (the CSV, XML,
+    /// An exporter that writes one text file a dive from the dive's stored log data and details (the CSV, XML,
     /// ZXU and JSON formats of the export menu).
     /// </summary>
     public abstract class LogDataFileExporter : IDiveExport
     {
-        public ExportDataType[] ExportDataTypes => new[] { ExportDataType.LogData };
+        public ExportDataType[] ExportDataTypes => new[] { ExportDataType.LogData, ExportDataType.DiveLog };
 
         public void StartExportSession(string[] diveIds, string path)
         {
@@ -25,13 +25,16 @@ namespace Assets.Scripts.FileFormats.Export
 
         public Task<string> ExportDive(object[] exportData, string fileNameWithPath)
         {
-            if (exportData == null || exportData.Length != 1 || !(exportData[0] is log_data logData))
+            if (exportData == null || exportData.Length != 2 || !(exportData[0] is log_data logData) || !(exportData[1] is DiveLog storedDive))
             {
                 return Task.FromResult(ImportExport.DiveExportMessages.INVALID_EXPORT_DATA);
             }
 
             var handler = LogDataDiscriminator.GetFormatHandler(logData.format);
-            File.WriteAllText(fileNameWithPath, ToText(handler.GetDiveLogInfo(logData), handler.GetDiveLogSamples(logData)));
+            var diveLog = handler.GetDiveLogInfo(logData);
+            // The details the app stores (the dive's id and computer, the user's edits), which the log data alone lacks.
+            diveLog.DiveLogDetails = storedDive.DiveLogDetails;
+            File.WriteAllText(fileNameWithPath, ToText(diveLog, handler.GetDiveLogSamples(logData)));
             return Task.FromResult(string.Empty);
         }
 

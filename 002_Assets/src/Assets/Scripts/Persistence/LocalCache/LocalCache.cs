@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Assets.Scripts.Persistence.LocalCache.Schema;
+using Assets.Scripts.Persistence.LocalCache.LogData;
 
 namespace Assets.Scripts.Persistence.LocalCache
 {
@@ -182,11 +183,11 @@ namespace Assets.Scripts.Persistence.LocalCache
         }
 
         /// <summary>
-        /// Stores the dive with its details, stamped now, and shows it in the list.
+        /// Stores the dive with its details as log data, as the imports do, and shows it in the list.
         /// </summary>
         public void AddOrUpdate(DiveLog diveLog)
         {
-            _dataService.AddOrUpdateDiveLogAndDetailsWithUTCNow(diveLog);
+            ImportDiveUtil.ImportDiveLog(_dataService, diveLog);
             ReloadDives(new[] { diveLog.GetDiveID() });
         }
 

@@ -4,6 +4,8 @@ using System.Linq;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils;
+using Assets.Scripts.DiveLogs.Utils.Gases;
+using Assets.Scripts.DiveLogs.Utils.Gases.Models;
 using DiveLogModels;
 using CalraTo;
 using uddf_3_2_3;
@@ -22,6 +24,8 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
         public static waypointType[] GetSamplesFromDiveLog(DiveLog diveLog, DiveLogSample[] samples)
         {
             if (samples == null) return Array.Empty<waypointType>();
+            // The samples the app shows (info records out, trimmed to the dive time), as the older export wrote.
+            samples = DiveLogSampleTrimmer.GetDisplayableSamples(diveLog, samples.ToList()).ToArray();
 
             var gasDefinitions = UDDFDiveGasesExporter.GetGasDefinitionsForSingleDive(diveLog);
             bool metric = DiveLogDepthUtil.DepthUnitsAreMetric(diveLog);
@@ -29,15 +33,19 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
             var waypoints = new List<waypointType>();
             (int, int) lastCircuit = (-1, -1);
             (int, int) lastGas = (-1, -1);
+            var transmitters = TankTransmitterProfileRetriever.GetTransmitterProfileForDive(diveLog);
 
-            foreach (var sample in samples)
+            for (int i = 0; i < samples.Length; i++)
             {
+                var sample = samples[i];
                 float celsius = fahrenheit ? (sample.WaterTemperature - 32f) * 5f / 9f : sample.WaterTemperature;
                 var waypoint = new waypointType
                 {
                     depth = metric ? sample.Depth : UnitConverter.FeetToMeters(sample.Depth),
                     depthSpecified = true,
-                    divetime = sample.TimeSinceStartInSeconds,
+                    // A sample is written at the end of its interval, as the older export did: the import takes
+                    // a waypoint at divetime 0 for the surface start point.
+                    divetime = UnitConverter.MsToSeconds((i + 1) * diveLog.DiveLogHeader.SampleRateMs),
                     divetimeSpecified = true,
                     temperature = UnitConverter.CelsiusToKelvin(celsius),
                     temperatureSpecified = true,
@@ -49,7 +57,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
                     calculatedpo2 = sample.AveragePPO2,
                     calculatedpo2Specified = sample.AveragePPO2 > 0,
                     batterychargecondition = new[] { new waypointTypeBatterychargecondition { Value = sample.BatteryVoltage } },
-                    tankpressure = GetTankPressures(sample),
+                    tankpressure = GetTankPressures(sample, transmitters),
                 };
 
                 if (sample.NextStopTime > 0 && sample.NextStopDepth > 0)
@@ -102,13 +110,16 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
             return matching.FirstOrDefault(mix => mix.name != null && mix.name.StartsWith(prefix)) ?? matching.FirstOrDefault();
         }
 
-        private static waypointTypeTankpressure[] GetTankPressures(DiveLogSample sample)
+        /// <summary>
+        /// A transmitter that is off sent no pressures, as the tank assembler reads it.
+        /// </summary>
+        private static waypointTypeTankpressure[] GetTankPressures(DiveLogSample sample, List<DiveTransmitterModel> transmitters)
         {
             int[] pressures = { sample.WAISensor0Pressure, sample.WAISensor1Pressure, sample.WAISensor2Pressure, sample.WAISensor3Pressure };
             var result = new List<waypointTypeTankpressure>();
             for (int i = 0; i < pressures.Length; i++)
             {
-                if (pressures[i] <= 0) continue;
+                if (pressures[i] <= 0 || !transmitters[i].IsOn) continue;
                 result.Add(new waypointTypeTankpressure { @ref = TankRefs[i], Value = UnitConverter.PsiToPascal(pressures[i]) });
             }
             return result.Count > 0 ? result.ToArray() : null;

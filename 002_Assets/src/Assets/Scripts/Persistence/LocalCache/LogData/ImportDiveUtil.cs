@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Assets.QuabeRix.Modules.UDDF.UDDFFormatting;
 using Assets.Scripts.Extensions;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Newtonsoft.Json;
@@ -24,7 +25,15 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
 
         public static void ImportMemoryDiveLog(ILocalCache localCache, DiveLog diveLog)
         {
-            localCache.GetActiveDataService().AddOrUpdateDiveLogAndDetailsWithUTCNow(diveLog);
+            ImportDiveLog(localCache.GetActiveDataService(), diveLog);
+        }
+
+        /// <summary>
+        /// Stores a whole dive (as from the cloud or a JSON file) as "sw-clouddb" log data and gives its id.
+        /// </summary>
+        public static string ImportDiveLog(IDataService dataService, DiveLog diveLog)
+        {
+            return ((DataService)dataService).UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), diveLog.FileName ?? diveLog.GetDiveID());
         }
 
         public static string[] ImportSwLogFile(ILocalCache localCache, string filePath)
@@ -49,10 +58,9 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
         /// </summary>
         public static Task<string[]> ImportDiveLogsAsync(IDataService dataService, DiveLog[] diveLogs, Action<int, int, DiveLog> progress = null)
         {
-            var service = (DataService)dataService;
             return Task.Run(() => diveLogs.Select((diveLog, i) =>
             {
-                var id = service.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), diveLog.FileName ?? diveLog.GetDiveID());
+                var id = ImportDiveLog(dataService, diveLog);
                 progress?.Invoke(i + 1, diveLogs.Length, diveLog);
                 return id;
             }).ToArray());
@@ -61,9 +69,11 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
         public static string[] ImportUDDF(ILocalCache localCache, string filePath, ImportReport report)
         {
             var dataService = (DataService)localCache.GetActiveDataService();
-            var id = dataService.UpsertLogData(LogDataUddfFormatHandler.FORMAT_NAME, File.ReadAllBytes(filePath), Path.GetFileName(filePath));
-            report.ImportedIds.Add(id);
-            return new[] { id };
+            // Each dive of the file is stored as its own log.
+            var ids = UDDFFormatSplitter.Split(File.ReadAllText(filePath))
+                .Select(dive => dataService.UpsertLogData(LogDataUddfFormatHandler.FORMAT_NAME, dive, Path.GetFileName(filePath))).ToArray();
+            report.ImportedIds.AddRange(ids);
+            return ids;
         }
     }
 }

@@ -21,6 +21,11 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils {
   /// the user's dive site store.
   /// </summary>
   public static class UDDFDiveLogDetailsImporter {
+    /// <summary>
+    /// The dive site repository the app holds (Main sets it), so an imported site is in its list at once.
+    /// </summary>
+    public static DiveSiteRepository DiveSiteRepository;
+
     public static DiveLogDetails UddfToDiveDetails(string logId, uddf uddf,
         diveType dive, UDDFReferencedDiveData.ReferencedUDDFDiveData referencedUddfDiveData) {
       DiveLogDetails details = new(logId);
@@ -125,7 +130,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils {
     }
 
     private static void InsertDiveSiteIntoTable(GeolocationSite diveSite) {
-      DiveSiteRepository diveSiteRepo = new(DiveSiteDBFactory.CreateUserDiveSiteDB(),
+      DiveSiteRepository diveSiteRepo = DiveSiteRepository ?? new(DiveSiteDBFactory.CreateUserDiveSiteDB(),
           null, null);
 
       // An existing site with the same id is left as it is, not updated from the file.
