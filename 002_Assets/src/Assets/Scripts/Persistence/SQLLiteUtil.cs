@@ -19,7 +19,15 @@ namespace Assets.Scripts.Persistence
         public static bool DoesTableExist<T>(SQLite.SQLiteConnection connection)
         {
             var tableName = connection.GetMapping<T>().TableName;
-            return connection.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE type = 'table' AND name = ?", tableName) > 0;
+            try
+            {
+                return connection.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE type = 'table' AND name = ?", tableName) > 0;
+            }
+            catch (SQLite.SQLiteException e) when (e.Result == SQLite.SQLite3.Result.NonDBFile)
+            {
+                // A file that is not a database holds no tables.
+                return false;
+            }
         }
 
         /// <summary>

@@ -78,6 +78,7 @@ namespace Assets.Scripts.UI
 
             SetupFileExporters();
             InitDisableNoDivesObjects();
+            _selectionState.OnDivesSelected += OnDivesSelected;
             _diveDeleter = new DiveDeleter(_localCache);
 
             _exportToDiveTordefen.SetActive(NewAppSupport.EnableExport);

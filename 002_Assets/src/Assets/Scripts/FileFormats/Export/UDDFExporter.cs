@@ -1,40 +1,26 @@
 using System.IO;
-using System.Threading.Tasks;
+using System.Text;
 using System.Xml.Serialization;
 using Assets.QuabeRix.Modules.UDDF.UDDFExport;
-using Assets.Scripts.Persistence.LocalCache.LogData;
+using DiveLogModels;
 
 namespace Assets.Scripts.FileFormats.Export
 {
+    using DiveLog = DiveLog.DataModel.DiveLog;
+
     /// <summary>
     /// Writes each exported dive as a UDDF file.
     /// </summary>
-    public class UDDFExporter : IDiveExport
+    public class UDDFExporter : LogDataFileExporter
     {
-        public ExportDataType[] ExportDataTypes => new[] { ExportDataType.LogData };
-
-        public void StartExportSession(string[] diveIds, string path)
+        protected override string ToText(DiveLog diveLog, DiveLogSample[] samples)
         {
-        }
-
-        public void EndExportSession()
-        {
-        }
-
-        public Task<string> ExportDive(object[] exportData, string fileNameWithPath)
-        {
-            if (exportData == null || exportData.Length != 1 || !(exportData[0] is log_data logData))
-            {
-                return Task.FromResult(ImportExport.DiveExportMessages.INVALID_EXPORT_DATA);
-            }
-
-            var handler = LogDataDiscriminator.GetFormatHandler(logData.format);
-            var uddf = UDDFDiveExportCreator.CreateUDDFFromSingleDive(handler.GetDiveLogInfo(logData), handler.GetDiveLogSamples(logData));
-            using (var stream = File.Create(fileNameWithPath))
+            var uddf = UDDFDiveExportCreator.CreateUDDFFromSingleDive(diveLog, samples);
+            using (var stream = new MemoryStream())
             {
                 new XmlSerializer(typeof(uddf_3_2_3.uddf)).Serialize(stream, uddf);
+                return Encoding.UTF8.GetString(stream.ToArray());
             }
-            return Task.FromResult(string.Empty);
         }
     }
 }

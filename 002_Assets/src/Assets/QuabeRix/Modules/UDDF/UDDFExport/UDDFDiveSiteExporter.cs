@@ -140,6 +140,13 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
 
         public static string GetDiveSiteID(DiveLog diveLog)
         {
+            // A dive linked to a saved site refers to that site by its id, the id its site entry is written with.
+            var linkedSiteId = MapWaypointSerializer.ConvertStringToMapWaypoint(diveLog.DiveLogDetails.GnssEntryLocation.Value)?.LinkRefID;
+            if (!linkedSiteId.IsNullOrEmpty())
+            {
+                return linkedSiteId;
+            }
+
             var diveSiteName = diveLog.DiveLogDetails.Site.Value;
             var diveSiteLocation = diveLog.DiveLogDetails.Location.Value;
 

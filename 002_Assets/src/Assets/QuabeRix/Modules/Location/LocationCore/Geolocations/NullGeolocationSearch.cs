@@ -22,11 +22,11 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations
             return Task.FromResult(new List<GeolocationSite>());
         }
         /// <summary>
-        /// Returns a new blank site, not null, whatever ID is asked for.
+        /// Holds no site, so none is found for any ID (a blank site here hid the user's own sites from the repository).
         /// </summary>
         public GeolocationSite GetDiveSiteWithID(string siteID)
         {
-            return new GeolocationSite();
+            return null;
         }
 
         public Task<List<GeolocationSite>> GetAllSitesWithinRange(GPSCoordinates minCoordinates, GPSCoordinates maxCoordinates, string languageCode = "en")
