@@ -31,9 +31,16 @@ namespace MaterialUI
             return go.AddComponent<T>();
         }
 
-        /// <summary>A dialog of the caller's own type; the name stands for the prefab that would hold it.</summary>
+        /// <summary>A dialog of the caller's own type, made from its Resources prefab where one ships (else the name stands for it).</summary>
         public static T CreateCustomDialog<T>(string dialogPrefabPath) where T : MaterialDialog
         {
+            if (Resources.Load(dialogPrefabPath) is GameObject prefab)
+            {
+                var made = Instantiate(prefab, instance.transform);
+                made.name = dialogPrefabPath;
+                made.SetActive(false);
+                return made.GetComponent<T>();
+            }
             var dialog = Create<T>(dialogPrefabPath);
             (dialog as DialogAlert)?.Build();
             return dialog;
