@@ -86,7 +86,10 @@ namespace Enterprise.Tests
             var id = AddDive(dataService, 3, "cave");
             DiveLogExternalDatabaseUtil.ExportDivesAsDatabase(Path.Combine(dir, "logdata.db"), dataService, new[] { id });
             dataService.CloseConnection();
-            var getter = new ExportFormatGetter(new LocalCache(new DataService(Path.Combine(dir, "logdata.db"))));
+            var cache = new LocalCache(new DataService(Path.Combine(dir, "logdata.db")));
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
+            var getter = new ExportFormatGetter(cache);
             var exporter = getter.GetExporterForFileType(ExportFormat.JSON);
             var file = Path.Combine(dir, "dive.json");
 
@@ -97,26 +100,30 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 4f, 8f, 12f }, dive.DiveLogSamples.Select(s => s.Depth));
             Assert.Throws<NotSupportedException>(() => getter.GetExporterForFileType(ExportFormat.Albevia));
         }
+        // A dive of 30 s, 12 m deep, three samples at 20 degrees.
+        private static DiveLog Dive(int number)
+        {
+            var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
+            diveLog.DiveLogHeader.Timestamp = 1704067200u + (uint)number * 7200u;
+            diveLog.DiveLogHeader.DiveNumber = number;
+            diveLog.DiveLogHeader.SampleRateMs = 10000;
+            diveLog.DiveLogFooter.Timestamp = diveLog.DiveLogHeader.Timestamp + 30;
+            diveLog.DiveLogFooter.MaxDiveDepth = 12;
+            diveLog.DiveLogFooter.DiveTimeInSeconds = 30;
+            diveLog.DiveLogDetails.Notes.Value = "dive " + number;
+            diveLog.DiveLogSamples = Enumerable.Range(1, 3).Select(i => new DiveLogSample
+                { Depth = i * 4, WaterTemperature = 20 }).ToList();
+            return diveLog;
+        }
+
         // Two dives stored from their JSON log data, loaded into a cache.
         private static (LocalCache cache, string[] ids) StoredDives(string dir)
         {
             Directory.CreateDirectory(dir);
             var dataService = NewDatabase(dir, "dives.db");
             var ids = new[] { 4, 5 }.Select(number =>
-            {
-                var diveLog = new DiveLog();
-                diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
-                diveLog.DiveLogHeader.Timestamp = 1704067200u + (uint)number * 7200u;
-                diveLog.DiveLogHeader.DiveNumber = number;
-                diveLog.DiveLogHeader.SampleRateMs = 10000;
-                diveLog.DiveLogFooter.Timestamp = diveLog.DiveLogHeader.Timestamp + 30;
-                diveLog.DiveLogFooter.MaxDiveDepth = 12;
-                diveLog.DiveLogFooter.DiveTimeInSeconds = 30;
-                diveLog.DiveLogDetails.Notes.Value = "dive " + number;
-                diveLog.DiveLogSamples = Enumerable.Range(1, 3).Select(i => new DiveLogSample
-                    { Depth = i * 4, WaterTemperature = 20 }).ToList();
-                return dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), "dive.json");
-            }).ToArray();
+                dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Dive(number))), "dive.json")).ToArray();
             var cache = new LocalCache(dataService);
             var load = cache.LoadAllDivesAsync();
             while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
@@ -202,6 +209,149 @@ namespace Enterprise.Tests
             var target = NewDatabase(dir, "target.db");
             Assert.Equal(ids[0], target.UpsertLogData("sw-clouddb", File.ReadAllBytes(files[0]), Path.GetFileName(files[0])));
             Assert.Equal(new[] { 4f, 8f, 12f }, target.GetDiveLogRecordsWithRaw(ids[0]).Select(s => s.Depth));
+        }
+
+        // The File menu from AppHost's typed lines (the app as README starts it).
+        private const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+        private const string Menu = "click FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/";
+        private const string Ok = "click DialogManager/DialogAlert/Buttons/AffirmativeButton";
+        private const string Rows = "Main/_desktopDiveList/Table/Rows/";
+
+        // Three dives; the first two at saved sites (address and coordinates), the third at a named site.
+        private const string ThreeDives = "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+            "<gasdefinitions><mix id=\"OC1\"><name>OC1</name><o2>0.32</o2><he>0</he></mix></gasdefinitions><divesite>" +
+            "<site id=\"s1\"><name>Blue Hole</name><geography><location>Dahab</location><address><country>Egypt</country></address><latitude>28.57</latitude><longitude>34.54</longitude></geography></site>" +
+            "<site id=\"s2\"><name>Thistlegorm</name><geography><location>Red Sea</location><address><country>Egypt</country></address><latitude>27.81</latitude><longitude>33.92</longitude></geography></site>" +
+            "<site id=\"s3\"><name>House Reef</name><geography><location>Marsa Alam</location></geography></site></divesite><profiledata><repetitiongroup id=\"r1\">" +
+            "<dive id=\"d1\"><informationbeforedive><link ref=\"s1\"/><divenumber>11</divenumber><datetime>2024-03-01T09:00:00</datetime></informationbeforedive><samples>" +
+            "<waypoint><depth>3</depth><divetime>10</divetime><switchmix ref=\"OC1\"/><temperature>296.15</temperature></waypoint><waypoint><depth>18.5</depth><divetime>20</divetime><temperature>295.15</temperature></waypoint>" +
+            "<waypoint><depth>4</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>18.5</greatestdepth><diveduration>2400</diveduration></informationafterdive></dive>" +
+            "<dive id=\"d2\"><informationbeforedive><link ref=\"s2\"/><divenumber>12</divenumber><datetime>2024-03-02T09:00:00</datetime></informationbeforedive><samples>" +
+            "<waypoint><depth>5</depth><divetime>10</divetime><switchmix ref=\"OC1\"/><temperature>297.15</temperature></waypoint><waypoint><depth>29.5</depth><divetime>20</divetime></waypoint>" +
+            "<waypoint><depth>6</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>29.5</greatestdepth><diveduration>3000</diveduration></informationafterdive></dive>" +
+            "<dive id=\"d3\"><informationbeforedive><link ref=\"s3\"/><divenumber>13</divenumber><datetime>2024-03-03T09:00:00</datetime></informationbeforedive><samples>" +
+            "<waypoint><depth>2</depth><divetime>10</divetime><temperature>298.15</temperature></waypoint><waypoint><depth>12</depth><divetime>20</divetime></waypoint>" +
+            "<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>12</greatestdepth><diveduration>1800</diveduration></informationafterdive></dive>" +
+            "</repetitiongroup></profiledata></uddf>";
+
+        private static string NewFolder()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "file-menu-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        // A local account made on the landing panel; the new-app notice (shown once, a few seconds in) is closed; the File menu opens.
+        private static readonly string[] NewAccount =
+        {
+            "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
+            "type \"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
+            "click " + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 250", Ok,
+            "click Main/HeaderMenu/FileButton/Button",
+        };
+
+        // A file picked through an import entry; the overwrite question is answered OK, then the import's closing alert.
+        private static string[] Import(string entry, string path, bool asksOverwrite = true) => asksOverwrite
+            ? new[] { Menu + entry, path, "frames 5", Ok, "frames 200", Ok }
+            : new[] { Menu + entry, path, "frames 200", Ok };
+
+        private static string[] Lines(params string[][] parts) => parts.SelectMany(p => p).ToArray();
+
+        // The dive list rows as "number|location|max depth|duration", from a tree.
+        private static string[] ListedDives(string tree) => System.Text.RegularExpressions.Regex.Matches(tree,
+                @"Row\S* \[button\]\n(?:.*\n)*?\s*Cell0: (.*)\n.*\n.*\n.*\n\s*Cell4: ?(.*)\n\s*Cell5: (.*)\n\s*Cell6: (.*)")
+            .Select(m => string.Join("|", m.Groups[1].Value, m.Groups[2].Value.Trim(), m.Groups[3].Value, m.Groups[4].Value)).OrderBy(r => r).ToArray();
+
+        [Fact]
+        public void FileMenu_ImportsEachFormatItOffers_AndRefusesAFileThatIsNoDiveLog()
+        {
+            var dir = NewFolder();
+            File.WriteAllText(Path.Combine(dir, "three.uddf"), ThreeDives);
+            File.WriteAllBytes(Path.Combine(dir, "Perdix[1234]#7 2024-1-1 10-0-0.swlogdata"), DiveLogCacheTests.PnfLog(15, 4));
+            File.WriteAllText(Path.Combine(dir, "dive.json"), JsonConvert.SerializeObject(new JSONExporter.JsonExportModel { Log = Dive(4), Samples = Dive(4).DiveLogSamples.ToList() }));
+            var book = NewDatabase(dir, "book.db");
+            book.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Dive(5))), "dive.json");
+            book.CloseConnection();
+            File.WriteAllText(Path.Combine(dir, "notes.txt"), "not a dive");
+
+            var run = AppTests.RunApp("--desktop", Path.Combine(dir, "app"), Lines(NewAccount, Import("ImportUDDF", Path.Combine(dir, "three.uddf")),
+                Import("ImportLogs", Path.Combine(dir, "Perdix[1234]#7 2024-1-1 10-0-0.swlogdata")), Import("ImportJSON", Path.Combine(dir, "dive.json"), false),
+                Import("ImportDatabase", Path.Combine(dir, "book.db")), new[] { Menu + "ImportUDDF", Path.Combine(dir, "notes.txt"), "frames 5", Ok, "frames 200", "tree" }));
+
+            Assert.Equal(new[] { "11|Blue Hole|18.5 m|00:40:00", "12|Thistlegorm|29.5 m|00:50:00", "13|Marsa Alam House Reef|12 m|00:30:00", "4||12 m|00:00:30", "5||12 m|00:00:30", "7|| m|00:00:00" },
+                ListedDives(run));
+            Assert.Contains("Body: Info import uddf generic error  " + Path.Combine(dir, "notes.txt"), run);
+        }
+
+        [Fact]
+        public void FileMenu_ExportsEachFormatOfOneAndOfSeveralDives_AndUddfJsonAndDatabaseImportBackTheSameValues()
+        {
+            var dir = NewFolder();
+            File.WriteAllText(Path.Combine(dir, "three.uddf"), ThreeDives);
+            string Out(string name) => Path.Combine(dir, name);
+            var formats = new[] { "ExportCSV", "ExportCSVSummary", "ExportCSVAlbevia", "ExportUDDF", "ExportXML", "ExportJSON", "ExportZXU", "ExportSource" };
+            foreach (var format in formats) Directory.CreateDirectory(Out(format));
+
+            AppTests.RunApp("--desktop", Out("source"), Lines(NewAccount, Import("ImportUDDF", Out("three.uddf")),
+                new[] { "click " + Rows + "Rowd1-1709283600", "hold LeftShift", "click " + Rows + "Rowd3-1709456400", "release LeftShift" },
+                formats.SelectMany(format => new[] { Menu + format, Out(format), "frames 60", Ok }).ToArray(),
+                new[] { "click " + Rows + "Rowd2-1709370000" },
+                new[] { ("ExportUDDF", "d2.uddf"), ("ExportJSON", "d2.json"), ("ExportSelectedDatabase", "d2.db"), ("ExportDatabase", "all.db") }
+                    .SelectMany(e => new[] { Menu + e.Item1, Out(e.Item2), "frames 60", Ok }).ToArray()));
+
+            Assert.All(formats, format => Assert.Equal(3, Directory.GetFiles(Out(format)).Length));
+            Assert.Contains("<DiveID>d3-1709456400</DiveID>", File.ReadAllText(Directory.GetFiles(Out("ExportXML")).OrderBy(f => f).Last()));
+            var reimported = AppTests.RunApp("--desktop", Out("target"), Lines(NewAccount, Import("ImportUDDF", Out("d2.uddf")), Import("ImportJSON", Out("d2.json"), false),
+                Import("ImportDatabase", Out("d2.db")), new[] { "tree" }));
+            Assert.Equal(Enumerable.Repeat("12|Thistlegorm|29.5 m|00:50:00", 3), ListedDives(reimported));
+            var whole = AppTests.RunApp("--desktop", Out("whole"), Lines(NewAccount, Import("ImportDatabase", Out("all.db")), new[] { "tree" }));
+            Assert.Equal(3, ListedDives(whole).Length);
+        }
+
+        [Fact]
+        public void FileMenu_DeletesTheSelectedDivesAfterItsQuestion_CancelKeepsThem_NothingSelectedIsSaid()
+        {
+            var dir = NewFolder();
+            File.WriteAllText(Path.Combine(dir, "three.uddf"), ThreeDives);
+            var data = Path.Combine(dir, "app");
+            const string delete = Menu + "DeleteDives";
+
+            var run = AppTests.RunApp("--desktop", data, Lines(NewAccount, Import("ImportUDDF", Path.Combine(dir, "three.uddf")),
+                new[] { delete, "frames 5", "tree", Ok, "click " + Rows + "Rowd1-1709283600", "hold LeftShift", "click " + Rows + "Rowd2-1709370000", "release LeftShift",
+                    delete, "frames 5", "click DialogManager/DialogAlert/Buttons/DismissiveButton", "frames 30", "tree", delete, "frames 5", Ok, "frames 60", "tree" }));
+
+            var trees = run.Split("\nInternetVerifier\n").Skip(1).ToArray();
+            Assert.Contains("Title: No dives selected", trees[0]);
+            Assert.Equal(3, ListedDives(trees[1]).Length);
+            Assert.Equal(new[] { "13|Marsa Alam House Reef|12 m|00:30:00" }, ListedDives(trees[2]));
+            Assert.Equal(new[] { "13|Marsa Alam House Reef|12 m|00:30:00" }, ListedDives(AppTests.RunApp("--desktop", data, "frames 250", "tree")));
+        }
+
+        [Fact]
+        public void FileMenu_PrintsTheSelectedDivesToPdf_OnePageADiveWithItsValuesAndGraph()
+        {
+            var dir = NewFolder();
+            File.WriteAllText(Path.Combine(dir, "three.uddf"), ThreeDives);
+            var pdfs = Path.Combine(dir, "pdf");
+            Directory.CreateDirectory(pdfs);
+            const string dialog = "click DialogManager/DesktopDialogPdfTemplateSelect/";
+
+            AppTests.RunApp("--desktop", Path.Combine(dir, "app"), Lines(NewAccount, Import("ImportUDDF", Path.Combine(dir, "three.uddf")),
+                new[] { "click " + Rows + "Rowd1-1709283600", "hold LeftShift", "click " + Rows + "Rowd2-1709370000", "release LeftShift",
+                    Menu + "PrintPDF", "frames 5", dialog + "SaveExportReportToggle", dialog + "ExportButton", pdfs, "frames 300" }));
+
+            var printed = Directory.GetFiles(pdfs, "*.pdf").OrderBy(f => f).ToArray();
+            Assert.Equal(new[] { "#11 ", "#12 " }, printed.Select(f => Path.GetFileName(f).Substring(5, 4)));
+            Assert.All(printed, file =>
+            {
+                var document = PdfSharpCore.Pdf.IO.PdfReader.Open(file, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import);
+                Assert.Equal(1, document.PageCount);
+                var graph = Assert.Single(document.Pages[0].Elements.GetDictionary("/Resources").Elements.GetDictionary("/XObject").Elements.Values);
+                Assert.Equal("/Image", ((PdfSharpCore.Pdf.PdfDictionary)((PdfSharpCore.Pdf.Advanced.PdfReference)graph).Value).Elements.GetName("/Subtype"));
+                var report = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.ChangeExtension(file, ".report.json")));
+                Assert.Equal(1, (int)report["printedPages"]);
+                Assert.Empty(report["unprintedFields"]);
+            });
         }
     }
 }

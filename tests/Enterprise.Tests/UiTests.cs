@@ -80,13 +80,6 @@ namespace Enterprise.Tests
             return list;
         }
 
-        /// <summary>Pumps frames until the condition holds (background imports and exports take real time).</summary>
-        private static void WaitFor(Func<bool> condition)
-        {
-            var until = DateTime.UtcNow.AddSeconds(20);
-            while (!condition() && DateTime.UtcNow < until) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(5); }
-        }
-
         private static string[] RowNumbers(DesktopDiveList list) => list.Table.data.Select(d => d.elements[0]).ToArray();
 
         private static void Click(Component root, string path)
@@ -188,85 +181,6 @@ namespace Enterprise.Tests
             var load = restarted.LoadAllDivesAsync();
             while (!load.IsCompleted) EngineLoop.RunFrame();
             Assert.Equal("Twin 12s", restarted.GetDiveLog(wreck).DiveLogDetails.GearNotes.Value);
-        }
-
-        /// <summary>The File menu as the header's File button opens it (DestopHeaderPanelsFactory, its prefab).</summary>
-        private static DesktopFileMenuController OpenFileMenu(ILocalCache cache)
-        {
-            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
-            Directory.CreateDirectory(RalbeVia.UserAccountsPersistence.DefaultUsersPath);
-            var accounts = new RalbeVia.UserAccounts();
-            if (UnityEngine.Object.FindAnyObjectByType<AlbeviaController>() == null)
-                new GameObject("Albevia", typeof(AlbeviaController).Assembly.GetType("Assets.QuabeRix.Modules.OEMs.Albevia.Export.AlbeviaDiveLogExport")).AddComponent<AlbeviaController>().Init(cache, SelectionState.Instance, accounts);
-            var fileMenu = DestopHeaderPanelsFactory.SetupFileMenu(new GameObject("Runner").AddComponent<DesktopFileMenuController>(), cache, accounts);
-            fileMenu.Open();
-            return fileMenu.Frame.GetComponent<DesktopFileMenuController>();
-        }
-
-        /// <summary>Runs the action and answers the dialog it opens with its affirmative button.</summary>
-        private static void Confirm(Action action)
-        {
-            var before = UnityEngine.Object.FindObjectsOfType<DialogAlert>().ToList();
-            action();
-            EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<DialogAlert>().Except(before).Any(), 100);
-            var dialog = UnityEngine.Object.FindObjectsOfType<DialogAlert>().Except(before).Single();
-            dialog.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
-        }
-
-        [Fact]
-        public void DeleteDives_TheSelectedDivesLeaveTheLogbookAfterTheConfirmation()
-        {
-            var cache = NewLogbook("Reef", "Wreck", "Cave");
-            var list = NewDesktopDiveList(cache);
-            var menu = OpenFileMenu(cache);
-            var ids = list.Table.data.Select(d => d.uid).ToArray();
-            SelectionState.Instance.SelectedDives = new List<string> { ids[0], ids[2] };
-
-            Confirm(menu.DeleteDives);
-
-            EngineLoop.RunUntil(() => list.Table.data.Count == 1, 100);
-            Assert.Equal(new[] { ids[1] }, list.Table.data.Select(d => d.uid));
-            Assert.Empty(SelectionState.Instance.SelectedDives);
-            Assert.Equal(new[] { ids[1] }, cache.GetActiveDataService().GetAllIds());
-        }
-
-        [Fact]
-        public void FileMenu_ExportsTheSelectedDiveAsJsonAndUddfThatAnotherLogbookImports()
-        {
-            var source = NewLogbook("Reef", "Wreck");
-            var exportDir = Path.Combine(_root, "export");
-            Directory.CreateDirectory(exportDir);
-            var menu = OpenFileMenu(source);
-            SelectionState.Instance.SelectedDives = new List<string> { source.GetDiveLogList(null).Single(d => d.DiveLogDetails.Site.Value == "Wreck").GetDiveID() };
-            var answers = new Queue<string>(new[] { Path.Combine(exportDir, "wreck.json"), Path.Combine(exportDir, "wreck.uddf") });
-            Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = () => answers.Dequeue();
-            try
-            {
-                foreach (var format in new[] { ExportFormat.JSON, ExportFormat.UDDF })
-                {
-                    var button = new GameObject("Export" + format).AddComponent<UnityEngine.UI.Button>();
-                    button.gameObject.AddComponent<ExportFormatButtonOption>().ExportFormat = format;
-                    menu.ExportAs(button);
-                }
-                WaitFor(() => File.Exists(Path.Combine(exportDir, "wreck.uddf")));
-
-                var target = NewLogbook("Cave");
-                var list = NewDesktopDiveList(target);
-                menu = OpenFileMenu(target);
-                answers.Enqueue(Path.Combine(exportDir, "wreck.uddf"));
-                Confirm(menu.BrowseForUDDFFiles);
-                WaitFor(() => list.Table.data.Count == 2);
-                Assert.Equal(new[] { "1", "2" }, RowNumbers(list).OrderBy(n => n));
-
-                answers.Enqueue(Path.Combine(exportDir, "wreck.json"));
-                menu.BrowseForJsonFiles();
-                WaitFor(() => list.Table.data.Count == 3);
-                Assert.Equal(3, list.Table.data.Count);
-            }
-            finally
-            {
-                Assets.PygmyMonkey.FileBrowser.Scripts.FileBrowserConsolePrompt.ReadLine = Console.ReadLine;
-            }
         }
 
         [Fact]
@@ -422,6 +336,7 @@ namespace Enterprise.Tests
         [Fact]
         public void FilterDialog_NarrowsTheOptionsByTextAndConfirmsThePick()
         {
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
             var template = new GameObject("OptionTemplate");
             template.AddComponent<UnityEngine.UI.Button>();
             var cellTemplate = template.AddComponent<EnhancedScrollerCellView>();
@@ -436,7 +351,7 @@ namespace Enterprise.Tests
             Assert.Null(scroller.GetCellViewAtDataIndex(1));
 
             only.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            dialog.transform.Find("OkButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            dialog.transform.Find("ButtonArea/OkButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.Equal("Blue Lagoon", picked);
         }
 
