@@ -334,7 +334,7 @@ namespace Enterprise.Tests
             File.WriteAllText(Path.Combine(dir, "three.uddf"), ThreeDives);
             var pdfs = Path.Combine(dir, "pdf");
             Directory.CreateDirectory(pdfs);
-            const string dialog = "click DialogManager/DesktopDialogPdfTemplateSelect/";
+            const string dialog = "click DialogManager/DesktopDialogPdfTemplateSelect(Clone)/";
 
             AppTests.RunApp("--desktop", Path.Combine(dir, "app"), Lines(NewAccount, Import("ImportUDDF", Path.Combine(dir, "three.uddf")),
                 new[] { "click " + Rows + "Rowd1-1709283600", "hold LeftShift", "click " + Rows + "Rowd2-1709370000", "release LeftShift",

@@ -1,4 +1,5 @@
-// Stand-in for MaterialUI's DialogManager: creates each dialog as a GameObject under one "DialogManager" object.
+// Stand-in for MaterialUI's DialogManager: creates each dialog as a GameObject under one "DialogManager" object (a custom
+// dialog from its Resources prefab when there is one).
 using System;
 using UnityEngine;
 
@@ -26,21 +27,21 @@ namespace MaterialUI
 
         private static T Create<T>(string name) where T : MaterialDialog
         {
+            // A dialog prefab of that name in Resources is the dialog (its children and values), as MaterialUI loads it.
+            if (Resources.Load(name) is GameObject prefab && prefab.GetComponent<T>() != null)
+            {
+                var dialog = Instantiate(prefab, instance.transform).GetComponent<T>();
+                dialog.gameObject.SetActive(false);
+                return dialog;
+            }
             var go = UiBuild.Child(instance.transform, name);
             go.SetActive(false);
             return go.AddComponent<T>();
         }
 
-        /// <summary>A dialog of the caller's own type, made from its Resources prefab where one ships (else the name stands for it).</summary>
+        /// <summary>A dialog of the caller's own type; the name stands for the prefab that would hold it.</summary>
         public static T CreateCustomDialog<T>(string dialogPrefabPath) where T : MaterialDialog
         {
-            if (Resources.Load(dialogPrefabPath) is GameObject prefab)
-            {
-                var made = Instantiate(prefab, instance.transform);
-                made.name = dialogPrefabPath;
-                made.SetActive(false);
-                return made.GetComponent<T>();
-            }
             var dialog = Create<T>(dialogPrefabPath);
             (dialog as DialogAlert)?.Build();
             return dialog;
