@@ -211,6 +211,33 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 4f, 8f, 12f }, target.GetDiveLogRecordsWithRaw(ids[0]).Select(s => s.Depth));
         }
 
+        [Fact]
+        public void UddfExportReadsBackTheFirstSampleWithItsGas_AndNoPressureOfATransmitterThatIsOff()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var dive = Dive(6);
+            dive.DiveLogHeader.OcGas0O2Percent = 32;
+            dive.DiveLogHeader.AI_T1_On = true;
+            dive.DiveLogSamples = new[] { 1f, 12f, 3f }.Select((depth, i) => new DiveLogSample
+                { Depth = depth, WaterTemperature = i == 0 ? 22 : 18, CurrentGasO2Percent = 32, WAISensor0Pressure = 3000 - i * 100, WAISensor1Pressure = 8158 }).ToList();
+            var source = NewDatabase(dir, "source.db");
+            source.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(dive)), "dive.json");
+            var cache = new LocalCache(source);
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
+
+            var file = Assert.Single(ExportToFolder(ExportFormat.UDDF, cache, new[] { dive.GetDiveID() }, Path.Combine(dir, "uddf")));
+            var target = new LocalCache(NewDatabase(dir, "target.db"));
+            var id = Assert.Single(Assets.Scripts.Persistence.LocalCache.LogData.ImportDiveUtil.ImportUDDF(target, file, new Assets.Scripts.Persistence.LocalCache.LogData.ImportDiveUtil.ImportReport()));
+
+            var samples = target.GetActiveDataService().GetDiveLogRecordsWithRaw(id);
+            Assert.Equal(new[] { 1f, 12f, 3f }, samples.Select(s => s.Depth));
+            Assert.Equal((22, 32), (samples[0].WaterTemperature, samples[0].CurrentGasO2Percent));
+            Assert.Equal(new[] { 3000, 2900, 2800 }, samples.Select(s => s.WAISensor0Pressure));
+            Assert.All(samples, s => Assert.Equal(0, s.WAISensor1Pressure));
+        }
+
         // The File menu from AppHost's typed lines (the app as README starts it).
         private const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
         private const string Menu = "click FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/";
