@@ -1,4 +1,4 @@
-// Local replacement for the cloud on 127.0.0.1: routes sign-in, function (lambda) calls, the GraphQL status API and backup uploads.
+// Local replacement for the cloud on 127.0.0.1: routes sign-in, function (lambda) calls, the GraphQL status API, backup uploads and the latest release's description.
 using System;
 using System.IO;
 using System.Linq;
@@ -18,10 +18,12 @@ namespace CloudServer
         private readonly CloudStore _store;
         private readonly AuthStandIn _auth;
         private readonly SyncFunctions _functions;
+        private readonly string _dataFolder;
         public string BaseUrl { get; private set; }
 
         public LocalCloudServer(string dataFolder)
         {
+            _dataFolder = dataFolder;
             _store = new CloudStore(dataFolder);
             _auth = new AuthStandIn(_store);
             _functions = new SyncFunctions(_store);
@@ -90,6 +92,11 @@ namespace CloudServer
                 {
                     var identity = _auth.IdentityOf(context.Request.Headers["Authorization"]);
                     answer = _store.SaveBackup(identity, Path.GetFileName(path), body).ToString(Formatting.None);
+                }
+                else if (path == "/app/latest.json" && File.Exists(Path.Combine(_dataFolder, "latest.json")))
+                {
+                    // The latest release's description, as the data folder's latest.json holds it.
+                    answer = File.ReadAllText(Path.Combine(_dataFolder, "latest.json"));
                 }
                 else
                 {

@@ -65,13 +65,13 @@ namespace CloudServer
                         DiveLogDetails = detailIds.Where(data.Details.ContainsKey).Select(id => data.Details[id]["Details"]).ToList(),
                     });
                 case "sync_v3_set_dive_logs":
-                    foreach (JObject item in request["DiveLogs"]) data.DiveLogs[(string)item["Meta"]["Id"]] = item;
+                    foreach (JObject item in request["DiveLogs"]) data.DiveLogs[(string)item["Meta"]["Id"]] = Stamped(item, item["Meta"]);
                     return Written();
                 case "sync_v3_set_details":
-                    foreach (JObject item in request["Details"]) data.Details[(string)item["Meta"]["Id"]] = item;
+                    foreach (JObject item in request["Details"]) data.Details[(string)item["Meta"]["Id"]] = Stamped(item, item["Meta"]);
                     return Written();
                 case "sync_v3_set_deletes":
-                    foreach (JObject meta in request["Deletes"]) data.Deletes[(string)meta["Id"]] = meta;
+                    foreach (JObject meta in request["Deletes"]) data.Deletes[(string)meta["Id"]] = Stamped(meta, meta);
                     return Written();
                 case "sync_v3_repair_metadata":
                     // Every stored dive and detail gets back a meta naming it.
@@ -117,7 +117,25 @@ namespace CloudServer
             }
         }
 
-        private static JObject Written() => JObject.FromObject(new { ErrorCode = 0, UnprocessedIds = new string[0], ServerTime = DateTime.UtcNow });
+        /// <summary>
+        /// The server's clock in whole seconds, as the devices keep their sync times.
+        /// </summary>
+        private static DateTime Now()
+        {
+            var now = DateTime.UtcNow;
+            return now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond));
+        }
+
+        /// <summary>
+        /// What is stored carries the time the server stored it, which the metadata queries filter on.
+        /// </summary>
+        private static JObject Stamped(JObject item, JToken meta)
+        {
+            meta["LastModifiedServerTime"] = Now();
+            return item;
+        }
+
+        private static JObject Written() => JObject.FromObject(new { ErrorCode = 0, UnprocessedIds = new string[0], ServerTime = Now() });
 
         /// <summary>
         /// The user status API: the query getUserSyncStatus(id) and the mutation

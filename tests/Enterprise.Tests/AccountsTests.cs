@@ -438,7 +438,8 @@ namespace Enterprise.Tests
         {
             SignedIn("sync@example.com", "Abcdef1!");
             var phone = Device("phone", "sync@example.com", 3);
-            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, SyncNow(phone).ProcessMessageStatus);
+            var phoneSynced = SyncNow(phone);
+            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, phoneSynced.ProcessMessageStatus);
 
             var desktop = Device("desktop", "sync@example.com", 1, 2);
             var synced = SyncNow(desktop);
@@ -447,7 +448,9 @@ namespace Enterprise.Tests
             Assert.False(synced.NeptuneSyncResults.Single().HasError);
             Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(desktop.account.Username));
 
-            // the phone's dive edited on the desktop goes up and comes down to the phone
+            // the phone's dive edited on the desktop goes up and comes down to the phone; sync times keep
+            // whole seconds, so the edit is synced in a later second than the phone's sync, as a user's is
+            while (DateTime.UtcNow < phoneSynced.SyncedAt.AddSeconds(1)) Thread.Sleep(20);
             var edited = desktop.app.Cache.GetDiveLogList(dive => dive.DiveLogHeader.DiveNumber == 3).Single();
             edited.DiveLogDetails.Notes.Value = "wreck";
             edited.DiveLogDetails.Notes.UpdateTimestamp(DateTime.UtcNow);

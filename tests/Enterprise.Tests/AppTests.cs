@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using MaterialUI;
 using QuabeRix.App.CloudUpdate;
 using QuabeRix.App.SWAppVersion;
@@ -67,19 +64,14 @@ namespace Enterprise.Tests
         [Fact]
         public void CloudUpdateButton_OffersTheNewerReleaseFromTheUpdateServer()
         {
-            using var server = new HttpListener();
-            var port = FreePort();
-            server.Prefixes.Add($"http://127.0.0.1:{port}/");
+            // the cloud (SWC_CLOUD_URL) serves the latest release's description from its data folder
+            var folder = Path.Combine(Application.DataRoot, "cloud");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "latest.json"), "{\"Version\":\"2.0.0\",\"Description\":\"Faster downloads\"," +
+                                                  "\"InstallerPath\":\"http://127.0.0.1/setup.exe\",\"ReleaseNotesURI\":\"http://127.0.0.1/notes\"}");
+            using var server = new CloudServer.LocalCloudServer(folder);
             server.Start();
-            var served = Task.Run(() =>
-            {
-                var context = server.GetContext();
-                var body = Encoding.UTF8.GetBytes("{\"Version\":\"2.0.0\",\"Description\":\"Faster downloads\"," +
-                                                  $"\"InstallerPath\":\"http://127.0.0.1:{port}/setup.exe\",\"ReleaseNotesURI\":\"http://127.0.0.1:{port}/notes\"}}");
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            });
-            PlayerPrefs.SetString(CloudUpdateManager.UpdateUrlPref, $"http://127.0.0.1:{port}/app/latest.json");
+            Assets.Scripts.Communication.Cloud.CloudEndpoints.BaseUrl = server.BaseUrl;
             new GameObject("CloudUpdateManager").AddComponent<CloudUpdateManager>();
             var button = new GameObject("CloudUpdate").AddComponent<CloudUpdateButton>();
 
@@ -91,21 +83,12 @@ namespace Enterprise.Tests
                 alert = UnityEngine.Object.FindObjectOfType<DialogAlert>();
                 if (alert == null) Thread.Sleep(10);
             }
+            Assets.Scripts.Communication.Cloud.CloudEndpoints.BaseUrl = null;
 
-            Assert.True(served.Wait(5000));
             Assert.NotNull(alert);
             Assert.Equal("Faster downloads", alert.bodyText.text);
             alert.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
-            Assert.True(Logged($"Application.OpenURL: http://127.0.0.1:{port}/setup.exe"));
-        }
-
-        static int FreePort()
-        {
-            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
+            Assert.True(Logged("Application.OpenURL: http://127.0.0.1/setup.exe"));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Assets.Scripts.Communication.Cloud;
 using I2.Loc;
 using MaterialUI;
 using Newtonsoft.Json;
@@ -10,13 +11,10 @@ namespace QuabeRix.App.CloudUpdate
 {
     /// <summary>
     /// Asks the update server for the newest desktop release and offers its installer when it is
-    /// newer than this build. The server's address is a setting.
+    /// newer than this build. The server is the cloud's (SWC_CLOUD_URL, as the other cloud addresses).
     /// </summary>
     public class CloudUpdateManager : MonoBehaviour
     {
-        public const string UpdateUrlPref = "CloudUpdateUrl";
-        private const string DefaultUpdateUrl = "http://127.0.0.1:8791/app/latest.json";
-
         /// <summary>
         /// The check at startup speaks up only when there is a newer release.
         /// </summary>
@@ -37,7 +35,7 @@ namespace QuabeRix.App.CloudUpdate
             {
                 using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
                 {
-                    var json = await client.GetStringAsync(PlayerPrefs.GetString(UpdateUrlPref, DefaultUpdateUrl));
+                    var json = await client.GetStringAsync(CloudEndpoints.Resolve(CloudEndpoints.UPDATE_URL));
                     info = JsonConvert.DeserializeObject<CloudAppUpdateInformation>(json);
                 }
             }

@@ -13,6 +13,7 @@ namespace Assets.Scripts.Communication.Cloud
         public const string AUTH_URL = "https://auth-api.example/auth";
         public const string LAMBDA_URL = "https://lambda.ca-central-1.amazonaws.com/2015-03-31/functions/{0}/invocations";
         public const string BACKUP_URL = "https://backup-api.example/backups";
+        public const string UPDATE_URL = "https://update-api.example/app/latest.json";
 
         public static string BaseUrl { get; set; } = Environment.GetEnvironmentVariable(SETTING_NAME);
 
