@@ -49,7 +49,8 @@ namespace CloudServer
                         if (user == null) return Fail("success", NO_SUCH_USER, "user does not exist");
                         if (user.Password != (string)request["password"]) return Fail("success", WRONG_PASSWORD, "incorrect password");
                         if (!user.Verified) return Fail("success", NOT_VERIFIED, "account not verified");
-                        user.Token = Guid.NewGuid().ToString("N");
+                        // One token for the user's devices: a sign-in on one keeps the others' token sign-in working.
+                        user.Token = user.Token ?? Guid.NewGuid().ToString("N");
                         answer = Session(user);
                         break;
                     case "token":

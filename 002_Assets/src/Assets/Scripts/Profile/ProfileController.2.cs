@@ -508,6 +508,7 @@ namespace Assets.Scripts.Profile
 
             AccountDataRecoveryTool.CriticalDatabaseFixup(corruptedDbPath);
             var report = await AccountDataRecoveryTool.DiscreetImportDatabase(corruptedDbPath, dbPath, updateAction);
+            OpenActiveConnection();
             
             onComplete?.Invoke(report);
         }
