@@ -621,6 +621,119 @@ namespace Enterprise.Tests
             Assert.Equal(string.Empty, CloudValidation.ValidatePasswordMessage("Abcdef1! ", "Abcdef1! "));
             Assert.NotEqual(string.Empty, CloudValidation.ValidatePasswordMessage("Abcdef1!", "Abcdef2!"));
         }
+
+        // The account jobs from AppHost's typed lines: the app on a data folder of this test, its cloud this test's server.
+        private string RunApp(string folder, params string[] lines)
+        {
+            Environment.SetEnvironmentVariable(CloudEndpoints.SETTING_NAME, _cloud.BaseUrl);
+            try { return AppTests.RunApp("--desktop", Path.Combine(_root, folder), lines); }
+            finally { Environment.SetEnvironmentVariable(CloudEndpoints.SETTING_NAME, null); }
+        }
+
+        private const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+        private const string LoginPanel = Landing + "FAB_Frame_Desktop_ProfileUserLogin (Instantiated)/";
+        private const string Overlay = "FAB_Frame_Desktop_OverlayPanel_ProfileStatus (Instantiated)/FrameDisplay/_gameObject/";
+        private const string Ok = "click DialogManager/DialogAlert/Buttons/AffirmativeButton";
+        private const string Notes = "type Main/_diveDisplayPanelController/DiveSummaryPanel/_notesInputField ";
+
+        // a device without accounts: the landing's sign-in panel for another account, its e-mail typed; then signed in with the password
+        private static string[] SignInPanel(string email, params string[] then) => new[] { "frames 200",
+            $"click \"{Landing}FAB_Desktop_NoUser (Instantiated)/_signInButton\"",
+            $"click \"{Landing}FAB_Frame_Desktop_SignInChoice (Instantiated)/_loginAddAccountButton\"",
+            $"type \"{LoginPanel}EmailInputField\" {email}" }.Concat(then).ToArray();
+
+        private static string[] SignIn(string email, string password, params string[] then) =>
+            SignInPanel(email, new[] { $"type \"{LoginPanel}PasswordInputField\" {password}", $"click \"{LoginPanel}LogInButton\"", "frames 100" }.Concat(then).ToArray());
+
+        private static string Row(string diveId) => "click Main/_desktopDiveList/Table/Rows/Row" + diveId;
+
+        [Fact]
+        public void SignInWithAPasswordAfterItsRefusalsThenWithTheKeptTokenAfterARestart()
+        {
+            Wait<string>(done => LambdAuthLogin.InvokeRegister("signin@example.com", "Abcdef1!", done, done));
+            var first = RunApp("device", SignIn("signin@example.com", "Wrong111!", "tree",
+                $"type \"{LoginPanel}PasswordInputField\" Abcdef1!", $"click \"{LoginPanel}LogInButton\"", "frames 100", "tree",
+                Ok, "frames 100", "tree", Ok, $"click \"{LoginPanel}LogInButton\"", "frames 200", "tree"));
+            Assert.Contains(I2.Loc.ScriptLocalization.profile.incorrect_password_error + "[Error Code: 2]", first);
+            // not verified yet: the panel offers to send the verification again
+            Assert.Contains("Title: " + I2.Loc.ScriptLocalization.profile.not_yet_verified, first);
+            Assert.Contains("Body: " + I2.Loc.ScriptLocalization.profile.resend_verification_response_body, first);
+            Assert.Contains("TextLine: " + I2.Loc.ScriptLocalization.profile.login_success, first);
+            Assert.Equal("signin@example.com", File.ReadAllText(Path.Combine(_root, "device", "persistent", "users", "active_account")));
+
+            // the next start signs in with the kept token: the account panel is online and offers no sign-in
+            var again = RunApp("device", "frames 300", "click Main/HeaderMenu/ProfileButton/Button", "frames 20", "tree");
+            Assert.Contains("Label: " + I2.Loc.ScriptLocalization.profile.online, again);
+            Assert.DoesNotContain("_signInButton", again);
+        }
+
+        [Fact]
+        public void AForgottenPasswordIsRecoveredFromTheSignInPanel()
+        {
+            Wait<string>(done => LambdAuthLogin.InvokeRegister("forgot@example.com", "Abcdef1!", done, done));
+            var output = RunApp("device", SignInPanel("forgot@example.com", $"click \"{LoginPanel}ForgotPasswordButton\"",
+                $"click \"{Landing}FAB_Frame_Desktop_UserPasswordRecover (Instantiated)/_recoverButton\"", "frames 100", "tree"));
+            Assert.Contains("TextLine: " + string.Format(I2.Loc.ScriptLocalization.profile.f_forgot_password_success_0, "forgot@example.com"), output);
+            Assert.Contains("\"RecoveriesSent\": 1", File.ReadAllText(Path.Combine(_root, "cloud", "cloud_state.json")));
+        }
+
+        [Fact]
+        public void ManageAccountBacksUpEmptiesAndRestoresTheAccountsFolderThenDeletesTheAccount()
+        {
+            var manage = Overlay + "FAB_Frame_Desktop_ManageUserAccount (Instantiated)/";
+            var options = Overlay + "FAB_Frame_Desktop_AdvancedOptions (Instantiated)/";
+            var output = RunApp("device", "frames 200", $"click \"{Landing}FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton\"",
+                $"type \"{Landing}FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
+                $"click \"{Landing}FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton\"", "frames 100", Ok,
+                "click Main/HeaderMenu/ProfileButton/Button", "frames 20", $"click \"{Overlay}FAB_Frame_Desktop_ProfileStatusHome (Instantiated)/_manageAccountButton\"",
+                $"click \"{manage}_advancedOptionsButton\"", $"click \"{options}_backupUsers\"", Ok, $"click \"{options}_wipeUsers\"", Ok,
+                $"click \"{options}_manageAccountsButton\"", "tree", $"click \"{options}_restoreUsers\"", Ok, $"click \"{options}_manageAccountsButton\"", "tree",
+                $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50");
+            // the account manager's list: empty once the folder is emptied, the account again once it is restored
+            var lists = output.Split("FAB_Frame_Desktop_ManageAccounts (Instantiated)").Skip(1).Select(list => list.Substring(0, list.IndexOf("_createAccountButton"))).ToList();
+            Assert.DoesNotContain("diver one", lists[0]);
+            Assert.Contains("_name: diver one", lists[1]);
+            // the delete asks first
+            Assert.Contains("Title: " + I2.Loc.ScriptLocalization.profile.delete_known_account, output);
+            Assert.False(File.Exists(Path.Combine(_root, "device", "persistent", "users", "user_diver one.json")));
+        }
+
+        [Fact]
+        public void TwoDevicesOfOneAccountSyncTheirDivesAndEditsAndTheHeaderShowsTheLastSync()
+        {
+            SignedIn("devices@example.com", "Abcdef1!");
+            RunApp("phone", SignIn("devices@example.com", "Abcdef1!"));
+            Application.DataRoot = Path.Combine(_root, "phone");
+            var dives = AddDives("devices@example.com", 1, 2);
+            // a note typed on the phone is a change: quitting asks first, and its sync sends the dives up before the app ends
+            RunApp("phone", "frames 300", Row(dives[0]), Notes + "wreck", "quit", Ok, "frames 200");
+
+            // the desktop's sign-in (its first start shows what's new) finds the account changed online: its sync brings the
+            // dives and the note down
+            var desktop = RunApp("desktop", SignIn("devices@example.com", "Abcdef1!", "frames 400", Ok, Row(dives[0]), "tree",
+                Row(dives[1]), Notes + "cave", "quit", Ok, "frames 200"));
+            Assert.Contains("_notesInputField: wreck", desktop);
+            Assert.Contains($"_lastTimeText: {I2.Loc.ScriptLocalization.sync.last_time_synced_text} {DateTime.Now:d}", desktop);
+
+            // the phone's next start brings the desktop's edit down
+            var phone = RunApp("phone", "frames 400", Row(dives[1]), "tree");
+            Assert.Contains("_notesInputField: cave", phone);
+        }
+
+        [Fact]
+        public void AChangeWhileSignedInIsSyncedByTheWatchdogWithoutAClick()
+        {
+            SignedIn("watchdog@example.com", "Abcdef1!");
+            RunApp("device", SignIn("watchdog@example.com", "Abcdef1!"));
+            Application.DataRoot = Path.Combine(_root, "device");
+            var dive = AddDives("watchdog@example.com", 1)[0];
+
+            // the auto-sync delay (15 s, the shortest setting) passes; the quit then has nothing to ask about
+            var output = RunApp("device", "frames 300", Row(dive), Notes + "reef", "frames 1100", "tree", "quit", "frames 20", "tree");
+            Assert.Contains("_statusText: " + I2.Loc.ScriptLocalization.sync.status_update_to_date, output);
+            Assert.DoesNotContain(I2.Loc.ScriptLocalization.sync.prompt_quit_body, output);
+            Assert.Contains(dive, File.ReadAllText(Path.Combine(_root, "cloud", "cloud_state.json")));
+        }
     }
     public class SyncMergeTests
     {

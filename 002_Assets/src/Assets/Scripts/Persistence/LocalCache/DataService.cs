@@ -660,6 +660,8 @@ namespace Assets.Scripts.Persistence.LocalCache
             var diveLogIdsStr = SQLLiteUtil.GetINConditionValues(diveLogsIds);
             var delCommand = $"DELETE FROM SyncV3MetadataDiveDetail WHERE Id IN ({diveLogIdsStr})";
             Connection.Query<SyncV3MetadataDiveDetail>(delCommand);
+            // and the dives' own, which the next sync would look up among the dives left
+            foreach (var id in diveLogsIds) Connection.Delete<SyncV3MetadataDiveLog>(id);
         }
 
         public void AddOrUpdateDiveLogAndDetailsWithUTCNow(DiveLog log)
