@@ -79,7 +79,7 @@ namespace CloudServer
                     foreach (var pair in data.DiveLogs.Concat(data.Details))
                     {
                         if (pair.Value["Meta"] is JObject meta && (string)meta["Id"] == pair.Key) continue;
-                        pair.Value["Meta"] = JObject.FromObject(new { Id = pair.Key, LastModifiedServerTime = DateTime.UtcNow, CreatedTime = DateTime.UtcNow });
+                        pair.Value["Meta"] = JObject.FromObject(new { Id = pair.Key, LastModifiedServerTime = Now(), CreatedTime = Now() });
                         repaired++;
                     }
                     return JObject.FromObject(new { ErrorCode = 0, Repaired = repaired });
