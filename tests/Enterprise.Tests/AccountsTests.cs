@@ -699,7 +699,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void TwoDevicesOfOneAccountSyncTheirDivesAndEditsAndTheHeaderShowsTheLastSync()
+        public void TwoDevicesOfOneAccountSyncTheirDivesEditsAndDeletesAndTheHeaderShowsTheLastSync()
         {
             SignedIn("devices@example.com", "Abcdef1!");
             RunApp("phone", SignIn("devices@example.com", "Abcdef1!"));
@@ -709,15 +709,18 @@ namespace Enterprise.Tests
             RunApp("phone", "frames 300", Row(dives[0]), Notes + "wreck", "quit", Ok, "frames 200");
 
             // the desktop's sign-in (its first start shows what's new) finds the account changed online: its sync brings the
-            // dives and the note down
+            // dives and the note down; there the other dive gets a note and the first is deleted from the File menu
             var desktop = RunApp("desktop", SignIn("devices@example.com", "Abcdef1!", "frames 400", Ok, Row(dives[0]), "tree",
-                Row(dives[1]), Notes + "cave", "quit", Ok, "frames 200"));
+                Row(dives[1]), Notes + "cave", Row(dives[0]), "click Main/HeaderMenu/FileButton/Button",
+                "click \"FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/DeleteDives\"", Ok, "quit", Ok, "frames 200"));
             Assert.Contains("_notesInputField: wreck", desktop);
             Assert.Contains($"_lastTimeText: {I2.Loc.ScriptLocalization.sync.last_time_synced_text} {DateTime.Now:d}", desktop);
 
-            // the phone's next start brings the desktop's edit down
+            // the phone's next start brings the desktop's edit and delete down
             var phone = RunApp("phone", "frames 400", Row(dives[1]), "tree");
             Assert.Contains("_notesInputField: cave", phone);
+            Assert.Contains("Row" + dives[1], phone);
+            Assert.DoesNotContain("Row" + dives[0], phone);
         }
 
         [Fact]
