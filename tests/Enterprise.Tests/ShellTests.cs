@@ -99,6 +99,34 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void SupportCommands_OpenForAUserWhoseCloudStatusCarriesDeveloperOptions()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N"));
+            using var cloud = new CloudServer.LocalCloudServer(Path.Combine(root, "cloud"));
+            cloud.Start();
+            File.WriteAllText(Path.Combine(root, "cloud", "dev_options.json"), "{\"dev@example.com\": \"MCPLevel:5\"}");
+            const string register = Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/", login = Landing + "FAB_Frame_Desktop_ProfileUserLogin (Instantiated)/";
+            const string ok = "click DialogManager/DialogAlert/Buttons/AffirmativeButton", commands = "FAB_Frame_Desktop_SupportCommands (Instantiated)/Commands/";
+            Environment.SetEnvironmentVariable(Assets.Scripts.Communication.Cloud.CloudEndpoints.SETTING_NAME, cloud.BaseUrl);
+            try
+            {
+                AppTests.RunApp("--desktop", Path.Combine(root, "phone"), "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createCloudAccountButton",
+                    $"type \"{register}_emailInputField\" dev@example.com", $"type \"{register}_passwordInputField\" Abcdef1!",
+                    $"type \"{register}_passwordConfirmInputField\" Abcdef1!", "click " + register + "_agreeToPolicyToggle", "click " + register + "_createAccountButton", "frames 200");
+                var output = AppTests.RunApp("--desktop", Path.Combine(root, "desk"), "frames 200", $"click \"{Landing}FAB_Desktop_NoUser (Instantiated)/_signInButton\"",
+                    $"click \"{Landing}FAB_Frame_Desktop_SignInChoice (Instantiated)/_loginAddAccountButton\"", $"type \"{login}EmailInputField\" dev@example.com",
+                    $"type \"{login}PasswordInputField\" Abcdef1!", $"click \"{login}LogInButton\"", "frames 100", ok, "frames 100", ok, $"click \"{login}LogInButton\"",
+                    "frames 300", "click Main/HeaderMenu/DeveloperButton", $"type \"{commands}FilterInputField\" version", $"click \"{commands}Scroller/CommandView/_selectButton\"", "frames 5");
+                Assert.DoesNotContain("no active object", output);
+                Assert.Contains("Version: 1.0.0", output);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(Assets.Scripts.Communication.Cloud.CloudEndpoints.SETTING_NAME, null);
+            }
+        }
+
+        [Fact]
         public void Commands_VerSharedbAndResetdbLeaveAWorkingEmptyLogbook()
         {
             var data = NewAccountWithDives("Reef", "Wreck");
