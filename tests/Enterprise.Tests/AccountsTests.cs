@@ -732,7 +732,9 @@ namespace Enterprise.Tests
             var dive = AddDives("watchdog@example.com", 1)[0];
 
             // the auto-sync delay (15 s, the shortest setting) passes; the quit then has nothing to ask about
-            var output = RunApp("device", "frames 300", Row(dive), Notes + "reef", "frames 1100", "tree", "quit", "frames 20", "tree");
+            var output = RunApp("device", "frames 300", Row(dive), Notes + "reef", "frames 60", "tree", "frames 1100", "tree", "quit", "frames 20", "tree");
+            // the change is told as a notification (the sync status's toast)
+            Assert.Contains("Label: " + I2.Loc.ScriptLocalization.sync.status_local_pending, output.Substring(output.IndexOf("FAB_NotificationController_Desktop")));
             Assert.Contains("_statusText: " + I2.Loc.ScriptLocalization.sync.status_update_to_date, output);
             Assert.DoesNotContain(I2.Loc.ScriptLocalization.sync.prompt_quit_body, output);
             Assert.Contains(dive, File.ReadAllText(Path.Combine(_root, "cloud", "cloud_state.json")));
