@@ -100,6 +100,12 @@ namespace SWC_Console
             do
             {
                 var input = System.Console.ReadLine();
+                // The end of the input (the program that started the daemon has ended) ends the
+                // daemon too.
+                if (input == null)
+                {
+                    return;
+                }
                 command = ParseJsonCommand(input);
                 if (command != null)
                 {

@@ -64,6 +64,8 @@ namespace QuabeRix.Modules.DiveComputer.Bluetooth.Scanning
         public async Task<ScanForDevicesResult> StartBackgroundScan(int seconds)
         {
             Logger?.Invoke($"StartBackgroundScan({seconds})");
+            // Scanning from the request on: the devices found can arrive before the scan's reply.
+            IsScanning = true;
             var result = await _discoverer.ScanForDevicesAsync(ScanType.DONT_CARE);
             IsScanning = result.Success;
             if (result.Success && seconds > 0)

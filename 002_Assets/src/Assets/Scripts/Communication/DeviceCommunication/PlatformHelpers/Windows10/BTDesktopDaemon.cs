@@ -14,7 +14,8 @@ namespace Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windo
 {
     /// <summary>
     /// Runs the console daemon (SWCConsole) in JSON mode: each command goes out as one line with a new
-    /// ReceiptNumber, replies are matched back by that number, and the daemon's named events are raised here.
+    /// ReceiptNumber, replies are matched back by that number, and the daemon's named events are raised here,
+    /// on the thread that started the daemon. The daemon ends when this program's end closes its input.
     /// </summary>
     public class BTDesktopDaemon : IDisposable
     {
@@ -60,7 +61,15 @@ namespace Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windo
             {
                 _started.Add(_process);
             }
-            _process.OutputDataReceived += (sender, e) => { if (e.Data != null) OnLine(e.Data); };
+            // Replies and events are handed to the thread that started the daemon (the main thread), as
+            // the engine's own callbacks are, in the order the daemon wrote them.
+            var context = SynchronizationContext.Current;
+            _process.OutputDataReceived += (sender, e) =>
+            {
+                if (e.Data == null) return;
+                if (context == null) OnLine(e.Data);
+                else context.Post(_ => OnLine(e.Data), null);
+            };
             _process.ErrorDataReceived += (sender, e) => { if (e.Data != null) _errorAction?.Invoke(e.Data); };
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();
