@@ -1,6 +1,8 @@
-// Stand-in for the Windows Bluetooth stack's data link: the simulated device answers each frame from its script, or sends it back.
+// Stand-in for the Windows Bluetooth stack's data link: the simulated device answers each frame from its script (a transfer
+// from the lines after the request that began it), or sends it back.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -27,14 +29,16 @@ namespace SWC_NET.DeviceCommunication.DataLink.Windows10
         public event EventHandler<string> OnDeviceDisconnected;
         public event EventHandler OnFrameReady;
 
-        private readonly MockDataLinkScript _script;
+        private readonly List<MockDataLinkLine> _script;
+        // The script line after the request that began the current transfer (upload or download).
+        private int _transferLines;
 
         public Windows10DataLink(SimulatedDevice device)
         {
             _device = device;
             if (device.Script != null)
             {
-                _script = new MockDataLinkScript(JsonConvert.DeserializeObject<MockDiveComputer>(File.ReadAllText(device.Script)).DataLinkScript);
+                _script = JsonConvert.DeserializeObject<MockDiveComputer>(File.ReadAllText(device.Script)).DataLinkScript;
             }
         }
 
@@ -58,8 +62,22 @@ namespace SWC_NET.DeviceCommunication.DataLink.Windows10
                 Answer(bytes.ToArray());
                 return new DataLinkSendResult { Success = true };
             }
+            // A request is answered by the first script line it matches; a transfer's data blocks and its exit
+            // (services 0x36, 0x37) by the first line after the request that began it, so the device sends the
+            // memory it was asked for.
             var request = SLIPUtil.Decode(bytes);
-            foreach (var reply in request == null ? new DataLinkReadResult<byte[]>[0] : _script.GetReplies(request))
+            int service = request != null && request.Length > 4 ? request[4] : -1;
+            int from = service == 0x36 || service == 0x37 ? _transferLines : 0;
+            int line = request == null ? -1 : _script.FindIndex(from, l => l.Match(request));
+            if (line < 0)
+            {
+                return new DataLinkSendResult { Success = true };
+            }
+            if (service == 0x34 || service == 0x35)
+            {
+                _transferLines = line + 1;
+            }
+            foreach (var reply in _script[line].GetReply(request))
             {
                 Answer(reply.Data);
             }

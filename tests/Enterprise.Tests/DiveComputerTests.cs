@@ -111,8 +111,8 @@ namespace Enterprise.Tests
             Assert.Equal("V94 DiveCAN", Pump(() => communicator.GetCurrentFirmwareVersionStringAsync()).Data);
 
             var dives = ReadManifest(communicator);
-            Assert.Equal(new uint[] { 2, 1 }, dives.Select(d => d.DiveNumber).ToArray());
-            Assert.Equal(42.5, dives[1].MaxDepth, 3);
+            Assert.Equal(new uint[] { 63, 1000 }, dives.Select(d => d.DiveNumber).ToArray());
+            Assert.Equal(24.2, dives[1].MaxDepth, 3);
 
             // a read the computer does not answer fails with the link's error, not a value
             var unanswered = Pump(() => communicator.GetOEMAsync());
