@@ -1,4 +1,5 @@
-// Stand-in for MaterialUI's DialogManager: creates each dialog as a GameObject under one "DialogManager" object.
+// Stand-in for MaterialUI's DialogManager: creates each dialog as a GameObject under one "DialogManager" object (a custom
+// dialog from its Resources prefab when there is one).
 using System;
 using UnityEngine;
 
@@ -26,6 +27,13 @@ namespace MaterialUI
 
         private static T Create<T>(string name) where T : MaterialDialog
         {
+            // A dialog prefab of that name in Resources is the dialog (its children and values), as MaterialUI loads it.
+            if (Resources.Load(name) is GameObject prefab && prefab.GetComponent<T>() != null)
+            {
+                var dialog = Instantiate(prefab, instance.transform).GetComponent<T>();
+                dialog.gameObject.SetActive(false);
+                return dialog;
+            }
             var go = UiBuild.Child(instance.transform, name);
             go.SetActive(false);
             return go.AddComponent<T>();

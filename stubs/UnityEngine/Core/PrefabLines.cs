@@ -66,6 +66,15 @@ namespace UnityEngine
                 int i = 0;
                 var go = root;
                 if (tokens[0].EndsWith(":")) go = Path(root, tokens[i++].TrimEnd(':'), made);
+                if (go != root && i < tokens.Count && tokens[i].StartsWith("@"))
+                {
+                    // PATH: @NAME, a nested prefab: the object at PATH is an instance of the Resources prefab NAME.
+                    var nested = (GameObject)Object.Instantiate(Resources.Load<GameObject>(tokens[i++].Substring(1)), go.transform.parent);
+                    nested.name = go.name;
+                    made.Remove(go);
+                    Object.DestroyImmediate(go);
+                    go = nested;
+                }
                 object target = go == root && owner != null ? owner : (object)go;
                 if (i < tokens.Count && !tokens[i].Contains("="))
                 {

@@ -30,6 +30,13 @@ namespace QuabeRix.Modules.DiveComputer.Bluetooth.Connection
         private readonly StoredDiveComputerController _storedDiveComputerController;
         private readonly DCAgentController _agentController;
 
+        /// <summary>
+        /// Raised once a connected computer is stored and its agent holds the connection, so the
+        /// panels find the agent of a computer connected for the first time.
+        /// </summary>
+        public new Action<ConnectToDiveComputerResult> onConnected;
+        private Action<ConnectToDiveComputerResult> _resultCallbackStored;
+
         public bool IsAttemptingConnection { get; private set; }
         public ConnectedOneTimeDevice FirstConnectedDevice => _connectedDevices.FirstOrDefault();
 
@@ -45,14 +52,16 @@ namespace QuabeRix.Modules.DiveComputer.Bluetooth.Connection
 
             onStartConnection += (id, type) => IsAttemptingConnection = true;
             onFailedConnection += result => IsAttemptingConnection = false;
-            onConnected += OnDeviceConnected;
+            base.onConnected += OnDeviceConnected;
             onDisconnected += OnDeviceDisconnected;
         }
 
         public void Connect(string deviceId, string broadcastName, int connectionType,
             Action<ConnectToDiveComputerResult> resultCallbackSuccess, Action<ConnectToDiveComputerResult> resultCallbackFail)
         {
-            Connect(deviceId, connectionType, resultCallbackSuccess, resultCallbackFail, broadcastName);
+            // The success callback too waits for the computer to be stored (OnDeviceConnected).
+            _resultCallbackStored = resultCallbackSuccess;
+            Connect(deviceId, connectionType, null, resultCallbackFail, broadcastName);
         }
 
         /// <summary>
@@ -111,6 +120,10 @@ namespace QuabeRix.Modules.DiveComputer.Bluetooth.Connection
                 {
                     await ConnectionUtil.ConfigureDiveComputerAsync(device, agent);
                 });
+                var stored = _resultCallbackStored;
+                _resultCallbackStored = null;
+                stored?.Invoke(result);
+                onConnected?.Invoke(result);
             }
             catch (Exception e)
             {

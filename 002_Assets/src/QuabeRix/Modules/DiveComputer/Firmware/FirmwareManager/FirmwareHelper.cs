@@ -148,7 +148,7 @@ namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager
         public int ErrorCode { get; set; }
         public string ErrorMessage { get; set; }
         public string XMLString { get; set; }
-        public List<FirmwareInformation> FirmwareInformationList;
+        public List<FirmwareInformation> FirmwareInformationList = new List<FirmwareInformation>();
     }
 
 }
