@@ -1,5 +1,5 @@
 // Stand-in for the Windows Bluetooth stack's data link: the simulated device answers each frame from its script (a transfer
-// from the lines after the request that began it), or sends it back.
+// from the lines after the request that began it; a request it has no line for it refuses), or sends it back.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,6 +11,8 @@ using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
 using Assets.Scripts.Communication.DeviceCommunication.DataLink.Mock;
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
+using DiveCANNetwork.DiveCAN;
+using DiveCANNetwork.UDS;
 using Newtonsoft.Json;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.Mock;
 
@@ -71,6 +73,11 @@ namespace SWC_NET.DeviceCommunication.DataLink.Windows10
             int line = request == null ? -1 : _script.FindIndex(from, l => l.Match(request));
             if (line < 0)
             {
+                // what the computer does not know it refuses, as a UDS server does (request out of range)
+                if (service >= 0)
+                {
+                    Answer(SLIPUtil.Encode(new DiveCANLinkMessage(request[1], request[0], 0, new NegativeResponse(service, 0x31).DataGram).DataGram));
+                }
                 return new DataLinkSendResult { Success = true };
             }
             if (service == 0x34 || service == 0x35)

@@ -487,6 +487,173 @@ namespace Enterprise.Tests
             }
         }
 
+        // --- The jobs from the app's screens: AppHost's typed lines, the console daemon and the mock Perdix AI in its devices file ---
+
+        private const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+        private const string Window = "FAB_Desktop_DiveComputer_DualView (Instantiated)/Target/";
+        private const string Panel = Window + "FAB_Desktop_Panel_DiveComputer (Instantiated)/";
+        private const string More = Window + "FAB_Desktop_Panel_DCMore (Instantiated)/";
+        private const string Scan = Window + "FAB_Desktop_Panel_AddComputer (Instantiated)/_discoveredDevicesList/_discoveredDeviceTemplate";
+        private const string PinPrompt = "DialogManager/DialogPrompt/";
+        private const string Perdix = "{ \"Id\": \"C4:7F:51:22:0B:06\", \"Name\": \"Perdix AI\", \"ConnectionType\": 2, \"Pin\": \"1234\", \"Bonded\": false, \"SignalStrength\": -55, \"Protocols\": [1], \"Script\": \"";
+        private const string Classic = "{ \"Id\": \"00:13:43:0A:1B:01\", \"Name\": \"Tordefen DC Classic\", \"ConnectionType\": 1, \"Pin\": \"0000\", \"Bonded\": false, \"SignalStrength\": -61, \"Protocols\": [1] }";
+
+        private static string PerdixWithItsScript => Perdix + Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "perdixai.json") + "\" }";
+
+        // a new local account, then the dive computer window
+        private static readonly string[] NewAccountOpensTheWindow =
+        {
+            "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
+            "type \"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
+            "click " + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100",
+            "click Main/HeaderMenu/ConnectButton/Button", "frames 100",
+        };
+
+        // Add, the Perdix AI of the scan (the second row), its pin; then the new account's new-app notice closed
+        private static readonly string[] AddThePerdix =
+        {
+            "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 60", "click " + Scan + "#2", "frames 60",
+            "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300",
+            "click DialogManager/DialogAlert/Buttons/AffirmativeButton",
+        };
+
+        // the app on a data folder of its own, the Bluetooth stand-in's devices file beside it (written on the first run)
+        private static string RunApp(string data, params string[][] lines)
+        {
+            var devices = data + "-devices.json";
+            if (!File.Exists(devices)) File.WriteAllText(devices, "[" + Classic + "," + PerdixWithItsScript + "]");
+            Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devices);
+            try
+            {
+                return AppTests.RunApp("--desktop", data, lines.SelectMany(l => l).ToArray());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SWC_BT_DEVICES", null);
+            }
+        }
+
+        private static string NewData() => Path.Combine(Path.GetTempPath(), "dc-app-" + Guid.NewGuid().ToString("N"));
+
+        [Fact]
+        public void App_Job1_TheScanListsTheDevices_AWrongPinIsRefused_TheRightOneAddsTheComputer()
+        {
+            var data = NewData();
+            // a computer switched on while the wizard scans
+            var late = Task.Run(async () =>
+            {
+                await Task.Delay(15000);
+                File.WriteAllText(data + "-devices.json", "[" + Classic + "," + PerdixWithItsScript + "," + Classic.Replace("1B:01", "1B:02").Replace("Classic", "Late") + "]");
+            });
+            var output = RunApp(data, NewAccountOpensTheWindow, new[] { "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 700", "tree",
+                "click " + Scan + "#2", "frames 60", "type " + PinPrompt + "FirstInputField 9999", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300",
+                "click " + Scan + "#2", "frames 60", "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300", "tree" });
+            late.Wait();
+
+            var scan = output.Substring(0, output.IndexOf("Pairing failed"));
+            Assert.Contains("_diveComputerName: Perdix AI", scan);
+            Assert.Contains("_diveComputerName: Tordefen DC Late", scan);
+            // the wrong pin is refused with the app's notification; the right one pairs, connects and stores the computer
+            Assert.Contains("Value: Pairing failed: Wrong pin", output);
+            var added = output.Substring(output.LastIndexOf("FAB_Desktop_DiveComputer_DualView"));
+            Assert.Contains("m_DiveComputerName: > Perdix AI", added);
+            Assert.Contains("_mDeviceState: Connected", added);
+            Assert.DoesNotContain("FAB_Desktop_Panel_AddComputer", added);
+        }
+
+        [Fact]
+        public void App_Job2_ThePanelShowsTheComputer_ItConnectsAgain_ForgettingItReturnsToTheList()
+        {
+            var data = NewData();
+            var first = RunApp(data, NewAccountOpensTheWindow, AddThePerdix,
+                new[] { "click " + Panel + "_moreButton", "frames 20", "click " + More + "_optionsPanel/_autoConnectToggle/_rowButton", "frames 20", "tree" });
+            // serial, model and firmware as the computer gave them
+            Assert.Contains("_modelText: Perdix AI", first);
+            Assert.Contains("_serialNumberText: Serial number: 10000007", first);
+            Assert.Contains("_firmwareText: Firmware version: 94 English", first);
+            Assert.Contains("_connectionText: Connected", first);
+
+            // quitting disconnected it; with auto-connect off it waits for Connect
+            var again = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 100", "click " + Panel + "ConnectButton", "frames 60",
+                "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300", "tree" });
+            Assert.Contains("_mDeviceState: Connected", again);
+
+            var forgot = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 100", "click " + Panel + "_moreButton", "frames 20",
+                "click " + More + "_optionsPanel/_forget", "frames 60", "tree" });
+            var window = forgot.Substring(forgot.LastIndexOf("FAB_Desktop_DiveComputer_DualView"));
+            Assert.DoesNotContain("FAB_Desktop_Panel_DiveComputer (Instantiated)", window);
+            Assert.DoesNotContain("m_DiveComputerName", window);
+        }
+
+        [Fact]
+        public void App_Job3_TheChosenDivesOfTheManifestAreDownloadedIntoTheDiveList()
+        {
+            var output = RunApp(NewData(), NewAccountOpensTheWindow, AddThePerdix, new[] { "click " + Panel + "DownloadDivesButton", "frames 20",
+                "click " + Window + "FAB_Frame_Desktop_DC_ManifestList (Instantiated)/_selectDivesButton", "frames 300", "tree",
+                "click DialogManager/DialogCheckboxList/List/Option0", "click DialogManager/DialogCheckboxList/List/Option1",
+                "click DialogManager/DialogCheckboxList/Buttons/AffirmativeButton", "frames 600", "tree" });
+
+            Assert.Contains("Label: Dive number 63 08-04-2019 18.5m (2min)", output);
+            var list = output.Substring(output.LastIndexOf("_desktopDiveList"));
+            // depth and time from the logs the computer sent
+            Assert.Matches("Cell0: 63\\s+Cell1: 2019-08-04 3:23 PM\\s+Cell2: Teric \\(D08F69C1\\)\\s+Cell3: \\S+\\s+Cell4: *\\s+Cell5: 18.5 m\\s+Cell6: 00:02:00", list);
+            Assert.Contains("Cell5: 24.2 m", list);
+        }
+
+        [Fact]
+        public void App_Job4_TheFirmwareListComesFromTheServer_TheNewFirmwareIsUploaded()
+        {
+            var folder = Directory.CreateDirectory(NewData() + "-firmware").FullName;
+            var requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            using var server = new FirmwareServer.LocalFirmwareServer(folder) { Log = requests.Enqueue }.Start();
+            File.WriteAllBytes(Path.Combine(folder, "perdix_ai_v95.aes"), new byte[9000]);
+            File.WriteAllText(Path.Combine(folder, "firmwareupdate.xml"), "<firmwareupdates><firmware model=\"0D-0D\"><url>" + server.BaseUrl
+                + "/perdix_ai_v95.aes</url><version>95</version><language>English</language></firmware></firmwareupdates>");
+            Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", server.BaseUrl + "/firmwareupdate.xml");
+            try
+            {
+                var output = RunApp(NewData(), NewAccountOpensTheWindow, AddThePerdix, new[] { "tree", "click " + Panel + "FirmwareButton", "frames 20",
+                    "click " + Window + "FAB_Desktop_Panel_DCFirmwareUpdate (Instantiated)/FirmwareUpdateButton", "frames 20", "tree",
+                    "click DialogManager/DialogAlert/Buttons/AffirmativeButton", "frames 300" });
+
+                // version 95 of the list is newer than the computer's 94
+                Assert.Contains("Text: " + I2.Loc.ScriptLocalization.update_firmware, output);
+                Assert.Contains("Body: Update firmware with new version 95 Perdix AI", output);
+                Assert.Equal(new[] { "GET /firmwareupdate.xml 200", "GET /perdix_ai_v95.aes 200" }, requests.Select(r => string.Join(" ", r.Split(' ').Take(3))));
+                // the upload ran (its transfer notification came and went) and the computer took it
+                Assert.Contains("Releasing Transfer Notification", output);
+                Assert.DoesNotContain("Label: Error", output);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", null);
+            }
+        }
+
+        [Fact]
+        public void App_Job5_TheStartupTextAndPictureAreSent_OptionsAndAboutOpen()
+        {
+            var data = NewData();
+            var picture = new Texture2D(4, 3);
+            File.WriteAllBytes(data + "-picture.png", picture.EncodeToPNG());
+            const string customize = More + "_customPanelToggle/Body/_customizePanel/";
+            const string dialog = "DialogManager/FAB_Modal_DiveComputer_StartupText(Clone)/";
+            const string cropper = Window + "FAB_Frame_Desktop_ImageCropper (Instantiated)/";
+            var output = RunApp(data, NewAccountOpensTheWindow, AddThePerdix, new[] { "click " + Panel + "_moreButton", "frames 20",
+                "click " + customize + "_startupTextButton", "type " + dialog + "LineOneText Hello", "type " + dialog + "LineTwoText Diver",
+                "click " + dialog + "ConfirmButton", "frames 200", "click " + customize + "_startupTextButton", "frames 10", "tree",
+                "click " + customize + "_startupImageButton", "frames 10", "click " + cropper + "LoadImageButton", data + "-picture.png", "frames 20",
+                "click " + cropper + "CaptureButton", "frames 600", "tree" });
+
+            // the text the computer took is kept: the dialog opens with it
+            Assert.Matches("LineOneText: Hello\\s+LineTwoText: Diver", output);
+            Assert.Contains("Releasing Transfer Notification", output);
+            Assert.DoesNotContain("Label: Error", output);
+            // options and about
+            Assert.Contains("_autoConnectToggle", output);
+            Assert.Contains("_serialNumberText: Serial number: 10000007", output);
+        }
+
         // sets a reference the scene would hold on every component below root that has the field
         static void SceneWire(GameObject root, string field, object value)
         {
