@@ -495,10 +495,11 @@ namespace Enterprise.Tests
         private const string More = Window + "FAB_Desktop_Panel_DCMore (Instantiated)/";
         private const string Scan = Window + "FAB_Desktop_Panel_AddComputer (Instantiated)/_discoveredDevicesList/_discoveredDeviceTemplate";
         private const string PinPrompt = "DialogManager/DialogPrompt/";
-        private const string Perdix = "{ \"Id\": \"C4:7F:51:22:0B:06\", \"Name\": \"Perdix AI\", \"ConnectionType\": 2, \"Pin\": \"1234\", \"Bonded\": false, \"SignalStrength\": -55, \"Protocols\": [1], \"Script\": \"";
         private const string Classic = "{ \"Id\": \"00:13:43:0A:1B:01\", \"Name\": \"Tordefen DC Classic\", \"ConnectionType\": 1, \"Pin\": \"0000\", \"Bonded\": false, \"SignalStrength\": -61, \"Protocols\": [1] }";
 
-        private static string PerdixWithItsScript => Perdix + Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "perdixai.json") + "\" }";
+        // the mock Perdix AI, answering from its script
+        private static string Perdix => "{ \"Id\": \"C4:7F:51:22:0B:06\", \"Name\": \"Perdix AI\", \"ConnectionType\": 2, \"Pin\": \"1234\", \"Bonded\": false, \"SignalStrength\": -55, \"Protocols\": [1], \"Script\": \""
+            + Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "perdixai.json") + "\" }";
 
         // a new local account, then the dive computer window
         private static readonly string[] NewAccountOpensTheWindow =
@@ -521,7 +522,7 @@ namespace Enterprise.Tests
         private static string RunApp(string data, params string[][] lines)
         {
             var devices = data + "-devices.json";
-            if (!File.Exists(devices)) File.WriteAllText(devices, "[" + Classic + "," + PerdixWithItsScript + "]");
+            if (!File.Exists(devices)) File.WriteAllText(devices, "[" + Classic + "," + Perdix + "]");
             Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devices);
             try
             {
@@ -536,19 +537,19 @@ namespace Enterprise.Tests
         private static string NewData() => Path.Combine(Path.GetTempPath(), "dc-app-" + Guid.NewGuid().ToString("N"));
 
         [Fact]
-        public void App_Job1_TheScanListsTheDevices_AWrongPinIsRefused_TheRightOneAddsTheComputer()
+        public async Task App_Job1_TheScanListsTheDevices_AWrongPinIsRefused_TheRightOneAddsTheComputer()
         {
             var data = NewData();
             // a computer switched on while the wizard scans
             var late = Task.Run(async () =>
             {
                 await Task.Delay(15000);
-                File.WriteAllText(data + "-devices.json", "[" + Classic + "," + PerdixWithItsScript + "," + Classic.Replace("1B:01", "1B:02").Replace("Classic", "Late") + "]");
+                File.WriteAllText(data + "-devices.json", "[" + Classic + "," + Perdix + "," + Classic.Replace("1B:01", "1B:02").Replace("Classic", "Late") + "]");
             });
             var output = RunApp(data, NewAccountOpensTheWindow, new[] { "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 700", "tree",
                 "click " + Scan + "#2", "frames 60", "type " + PinPrompt + "FirstInputField 9999", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300",
                 "click " + Scan + "#2", "frames 60", "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300", "tree" });
-            late.Wait();
+            await late;
 
             var scan = output.Substring(0, output.IndexOf("Pairing failed"));
             Assert.Contains("_diveComputerName: Perdix AI", scan);
