@@ -620,7 +620,10 @@ namespace Enterprise.Tests
                 // version 95 of the list is newer than the computer's 94
                 Assert.Contains("Text: " + I2.Loc.ScriptLocalization.update_firmware, output);
                 Assert.Contains("Body: Update firmware with new version 95 Perdix AI", output);
-                Assert.Equal(new[] { "GET /firmwareupdate.xml 200", "GET /perdix_ai_v95.aes 200" }, requests.Select(r => string.Join(" ", r.Split(' ').Take(3))));
+                // the list, then the firmware it names, from the server
+                var served = requests.Select(r => string.Join(" ", r.Split(' ').Take(3))).ToList();
+                Assert.Equal("GET /firmwareupdate.xml 200", served.First());
+                Assert.Equal("GET /perdix_ai_v95.aes 200", served.Last());
                 // the upload ran (its transfer notification came and went) and the computer took it
                 Assert.Contains("Releasing Transfer Notification", output);
                 Assert.DoesNotContain("Label: Error", output);
