@@ -153,7 +153,13 @@ namespace UnityEngine
         {
             var m = Member(target.GetType(), name);
             if (m == null) { Debug.LogWarning("Prefab line: " + target.GetType().Name + " has no " + name); return; }
-            Put(m, target, Value(TypeOf(m), value, root, holder, name));
+            var old = Get(m, target);
+            var set = Value(TypeOf(m), value, root, holder, name);
+            Put(m, target, set);
+            // A placeholder that the wiring made for this member before the line set it is no part of the prefab or scene.
+            var placeholder = old is Component c ? c.gameObject : old as GameObject;
+            var now = set is Component n ? n.gameObject : set as GameObject;
+            if (placeholder != null && placeholder.wired && placeholder.name == name && !ReferenceEquals(placeholder, now)) Object.DestroyImmediate(placeholder);
         }
 
         /// <summary>A value read by the member's type.</summary>
@@ -162,6 +168,7 @@ namespace UnityEngine
             if (type == typeof(string)) return v;
             if (type.IsEnum) return Enum.Parse(type, v.Replace('|', ','));
             if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
+            if (type == typeof(Vector2)) { var xy = v.Trim('(', ')').Split(','); return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)); }
             var item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
             if (item != null)
             {
