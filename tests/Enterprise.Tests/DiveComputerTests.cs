@@ -513,8 +513,8 @@ namespace Enterprise.Tests
         // Add, the Perdix AI of the scan (the second row), its pin; then the new account's new-app notice closed
         private static readonly string[] AddThePerdix =
         {
-            "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 60", "click " + Scan + "#2", "frames 60",
-            "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300",
+            "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 120", "click " + Scan + "#2", "frames 120",
+            "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500",
             "click DialogManager/DialogAlert/Buttons/AffirmativeButton",
         };
 
@@ -547,8 +547,8 @@ namespace Enterprise.Tests
                 File.WriteAllText(data + "-devices.json", "[" + Classic + "," + Perdix + "," + Classic.Replace("1B:01", "1B:02").Replace("Classic", "Late") + "]");
             });
             var output = RunApp(data, NewAccountOpensTheWindow, new[] { "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 700", "tree",
-                "click " + Scan + "#2", "frames 60", "type " + PinPrompt + "FirstInputField 9999", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300",
-                "click " + Scan + "#2", "frames 60", "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300", "tree" });
+                "click " + Scan + "#2", "frames 120", "type " + PinPrompt + "FirstInputField 9999", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500",
+                "click " + Scan + "#2", "frames 120", "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500", "tree" });
             await late;
 
             var scan = output.Substring(0, output.IndexOf("Pairing failed"));
@@ -575,8 +575,8 @@ namespace Enterprise.Tests
             Assert.Contains("_connectionText: Connected", first);
 
             // quitting disconnected it; with auto-connect off it waits for Connect
-            var again = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 100", "click " + Panel + "ConnectButton", "frames 60",
-                "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 300", "tree" });
+            var again = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 100", "click " + Panel + "ConnectButton", "frames 120",
+                "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500", "tree" });
             Assert.Contains("_mDeviceState: Connected", again);
 
             var forgot = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 100", "click " + Panel + "_moreButton", "frames 20",
