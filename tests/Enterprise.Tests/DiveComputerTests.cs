@@ -519,14 +519,31 @@ namespace Enterprise.Tests
         };
 
         // the app on a data folder of its own, the Bluetooth stand-in's devices file beside it (written on the first run)
-        private static string RunApp(string data, params string[][] lines)
+        private static readonly string[] DownloadBoth =
+        {
+            "click " + Panel + "DownloadDivesButton", "frames 20", "click " + Window + "FAB_Frame_Desktop_DC_ManifestList (Instantiated)/_selectDivesButton",
+            "frames 300", "tree", "click DialogManager/DialogCheckboxList/List/Option0", "click DialogManager/DialogCheckboxList/List/Option1",
+            "click DialogManager/DialogCheckboxList/Buttons/AffirmativeButton", "frames 600",
+        };
+
+        // On the phone, dives come into the logbook from the dive computer tab: the same window adds and downloads.
+        [Fact]
+        public void App_Mobile_TheDiveComputerTabDownloadsTheChosenDivesIntoTheFeed()
+        {
+            var output = RunApp("--mobile", NewData(), new[] { "frames 200", "click Main/HomeNavigationController/NavigationWidgets2/Button", "frames 60" },
+                AddThePerdix, DownloadBoth, new[] { "click Main/HomeNavigationController/NavigationWidgets0/Button", "frames 100", "tree" });
+            Assert.Contains("TotalDivesCount: Visible of <color=#E8E8E8>2</color> <color=#E8E8E8>2</color>", output);
+        }
+
+        private static string RunApp(string data, params string[][] lines) => RunApp("--desktop", data, lines);
+        private static string RunApp(string platform, string data, params string[][] lines)
         {
             var devices = data + "-devices.json";
             if (!File.Exists(devices)) File.WriteAllText(devices, "[" + Classic + "," + Perdix + "]");
             Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devices);
             try
             {
-                return AppTests.RunApp("--desktop", data, lines.SelectMany(l => l).ToArray());
+                return AppTests.RunApp(platform, data, lines.SelectMany(l => l).ToArray());
             }
             finally
             {
@@ -589,10 +606,7 @@ namespace Enterprise.Tests
         [Fact]
         public void App_Job3_TheChosenDivesOfTheManifestAreDownloadedIntoTheDiveList()
         {
-            var output = RunApp(NewData(), NewAccountOpensTheWindow, AddThePerdix, new[] { "click " + Panel + "DownloadDivesButton", "frames 20",
-                "click " + Window + "FAB_Frame_Desktop_DC_ManifestList (Instantiated)/_selectDivesButton", "frames 300", "tree",
-                "click DialogManager/DialogCheckboxList/List/Option0", "click DialogManager/DialogCheckboxList/List/Option1",
-                "click DialogManager/DialogCheckboxList/Buttons/AffirmativeButton", "frames 600", "tree" });
+            var output = RunApp(NewData(), NewAccountOpensTheWindow, AddThePerdix, DownloadBoth, new[] { "tree" });
 
             Assert.Contains("Label: Dive number 63 08-04-2019 18.5m (2min)", output);
             var list = output.Substring(output.LastIndexOf("_desktopDiveList"));
