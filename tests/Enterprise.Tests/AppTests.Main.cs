@@ -78,9 +78,10 @@ namespace Enterprise.Tests
             app.StandardInput.WriteLine("quit");
             // The app may refuse to quit (it asks first); the end of its input ends it then.
             app.StandardInput.Close();
-            var output = app.StandardOutput.ReadToEnd() + error.Result;
-            app.WaitForExit();
-            return output;
+            var output = app.StandardOutput.ReadToEndAsync();
+            // A run that hangs ends the test, not the whole test run.
+            if (!app.WaitForExit(300_000)) app.Kill(true);
+            return output.Result + error.Result;
         }
 
         [Fact]
