@@ -96,7 +96,7 @@ namespace AppHost
 
         static Component Create(GameObject go, string typeName)
         {
-            var type = System.Type.GetType(typeName + ", Assets") ?? typeof(GameObject).Assembly.GetType(typeName) ?? typeof(Image).Assembly.GetType(typeName);
+            var type = PrefabLines.FindType(typeName);
             if (type == null) { Debug.LogWarning("AppHost: no type " + typeName + " in the build"); return null; }
             return go.AddComponent(type);
         }

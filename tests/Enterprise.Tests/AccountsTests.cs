@@ -682,13 +682,11 @@ namespace Enterprise.Tests
         {
             var manage = Overlay + "FAB_Frame_Desktop_ManageUserAccount (Instantiated)/";
             var options = Overlay + "FAB_Frame_Desktop_AdvancedOptions (Instantiated)/";
-            var output = RunApp("device", "frames 200", $"click \"{Landing}FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton\"",
-                $"type \"{Landing}FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
-                $"click \"{Landing}FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton\"", "frames 100", Ok,
+            var output = RunApp("device", AppTests.NewLocalAccount.Concat(new[] { Ok,
                 "click Main/HeaderMenu/ProfileButton/Button", "frames 20", $"click \"{Overlay}FAB_Frame_Desktop_ProfileStatusHome (Instantiated)/_manageAccountButton\"",
                 $"click \"{manage}_advancedOptionsButton\"", $"click \"{options}_backupUsers\"", Ok, $"click \"{options}_wipeUsers\"", Ok,
                 $"click \"{options}_manageAccountsButton\"", "tree", $"click \"{options}_restoreUsers\"", Ok, $"click \"{options}_manageAccountsButton\"", "tree",
-                $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50");
+                $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50" }).ToArray());
             // the account manager's list: empty once the folder is emptied, the account again once it is restored
             var lists = output.Split("FAB_Frame_Desktop_ManageAccounts (Instantiated)").Skip(1).Select(list => list.Substring(0, list.IndexOf("_createAccountButton"))).ToList();
             Assert.DoesNotContain("diver one", lists[0]);

@@ -68,6 +68,29 @@ namespace Enterprise.Tests
         }
 
         /// <summary>Starts the app through AppHost, as README says, feeding it stdin; gives what it printed.</summary>
+        internal const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
+
+        /// <summary>The typed lines that make the local account "diver one" on the landing panel of a fresh data folder (README's example).</summary>
+        internal static readonly string[] NewLocalAccount =
+        {
+            "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
+            "type \"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
+            "click " + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100",
+        };
+
+        /// <summary>A desktop data folder whose local account "diver one" is made through the landing panel and holds these logs
+        /// as the app stores them (log data of that format); gives the folder and the dives' ids.</summary>
+        internal static (string data, string[] ids) DesktopAccountWithLogs(string format, params string[] logs)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "desktop-" + System.Guid.NewGuid().ToString("N"));
+            RunApp("--desktop", data, NewLocalAccount);
+            var dataService = new Assets.Scripts.Persistence.LocalCache.DataService(Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
+            dataService.UpdateDbToMinVersion();
+            var ids = logs.Select((log, i) => dataService.UpsertLogData(format, System.Text.Encoding.UTF8.GetBytes(log), "dive" + i + "." + format)).ToArray();
+            dataService.CloseConnection();
+            return (data, ids);
+        }
+
         internal static string RunApp(string platform, string dataFolder, params string[] lines)
         {
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
@@ -88,11 +111,7 @@ namespace Enterprise.Tests
         public void AppStart_ReachesTheLastActiveUser_OnDesktopAndMobile_FreshAndAgain()
         {
             var data = Path.Combine(Path.GetTempPath(), "apphost-" + System.Guid.NewGuid().ToString("N"));
-            const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
-            const string register = "\"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/";
-
-            var first = RunApp("--desktop", data, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
-                "type " + register + "_usernameInputField\" diver one", "click " + register.Trim('"') + "_createAccountButton", "frames 100");
+            var first = RunApp("--desktop", data, NewLocalAccount);
             Assert.Contains("StartLastActiveUser", first);
             Assert.DoesNotContain("Exception", first);
             Assert.Equal("diver one", File.ReadAllText(Path.Combine(data, "persistent", "users", "active_account")));

@@ -503,12 +503,7 @@ namespace Enterprise.Tests
 
         // a new local account, then the dive computer window
         private static readonly string[] NewAccountOpensTheWindow =
-        {
-            "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
-            "type \"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
-            "click " + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100",
-            "click Main/HeaderMenu/ConnectButton/Button", "frames 100",
-        };
+            AppTests.NewLocalAccount.Concat(new[] { "click Main/HeaderMenu/ConnectButton/Button", "frames 100" }).ToArray();
 
         // Add, the Perdix AI of the scan (the second row), its pin; then the new account's new-app notice closed
         private static readonly string[] AddThePerdix =

@@ -270,12 +270,7 @@ namespace Enterprise.Tests
 
         // A local account made on the landing panel; the new-app notice (shown once, a few seconds in) is closed; the File menu opens.
         private static readonly string[] NewAccount =
-        {
-            "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
-            "type \"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
-            "click " + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 250", Ok,
-            "click Main/HeaderMenu/FileButton/Button",
-        };
+            AppTests.NewLocalAccount.Concat(new[] { "frames 150", Ok, "click Main/HeaderMenu/FileButton/Button" }).ToArray();
 
         // A file picked through an import entry; the overwrite question is answered OK, then the import's closing alert.
         private static string[] Import(string entry, string path, bool asksOverwrite = true) => asksOverwrite

@@ -235,16 +235,8 @@ namespace Enterprise.Tests
         /// </summary>
         internal static (string data, string row) DesktopAccountWithADive(DiveLog dive)
         {
-            var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "desktop-dive-" + Guid.NewGuid().ToString("N"));
-            const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
-            AppTests.RunApp("--desktop", data, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
-                "type \"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
-                "click " + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
-            var dataService = new Assets.Scripts.Persistence.LocalCache.DataService(System.IO.Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
-            dataService.UpdateDbToMinVersion();
-            var id = dataService.UpsertLogData("sw-clouddb", System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(dive)), "dive.json");
-            dataService.CloseConnection();
-            return (data, "Main/_desktopDiveList/Table/Rows/Row" + id);
+            var (data, ids) = AppTests.DesktopAccountWithLogs("sw-clouddb", Newtonsoft.Json.JsonConvert.SerializeObject(dive));
+            return (data, "Main/_desktopDiveList/Table/Rows/Row" + ids[0]);
         }
 
         private static object Field(object target, string name)

@@ -21,20 +21,11 @@ namespace Enterprise.Tests
         /// these sites, dive n on day 2(n-1) of month n, 10 + 5n m deep.</summary>
         static string NewAccountWithDives(params string[] sites)
         {
-            var data = Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N"));
-            AppTests.RunApp("--desktop", data, "frames 200", "click " + Landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
-                "type \"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
-                "click " + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
-            var dataService = new DataService(Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
-            dataService.UpdateDbToMinVersion();
-            for (int i = 0; i < sites.Length; i++)
-                dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
-                    $"<divesite><site id=\"s{i}\"><name>{sites[i]}</name><geography><location>Bay</location></geography></site></divesite><profiledata><repetitiongroup id=\"r1\"><dive id=\"d{i}\"><informationbeforedive>" +
+            return AppTests.DesktopAccountWithLogs("uddf", sites.Select((site, i) => "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+                    $"<divesite><site id=\"s{i}\"><name>{site}</name><geography><location>Bay</location></geography></site></divesite><profiledata><repetitiongroup id=\"r1\"><dive id=\"d{i}\"><informationbeforedive>" +
                     $"<link ref=\"s{i}\"/><divenumber>{i + 1}</divenumber><datetime>2024-0{i + 1}-2{i}T10:00:00</datetime></informationbeforedive><samples>" +
                     $"<waypoint><depth>3</depth><divetime>10</divetime></waypoint><waypoint><depth>{15 + 5 * i}</depth><divetime>600</divetime></waypoint></samples>" +
-                    $"<informationafterdive><greatestdepth>{15 + 5 * i}</greatestdepth><diveduration>1800</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>"), $"dive{i}.uddf");
-            dataService.CloseConnection();
-            return data;
+                    $"<informationafterdive><greatestdepth>{15 + 5 * i}</greatestdepth><diveduration>1800</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>").ToArray()).data;
         }
 
         /// <summary>The trees the run printed (each starts at the scene's first root).</summary>

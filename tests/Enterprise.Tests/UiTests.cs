@@ -189,20 +189,11 @@ namespace Enterprise.Tests
         /// from 2024-01-01 for each greatest depth given; gives the folder and the dives' ids.</summary>
         private static (string data, string[] ids) DesktopAccountWithDives(params string[] depths)
         {
-            var data = Path.Combine(Path.GetTempPath(), "desktop-details-" + Guid.NewGuid().ToString("N"));
-            const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
-            AppTests.RunApp("--desktop", data, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createLocalAccountButton",
-                "type \"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_usernameInputField\" diver one",
-                "click " + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/_createAccountButton", "frames 100");
-            var dataService = new DataService(Path.Combine(data, "persistent", "users", "diver one", "dive_data.db"));
-            dataService.UpdateDbToMinVersion();
-            var ids = depths.Select((depth, i) => dataService.UpsertLogData("uddf", System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
+            return AppTests.DesktopAccountWithLogs("uddf", depths.Select((depth, i) => "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
                 $"<profiledata><repetitiongroup id=\"r1\"><dive id=\"d{i}\"><informationbeforedive><datetime>2024-01-0{i + 1}T10:00:00</datetime></informationbeforedive><samples>" +
                 $"<waypoint><depth>5</depth><divetime>10</divetime></waypoint><waypoint><depth>{depth}</depth><divetime>20</divetime></waypoint>" +
                 $"<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>{depth}</greatestdepth>" +
-                "<diveduration>2400</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>"), "dive.uddf")).ToArray();
-            dataService.CloseConnection();
-            return (data, ids);
+                "<diveduration>2400</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>").ToArray());
         }
 
         [Fact]
