@@ -888,7 +888,7 @@ namespace Assets.Scripts.VectrocityOxyplot
                 {
                     // A line annotation counts as nearby when its X is within 10 screen units of
                     // the cursor.
-                    if (Math.Abs(annotation.XAxis.Transform(la.X, la.Y, la.YAxis).X - point.X) < 10)
+                    if (Math.Abs(annotation.XAxis.Transform(la.X, la.Y, la.YAxis).x - point.x) < 10)
                     {
                         activeAnnotationsNearby.Add(annotation);
                     }

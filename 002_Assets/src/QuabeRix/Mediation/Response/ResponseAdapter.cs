@@ -1,6 +1,5 @@
 using System;
 using QUARAREL.Device.Communication.Common.Responses;
-using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 
 namespace QuabeRix.Mediation.Response
 {

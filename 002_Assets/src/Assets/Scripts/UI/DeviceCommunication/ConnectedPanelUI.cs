@@ -11,7 +11,6 @@ using Assets.Scripts.Utility;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS.SessionPacket;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.Communication.Firmware;
 using Assets.Scripts.DataModels.Variable_Classes;
@@ -14,8 +15,6 @@ using MaterialUI;
 using SimpleFileBrowser;
 using UnityEngine;
 using UnityEngine.UI;
-using CalraTo;
-using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

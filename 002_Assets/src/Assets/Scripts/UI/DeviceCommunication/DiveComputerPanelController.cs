@@ -6,17 +6,26 @@ using System.Threading.Tasks;
 using Assets.Scripts.Communication;
 using Assets.Scripts.Communication.Cloud.Users;
 using Assets.Scripts.Communication.DeviceCommunication.Application;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UP;
+using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UP.MessageType;
 using Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.UDS;
+using Assets.Scripts.Communication.DeviceCommunication.Application.Other;
 using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.Communication.Firmware;
+using Assets.Scripts.Communication.NetworkConnection;
+using Assets.Scripts.Communication.Tasks;
+using Assets.Scripts.Communication.Uploads;
 using Assets.Scripts.DataModels;
 using Assets.Scripts.DataModels.Extensions;
+using Assets.Scripts.DataModels.Helps;
 using Assets.Scripts.DataModels.Variable_Classes;
 using Assets.Scripts.DiveLog.DataModel;
+using Assets.Scripts.FileFormats.DataModels;
 using Assets.Scripts.FileFormats.Import.DiveLogParser;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
+using Assets.Scripts.LogFileSaveLoad;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Persistence.LocalCache.LogData;
 using Assets.Scripts.Persistence.LocalCache.Schema;
@@ -33,8 +42,6 @@ using MaterialUI;
 using Plugins.QuabeRix.Modules.TordefenNativeWrapper.Scripts.Others;
 using UnityEngine;
 using UnityEngine.Events;
-using QuabeRix.Modules.DiveComputer.Bluetooth.Scanning;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
 
 namespace Assets.Scripts.UI.DeviceCommunication
 {

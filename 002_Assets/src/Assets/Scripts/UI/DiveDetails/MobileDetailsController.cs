@@ -6,7 +6,7 @@ using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using Assets.Scripts.Persistence.Legacy.XMLRecords.Records;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.QuabeRix.Modules.DiveDetails.Config;
+using Assets.Scripts.UI.DiveDetails.Config;
 using Assets.Scripts.UI.GUI;
 using Assets.Scripts.UI.GUI.CommonUI.Details.Gases;
 using Assets.Scripts.UI.GUI.Desktop.Panels.Computer;

@@ -1,3 +1,4 @@
+using Assets.Scripts.DeviceCommand;
 using Assets.Scripts.UI.DiveDetails;
 using Assets.Scripts.UI.GUI.Mobile.DeviceOrientation;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;

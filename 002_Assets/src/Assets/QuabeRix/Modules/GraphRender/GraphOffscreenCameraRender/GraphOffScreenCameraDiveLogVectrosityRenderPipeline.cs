@@ -4,14 +4,12 @@ using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Source.OxyPlot.Rendering.RenderContext;
 using Assets.Scripts.Source.OxyPlot.Rendering.Utilities;
 using Assets.QuabeRix.Modules.Graph.Models;
-using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.Util;
 using Assets.QuabeRix.Utility;
 using ThirdParty.Utils.Hierarchy;
 using UnityEngine;
 using UnityEngine.UI;
 using OxyPlotVectorcityRenderContext = Assets.Scripts.Graph.OxyPlotVectorcityRenderContext;
-using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {

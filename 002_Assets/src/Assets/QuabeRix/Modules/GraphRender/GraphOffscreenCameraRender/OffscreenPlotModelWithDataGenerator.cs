@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.QuabeRix.Modules.Graph.Controllers;
 using Assets.QuabeRix.Modules.Graph.Models;
-using GraphSeriesType = Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.GraphSeriesType;
 using Assets.QuabeRix.Modules.Graph.OxyplotFramework;
 using Assets.QuabeRix.Utility;
 using OxyPlot;
-using GraphStyleModel = Assets.QuabeRix.Modules.Graphs.GraphCore.Style.GraphStyleModel;
 
 namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
 {

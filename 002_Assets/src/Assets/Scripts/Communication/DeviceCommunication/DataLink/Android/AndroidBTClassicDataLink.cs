@@ -94,8 +94,6 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Android
         /// Always 1 for this link, whatever type was used to connect.
         /// </summary>
         public int ConnectionType => 1;
-        public int ConnectionProtocol => 1;
-        public int FramesReady => _btFrameBuffer.Count;
 
         public async Task<int> GetFramesAvailable()
         {

@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
+using Assets.Plugins;
 using Assets.Scripts.Extensions;
 using UnityEngine;
-using CalraTo;
 
 namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.IOS
 {

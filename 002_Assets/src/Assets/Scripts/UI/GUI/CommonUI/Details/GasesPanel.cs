@@ -21,7 +21,7 @@ using UnityEngine.UI;
 // ReSharper disable once CheckNamespace
 namespace Assets.Scripts.UI.GUI.CommonUI.Details
 {
-    public partial class GasesPanel : MonoBehaviour, IWannaDisplayTheseDivesWithSamples, IWantTheCacheForTheseDives
+    public partial class GasesPanel : MonoBehaviour, IWannaDisplayTheseDives, IWantTheCacheForTheseDives
     {
         #region Unity Inspector References
         
@@ -162,13 +162,6 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Details
             _localCache = cache;
         }
         
-        /// <summary>
-        /// The panel has no loading state; it keeps what it shows until the samples arrive.
-        /// </summary>
-        public void SetLoadingDives()
-        {
-        }
-
         /// <summary>
         /// Only the first dive and first sample list drive what is shown, but all dives are kept so
         /// edits apply to each of them.

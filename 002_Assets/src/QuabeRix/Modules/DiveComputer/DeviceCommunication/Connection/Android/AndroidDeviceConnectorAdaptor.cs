@@ -1,15 +1,12 @@
 using CalraTo;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application;
-using Assets.Scripts.Communication.DeviceCommunication.Application;
-using Assets.Scripts.Communication.DeviceCommunication.Discovery;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
 using System;
 using UnityEngine;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Helpers;
-using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.Persistence.LocalCache;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN;
-using Assets.Scripts.Communication.DeviceCommunication.Connection;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android
 {

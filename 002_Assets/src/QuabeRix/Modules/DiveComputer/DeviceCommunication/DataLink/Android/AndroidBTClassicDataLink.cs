@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Assets.Scripts.Communication.DeviceCommunication.DataLink;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
-using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
-using Assets.Scripts.Communication.DeviceCommunication.Discovery;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
 using UnityEngine;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android

@@ -2,15 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Assets.Scripts.Communication.DeviceCommunication.DataLink;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink;
 using CalraTo;
-using Assets.Scripts.Communication.DeviceCommunication.Discovery;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.Discovery;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
-using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
+using QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Helpers.BluetoothLEChunking;
 using Timer = System.Timers.Timer;
 using ElapsedEventArgs = System.Timers.ElapsedEventArgs;
-using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.BluetoothLEChunking;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection;
-using Assets.Scripts.Communication.DeviceCommunication.Connection;
 using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
 using QUARAREL.Device.Communication.DataLink;
 using QUARAREL.Device.Communication.Discovery;
@@ -12,7 +11,6 @@ using DiveCANNetwork.DiveCAN;
 using CalraTo;
 
 using Object = UnityEngine.Object;
-using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android
 {

@@ -6,7 +6,6 @@ using QUARAREL.Device.Communication.Discovery;
 namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android
 {
     using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Android;
-using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 
     /// <summary>
     /// DCCP2 channel that only writes single chunks and forwards received data; it leaves chunking

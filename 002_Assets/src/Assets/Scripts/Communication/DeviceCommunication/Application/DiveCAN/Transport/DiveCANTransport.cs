@@ -6,7 +6,7 @@ using Assets.Scripts.Communication.DeviceCommunication.DataLink;
 using Assets.Scripts.Communication.DeviceCommunication.Helpers;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 using DiveCANNetwork.DiveCAN;
-using Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP;
+using DiveCANNetwork.SLIP;
 using DiveCANNetwork.UDS;
 using Newtonsoft.Json;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Assets.Plugins;
 using Assets.Scripts.FileFormats.Import.DiveLogParser.Utility;
 
 namespace Assets.Scripts.Communication.Legacy.DeviceConnector.mobile.Helpers
