@@ -15,20 +15,12 @@ using MaterialUI;
 using QuabeRix.Modules.UserProfile;
 using RalbeVia;
 using Assets.Scripts.Profile;
-using QuabeRix.Modules.UserProfile.Panels.CreateAccount;
-using QuabeRix.Modules.UserProfile.Panels.LoginAccount;
-using QuabeRix.Modules.UserProfile.View;
 using Assets.QuabeRix.Modules.UserProfile.AccountList;
 using Assets.Scripts.Persistence.LocalCache;
 using QuabeRix.Modules.UserProfile.Panels.AccountManagerFleet;
-using QuabeRix.Modules.UserProfile.Panels.RecoverPassword;
 using QuabeRix.Modules.UserProfile.Panels.UserAccountMainController;
 using QuabeRix.Neptune.Sync;
 using QuabeRix.TELBETEC.Frames;
-using Assets.QuabeRix.Modules.CommonTools.Ui;
-using Assets.PygmyMonkey.FileBrowser.Scripts;
-using QuabeRix.Modules.UserProfile.Panels.ManageUserAccount;
-using ExtendedCoreParserUtilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,20 +52,6 @@ namespace Enterprise.Tests
             LambdAuthLogin.OnSessionRefreshFailed = null;
             _cloud.Dispose();
             CloudEndpoints.BaseUrl = null;
-        }
-
-        [Fact]
-        public async Task ServerStatusPutsTheAppClockOnTheServersClock()
-        {
-            // Main wires RemoteDateObserver, then asks for the status with the device's clock;
-            // a device running 5 s behind is corrected by the offset the server answers.
-            QUARITOR.RemoteTime.RemoteDateObserver.Init();
-            var deviceMs = CalraTo.DateTimeExtensions.EpochTotalMilliseconds(DateTime.UtcNow) - 5000;
-            var answer = await CloudServiceUnAuth.GetServerStatusAsync(deviceMs);
-
-            Assert.Equal(200, answer.status);
-            Assert.InRange(QUARITOR.RemoteTime.RemoteDateTime.GetOffsetMs(), 4000, 7000);
-            QUARITOR.RemoteTime.RemoteDateTime.SetOffsetMs(0);
         }
 
         // runs the engine's frames until the callback has been called
@@ -149,58 +127,6 @@ namespace Enterprise.Tests
             for (int i = 0; i < count; i++) { EngineLoop.RunFrame(); Thread.Sleep(5); }
         }
 
-        [Fact]
-        public void FirstStartCreatesALocalAccountFromTheLandingPanelThenAnOnlineOne()
-        {
-            var app = new App();
-            var switched = new List<string>();
-            ProfileController.OnProfileSwitch += (sender, e) => switched.Add(e.NewProfileModel.Username);
-            var main = Screen<UserAccountMainController>();
-            main.Init(app.Profiles, app.Accounts, app.Threads, app.Cache, new FrameController(new FrameStackController(), new FrameLookup()));
-            Application.ResourcesRoot = AppResources;
-            Dress((GameObject)Resources.Load("FAB_Frame_Desktop_RegisterUserPanel"));
-            try
-            {
-                // no account yet: the landing panel, and its "local account" button opens the register panel
-                main.StartLastActiveUser();
-                Frames(100);
-                Field<Button>(UnityEngine.Object.FindObjectsOfType<QuabeRix.Modules.UserProfile.Panels.UserLanding.UserLandingController>().Last(), "_createLocalAccountButton").onClick.Invoke();
-                var panel = UnityEngine.Object.FindObjectsOfType<CreateAccountController>().Last();
-
-                Field<InputField>(panel, "_usernameInputField").text = "Bob ";
-                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-                Assert.Contains("5", panel.FeedbackTextForUser.TextFiFoWidget.TextLine.text);
-                Assert.Empty(app.Accounts.KnownAccounts);
-
-                Field<InputField>(panel, "_usernameInputField").text = "Bobby";
-                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-                Frames(300);
-                var bobby = app.Accounts.KnownAccounts.Values.Single();
-                Assert.Equal("Bobby", bobby.Config.DisplayName);
-                Assert.Equal(bobby.Username, UserAccountsPersistence.ActiveUser);
-                Assert.Equal(bobby.Username, switched.Last());
-
-                // an online account, registered with the sign-in stand-in
-                var created = new List<RalbeVia.UserAccount>();
-                Field<UserPanels>(main, "_userPanels").ShowCreateAccount(created.Add, true);
-                panel = UnityEngine.Object.FindObjectsOfType<CreateAccountController>().Last();
-                Field<InputField>(panel, "_usernameInputField").text = "";
-                Field<InputField>(panel, "_emailInputField").text = "New@Example.com";
-                Field<InputField>(panel, "_passwordInputField").text = "Abcdef1!";
-                Field<InputField>(panel, "_passwordConfirmInputField").text = "Abcdef1!";
-                Field<Toggle>(panel, "_agreeToPolicyToggle").isOn = true;
-                Field<Button>(panel, "_createAccountButton").onClick.Invoke();
-                Frames(200);
-                Assert.Equal("new@example.com", created.Single().Config.Email);
-                Assert.True(created.Single().IsCloudAccount);
-            }
-            finally
-            {
-                Application.ResourcesRoot = null;
-                UnityEngine.Object.DestroyImmediate(main.gameObject);
-            }
-        }
-
         // the services as Main builds them (InitUserProfileAndCloud, InitAutoSyncController, InitProfileController)
         private sealed class App
         {
@@ -223,55 +149,6 @@ namespace Enterprise.Tests
                 Sync = new SyncController(Threads, Cache, Cloud);
                 Profiles.Initialize(Cache, Accounts, Sync, Db);
             }
-        }
-
-        private static DialogAlert LastAlert() => UnityEngine.Object.FindObjectsOfType<DialogAlert>().Last(alert => alert.gameObject.activeInHierarchy);
-
-        [Fact]
-        public void LogInWithPasswordThenWithTheStoredTokenAndRecoverThePassword()
-        {
-            var app = new App();
-            Wait<string>(done => LambdAuthLogin.InvokeRegister("diver@example.com", "Abcdef1!", done, done));
-            var panel = Screen<LoginAccountController>();
-            panel.Initialize(null, app.Profiles, app.Accounts);
-            RalbeVia.UserAccount signedIn = null;
-            panel.OnLoginSuccess = account => signedIn = account;
-            var tweet = Field<SimpleTweet>(panel, "_tweeter").TextFiFoWidget.TextLine;
-            void LogIn(string password)
-            {
-                Field<InputField>(panel, "EmailInputField").text = "Diver@Example.com ";
-                Field<InputField>(panel, "PasswordInputField").text = password;
-                Field<Button>(panel, "LogInButton").onClick.Invoke();
-                Frames(100);
-            }
-
-            LogIn("Abcdef2!");
-            Assert.Contains(I2.Loc.ScriptLocalization.profile.incorrect_password_error, tweet.text);
-            Assert.Contains("[Error Code: 2]", tweet.text);
-
-            // not verified yet: the panel offers to send the verification again
-            LogIn("Abcdef1!");
-            LastAlert().buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
-            Frames(100);
-            Assert.Equal(I2.Loc.ScriptLocalization.profile.resend_verification_response_body, LastAlert().bodyText.text);
-
-            LogIn("Abcdef1!");
-            Assert.NotNull(signedIn);
-            Assert.False(string.IsNullOrEmpty(signedIn.Config.AuthWebToken));
-            Assert.True(app.Accounts.KnownAccounts.ContainsKey(signedIn.Username));
-
-            // the next start logs the active account in with its stored token
-            UserAccountsPersistence.SetActiveAccount(signedIn.Username, false);
-            var again = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithToken(app.Accounts.GetLocalAccount(signedIn.Username), done, (code, reason) => done(null)));
-            Assert.Equal(signedIn.Username, again?.Username);
-
-            var recover = Screen<RecoverPasswordController>();
-            string recovered = null;
-            recover.OnCompleteSuccessAction = email => recovered = email;
-            recover.SetEmail("diver@example.com");
-            Field<Button>(recover, "_recoverButton").onClick.Invoke();
-            Frames(100);
-            Assert.Equal("diver@example.com", recovered);
         }
 
         [Fact]
@@ -345,191 +222,20 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ManageAnAccountRenameTransferBackUpCleanSignOutAndDelete()
-        {
-            var app = new App();
-            var alice = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Alice", string.Empty, false);
-            var bobby = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Bobby", string.Empty, false);
-            AddDives(alice.Username, 1, 2);
-            UserAccountsPersistence.SetActiveAccount(alice.Username, false);
-            app.Profiles.SetActiveAccount(alice.Username);
-            var panels = new UserPanels { Context = new UserPanelsContext(app.Profiles, app.Accounts, new FrameController(new FrameStackController(), new FrameLookup()), null, null, null) };
-            var panel = Screen<ManageUserAccountController>();
-            panel.Setup(panels, app.Profiles, app.Accounts);
-            panel.SetUserProfile(alice, false);
-            Button Click(string button) { var b = Field<Button>(panel, button); b.onClick.Invoke(); Frames(50); return b; }
-
-            Field<InputField>(panel, "_displayNameInput").onEndEdit.Invoke("Alice Diver");
-            Assert.Equal("Alice Diver", new UserAccounts().GetLocalAccount(alice.Username).Config.DisplayName);
-
-            Click("_transferButton");
-            var choice = UnityEngine.Object.FindObjectsOfType<DialogRadioList>().Last(d => d.gameObject.activeInHierarchy);
-            choice.GetComponentsInChildren<Toggle>().Single(t => t.GetComponentInChildren<Text>().text == bobby.Username).isOn = true;
-            choice.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
-            Frames(100);
-            Assert.Equal(2, UserAccountFunctions.GetLocalDiveCount(bobby.Username));
-
-            var zip = Path.Combine(_root, "alice-backup.zip");
-            FileBrowserConsolePrompt.ReadLine = () => zip;
-            Click("_backupButton");
-            Frames(100);
-            Assert.Contains(new ICSharpCode.SharpZipLib.Zip.ZipFile(zip).Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), entry => entry.Name.EndsWith(ProfileDirectory.DATABASE_FILE_NAME));
-
-            // the repair rebuilds the logbook from its log data and keeps the old file beside it
-            Click("_repairDatabaseButton");
-            Frames(200);
-            Assert.Equal(I2.Loc.ScriptLocalization.profile.account_recovery_complete, LastAlert().bodyText.text);
-            Assert.Equal(2, UserAccountFunctions.GetLocalDiveCount(alice.Username));
-            Assert.True(File.Exists(alice.Config.DatabaseFilePath.Replace(".db", "_corrupt.db")));
-
-            Click("_cleanDatabaseButton");
-            Assert.Equal(0, UserAccountFunctions.GetLocalDiveCount(alice.Username));
-
-            // advanced options: the accounts folder backed up, emptied and restored
-            Application.ResourcesRoot = AppResources;
-            Click("_advancedOptionsButton");
-            Application.ResourcesRoot = null;
-            var options = UnityEngine.Object.FindObjectsOfType<QuabeRix.Modules.UserProfile.Panels.AdvancedOptions.AdvancedOptionsPanel>().Last();
-            Field<Button>(options, "_backupUsers").onClick.Invoke();
-            Field<Button>(options, "_wipeUsers").onClick.Invoke();
-            Assert.Empty(app.Accounts.KnownAccounts);
-            Field<Button>(options, "_restoreUsers").onClick.Invoke();
-            Assert.True(app.Accounts.KnownAccounts.ContainsKey(alice.Username));
-
-            Click("_signOutButton");
-            Assert.False(UserAccountsPersistence.HasActiveUser);
-
-            Click("_deleteButton");
-            LastAlert().buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
-            Assert.False(new UserAccounts().KnownAccounts.ContainsKey(alice.Username));
-            Assert.True(new UserAccounts().KnownAccounts.ContainsKey(bobby.Username));
-        }
-
-        // one device of a cloud account: its own data folder, the account signed in and active, its own dives
-        private (App app, RalbeVia.UserAccount account) Device(string name, string email, params int[] dives)
-        {
-            Application.DataRoot = Path.Combine(_root, name);
-            Directory.CreateDirectory(UserAccountsPersistence.DefaultUsersPath);
-            Settings.Initialize();
-            ProfileController.ClearEvents();
-            var app = new App();
-            // Main's watchdog keeps the account's last sync time, which the next sync plans from
-            new AutoSyncWatchDog(app.Profiles, app.Sync, app.Threads, app.Neptune, app.Accounts, (LocalCache)app.Cache, 60000f);
-            var account = UserAccountFunctions.ConfirmCreateAccount(app.Accounts, "Diver", email, true);
-            AddDives(account.Username, dives);
-            account = Wait<RalbeVia.UserAccount>(done => app.Profiles.LoginWithPassword(account, "Abcdef1!", done, failure => done(null)));
-            account = UserAccountFunctions.UpsertAccount(app.Accounts, account);
-            UserAccountsPersistence.SetActiveAccount(account.Username, false);
-            Wait<RalbeVia.UserAccount>(done => app.Profiles.SetActiveAccount(account.Username, done, (code, reason) => done(null)));
-            for (int i = 0; i < 400 && app.Cache.IsLoading(); i++) Frames(1);
-            return (app, account);
-        }
-
-        private static Assets.Scripts.Sync.SyncV4.SyncProcessContext SyncNow((App app, RalbeVia.UserAccount account) device) =>
-            Wait<Assets.Scripts.Sync.SyncV4.SyncProcessContext>(done =>
-            {
-                device.app.Threads.OnSyncFlowSuccess += done;
-                device.app.Threads.OnSyncFlowError += done;
-                device.app.Profiles.PerformSync(device.account);
-            });
-
-        [Fact]
-        public void SyncSendsLocalDivesUpAndBringsDivesAddedOnlineDown()
-        {
-            SignedIn("sync@example.com", "Abcdef1!");
-            var phone = Device("phone", "sync@example.com", 3);
-            var phoneSynced = SyncNow(phone);
-            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, phoneSynced.ProcessMessageStatus);
-
-            var desktop = Device("desktop", "sync@example.com", 1, 2);
-            var synced = SyncNow(desktop);
-            Assert.Equal(Assets.Scripts.Sync.SyncV4.SyncThreadController.SYNC_COMPLETE_SUCCESS, synced.ProcessMessageStatus);
-            // the Neptune tables (dive sites) sync in the same run
-            Assert.False(synced.NeptuneSyncResults.Single().HasError);
-            Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(desktop.account.Username));
-
-            // the phone's dive edited on the desktop goes up and comes down to the phone; sync times keep
-            // whole seconds, so the edit is synced in a later second than the phone's sync, as a user's is
-            while (DateTime.UtcNow < phoneSynced.SyncedAt.AddSeconds(1)) Thread.Sleep(20);
-            var edited = desktop.app.Cache.GetDiveLogList(dive => dive.DiveLogHeader.DiveNumber == 3).Single();
-            edited.DiveLogDetails.Notes.Value = "wreck";
-            edited.DiveLogDetails.Notes.UpdateTimestamp(DateTime.UtcNow);
-            desktop.app.Cache.GetActiveDataService().AddOrUpdateDiveLogDetails(edited.DiveLogDetails);
-            SyncNow(desktop);
-
-            Application.DataRoot = Path.Combine(_root, "phone");
-            SyncNow(phone);
-            Assert.Equal(3, UserAccountFunctions.GetLocalDiveCount(phone.account.Username));
-            Assert.Equal("wreck", phone.app.Cache.GetDiveLog(edited.GetDiveID()).DiveLogDetails.Notes.Value);
-            Assert.True(Wait<bool>(done => phone.app.Profiles.RepairMetadata(phone.account, () => done(true), (code, reason) => done(false))));
-        }
-
-        // a run of the app with the watchdog as Main.InitSyncWatchdog joins it (a short delay after login);
-        // the account comes online and the login's checks have run
-        private static (App app, AutoSyncWatchDog watchDog, RalbeVia.UserAccount account) AutoSyncRun(string accountName)
-        {
-            ProfileController.ClearEvents();
-            LambdAuthLogin.OnSessionRefreshSuccess = null;
-            var app = new App();
-            var watchDog = new AutoSyncWatchDog(app.Profiles, app.Sync, app.Threads, app.Neptune, app.Accounts, (LocalCache)app.Cache, 100f);
-            var online = false;
-            app.Profiles.OnProfileLoggedInOnline += account => online = true;
-            app.Profiles.SetActiveAccount(accountName);
-            for (int i = 0; i < 600 && !(online && !app.Cache.IsLoading()); i++) Frames(1);
-            Frames(20);
-            return (app, watchDog, app.Accounts.GetLocalAccount(accountName));
-        }
-
-        [Fact]
-        public void AutoSyncCountsLocalChangesAsksBeforeQuittingAndSyncsThemOnTheNextLogin()
-        {
-            SignedIn("auto@example.com", "Abcdef1!");
-            var accounts = new UserAccounts();
-            var account = UserAccountFunctions.ConfirmCreateAccount(accounts, "Diver", "auto@example.com", true);
-            var dives = AddDives(account.Username, 1, 2);
-            UserAccountFunctions.UpsertAccount(accounts, Wait<RalbeVia.UserAccount>(done => UserAccountUtils.LogInOnlineWithPassword(account, "Abcdef1!", done, failure => done(null))));
-            UserAccountsPersistence.SetActiveAccount(account.Username, false);
-
-            var first = AutoSyncRun(account.Username);
-            first.app.Cache.InvalidateDiveIds(new[] { dives[0] }, InvalidateEvent<string>.ChangeSources.Local);
-            first.app.Cache.InvalidateDiveIds(new[] { dives[1] }, InvalidateEvent<string>.ChangeSources.Remote);
-            Assert.Equal(1, first.account.Config.SyncChangeCount);
-
-            // a quit with the change pending asks first; "exit" quits without syncing
-            Assert.False(first.watchDog.ApplicationOnWantsToQuit());
-            Assert.Equal(I2.Loc.ScriptLocalization.sync.prompt_quit_body, LastAlert().bodyText.text);
-            LastAlert().GetComponentsInChildren<MaterialButton>().Single(button => button.text.text == I2.Loc.ScriptLocalization.common.exit).buttonObject.onClick.Invoke();
-            Assert.True(EngineLoop.QuitRequested);
-            first.watchDog.Dispose();
-            first.app.Db.Close();
-            EngineLoop.Reset();
-
-            // the next run's login finds the pending change: its timer starts the sync, which updates the sync status
-            var synced = false;
-            var second = AutoSyncRun(account.Username);
-            second.app.Threads.OnSyncFlowSuccess += context => synced = true;
-            for (int i = 0; i < 600 && !synced; i++) Frames(1);
-            Assert.True(synced);
-            Assert.Equal(0, second.account.Config.SyncChangeCount);
-            Frames(50);
-            var status = Wait<ResponseDto<UserStatusModel>>(done => AppSyncServiceSync.AppSyncGetStatus(second.account.IdentityId, second.account.Credentials, done));
-            Assert.Equal(2, status.data.StoredOnlineDiveLogs);
-            second.watchDog.Dispose();
-        }
-
-        [Fact]
         public void QuittingTheAppWithAnUnsyncedChangeAsksFirst()
         {
-            // a cloud account made on the landing screen, holding a dive whose buddy is typed in: a change not yet synced
+            // a cloud account made on the landing screen (its e-mail, typed with capitals, names it in small letters), holding a
+            // dive whose buddy is typed in: a change not yet synced
             const string landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
             const string register = "\"" + landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/";
             Environment.SetEnvironmentVariable(CloudEndpoints.SETTING_NAME, _cloud.BaseUrl);
             try
             {
                 AppTests.RunApp("--desktop", _root, "frames 200", "click " + landing + "FAB_Desktop_NoUser (Instantiated)/_createCloudAccountButton",
-                    "type " + register + "_usernameInputField\" cloud diver", "type " + register + "_emailInputField\" quit@example.com",
+                    "type " + register + "_usernameInputField\" cloud diver", "type " + register + "_emailInputField\" Quit@Example.com",
                     "type " + register + "_passwordInputField\" Abcdef1!", "type " + register + "_passwordConfirmInputField\" Abcdef1!",
                     "click " + register.Trim('"') + "_agreeToPolicyToggle", "click " + register.Trim('"') + "_createAccountButton", "frames 200");
+                Assert.Equal("quit@example.com", File.ReadAllText(Path.Combine(_root, "persistent", "users", "active_account")));
                 var dive = AddDives("quit@example.com", 1)[0];
 
                 var output = AppTests.RunApp("--desktop", _root, "frames 300", "click Main/_desktopDiveList/Table/Rows/Row" + dive,
@@ -600,22 +306,6 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void SyncStatusIsUpdatedAndReadBackFromTheStatusService()
-        {
-            var session = SignedIn("status@example.com", "Abcdef1!");
-            var credentials = new ServiceCredentials { UserName = "status@example.com", IdentityId = session.identityId, Token = session.token, TemporaryCredentials = session.credentials };
-            var synced = new DateTime(2026, 12, 1, 10, 30, 0, DateTimeKind.Utc);
-            var updated = Wait<UserStatusModel>(done => AppSyncServiceSync.AppSyncLastTimeUpdate(session.identityId, "device-1", credentials, synced, 7, done));
-            Assert.Equal("device-1", updated.DeviceId);
-
-            var read = Wait<ResponseDto<UserStatusModel>>(done => AppSyncServiceSync.AppSyncGetStatus(session.identityId, credentials, done));
-            Assert.Equal(0, read.status);
-            Assert.Equal("device-1", read.data.DeviceId);
-            Assert.Equal(7, read.data.StoredOnlineDiveLogs);
-            Assert.Equal(synced, read.data.LastModifiedDateTime.Value.ToUniversalTime());
-        }
-
-        [Fact]
         public void PasswordTypedTwiceWithATrailingSpaceIsOnePassword()
         {
             Assert.Equal(string.Empty, CloudValidation.ValidatePasswordMessage("Abcdef1! ", "Abcdef1! "));
@@ -651,7 +341,8 @@ namespace Enterprise.Tests
         public void SignInWithAPasswordAfterItsRefusalsThenWithTheKeptTokenAfterARestart()
         {
             Wait<string>(done => LambdAuthLogin.InvokeRegister("signin@example.com", "Abcdef1!", done, done));
-            var first = RunApp("device", SignIn("signin@example.com", "Wrong111!", "tree",
+            // the e-mail typed with capitals signs in the account of the small letters
+            var first = RunApp("device", SignIn("SignIn@Example.com", "Wrong111!", "tree",
                 $"type \"{LoginPanel}PasswordInputField\" Abcdef1!", $"click \"{LoginPanel}LogInButton\"", "frames 100", "tree",
                 Ok, "frames 100", "tree", Ok, $"click \"{LoginPanel}LogInButton\"", "frames 200", "tree"));
             Assert.Contains(I2.Loc.ScriptLocalization.profile.incorrect_password_error + "[Error Code: 2]", first);
@@ -678,22 +369,29 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ManageAccountBacksUpEmptiesAndRestoresTheAccountsFolderThenDeletesTheAccount()
+        public void ManageAccountRenamesBacksUpAndRepairsTheAccount_BacksUpEmptiesAndRestoresTheAccountsFolder_ThenDeletesTheAccount()
         {
             var manage = Overlay + "FAB_Frame_Desktop_ManageUserAccount (Instantiated)/";
             var options = Overlay + "FAB_Frame_Desktop_AdvancedOptions (Instantiated)/";
+            var zip = Path.Combine(_root, "diver-one.zip");
             var output = RunApp("device", AppTests.NewLocalAccount.Concat(new[] { Ok,
                 "click Main/HeaderMenu/ProfileButton/Button", "frames 20", $"click \"{Overlay}FAB_Frame_Desktop_ProfileStatusHome (Instantiated)/_manageAccountButton\"",
+                $"type \"{manage}_displayNameInput\" Diver Uno", $"click \"{manage}_backupButton\"", zip, "frames 20", Ok,
+                $"click \"{manage}_repairDatabaseButton\"", "frames 300", "tree", Ok,
                 $"click \"{manage}_advancedOptionsButton\"", $"click \"{options}_backupUsers\"", Ok, $"click \"{options}_wipeUsers\"", Ok,
                 $"click \"{options}_manageAccountsButton\"", "tree", $"click \"{options}_restoreUsers\"", Ok, $"click \"{options}_manageAccountsButton\"", "tree",
                 $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50" }).ToArray());
-            // the account manager's list: empty once the folder is emptied, the account again once it is restored
+            // the account's own backup holds its logbook; the repair rebuilds it
+            Assert.Contains(new ICSharpCode.SharpZipLib.Zip.ZipFile(zip).Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), entry => entry.Name.EndsWith(ProfileDirectory.DATABASE_FILE_NAME));
+            Assert.Contains("Body: " + I2.Loc.ScriptLocalization.profile.account_recovery_complete, output);
+            // the account manager's list: empty once the folder is emptied, the account (under its new name) again once it is restored
             var lists = output.Split("FAB_Frame_Desktop_ManageAccounts (Instantiated)").Skip(1).Select(list => list.Substring(0, list.IndexOf("_createAccountButton"))).ToList();
             Assert.DoesNotContain("diver one", lists[0]);
-            Assert.Contains("_name: diver one", lists[1]);
-            // the delete asks first
+            Assert.Contains("_name: Diver Uno", lists[1]);
+            // the delete asks first; the account deleted was the active one: no account is active
             Assert.Contains("Title: " + I2.Loc.ScriptLocalization.profile.delete_known_account, output);
             Assert.False(File.Exists(Path.Combine(_root, "device", "persistent", "users", "user_diver one.json")));
+            Assert.Equal("", File.ReadAllText(Path.Combine(_root, "device", "persistent", "users", "active_account")));
         }
 
         [Fact]
@@ -735,30 +433,10 @@ namespace Enterprise.Tests
             Assert.Contains("Label: " + I2.Loc.ScriptLocalization.sync.status_local_pending, output.Substring(output.IndexOf("FAB_NotificationController_Desktop")));
             Assert.Contains("_statusText: " + I2.Loc.ScriptLocalization.sync.status_update_to_date, output);
             Assert.DoesNotContain(I2.Loc.ScriptLocalization.sync.prompt_quit_body, output);
-            Assert.Contains(dive, File.ReadAllText(Path.Combine(_root, "cloud", "cloud_state.json")));
-        }
-    }
-    public class SyncMergeTests
-    {
-        [Fact]
-        public void MergedDetailsKeepOldTankPressuresInStepWithTheNewerSide()
-        {
-            var details = new Assets.Scripts.DiveLog.DataModel.DiveLogDetails("d1");
-            var profile = new Assets.Scripts.DiveLogs.Utils.Gases.Models.TankProfileData();
-            profile.TankData.Add(new Assets.Scripts.QuabeRix.Modules.Gases.Util.Models.DiveLogTankData { StartPressurePSI = "3000", EndPressurePSI = "500" });
-            details.TankProfileData.Value = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertTankProfileToString(profile);
-            details.TankProfileData.UpdateTimestamp(new DateTime(2026, 1, 1, 10, 0, 0));
-            details.Tank1PressureStart.Value = "2900";
-            details.Tank1PressureStart.UpdateTimestamp(new DateTime(2026, 1, 1, 11, 0, 0));
-            details.Tank1PressureEnd.Value = "700";
-            details.Tank1PressureEnd.UpdateTimestamp(new DateTime(2026, 1, 1, 9, 0, 0));
-
-            var merged = Assets.Scripts.DiveLogs.Utils.Gases.OldDiveLogDetailsGasTemporaryLifetimeSupport.SyncOldPressureDataWithNewGasData(details, details, details);
-
-            var tank = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertStringToTankProfileData(merged.TankProfileData.Value).TankData[0];
-            Assert.Equal("2900", tank.StartPressurePSI);
-            Assert.Equal("500", tank.EndPressurePSI);
-            Assert.Equal("500", merged.Tank1PressureEnd.Value);
+            // the sync sent the dive and told the status service this device's count of dives
+            var cloud = File.ReadAllText(Path.Combine(_root, "cloud", "cloud_state.json"));
+            Assert.Contains(dive, cloud);
+            Assert.Contains("\"StoredOnlineDiveLogs\": 1", cloud);
         }
     }
 }

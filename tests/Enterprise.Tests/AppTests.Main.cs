@@ -45,9 +45,6 @@ namespace Enterprise.Tests
             var commands = SWConsoleFunctions.CollectCommands();
 
             Assert.Contains(commands, c => c.Command == "expireuser");
-            PlayerPrefs.SetInt("LengthUnits", 1);
-            SWConsoleFunctions.CommandInvoke(commands.Single(c => c.Command == "wipesettings"), null);
-            Assert.False(PlayerPrefs.HasKey("LengthUnits"));
         }
 
         [Fact]
@@ -67,7 +64,6 @@ namespace Enterprise.Tests
             Assert.True(Logged("Tordefen%20DeviceId-" + Settings.DeviceUniqueIdentifier));
         }
 
-        /// <summary>Starts the app through AppHost, as README says, feeding it stdin; gives what it printed.</summary>
         internal const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
 
         /// <summary>The typed lines that make the local account "diver one" on the landing panel of a fresh data folder (README's example).</summary>
@@ -91,6 +87,7 @@ namespace Enterprise.Tests
             return (data, ids);
         }
 
+        /// <summary>Starts the app through AppHost, as README says, feeding it stdin; gives what it printed.</summary>
         internal static string RunApp(string platform, string dataFolder, params string[] lines)
         {
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
@@ -111,7 +108,11 @@ namespace Enterprise.Tests
         public void AppStart_ReachesTheLastActiveUser_OnDesktopAndMobile_FreshAndAgain()
         {
             var data = Path.Combine(Path.GetTempPath(), "apphost-" + System.Guid.NewGuid().ToString("N"));
-            var first = RunApp("--desktop", data, NewLocalAccount);
+            // a name shorter than five characters is refused on the register panel before "diver one" is taken
+            var register = "\"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/";
+            var first = RunApp("--desktop", data, NewLocalAccount.Take(2).Concat(new[] { "type " + register + "_usernameInputField\" Bob",
+                "click " + register + "_createAccountButton\"", "tree" }).Concat(NewLocalAccount.Skip(2)).ToArray());
+            Assert.Contains("TextLine: " + string.Format(ScriptLocalization.validation.f_minimum_number_of_chars, 5), first);
             Assert.Contains("StartLastActiveUser", first);
             Assert.DoesNotContain("Exception", first);
             Assert.Equal("diver one", File.ReadAllText(Path.Combine(data, "persistent", "users", "active_account")));

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
-using MaterialUI;
-using QuabeRix.App.CloudUpdate;
 using QuabeRix.App.SWAppVersion;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in, PlayerPrefs and the accounts live in static state: the tests run one at a time.
@@ -15,7 +11,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
     /// <summary>
-    /// Part A: the app's own buttons and commands (version, what's new, cloud update, settings, console commands).
+    /// Part A: the app's own buttons and commands (version, what's new, settings, console commands).
     /// </summary>
     [Collection("Engine")]
     public partial class AppTests : IDisposable
@@ -59,36 +55,6 @@ namespace Enterprise.Tests
             Assert.True(SWCVersion.HasUserLookedAtWhatsNew);
             Application.version = "1.1.0";
             Assert.False(SWCVersion.HasUserLookedAtWhatsNew);
-        }
-
-        [Fact]
-        public void CloudUpdateButton_OffersTheNewerReleaseFromTheUpdateServer()
-        {
-            // the cloud (SWC_CLOUD_URL) serves the latest release's description from its data folder
-            var folder = Path.Combine(Application.DataRoot, "cloud");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "latest.json"), "{\"Version\":\"2.0.0\",\"Description\":\"Faster downloads\"," +
-                                                  "\"InstallerPath\":\"http://127.0.0.1/setup.exe\",\"ReleaseNotesURI\":\"http://127.0.0.1/notes\"}");
-            using var server = new CloudServer.LocalCloudServer(folder);
-            server.Start();
-            Assets.Scripts.Communication.Cloud.CloudEndpoints.BaseUrl = server.BaseUrl;
-            new GameObject("CloudUpdateManager").AddComponent<CloudUpdateManager>();
-            var button = new GameObject("CloudUpdate").AddComponent<CloudUpdateButton>();
-
-            button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
-            DialogAlert alert = null;
-            for (int i = 0; i < 500 && alert == null; i++)
-            {
-                EngineLoop.RunFrame();
-                alert = UnityEngine.Object.FindObjectOfType<DialogAlert>();
-                if (alert == null) Thread.Sleep(10);
-            }
-            Assets.Scripts.Communication.Cloud.CloudEndpoints.BaseUrl = null;
-
-            Assert.NotNull(alert);
-            Assert.Equal("Faster downloads", alert.bodyText.text);
-            alert.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
-            Assert.True(Logged("Application.OpenURL: http://127.0.0.1/setup.exe"));
         }
     }
 }

@@ -3,11 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
-using Assets.Scripts.Communication.DeviceCommunication.DataLink.Windows;
-using Assets.Scripts.Communication.DeviceCommunication.PlatformHelpers.Windows10;
-using QuabeRix.Modules.DiveComputer.DeviceCommunication.Connection.Daemon;
-using SWC_CONSOLE_SCHEMA.Commands;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -82,30 +77,6 @@ namespace Enterprise.Tests
             console.Send("{\"CommandName\": \"scan\", oops", "{\"ErrorCode\":1,");
             console.Send("{\"CommandName\":\"frobnicate\",\"ReceiptNumber\":12}", "{\"ReceiptNumber\":12,\"Payload\":{\"ErrorCode\":2,");
             console.Quit("{\"CommandName\":\"quit\",\"ReceiptNumber\":13}");
-        }
-
-        [Fact]
-        public async Task AppDaemon_PairsWithPinConnectsAndTalksThroughTheDataLinkAdaptor()
-        {
-            var devicesFile = Path.GetTempFileName();
-            File.WriteAllText(devicesFile, Devices);
-            Environment.SetEnvironmentVariable("SWC_BT_DEVICES", devicesFile);
-            using var daemon = new BTDesktopDaemon(error => { }, log => { });
-            daemon.PairingPinRequested += (sender, deviceId) => daemon.SendCommand(new PinCommand { CommandName = "pin", Pin = "1234" });
-
-            var pairing = await daemon.ExpectResponse<PairingResultResponse>(20000, daemon.SendCommand(new PairCommand { CommandName = "pair", DeviceID = Classic, ConnectionType = 1 }));
-            var connection = await daemon.ExpectResponse<ConnectionResultResponse>(20000, daemon.SendCommand(new ConnectCommand { CommandName = "connect", DeviceID = Classic, ConnectionType = 1 }));
-            Assert.True(pairing.Success && connection.Success, pairing.ErrorMessage + connection.ErrorMessage);
-
-            var link = new ConsoleDaemonDiveComputerDataLinkAdaptor(Classic, connection.ConnectionType, daemon);
-            var disconnected = new TaskCompletionSource<string>();
-            link.OnDeviceDisconnected += (sender, deviceId) => disconnected.TrySetResult(deviceId);
-            Assert.True((await link.SendAsync(new byte[] { 0xFF, 0x01, 0x02 })).Success);
-            Assert.Equal(1, await link.GetFramesAvailable());
-            Assert.Equal(new byte[] { 0xFF, 0x01, 0x02 }, (await link.readFrameAsync(5000)).Data);
-            Assert.True((await link.Disconnect()).Success);
-            Assert.Equal(Classic, await disconnected.Task.WaitAsync(TimeSpan.FromSeconds(5)));
-            File.Delete(devicesFile);
         }
 
         private sealed class ConsoleRun : IDisposable

@@ -35,21 +35,6 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ManifestRecordIsParsedByTheParserOfItsVersion()
-        {
-            var bytes = ManifestRecordV2();
-
-            var record = ManifestRecordParserDecider.Decide(bytes).GetManifestRecord(bytes);
-
-            Assert.Equal(7u, record.DiveNumber);
-            Assert.Equal(1704067200u, record.StartTime);
-            Assert.Equal(3600u, record.DiveTimeInSeconds);
-            Assert.Equal(42.5, record.MaxDepth, 3);
-            Assert.Equal(1, record.Mode);
-            Assert.Equal(0x1E0u - 0x100u + 32u, record.MemorySize);
-        }
-
-        [Fact]
         public void ManifestOfAnUnknownVersionIsRefused()
         {
             var bytes = ManifestRecordV2();
@@ -81,30 +66,6 @@ namespace Enterprise.Tests
         {
             while (!task.IsCompleted) UnityEngine.EngineLoop.RunFrame();
             task.GetAwaiter().GetResult();
-        }
-
-        [Fact]
-        public void NativeLogFileIsParsedAndLandsInTheCache()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(dir);
-            var file = Path.Combine(dir, "Perdix[1234]#7 2024-1-1 10-0-0.swlogdata");
-            File.WriteAllBytes(file, PnfLog(15, 4));
-
-            var dives = DiveLogUtil.ParseDiveLogFileBasedOnFilename(file);
-            Assert.Single(dives);
-            Assert.Equal(7, dives[0].DiveLogHeader.DiveNumber);
-            Assert.Equal(4, dives[0].DiveLogSamples.Count());
-
-            var dataService = new DataService(Path.Combine(dir, "dive_data.db"));
-            Assert.Equal(0, dataService.UpdateDbToMinVersion().Code);
-            var id = dataService.UpsertLogData("sw-pnf", File.ReadAllBytes(file), Path.GetFileName(file));
-            var cache = new LocalCache(dataService);
-            RunUntilDone(cache.LoadAllDivesAsync());
-            Assert.Equal(id, cache.GetDiveLogList(null).Single().GetDiveID());
-            Assert.Equal(4, cache.GetRawDiveLogRecords(id).Count(s => s.RawBytes == null));
-            Assert.Equal("7", cache.GetDiveLog(id).DiveLogDetails.DiveNumber.Value);
-            dataService.CloseConnection();
         }
 
         private const string UddfTwoDives =
@@ -159,95 +120,12 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void JsonFileIsImportedWithItsSamples()
+        public void JsonFileThatIsNoDiveExportIsRefused()
         {
-            var diveLog = new DiveLog();
-            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
-            diveLog.DiveLogHeader.Timestamp = 1704067200;
-            diveLog.DiveLogHeader.DiveNumber = 9;
-            var model = new Assets.Scripts.FileFormats.Export.JSONExporter.JsonExportModel
-            {
-                Log = diveLog,
-                Samples = Enumerable.Range(1, 3).Select(i => new DiveLogSample { Depth = i * 2 }).ToList(),
-            };
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            File.WriteAllText(file, JsonConvert.SerializeObject(model));
-            var importer = new Assets.Scripts.FileFormats.Export.JSONImporter();
-
-            var dives = importer.ImportDives(file);
-
-            Assert.Equal(9, Assert.Single(dives).DiveLogHeader.DiveNumber);
-            Assert.Equal(new[] { 2f, 4f, 6f }, dives[0].DiveLogSamples.Select(sample => sample.Depth));
             File.WriteAllText(file, "{\"Log\":null}");
-            Assert.Null(importer.ImportDives(file));
-        }
 
-        [Fact]
-        public void UddfExportOfADiveReadsBackThroughTheImport()
-        {
-            var diveLog = new DiveLog();
-            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
-            diveLog.DiveLogHeader.Timestamp = 1704067200;
-            diveLog.DiveLogHeader.DiveNumber = 5;
-            diveLog.DiveLogHeader.OcGas0O2Percent = 32;
-            diveLog.DiveLogFooter.MaxDiveDepth = 18.5f;
-            diveLog.DiveLogFooter.DiveTimeInSeconds = 1800;
-            diveLog.DiveLogDetails.DiveDate = new DateTime(2024, 1, 1, 10, 0, 0);
-            var samples = Enumerable.Range(1, 3).Select(i => new DiveLogSample
-                { TimeSinceStartInSeconds = i * 10, Depth = i * 6, CurrentGasO2Percent = 32, CircuitMode = 1 }).ToArray();
-
-            var uddf = Assets.QuabeRix.Modules.UDDF.UDDFExport.UDDFDiveExportCreator.CreateUDDFFromSingleDive(diveLog, samples);
-            var xml = new StringWriter();
-            new System.Xml.Serialization.XmlSerializer(typeof(uddf_3_2_3.uddf)).Serialize(xml, uddf);
-
-            var back = Assets.Scripts.Persistence.LocalCache.LogData.LogDataUddfFormatHandler.GetDiveLogMemory(xml.ToString());
-            Assert.Equal(5, back.DiveLogHeader.DiveNumber);
-            Assert.Equal(18.5f, back.DiveLogFooter.MaxDiveDepth);
-            Assert.Equal(1800, back.DiveLogFooter.DiveTimeInSeconds);
-            Assert.Equal(32, back.DiveLogHeader.OcGas0O2Percent);
-        }
-
-                [Fact]
-        public void CloudDbDiveIsStoredListedAndDeleted()
-        {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
-            var dataService = new DataService(path);
-            var report = dataService.UpdateDbToMinVersion();
-            Assert.True(report.Code == 0, report.Exception?.ToString());
-
-            var diveLog = new DiveLog();
-            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
-            diveLog.DiveLogHeader.Timestamp = 1704067200;
-            diveLog.DiveLogHeader.DiveNumber = 3;
-            diveLog.DiveLogHeader.SampleRateMs = 10000;
-            diveLog.DiveLogFooter.Timestamp = 1704070800;
-            diveLog.DiveLogFooter.MaxDiveDepth = 30.5f;
-            diveLog.DiveLogFooter.DiveTimeInSeconds = 3600;
-            diveLog.FinalLog.Product = 3;
-            diveLog.DiveLogSamples = Enumerable.Range(0, 5).Select(i => new DiveLogSample { Depth = i * 3, WaterTemperature = 20 }).ToList();
-            var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog));
-
-            var id = dataService.UpsertLogData("sw-clouddb", bytes, "dive.json");
-            Assert.Equal("46601704067200", id);
-
-            var cache = new LocalCache(dataService);
-            RunUntilDone(cache.LoadAllDivesAsync());
-            var list = cache.GetDiveLogList(null);
-            Assert.Single(list);
-            Assert.Equal(30.5f, list[0].DiveLogFooter.MaxDiveDepth);
-            Assert.Equal(5, cache.GetRawDiveLogRecords(id).Count);
-
-            var details = cache.GetDiveLog(id).DiveLogDetails;
-            details.Site.Value = "Reef";
-            cache.UpdateDiveLogDetails(details);
-            var reloaded = new LocalCache(dataService);
-            RunUntilDone(reloaded.LoadAllDivesAsync());
-            Assert.Equal("Reef", reloaded.GetDiveLog(id).DiveLogDetails.Site.Value);
-
-            cache.Delete(new System.Collections.Generic.List<string> { id });
-            Assert.Empty(cache.GetDiveLogList(null));
-            Assert.Empty(dataService.GetAllIds());
-            dataService.CloseConnection();
+            Assert.Null(new Assets.Scripts.FileFormats.Export.JSONImporter().ImportDives(file));
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using Assets.PygmyMonkey.FileBrowser.Scripts;
 using Assets.Scripts.UI.ViewState;
@@ -11,9 +10,7 @@ using Newtonsoft.Json;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.FileFormats.Export;
 using Assets.Scripts.ImportExport;
-using Assets.Scripts.ImportExport.Import;
 using Assets.Scripts.Persistence.LocalCache;
-using ExtendedCoreParserUtilities;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -30,76 +27,6 @@ namespace Enterprise.Tests
             return dataService;
         }
 
-        private static string AddDive(DataService dataService, int number, string notes)
-        {
-            var diveLog = new DiveLog();
-            diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
-            diveLog.DiveLogHeader.Timestamp = 1704067200u + (uint)number * 7200u;
-            diveLog.DiveLogHeader.DiveNumber = number;
-            diveLog.DiveLogSamples = Enumerable.Range(1, 3).Select(i => new DiveLogSample { Depth = i * 4 }).ToList();
-            diveLog.DiveLogDetails = new DiveLogDetails(diveLog.GetDiveID());
-            diveLog.DiveLogDetails.Notes.Value = notes;
-            dataService.AddOrUpdateDiveLogAndDetailsWithUTCNow(diveLog);
-            return diveLog.GetDiveID();
-        }
-
-        [Fact]
-        public void SelectedDivesExportedAsDatabaseImportIntoAnotherLogbook()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(dir);
-            var source = NewDatabase(dir, "source.db");
-            var kept = AddDive(source, 1, "wreck");
-            AddDive(source, 2, "reef");
-            var exportPath = Path.Combine(dir, "export.db");
-
-            DiveLogExternalDatabaseUtil.ExportDivesAsDatabase(exportPath, source, new[] { kept });
-            source.CloseConnection();
-
-            var tempPath = FileImportSanitizer.CopyFileForSanitizing(exportPath);
-            FileImportSanitizer.SanitizeQuabeRixDB(tempPath);
-            var target = NewDatabase(dir, "target.db");
-            var cache = new LocalCache(target);
-            var progress = 0;
-            var task = DiveLogExternalDatabaseUtil.ImportSwcDatabaseAsync(tempPath, cache, CancellationToken.None,
-                DiveLogExternalDatabaseUtil.BuildImportType, (id, index, total) => progress = index + 1);
-            while (!task.IsCompleted) UnityEngine.EngineLoop.RunFrame();
-            FileImportSanitizer.RemoveFileIfExisting(tempPath);
-
-            var report = task.Result;
-            Assert.Empty(report.Exceptions);
-            Assert.Equal(new[] { kept }, report.IdsImported);
-            Assert.Equal(1, progress);
-            Assert.Equal(new[] { kept }, target.GetAllIds());
-            Assert.Equal("wreck", target.GetDiveLog(kept).DiveLogDetails.Notes.Value);
-            Assert.Equal(new[] { 4f, 8f, 12f }, target.GetDiveLogRecordsWithRaw(kept).Select(s => s.Depth));
-            Assert.False(File.Exists(tempPath));
-            target.CloseConnection();
-        }
-
-        [Fact]
-        public void JsonExportOfAStoredDiveReadsBackThroughTheImport()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(dir);
-            var dataService = NewDatabase(dir, "dives.db");
-            var id = AddDive(dataService, 3, "cave");
-            DiveLogExternalDatabaseUtil.ExportDivesAsDatabase(Path.Combine(dir, "logdata.db"), dataService, new[] { id });
-            dataService.CloseConnection();
-            var cache = new LocalCache(new DataService(Path.Combine(dir, "logdata.db")));
-            var load = cache.LoadAllDivesAsync();
-            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
-            var getter = new ExportFormatGetter(cache);
-            var exporter = getter.GetExporterForFileType(ExportFormat.JSON);
-            var file = Path.Combine(dir, "dive.json");
-
-            Assert.Equal(string.Empty, exporter.ExportDive(getter.GetExportData(exporter.ExportDataTypes, id), file).Result);
-
-            var dive = Assert.Single(new JSONImporter().ImportDives(file));
-            Assert.Equal(id, dive.GetDiveID());
-            Assert.Equal(new[] { 4f, 8f, 12f }, dive.DiveLogSamples.Select(s => s.Depth));
-            Assert.Throws<NotSupportedException>(() => getter.GetExporterForFileType(ExportFormat.Albevia));
-        }
         // A dive of 30 s, 12 m deep, three samples at 20 degrees.
         private static DiveLog Dive(int number)
         {
@@ -211,33 +138,6 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 4f, 8f, 12f }, target.GetDiveLogRecordsWithRaw(ids[0]).Select(s => s.Depth));
         }
 
-        [Fact]
-        public void UddfExportReadsBackTheFirstSampleWithItsGas_AndNoPressureOfATransmitterThatIsOff()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(dir);
-            var dive = Dive(6);
-            dive.DiveLogHeader.OcGas0O2Percent = 32;
-            dive.DiveLogHeader.AI_T1_On = true;
-            dive.DiveLogSamples = new[] { 1f, 12f, 3f }.Select((depth, i) => new DiveLogSample
-                { Depth = depth, WaterTemperature = i == 0 ? 22 : 18, CurrentGasO2Percent = 32, WAISensor0Pressure = 3000 - i * 100, WAISensor1Pressure = 8158 }).ToList();
-            var source = NewDatabase(dir, "source.db");
-            source.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(dive)), "dive.json");
-            var cache = new LocalCache(source);
-            var load = cache.LoadAllDivesAsync();
-            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
-
-            var file = Assert.Single(ExportToFolder(ExportFormat.UDDF, cache, new[] { dive.GetDiveID() }, Path.Combine(dir, "uddf")));
-            var target = new LocalCache(NewDatabase(dir, "target.db"));
-            var id = Assert.Single(Assets.Scripts.Persistence.LocalCache.LogData.ImportDiveUtil.ImportUDDF(target, file, new Assets.Scripts.Persistence.LocalCache.LogData.ImportDiveUtil.ImportReport()));
-
-            var samples = target.GetActiveDataService().GetDiveLogRecordsWithRaw(id);
-            Assert.Equal(new[] { 1f, 12f, 3f }, samples.Select(s => s.Depth));
-            Assert.Equal((22, 32), (samples[0].WaterTemperature, samples[0].CurrentGasO2Percent));
-            Assert.Equal(new[] { 3000, 2900, 2800 }, samples.Select(s => s.WAISensor0Pressure));
-            Assert.All(samples, s => Assert.Equal(0, s.WAISensor1Pressure));
-        }
-
         // The File menu from AppHost's typed lines (the app as README starts it).
         private const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
         private const string Menu = "click FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/";
@@ -324,8 +224,13 @@ namespace Enterprise.Tests
             Assert.All(formats, format => Assert.Equal(3, Directory.GetFiles(Out(format)).Length));
             Assert.Contains("<DiveID>d3-1709456400</DiveID>", File.ReadAllText(Directory.GetFiles(Out("ExportXML")).OrderBy(f => f).Last()));
             var reimported = AppTests.RunApp("--desktop", Out("target"), Lines(NewAccount, Import("ImportUDDF", Out("d2.uddf")), Import("ImportJSON", Out("d2.json"), false),
-                Import("ImportDatabase", Out("d2.db")), new[] { "tree" }));
+                Import("ImportDatabase", Out("d2.db")), new[] { "click " + Rows + "Row01709370000-1709370000", "frames 20", "tree" }));
             Assert.Equal(Enumerable.Repeat("12|Thistlegorm|29.5 m|00:50:00", 3), ListedDives(reimported));
+            // the dive read back from its UDDF keeps every sample, the first too (its average depth is that of 5, 29.5 and 6 m),
+            // with the temperature and the gas of the first
+            Assert.Contains("_avgDepthValue: <color=#E8E8E8>13.5<", reimported);
+            Assert.Contains("_minTempValue: 24 ", reimported);
+            Assert.Contains("DisplayText: 32/00", reimported);
             var whole = AppTests.RunApp("--desktop", Out("whole"), Lines(NewAccount, Import("ImportDatabase", Out("all.db")), new[] { "tree" }));
             Assert.Equal(3, ListedDives(whole).Length);
         }

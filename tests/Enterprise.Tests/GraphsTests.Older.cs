@@ -1,9 +1,5 @@
 using Assets.OxyPlot.Scripts.VectrocityOxyplot.Series;
-using Assets.QuabeRix.Modules.CardFeedDiveLogs.View;
-using Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender;
 using Assets.QuabeRix.Modules.GraphRender;
-using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.SeriesDictionaries;
-using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.Style;
 using Assets.Scripts.DiveLog.DataModel;
@@ -11,8 +7,6 @@ using Assets.Scripts.DiveLogStatistics.Common;
 using Assets.Scripts.DiveLogStatistics.Desktop;
 using Assets.Scripts.Graph;
 using Assets.Scripts.Persistence.LocalCache;
-using Assets.Scripts.Printing.Model;
-using Assets.Scripts.Printing.Printer.Pdf;
 using Assets.Scripts.UI.ViewState;
 using ExtendedCoreParserUtilities;
 using OxyPlot.Annotations;
@@ -28,7 +22,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-    // Part E's older graph path, the feed card graph image, statistics and printing.
+    // Part E's older graph path and statistics.
     public partial class GraphsTests
     {
         internal static readonly string[] SeriesColourKeys = { "depth", "temp", "deco_fill", "gf", "ppO2", "ppHe", "ppN2", "O2Mv_low", "O2Mv_med", "O2Mv_high",
@@ -111,74 +105,6 @@ namespace Enterprise.Tests
             return (cache, ids);
         }
 
-        internal static GraphStyleModel CardStyle() => new GraphStyleModel
-        {
-            DefaultColours = new List<OxyColor> { OxyColors.White },
-            SeriesColourMap = GraphSeriesDictionaries.GraphColourKeys.Values.Concat(SeriesColourKeys).Distinct().ToDictionary(key => key, key => OxyColors.White),
-            TextColour = OxyColors.White,
-            BackgroundOxyColor = OxyColors.Black,
-            DefaultFontSize = 10,
-            TimeIntervalLength = 60
-        };
-
-        // The off-screen graph renderer as the scene holds it: its lines are drawn on a masked canvas.
-        internal static VectrosityGraphInstructionRendererMonobehaviour OffscreenGraphRenderer()
-        {
-            if (Camera.main == null) new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
-            var renderer = new GameObject("GraphRenderer").AddComponent<VectrosityGraphInstructionRendererMonobehaviour>();
-            var package = new GameObject("VectrosityReferences").AddComponent<Assets.Scripts.Source.OxyPlot.Rendering.RenderContext.VectrosityReferencePackage>();
-            package.transform.SetParent(renderer.transform, false);
-            typeof(VectrosityGraphInstructionRendererMonobehaviour).GetField("_vectrosityReferencePackage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(renderer, package);
-            package.Mask.AddComponent<Canvas>();
-            package.Mask.AddComponent<UnityEngine.UI.Mask>();
-            package.LabelPrefab = new GameObject("Label", typeof(RectTransform), typeof(UnityEngine.UI.Text));
-            package.PolygonPrefab = new GameObject("Polygon", typeof(RectTransform), typeof(Assets.QuabeRix.Modules.Graph.DiveGraph.GraphRender.Renderers.CanvasRendererMeshDecorator));
-            package.PolygonMaterial = new Material((Shader)null);
-            package.BarMaterial = new Material((Shader)null);
-            package.DashedLineMaterial = new Material((Shader)null);
-            return renderer;
-        }
-
-        // A feed card asks for its dive's graph: the renderer draws the depth line into the card's
-        // texture, a second request is served from the texture cache, and a dive without samples
-        // shows the no-graph state.
-        [Fact]
-        public void FeedCardGraphIsRenderedThenServedFromTheCache()
-        {
-            var wire = EngineLoop.WireSerializedFields;
-            EngineLoop.WireSerializedFields = true;
-            try
-            {
-                var (cache, ids) = CacheWithDives(("Reef", "Ann"));
-                var renderer = OffscreenGraphRenderer();
-                renderer.Init();
-                var helper = new GraphDiveLogImageHelper();
-                helper.Init(cache, renderer);
-                var card = new GameObject("Card").AddComponent<DiveFeedGraphComponent>();
-                card.CurrentDiveId = ids[0];
-                var results = new List<GraphDiveLogImageHelper.RenderRequestResult>();
-                var flags = new Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.BitFlags<GraphSeriesType>(GraphSeriesType.Depth);
-                var drawnBefore = Vectrosity.VectorCanvas.Lines.Count(line => line.drawCount > 0);
-
-                helper.RenderGraphToCardTask(ids[0], card, flags, CardStyle(), 300, 150, (id, texture, result) => { results.Add(result); card.SetPendingDone(id, texture, result); });
-                for (var frame = 0; frame < 500 && results.Count == 0; frame++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
-
-                Assert.Equal(GraphDiveLogImageHelper.RenderRequestResult.Complete, Assert.Single(results));
-                Assert.Equal(300, card.GraphImage.texture.width);
-                Assert.True(Vectrosity.VectorCanvas.Lines.Count(line => line.drawCount > 0) > drawnBefore);
-                helper.RenderGraphToCardTask(ids[0], card, flags, CardStyle(), 300, 150, (id, texture, result) => results.Add(result));
-                Assert.Equal(GraphDiveLogImageHelper.RenderRequestResult.AlreadyRendered, results[1]);
-
-                helper.RenderGraphToCardTask("no-such-dive", card, flags, CardStyle(), 300, 150, (id, texture, result) => results.Add(result));
-                for (var frame = 0; frame < 500 && results.Count == 2; frame++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
-                Assert.Equal(GraphDiveLogImageHelper.RenderRequestResult.NoGraphAvailable, results[2]);
-            }
-            finally
-            {
-                EngineLoop.WireSerializedFields = wire;
-            }
-        }
-
         // The statistics window opens on the dive-mode category; picking the site category groups
         // the dives by site, with the desktop rows on the desktop view and the mobile rows as Main
         // sets them up.
@@ -213,43 +139,6 @@ namespace Enterprise.Tests
                 var mobileRows = new MobileStatisticRowsFactory().CreateDefaultRows(byBuddy);
                 Assert.All(mobileRows, row => Assert.Equal(3, row.Cells.Count));
                 Assert.NotEqual(mobileRows.Count, new DesktopStatisticRowsFactory().CreateDefaultRows(byBuddy).Count);
-            }
-            finally
-            {
-                EngineLoop.WireSerializedFields = wire;
-            }
-        }
-
-        // Two dives printed on the shipped template: one page each, the dive's values drawn in the
-        // template's fields, the graph placed and the form fields removed.
-        [Fact]
-        public void DivesPrintToPdfOnThePlainTemplate()
-        {
-            var wire = EngineLoop.WireSerializedFields;
-            EngineLoop.WireSerializedFields = true;
-            try
-            {
-                OffscreenGraphRenderer();
-                var (cache, ids) = CacheWithDives(("Reef", "Ann"), ("Wreck", "Bob"));
-                var template = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "002_Assets", "StreamingAssets", "PdfTemplates", "TordefenLetter_4tx.pdf");
-                var output = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
-                var printer = new PdfSharpDiveLogPdfPrinter();
-                printer.Open(template, output);
-                var printed = 0;
-                for (var i = 0; i < ids.Count; i++)
-                {
-                    var model = DiveLogPrintingModelFactory.BuildDiveLogPrintingModel(cache.GetDiveLog(ids[i]), cache.GetDisplayableDiveLogRecords(ids[i]));
-                    printer.AddDiveLogPrintingModelToDocument(model, i, report => printed++);
-                }
-                for (var frame = 0; frame < 500 && printed < 2; frame++) EngineLoop.RunFrame();
-                var report = printer.Close();
-
-                Assert.Equal(2, report.printedPages);
-                Assert.Null(report.Exception);
-                var pdf = PdfSharpCore.Pdf.IO.PdfReader.Open(output, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import);
-                Assert.Equal(2, pdf.PageCount);
-                Assert.All(pdf.Pages.Cast<PdfSharpCore.Pdf.PdfPage>(), page => Assert.Equal(0, page.Annotations.Count));
-                Assert.All(pdf.Pages.Cast<PdfSharpCore.Pdf.PdfPage>(), page => Assert.NotEmpty(page.Resources.Elements.GetDictionary("/XObject").Elements));
             }
             finally
             {

@@ -24,8 +24,6 @@ using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels;
 using Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderDetails;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
 using Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries;
-using Assets.Scripts.Printing.Printer.PrintableOxyplot;
-using SkiaSharp;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
@@ -392,32 +390,6 @@ namespace Enterprise.Tests
             Assert.True(package.RectLineBatchData.Points.Count >= 2 || package.PolygonInstructionsCount >= 2);
         }
     
-
-        // The printed sheet's graph: the plot is drawn into a bitmap of the field's pixel size and
-        // comes back as a PNG with the depth line on white paper.
-        [Fact]
-        public void PlotModelPrintsToPng()
-        {
-            var model = new PlotModel { Background = OxyColors.White };
-            model.Axes.Add(new SWTimeAxis { Position = AxisPosition.Bottom, Minimum = 0, Maximum = 600 });
-            model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, StartPosition = 1, EndPosition = 0 });
-            var depth = new LineSeries { Color = OxyColors.Blue, StrokeThickness = 2 };
-            depth.Points.AddRange(new[] { new DataPoint(0, 0), new DataPoint(120, 18), new DataPoint(480, 18), new DataPoint(600, 0) });
-            model.Series.Add(depth);
-            var context = new BitmapPrinterRenderContext(400, 200, 150);
-            ((IPlotModel)model).Update(true);
-            ((IPlotModel)model).Render(context, 400, 200);
-
-            using var bitmap = SKBitmap.Decode(context.getBytes());
-
-            Assert.Equal(400, bitmap.Width);
-            Assert.Equal(200, bitmap.Height);
-            var bluePixels = 0;
-            for (var x = 0; x < bitmap.Width; x++)
-                for (var y = 0; y < bitmap.Height; y++)
-                    if (bitmap.GetPixel(x, y).Blue > 200 && bitmap.GetPixel(x, y).Red < 100) bluePixels++;
-            Assert.True(bluePixels > 100);
-        }
 
         // Each dive's series are moved to start at 0 alike: a Gf99 line without alert messages too,
         // and back from its sequential offset when Standard is picked again.

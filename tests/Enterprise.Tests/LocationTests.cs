@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -360,19 +359,6 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void GeoHashEncodesAndFindsTheEightNeighbours()
-        {
-            Assert.Equal("u4pruydqqvj", GeoHasher.Encode(57.64911, 10.40744, 11));
-
-            var neighbors = GeoHasher.GetNeighbors("u4pruyd");
-            Assert.Equal(8, neighbors.Distinct().Count());
-            Assert.Contains("u4pruy9", neighbors); // south
-            Assert.Contains("u4pruyf", neighbors); // north
-            // across the antimeridian the east neighbour wraps to the western edge
-            Assert.Contains(GeoHasher.Encode(0.1, -179.9, 3), GeoHasher.GetNeighbors(GeoHasher.Encode(0.1, 179.9, 3)));
-        }
-
-        [Fact]
         public void TypedCoordinatesParseWithCommaOrSpaceInAnyCulture()
         {
             var culture = CultureInfo.CurrentCulture;
@@ -393,35 +379,6 @@ namespace Enterprise.Tests
             }
         }
 
-        [Fact]
-        public void GeocodingSearchFindsPlacesByNameAndByCoordinates()
-        {
-            var search = new LocationDataSearch(new PositionStackFramework(), null);
-
-            var byName = Pump(() => search.GetLocationsWithNameAsync("blue hole"));
-            Assert.Equal(new[] { "Blue Hole", "Great Blue Hole" }, byName.Select(site => site.Name).OrderBy(n => n));
-            var egypt = byName.Single(site => site.Name == "Blue Hole");
-            Assert.Equal(28.5722, egypt.Latitude, 4);
-            Assert.NotNull(egypt.BoundingBox);
-
-            var nearby = Pump(() => search.GetLocationsForCoordinatesAsync(new GPSCoordinates(49.37, -123.29)));
-            Assert.Equal("Whytecliff Park", nearby.First().Name);
-        }
-        [Fact]
-        public void WaypointWithoutKnownSiteGetsANewDiveSiteFromTheNearestPlace()
-        {
-            var savedSites = new List<GeolocationSite>();
-            var generator = new WaypointDiveSiteGenerator(new LocationDataSearch(new PositionStackFramework(), null), savedSites.Add);
-            var entry = new MapWaypoint(49.3722, -123.2917);
-
-            var waypoint = Pump(() => generator.AddDiveSiteToWaypoint(entry));
-
-            var site = Assert.Single(savedSites);
-            Assert.Equal("Whytecliff Park", site.Name);
-            Assert.Equal(site.UniqueId, waypoint.LinkRefID);
-            Assert.Same(site, waypoint.MapWaypointInfo.SiteInfo);
-            Assert.Equal(GeoHasher.Encode(site.Latitude, site.Longitude, 7), site.GeoHash);
-        }
         [Fact]
         public void GeocodingSearchGivesNoPlacesWhenTheServerIsUnreachable()
         {

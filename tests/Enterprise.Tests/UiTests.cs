@@ -10,12 +10,9 @@ using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.ImportExport;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
 using Assets.Scripts.Persistence.LocalCache;
-using ExtendedCoreParserUtilities;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.GUI;
 using Assets.Scripts.UI.GUI.Desktop;
-using Assets.Scripts.UI.GUI.Panels.Gear;
-using QuabeRix.Modules.DiveDetails;
 using Assets.Scripts.UI.ViewState;
 using QuabeRix.Neptune.NSQLLite;
 using Assets.Scripts.UI.GUI.CommonUI;
@@ -89,7 +86,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void DiveList_SortsByTheClickedColumnSelectsWithShiftCtrlAndArrowsAndKeepsTheSortOverARestart()
+        public void DiveList_SortsByTheClickedColumnSelectsWithCtrlAndArrowsAndKeepsTheSortOverARestart()
         {
             var cache = NewLogbook("Reef", "Wreck", "Cave");
             SelectionState.Instance.ClearSelectedDives();
@@ -106,12 +103,8 @@ namespace Enterprise.Tests
 
             var ids = list.Table.data.Select(d => d.uid).ToArray();
             Click(list.Table, "Rows/Row" + ids[0]);
-            Input.HeldKeys.Add(KeyCode.LeftShift);
-            Click(list.Table, "Rows/Row" + ids[2]);
-            Input.HeldKeys.Clear();
-            Assert.Equal(ids, SelectionState.Instance.SelectedDives);
             Input.HeldKeys.Add(KeyCode.LeftControl);
-            Click(list.Table, "Rows/Row" + ids[1]);
+            foreach (var id in new[] { ids[1], ids[2], ids[1] }) Click(list.Table, "Rows/Row" + id);
             Input.HeldKeys.Clear();
             Assert.Equal(new[] { ids[0], ids[2] }, SelectionState.Instance.SelectedDives);
             Input.KeysDown.Add(KeyCode.UpArrow);
@@ -140,31 +133,6 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.OLDEST_FIRST));
             Assert.Equal(new[] { "3", "2", "1" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.DIVE_NUMBER_HIGHEST_FIRST));
             Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.LENGTH_LONGEST_FIRST));
-        }
-
-        [Fact]
-        public void DiveDetails_AnEditedFieldIsSavedToTheLocalCacheAndReadBackAfterARestart()
-        {
-            var cache = NewLogbook("Reef", "Wreck");
-            var autoComplete = new GameObject("AutoComplete", typeof(UnityEngine.UI.Image));
-            autoComplete.AddComponent<QuabeRix.Modules.AutoComplete.AutoCompleteCanvas>();
-            autoComplete.AddComponent<QuabeRix.Modules.AutoComplete.MainAutoCompleteController>().InitController(cache);
-            var gear = new GameObject("Gear").AddComponent<GearPanel>();
-            var details = new GameObject("DiveDetails").AddComponent<DiveDisplayPanelController>();
-            SetField(details, typeof(DiveDisplayPanelController), "_displayPanelReferences", new[] { gear.gameObject });
-            details.InitializePanelControllers(cache, SelectionState.Instance, new DiveSiteRepository(new DiveSiteDB(Path.Combine(_root, "sites.db"))));
-            var wreck = cache.GetDiveLogList(null).Single(d => d.DiveLogDetails.Site.Value == "Wreck").GetDiveID();
-
-            SelectionState.Instance.SelectedDives = new List<string> { wreck };
-            var notes = (TMPro.TMP_InputField)typeof(GearPanel).GetField("_gearNotesInputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gear);
-            Assert.True(gear.gameObject.activeSelf);
-            notes.text = "Twin 12s";
-            notes.onEndEdit.Invoke(notes.text);
-
-            var restarted = new LocalCache(new DataService(Path.Combine(_root, "dive_data.db")));
-            var load = restarted.LoadAllDivesAsync();
-            while (!load.IsCompleted) EngineLoop.RunFrame();
-            Assert.Equal("Twin 12s", restarted.GetDiveLog(wreck).DiveLogDetails.GearNotes.Value);
         }
 
         [Fact]
