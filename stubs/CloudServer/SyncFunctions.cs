@@ -106,7 +106,8 @@ namespace CloudServer
                         UnprocessedIds = logIds.Where(id => !data.LogData.ContainsKey(id)).ToList(),
                     });
                 case "log_data_put":
-                    foreach (JObject log in request["Logs"]) data.LogData[(string)log["log_id"]] = log;
+                    // stamped with the server's clock as the other tables are (Stamped), in the unix seconds log data keep
+                    foreach (JObject log in request["Logs"]) { log["modified_unixtime"] = new DateTimeOffset(Now()).ToUnixTimeSeconds(); data.LogData[(string)log["log_id"]] = log; }
                     return JObject.FromObject(new { ErrorCode = 0 });
                 case "user_table_query":
                     return NeptuneTables.Query(data, request);

@@ -682,11 +682,27 @@ namespace Enterprise.Tests
         {
             var manage = Overlay + "FAB_Frame_Desktop_ManageUserAccount (Instantiated)/";
             var options = Overlay + "FAB_Frame_Desktop_AdvancedOptions (Instantiated)/";
+            // two more local accounts, their logbooks holding 2 dives and 1; once the first is deleted, the header's accounts menu switches to each
+            Application.DataRoot = Path.Combine(_root, "device");
+            Directory.CreateDirectory(UserAccountsPersistence.DefaultUsersPath);
+            foreach (var (name, dives) in new[] { ("alpha", new[] { 1, 2 }), ("bravo", new[] { 3 }) })
+            {
+                UserAccountFunctions.ConfirmCreateAccount(new UserAccounts(), name, string.Empty, false);
+                AddDives(name, dives);
+            }
+            string[] SwitchTo(string name) => new[] { "click Main/HeaderMenu/AccountManager/Button", "frames 20",
+                $"click \"FAB_Frame_Desktop_AccountManagerFleet (Instantiated)/_userList/_content/{name}/_selectButton\"", "frames 400", "click Main/HeaderMenu/ProfileButton/Button", "frames 20", "tree" };
             var output = RunApp("device", AppTests.NewLocalAccount.Concat(new[] { Ok,
                 "click Main/HeaderMenu/ProfileButton/Button", "frames 20", $"click \"{Overlay}FAB_Frame_Desktop_ProfileStatusHome (Instantiated)/_manageAccountButton\"",
                 $"click \"{manage}_advancedOptionsButton\"", $"click \"{options}_backupUsers\"", Ok, $"click \"{options}_wipeUsers\"", Ok,
                 $"click \"{options}_manageAccountsButton\"", "tree", $"click \"{options}_restoreUsers\"", Ok, $"click \"{options}_manageAccountsButton\"", "tree",
-                $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50" }).ToArray());
+                $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50" })
+                .Concat(SwitchTo("alpha")).Concat(SwitchTo("bravo")).ToArray());
+            // the account panel shows the account switched to: its name and its dives
+            var panels = output.Split("FAB_Frame_Desktop_ProfileStatusHome (Instantiated)").TakeLast(2)
+                .Select(panel => System.Text.RegularExpressions.Regex.Match(panel, @"_name: (.*)\n(?:.*\n)*?\s*TotalLocalDiveLogs\n.*\n\s*Value: (\d+)"))
+                .Select(m => m.Groups[1].Value + " " + m.Groups[2].Value);
+            Assert.Equal(new[] { "alpha 2", "bravo 1" }, panels);
             // the account manager's list: empty once the folder is emptied, the account again once it is restored
             var lists = output.Split("FAB_Frame_Desktop_ManageAccounts (Instantiated)").Skip(1).Select(list => list.Substring(0, list.IndexOf("_createAccountButton"))).ToList();
             Assert.DoesNotContain("diver one", lists[0]);
@@ -714,11 +730,16 @@ namespace Enterprise.Tests
             Assert.Contains("_notesInputField: wreck", desktop);
             Assert.Contains($"_lastTimeText: {I2.Loc.ScriptLocalization.sync.last_time_synced_text} {DateTime.Now:d}", desktop);
 
-            // the phone's next start brings the desktop's edit and delete down
-            var phone = RunApp("phone", "frames 400", Row(dives[1]), "tree");
+            // the phone's next start brings the desktop's edit and delete down; a note typed there then syncs (the watchdog)
+            var phone = RunApp("phone", "frames 400", Row(dives[1]), "tree", Notes + "kelp", "frames 1100", "tree");
             Assert.Contains("_notesInputField: cave", phone);
             Assert.Contains("Row" + dives[1], phone);
             Assert.DoesNotContain("Row" + dives[0], phone);
+            // the received delete is no local change, and the next sync finds no sync rows of the deleted dive
+            var statuses = System.Text.RegularExpressions.Regex.Matches(phone, "_statusText: (.*)").Select(m => m.Groups[1].Value);
+            Assert.Equal(new[] { I2.Loc.ScriptLocalization.sync.status_update_to_date, I2.Loc.ScriptLocalization.sync.status_update_to_date }, statuses);
+            Assert.DoesNotContain(I2.Loc.ScriptLocalization.sync.could_not_sync, phone);
+            Assert.Contains("kelp", File.ReadAllText(Path.Combine(_root, "cloud", "cloud_state.json")));
         }
 
         [Fact]

@@ -1263,8 +1263,8 @@ namespace Assets.Scripts.Persistence.LocalCache
 
         /// <summary>
         /// Everything runs in one transaction. The tombstone metadata is written, and the dive is
-        /// removed from dive_logs, its records, details and log_data. The commit happens only after
-        /// every id has been handled.
+        /// removed from dive_logs, its records, details, sync metadata and log_data. The commit
+        /// happens only after every id has been handled.
         /// </summary>
         public void SetDeletes(List<SyncV3Metadata> diveDeletesSyncMetadatas)
         {
@@ -1278,6 +1278,9 @@ namespace Assets.Scripts.Persistence.LocalCache
                 Connection.Query<dive_log_records>("delete from dive_log_records where diveLogID =?", diveDeletesSyncMetadata.Id);
 
                 Connection.Delete<dive_details>(diveDeletesSyncMetadata.Id);
+
+                Connection.Delete<SyncV3MetadataDiveLog>(diveDeletesSyncMetadata.Id);
+                Connection.Delete<SyncV3MetadataDiveDetail>(diveDeletesSyncMetadata.Id);
             }
 
             var ids = diveDeletesSyncMetadatas.Select(x => x.Id).ToArray();

@@ -39,6 +39,6 @@ namespace Assets.Scripts.Persistence.LocalCache
         void AddOrUpdate(DiveLog diveLog);
         void UpdateDiveLogDetails(DiveLogDetails details);
         void Delete(List<string> diveIds);
-        void RemoveFromCache(List<string> diveIds);
+        void RemoveFromCache(List<string> diveIds, InvalidateEvent<string>.ChangeSources changeSource = InvalidateEvent<string>.ChangeSources.Local);
     }
 }

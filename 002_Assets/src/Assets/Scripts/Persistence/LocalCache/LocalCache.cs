@@ -213,14 +213,14 @@ namespace Assets.Scripts.Persistence.LocalCache
             RemoveFromCache(diveIds);
         }
 
-        public void RemoveFromCache(List<string> diveIds)
+        public void RemoveFromCache(List<string> diveIds, InvalidateEvent<string>.ChangeSources changeSource = InvalidateEvent<string>.ChangeSources.Local)
         {
             foreach (var diveId in diveIds)
             {
                 _diveListCache.Remove(diveId);
             }
             _diveLogRecordsCache.Clear();
-            Invalidated?.Invoke(this, new InvalidateEvent<string> { Ids = diveIds, NumAddedOrDeleted = diveIds.Count, ChangeSource = InvalidateEvent<string>.ChangeSources.Local });
+            Invalidated?.Invoke(this, new InvalidateEvent<string> { Ids = diveIds, NumAddedOrDeleted = diveIds.Count, ChangeSource = changeSource });
         }
     }
 }

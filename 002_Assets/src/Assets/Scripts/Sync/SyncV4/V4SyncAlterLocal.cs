@@ -859,7 +859,7 @@ namespace Assets.Scripts.Sync.SyncV4
 				// cache unchanged.
 				dataService.SetDeletes(deletedMetas);
 				var deletedIds = deletedMetas.Select((meta) => { return meta.Id; }).ToList();
-				localCache.RemoveFromCache(deletedIds);
+				localCache.RemoveFromCache(deletedIds, InvalidateEvent<string>.ChangeSources.Remote);
 
 				context.DirtyDiveIds.AddRange(deletedIds);
 			}

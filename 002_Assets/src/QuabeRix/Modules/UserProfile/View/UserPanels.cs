@@ -65,6 +65,10 @@ namespace QuabeRix.Modules.UserProfile.View
             {
                 userProfileView?.UpdateStateMode();
             };
+            ProfileController.OnProfileSwitch += (s, args) =>
+            {
+                DeferredProfilePanel.Frame?.GetController<UserProfileView>().SetUserProfile(args.NewProfileModel, false);
+            };
         }
 
         public bool IsOpen(Frame frame)
