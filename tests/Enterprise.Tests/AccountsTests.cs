@@ -374,13 +374,29 @@ namespace Enterprise.Tests
             var manage = Overlay + "FAB_Frame_Desktop_ManageUserAccount (Instantiated)/";
             var options = Overlay + "FAB_Frame_Desktop_AdvancedOptions (Instantiated)/";
             var zip = Path.Combine(_root, "diver-one.zip");
+            // two more local accounts, their logbooks holding 2 dives and 1; once the first is deleted, the header's accounts menu switches to each
+            Application.DataRoot = Path.Combine(_root, "device");
+            Directory.CreateDirectory(UserAccountsPersistence.DefaultUsersPath);
+            foreach (var (name, dives) in new[] { ("alpha", new[] { 1, 2 }), ("bravo", new[] { 3 }) })
+            {
+                UserAccountFunctions.ConfirmCreateAccount(new UserAccounts(), name, string.Empty, false);
+                AddDives(name, dives);
+            }
+            string[] SwitchTo(string name) => new[] { "click Main/HeaderMenu/AccountManager/Button", "frames 20",
+                $"click \"FAB_Frame_Desktop_AccountManagerFleet (Instantiated)/_userList/_content/{name}/_selectButton\"", "frames 400", "click Main/HeaderMenu/ProfileButton/Button", "frames 20", "tree" };
             var output = RunApp("device", AppTests.NewLocalAccount.Concat(new[] { Ok,
                 "click Main/HeaderMenu/ProfileButton/Button", "frames 20", $"click \"{Overlay}FAB_Frame_Desktop_ProfileStatusHome (Instantiated)/_manageAccountButton\"",
                 $"type \"{manage}_displayNameInput\" Diver Uno", $"click \"{manage}_backupButton\"", zip, "frames 20", Ok,
                 $"click \"{manage}_repairDatabaseButton\"", "frames 300", "tree", Ok,
                 $"click \"{manage}_advancedOptionsButton\"", $"click \"{options}_backupUsers\"", Ok, $"click \"{options}_wipeUsers\"", Ok,
                 $"click \"{options}_manageAccountsButton\"", "tree", $"click \"{options}_restoreUsers\"", Ok, $"click \"{options}_manageAccountsButton\"", "tree",
-                $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50" }).ToArray());
+                $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50" })
+                .Concat(SwitchTo("alpha")).Concat(SwitchTo("bravo")).ToArray());
+            // the account panel shows the account switched to: its name and its dives
+            var panels = output.Split("FAB_Frame_Desktop_ProfileStatusHome (Instantiated)").TakeLast(2)
+                .Select(panel => System.Text.RegularExpressions.Regex.Match(panel, @"_name: (.*)\n(?:.*\n)*?\s*TotalLocalDiveLogs\n.*\n\s*Value: (\d+)"))
+                .Select(m => m.Groups[1].Value + " " + m.Groups[2].Value);
+            Assert.Equal(new[] { "alpha 2", "bravo 1" }, panels);
             // the account's own backup holds its logbook; the repair rebuilds it
             Assert.Contains(new ICSharpCode.SharpZipLib.Zip.ZipFile(zip).Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), entry => entry.Name.EndsWith(ProfileDirectory.DATABASE_FILE_NAME));
             Assert.Contains("Body: " + I2.Loc.ScriptLocalization.profile.account_recovery_complete, output);
@@ -388,10 +404,10 @@ namespace Enterprise.Tests
             var lists = output.Split("FAB_Frame_Desktop_ManageAccounts (Instantiated)").Skip(1).Select(list => list.Substring(0, list.IndexOf("_createAccountButton"))).ToList();
             Assert.DoesNotContain("diver one", lists[0]);
             Assert.Contains("_name: Diver Uno", lists[1]);
-            // the delete asks first; the account deleted was the active one: no account is active
+            // the delete asks first; then the accounts switched to: the last one is active
             Assert.Contains("Title: " + I2.Loc.ScriptLocalization.profile.delete_known_account, output);
             Assert.False(File.Exists(Path.Combine(_root, "device", "persistent", "users", "user_diver one.json")));
-            Assert.Equal("", File.ReadAllText(Path.Combine(_root, "device", "persistent", "users", "active_account")));
+            Assert.Equal("bravo", File.ReadAllText(Path.Combine(_root, "device", "persistent", "users", "active_account")));
         }
 
         [Fact]
@@ -412,11 +428,16 @@ namespace Enterprise.Tests
             Assert.Contains("_notesInputField: wreck", desktop);
             Assert.Contains($"_lastTimeText: {I2.Loc.ScriptLocalization.sync.last_time_synced_text} {DateTime.Now:d}", desktop);
 
-            // the phone's next start brings the desktop's edit and delete down
-            var phone = RunApp("phone", "frames 400", Row(dives[1]), "tree");
+            // the phone's next start brings the desktop's edit and delete down; a note typed there then syncs (the watchdog)
+            var phone = RunApp("phone", "frames 400", Row(dives[1]), "tree", Notes + "kelp", "frames 1100", "tree");
             Assert.Contains("_notesInputField: cave", phone);
             Assert.Contains("Row" + dives[1], phone);
             Assert.DoesNotContain("Row" + dives[0], phone);
+            // the received delete is no local change, and the next sync finds no sync rows of the deleted dive
+            var statuses = System.Text.RegularExpressions.Regex.Matches(phone, "_statusText: (.*)").Select(m => m.Groups[1].Value);
+            Assert.Equal(new[] { I2.Loc.ScriptLocalization.sync.status_update_to_date, I2.Loc.ScriptLocalization.sync.status_update_to_date }, statuses);
+            Assert.DoesNotContain(I2.Loc.ScriptLocalization.sync.could_not_sync, phone);
+            Assert.Contains("kelp", File.ReadAllText(Path.Combine(_root, "cloud", "cloud_state.json")));
         }
 
         [Fact]
