@@ -46,7 +46,9 @@ namespace SWC_NET.DeviceCommunication.Discovery.Windows10
             }
             if (_scan != null)
             {
-                return Task.FromResult(new ScanForDevicesResult { Success = false, ErrorCode = ScanForDevicesResult.ERROR_UNKNOWN_ERROR, ErrorMessage = "A scan is already in progress" });
+                // A scan asked for while scanning goes on scanning, for its full time from now.
+                _scan.CancelAfter(SCAN_DURATION_MS);
+                return Task.FromResult(new ScanForDevicesResult { Success = true, InitiatedScanType = scanType });
             }
             _scan = new CancellationTokenSource(SCAN_DURATION_MS);
             var token = _scan.Token;

@@ -501,6 +501,10 @@ namespace Enterprise.Tests
         private static string Perdix => "{ \"Id\": \"C4:7F:51:22:0B:06\", \"Name\": \"Perdix AI\", \"ConnectionType\": 2, \"Pin\": \"1234\", \"Bonded\": false, \"SignalStrength\": -55, \"Protocols\": [1], \"Script\": \""
             + Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "perdixai.json") + "\" }";
 
+        // a classic computer, the mock Teric
+        private static string Teric => "{ \"Id\": \"00:13:43:0A:1B:09\", \"Name\": \"Teric\", \"ConnectionType\": 1, \"Pin\": \"0000\", \"Bonded\": false, \"SignalStrength\": -60, \"Protocols\": [1], \"Script\": \""
+            + Path.Combine(AppContext.BaseDirectory, "TestData", "MockDiveComputerScripts", "teric_dc.json") + "\" }";
+
         // a new local account, then the dive computer window
         private static readonly string[] NewAccountOpensTheWindow =
             AppTests.NewLocalAccount.Concat(new[] { "click Main/HeaderMenu/ConnectButton/Button", "frames 100" }).ToArray();
@@ -575,27 +579,43 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void App_Job2_ThePanelShowsTheComputer_ItConnectsAgain_ForgettingItReturnsToTheList()
+        public void App_Job2_ThePanelShowsTheComputer_AfterARestartTheLeOneConnectsItselfAndTheClassicOneOnConnect_AddWhileTheStartUpScanRuns_Forget()
         {
             var data = NewData();
-            var first = RunApp(data, NewAccountOpensTheWindow, AddThePerdix,
-                new[] { "click " + Panel + "_moreButton", "frames 20", "click " + More + "_optionsPanel/_autoConnectToggle/_rowButton", "frames 20", "tree" });
+            File.WriteAllText(data + "-devices.json", "[" + Teric + "," + Perdix + "]");
+            var first = RunApp(data, NewAccountOpensTheWindow, AddThePerdix, new[] { "click " + Panel + "_moreButton", "frames 20", "tree",
+                "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 120", "click " + Scan + "#1", "frames 120",
+                "type " + PinPrompt + "FirstInputField 0000", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500", "tree" });
             // serial, model and firmware as the computer gave them
             Assert.Contains("_modelText: Perdix AI", first);
             Assert.Contains("_serialNumberText: Serial number: 10000007", first);
             Assert.Contains("_firmwareText: Firmware version: 94 English", first);
             Assert.Contains("_connectionText: Connected", first);
+            Assert.Matches("m_DiveComputerName: > Teric\\s+_mDeviceState: Connected", first);
 
-            // quitting disconnected it; with auto-connect off it waits for Connect
-            var again = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 100", "click " + Panel + "ConnectButton", "frames 120",
-                "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500", "tree" });
-            Assert.Contains("_mDeviceState: Connected", again);
+            // a restart, the computers still paired: the LE one connects by itself (auto-connect is on for LE computers),
+            // the classic one waits for Connect
+            File.WriteAllText(data + "-devices.json", ("[" + Teric + "," + Perdix + "]").Replace("\"Bonded\": false", "\"Bonded\": true"));
+            var again = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 500", "tree",
+                "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_linkedDevicesList/_discoveredDeviceTemplate#2", "frames 20", "tree",
+                "click " + Panel + "ConnectButton", "frames 500", "tree" }).Split("\nInternetVerifier\n");
+            Assert.Matches("Perdix AI\\s+_mDeviceState: Connected", again[1]);
+            var classicPanel = again[2].Substring(again[2].IndexOf("Title: Teric"));
+            Assert.Contains("ConnectButton [button]", classicPanel.Substring(0, classicPanel.IndexOf("FrameStack")));
+            Assert.Matches("Teric\\s+_mDeviceState: Connected", again[3]);
 
-            var forgot = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 100", "click " + Panel + "_moreButton", "frames 20",
+            // Add while the start-up scan runs (the Perdix AI is stored, out of range): the list fills, no error alert;
+            // then the classic one, the last connected, is forgotten: the other one stays
+            File.WriteAllText(data + "-devices.json", "[" + Teric.Replace("\"Bonded\": false", "\"Bonded\": true") + "," + Classic + "]");
+            var forgot = RunApp(data, new[] { "frames 60", "click Main/HeaderMenu/ConnectButton/Button", "frames 20",
+                "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 120", "tree",
+                "click " + Window + "FAB_Desktop_Panel_AddComputer (Instantiated)/_cancelButton", "frames 30", "click " + Panel + "_moreButton", "frames 20",
                 "click " + More + "_optionsPanel/_forget", "frames 60", "tree" });
+            Assert.Contains("_diveComputerName: Tordefen DC Classic", forgot);
+            Assert.DoesNotContain("Title: Error", forgot);
             var window = forgot.Substring(forgot.LastIndexOf("FAB_Desktop_DiveComputer_DualView"));
-            Assert.DoesNotContain("FAB_Desktop_Panel_DiveComputer (Instantiated)", window);
-            Assert.DoesNotContain("m_DiveComputerName", window);
+            Assert.DoesNotMatch("m_DiveComputerName: .*Teric", window);
+            Assert.Matches("m_DiveComputerName: .*Perdix AI", window);
         }
 
         [Fact]
@@ -656,12 +676,14 @@ namespace Enterprise.Tests
                 "click " + customize + "_startupTextButton", "type " + dialog + "LineOneText Hello", "type " + dialog + "LineTwoText Diver",
                 "click " + dialog + "ConfirmButton", "frames 200", "click " + customize + "_startupTextButton", "frames 10", "tree",
                 "click " + customize + "_startupImageButton", "frames 10", "click " + cropper + "LoadImageButton", data + "-picture.png", "frames 20",
-                "click " + cropper + "CaptureButton", "frames 600", "tree" });
+                "click " + cropper + "CaptureButton", "frames 600", "tree", "lockai", "frames 100" });
 
             // the text the computer took is kept: the dialog opens with it
             Assert.Matches("LineOneText: Hello\\s+LineTwoText: Diver", output);
             Assert.Contains("Releasing Transfer Notification", output);
             Assert.DoesNotContain("Label: Error", output);
+            // lockai: the computer takes the AI-disable write
+            Assert.DoesNotContain("Negative Response", output);
             // options and about
             Assert.Contains("_autoConnectToggle", output);
             Assert.Contains("_serialNumberText: Serial number: 10000007", output);

@@ -244,7 +244,7 @@ namespace Enterprise.Tests
         private const string Ok = "click DialogManager/DialogAlert/Buttons/AffirmativeButton";
         private const string Rows = "Main/_desktopDiveList/Table/Rows/";
 
-        // Three dives; the first two at saved sites (address and coordinates), the third at a named site.
+        // Three dives; the first two at saved sites (address and coordinates), the third at a named site; the second sampled unevenly.
         private const string ThreeDives = "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\">" +
             "<gasdefinitions><mix id=\"OC1\"><name>OC1</name><o2>0.32</o2><he>0</he></mix></gasdefinitions><divesite>" +
             "<site id=\"s1\"><name>Blue Hole</name><geography><location>Dahab</location><address><country>Egypt</country></address><latitude>28.57</latitude><longitude>34.54</longitude></geography></site>" +
@@ -254,8 +254,8 @@ namespace Enterprise.Tests
             "<waypoint><depth>3</depth><divetime>10</divetime><switchmix ref=\"OC1\"/><temperature>296.15</temperature></waypoint><waypoint><depth>18.5</depth><divetime>20</divetime><temperature>295.15</temperature></waypoint>" +
             "<waypoint><depth>4</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>18.5</greatestdepth><diveduration>2400</diveduration></informationafterdive></dive>" +
             "<dive id=\"d2\"><informationbeforedive><link ref=\"s2\"/><divenumber>12</divenumber><datetime>2024-03-02T09:00:00</datetime></informationbeforedive><samples>" +
-            "<waypoint><depth>5</depth><divetime>10</divetime><switchmix ref=\"OC1\"/><temperature>297.15</temperature></waypoint><waypoint><depth>29.5</depth><divetime>20</divetime></waypoint>" +
-            "<waypoint><depth>6</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>29.5</greatestdepth><diveduration>3000</diveduration></informationafterdive></dive>" +
+            "<waypoint><depth>5</depth><divetime>30</divetime><switchmix ref=\"OC1\"/><temperature>297.15</temperature></waypoint><waypoint><depth>29.5</depth><divetime>60</divetime></waypoint>" +
+            "<waypoint><depth>6</depth><divetime>120</divetime></waypoint></samples><informationafterdive><greatestdepth>29.5</greatestdepth><diveduration>3000</diveduration></informationafterdive></dive>" +
             "<dive id=\"d3\"><informationbeforedive><link ref=\"s3\"/><divenumber>13</divenumber><datetime>2024-03-03T09:00:00</datetime></informationbeforedive><samples>" +
             "<waypoint><depth>2</depth><divetime>10</divetime><temperature>298.15</temperature></waypoint><waypoint><depth>12</depth><divetime>20</divetime></waypoint>" +
             "<waypoint><depth>3</depth><divetime>30</divetime></waypoint></samples><informationafterdive><greatestdepth>12</greatestdepth><diveduration>1800</diveduration></informationafterdive></dive>" +
@@ -323,9 +323,15 @@ namespace Enterprise.Tests
 
             Assert.All(formats, format => Assert.Equal(3, Directory.GetFiles(Out(format)).Length));
             Assert.Contains("<DiveID>d3-1709456400</DiveID>", File.ReadAllText(Directory.GetFiles(Out("ExportXML")).OrderBy(f => f).Last()));
+            // the UDDF keeps each sample's time, and the average depth that the details show (13.5 m)
+            var uddf = System.Xml.Linq.XDocument.Load(Out("d2.uddf")).Descendants().ToArray();
+            Assert.Equal(new[] { "30", "60", "120" }, uddf.Where(e => e.Name.LocalName == "divetime").Select(e => e.Value));
+            Assert.Equal("13.5", uddf.Single(e => e.Name.LocalName == "averagedepth").Value);
+            // the JSON keeps the dive's id: its import and the database's are the same dive
+            Assert.Equal("d2-1709370000", JsonConvert.DeserializeObject<JSONExporter.JsonExportModel>(File.ReadAllText(Out("d2.json"))).Log.DiveID);
             var reimported = AppTests.RunApp("--desktop", Out("target"), Lines(NewAccount, Import("ImportUDDF", Out("d2.uddf")), Import("ImportJSON", Out("d2.json"), false),
                 Import("ImportDatabase", Out("d2.db")), new[] { "tree" }));
-            Assert.Equal(Enumerable.Repeat("12|Thistlegorm|29.5 m|00:50:00", 3), ListedDives(reimported));
+            Assert.Equal(Enumerable.Repeat("12|Thistlegorm|29.5 m|00:50:00", 2), ListedDives(reimported));
             var whole = AppTests.RunApp("--desktop", Out("whole"), Lines(NewAccount, Import("ImportDatabase", Out("all.db")), new[] { "tree" }));
             Assert.Equal(3, ListedDives(whole).Length);
         }

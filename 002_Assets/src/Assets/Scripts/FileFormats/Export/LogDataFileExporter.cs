@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils;
 using Assets.Scripts.Persistence.LocalCache.LogData;
 using DiveLogModels;
 
@@ -32,9 +34,13 @@ namespace Assets.Scripts.FileFormats.Export
 
             var handler = LogDataDiscriminator.GetFormatHandler(logData.format);
             var diveLog = handler.GetDiveLogInfo(logData);
-            // The details the app stores (the dive's id and computer, the user's edits), which the log data alone lacks.
+            var samples = handler.GetDiveLogSamples(logData);
+            // The stored dive's id and the details the app stores (its computer, the user's edits), which the log data alone
+            // lacks, and the values the app derives from the samples (average depth, temperatures, deco), as it does on storing.
+            diveLog.DiveID = storedDive.DiveID;
             diveLog.DiveLogDetails = storedDive.DiveLogDetails;
-            File.WriteAllText(fileNameWithPath, ToText(diveLog, handler.GetDiveLogSamples(logData)));
+            DiveLogDetailsFromSamplesCacher.CacheDiveLogDataFromSamples(diveLog, samples.ToList());
+            File.WriteAllText(fileNameWithPath, ToText(diveLog, samples));
             return Task.FromResult(string.Empty);
         }
 

@@ -34,6 +34,10 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
             (int, int) lastCircuit = (-1, -1);
             (int, int) lastGas = (-1, -1);
             var transmitters = TankTransmitterProfileRetriever.GetTransmitterProfileForDive(diveLog);
+            // Samples timed from 0 (a computer's log, one a sample interval) are written at the end of their interval, as
+            // the older export did (the import takes a waypoint at divetime 0 for the surface start point); samples that
+            // carry their own time (an imported UDDF's waypoints) keep it.
+            float offset = samples.Length > 0 && samples[0].TimeSinceStartInSeconds == 0 ? UnitConverter.MsToSeconds(diveLog.DiveLogHeader.SampleRateMs) : 0;
 
             for (int i = 0; i < samples.Length; i++)
             {
@@ -43,9 +47,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
                 {
                     depth = metric ? sample.Depth : UnitConverter.FeetToMeters(sample.Depth),
                     depthSpecified = true,
-                    // A sample is written at the end of its interval, as the older export did: the import takes
-                    // a waypoint at divetime 0 for the surface start point.
-                    divetime = UnitConverter.MsToSeconds((i + 1) * diveLog.DiveLogHeader.SampleRateMs),
+                    divetime = sample.TimeSinceStartInSeconds + offset,
                     divetimeSpecified = true,
                     temperature = UnitConverter.CelsiusToKelvin(celsius),
                     temperatureSpecified = true,

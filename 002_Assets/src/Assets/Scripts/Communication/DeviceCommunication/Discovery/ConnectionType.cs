@@ -9,8 +9,8 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery
         public const int BLUETOOTH_CLASSIC = 0x00000001;
         public const int BLUETOOTH_LOW_ENERGY = 0x00000002;
         public const int BLUETOOTH_DUAL = 0x00000003;
-        // The names newer callers use for the same values.
-        public const int Bluetooth = BLUETOOTH_CLASSIC;
+        // The names newer callers use: Bluetooth is the wireless link that auto-connect is on for (LE).
+        public const int Bluetooth = BLUETOOTH_LOW_ENERGY;
         public const int BLE = BLUETOOTH_LOW_ENERGY;
         public const int BluetoothLe = BLUETOOTH_LOW_ENERGY;
         public static string Stringify(int connectionType)

@@ -28,6 +28,7 @@ namespace QuabeRix.Modules.DiveComputer.Bluetooth.Scanning
         private readonly HashSet<string> _autoConnectIds = new HashSet<string>();
         private Action<DeviceAlertType, DiscoveredDevice> _autoConnectAction;
         private bool _backgroundScanningEnabled;
+        private int _scanRequests;
 
         public bool IsScanning { get; private set; }
         public bool CurrentlyBackgroundScanning => IsScanning && _backgroundScanningEnabled;
@@ -64,13 +65,15 @@ namespace QuabeRix.Modules.DiveComputer.Bluetooth.Scanning
         public async Task<ScanForDevicesResult> StartBackgroundScan(int seconds)
         {
             Logger?.Invoke($"StartBackgroundScan({seconds})");
+            int request = ++_scanRequests;
             // Scanning from the request on: the devices found can arrive before the scan's reply.
             IsScanning = true;
             var result = await _discoverer.ScanForDevicesAsync(ScanType.DONT_CARE);
             IsScanning = result.Success;
             if (result.Success && seconds > 0)
             {
-                _ = Task.Delay(seconds * 1000).ContinueWith(t => StopScan());
+                // A scan asked for later goes on: only the latest request's time stops it.
+                _ = Task.Delay(seconds * 1000).ContinueWith(t => { if (request == _scanRequests) StopScan(); });
             }
             return result;
         }

@@ -285,10 +285,12 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.StoredDevices
 
             if (isFirstTime)
             {
-                OnStoredDiveComputerAdded?.Invoke(cachedLinkedDevice);
                 CustomDiveComputerModel customModel = new CustomDiveComputerModel();
+                // Auto-connect and auto-download as its connection type gives them (LE only), stored before the agent is made.
+                ConnectionUtility.ConnectionUtil.ConfigureBluetoothMode(new DiveComputerAgent.DCDeviceAgent(cachedLinkedDevice, customModel, null));
                 _customDiveComputerService.AddOrUpdate(cachedLinkedDevice.SerialNumber,
                     customModel);
+                OnStoredDiveComputerAdded?.Invoke(cachedLinkedDevice);
             }
             else
             {
