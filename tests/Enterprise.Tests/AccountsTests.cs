@@ -658,7 +658,8 @@ namespace Enterprise.Tests
             // not verified yet: the panel offers to send the verification again
             Assert.Contains("Title: " + I2.Loc.ScriptLocalization.profile.not_yet_verified, first);
             Assert.Contains("Body: " + I2.Loc.ScriptLocalization.profile.resend_verification_response_body, first);
-            Assert.Contains("TextLine: " + I2.Loc.ScriptLocalization.profile.login_success, first);
+            // signed in: the sign-in panel has closed
+            Assert.DoesNotContain("FAB_Frame_Desktop_ProfileUserLogin", first.Substring(first.LastIndexOf("\nInternetVerifier\n")));
             Assert.Equal("signin@example.com", File.ReadAllText(Path.Combine(_root, "device", "persistent", "users", "active_account")));
 
             // the next start signs in with the kept token: the account panel is online and offers no sign-in

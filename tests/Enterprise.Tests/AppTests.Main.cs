@@ -53,16 +53,18 @@ namespace Enterprise.Tests
         [Fact]
         public void ContactUs_OpensTheContactPageWithTheDeviceDetails_OrSaysTheNetworkIsMissing()
         {
-            var button = new GameObject("ContactUs").AddComponent<ButtonOpenContactUs>();
+            // The About panel's own contact button.
+            Application.ResourcesRoot = Path.Combine(System.AppContext.BaseDirectory, "Resources");
+            var button = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("FAB_Frame_Desktop_Overlay_About"))).transform.Find("ContactUs").GetComponent<Button>();
 
             Application.internetReachability = NetworkReachability.NotReachable;
-            button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            button.onClick.Invoke();
             Assert.Equal(ScriptLocalization.profile.no_network_detected,
                 Object.FindObjectOfType<DialogAlert>().titleSection.text.text);
             Assert.False(Logged("contact/?additional-information="));
 
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            button.onClick.Invoke();
             Assert.True(Logged("contact/?additional-information=Device%20Model-"));
             Assert.True(Logged("Tordefen%20DeviceId-" + Settings.DeviceUniqueIdentifier));
         }

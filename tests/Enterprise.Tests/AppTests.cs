@@ -73,9 +73,13 @@ namespace Enterprise.Tests
             server.Start();
             Assets.Scripts.Communication.Cloud.CloudEndpoints.BaseUrl = server.BaseUrl;
             new GameObject("CloudUpdateManager").AddComponent<CloudUpdateManager>();
-            var button = new GameObject("CloudUpdate").AddComponent<CloudUpdateButton>();
+            // The About panel's own buttons: contact us opens only the contact page, the update button runs only the check.
+            Application.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+            var about = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("FAB_Frame_Desktop_Overlay_About"));
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-            button.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            about.transform.Find("ContactUs").GetComponent<Button>().onClick.Invoke();
+            about.transform.Find("CloudUpdate").GetComponent<Button>().onClick.Invoke();
             DialogAlert alert = null;
             for (int i = 0; i < 500 && alert == null; i++)
             {
@@ -83,9 +87,13 @@ namespace Enterprise.Tests
                 alert = UnityEngine.Object.FindObjectOfType<DialogAlert>();
                 if (alert == null) Thread.Sleep(10);
             }
+            // A second check, had the contact button started one, answers meanwhile.
+            for (int i = 0; i < 50; i++) { EngineLoop.RunFrame(); Thread.Sleep(10); }
             Assets.Scripts.Communication.Cloud.CloudEndpoints.BaseUrl = null;
 
             Assert.NotNull(alert);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<DialogAlert>());
+            lock (_log) Assert.Single(_log, l => l.StartsWith("Application.OpenURL") && l.Contains("contact/?additional-information="));
             Assert.Equal("Faster downloads", alert.bodyText.text);
             alert.buttonSection.affirmativeButton.buttonObject.onClick.Invoke();
             Assert.True(Logged("Application.OpenURL: http://127.0.0.1/setup.exe"));

@@ -340,12 +340,16 @@ namespace Enterprise.Tests
 
             var run = AppTests.RunApp("--desktop", data, Lines(NewAccount, Import("ImportUDDF", Path.Combine(dir, "three.uddf")),
                 new[] { delete, "frames 5", "tree", Ok, "click " + Rows + "Rowd1-1709283600", "hold LeftShift", "click " + Rows + "Rowd2-1709370000", "release LeftShift",
-                    delete, "frames 5", "click DialogManager/DialogAlert/Buttons/DismissiveButton", "frames 30", "tree", delete, "frames 5", Ok, "frames 60", "tree" }));
+                    delete, "frames 5", "click DialogManager/DialogAlert/Buttons/DismissiveButton", "frames 30", "tree", delete, "frames 5", Ok, "frames 60", "tree",
+                    "click Main/HeaderMenu/FileButton/Button", "frames 5", "tree" }));
 
             var trees = run.Split("\nInternetVerifier\n").Skip(1).ToArray();
             Assert.Contains("Title: No dives selected", trees[0]);
             Assert.Equal(3, ListedDives(trees[1]).Length);
             Assert.Equal(new[] { "13|Marsa Alam House Reef|12 m|00:30:00" }, ListedDives(trees[2]));
+            // A second click on its header button closes the File menu: it is gone from the screen.
+            Assert.Contains("FAB_Frame_Desktop_Overlay_FileMenu", trees[2]);
+            Assert.DoesNotContain("FAB_Frame_Desktop_Overlay_FileMenu", trees[3]);
             Assert.Equal(new[] { "13|Marsa Alam House Reef|12 m|00:30:00" }, ListedDives(AppTests.RunApp("--desktop", data, "frames 250", "tree")));
         }
 
@@ -357,10 +361,20 @@ namespace Enterprise.Tests
             var pdfs = Path.Combine(dir, "pdf");
             Directory.CreateDirectory(pdfs);
             const string dialog = "click DialogManager/DesktopDialogPdfTemplateSelect(Clone)/";
+            const string filter = "type DialogManager/FAB_Dialogue_Filter(Clone)/ScrollerFilter/_filterBox/FilterInputField ";
 
-            AppTests.RunApp("--desktop", Path.Combine(dir, "app"), Lines(NewAccount, Import("ImportUDDF", Path.Combine(dir, "three.uddf")),
+            var run = AppTests.RunApp("--desktop", Path.Combine(dir, "app"), Lines(NewAccount, Import("ImportUDDF", Path.Combine(dir, "three.uddf")),
                 new[] { "click " + Rows + "Rowd1-1709283600", "hold LeftShift", "click " + Rows + "Rowd2-1709370000", "release LeftShift",
-                    Menu + "PrintPDF", "frames 5", dialog + "SaveExportReportToggle", dialog + "ExportButton", pdfs, "frames 300" }));
+                    Menu + "PrintPDF", "frames 5", dialog + "FontPicker/FontSelectButton", filter + "Mono", "frames 5", "tree", filter + "zzz", "frames 5", "tree",
+                    filter + "Mono", "click DialogManager/FAB_Dialogue_Filter(Clone)/ScrollerFilter/Scroller/FontCell", "frames 5", "tree",
+                    dialog + "SaveExportReportToggle", dialog + "ExportButton", pdfs, "frames 300" }));
+
+            // The font filter lists the fonts whose names hold the text, none for zzz; the font picked is the dialog's.
+            var fonts = run.Split("\nInternetVerifier\n").Skip(1).Select(tree => System.Text.RegularExpressions.Regex.Matches(tree, @"\n\s*Name: (.+)").Select(m => m.Groups[1].Value).ToArray()).ToArray();
+            Assert.NotEmpty(fonts[0]);
+            Assert.All(fonts[0], font => Assert.Contains("Mono", font));
+            Assert.Empty(fonts[1]);
+            Assert.Contains("SelectedFont: " + fonts[0][0] + "\n", run);
 
             var printed = Directory.GetFiles(pdfs, "*.pdf").OrderBy(f => f).ToArray();
             Assert.Equal(new[] { "#11 ", "#12 " }, printed.Select(f => Path.GetFileName(f).Substring(5, 4)));

@@ -79,14 +79,30 @@ namespace Enterprise.Tests
         [Fact]
         public void MobileFeed_ShowsTheDivesAsCardsWithTheirGraphs_ACardOpensItsDetails()
         {
-            var data = NewAccountWithDives("Reef", "Wreck");
-            const string cards = "FAB_Frame_Mobile_Root_TabletDualColumn (Instantiated)/_tabletDualColumn/LeftColumn/FAB_Frame_Mobile_Root_DiveFeed (Instantiated)/EnhancedScroller/m_Content/";
-            var trees = Trees(AppTests.RunApp("--mobile", data, "frames 300", "tree", "click " + cards + "Template_DiveCard#2/MainButton", "frames 60", "tree"));
-            Assert.Equal(2, Regex.Matches(trees[0], @"GraphImage \[image \d+x\d+\]").Count);
+            var data = NewAccountWithDives("Reef", "Wreck", "Cave");
+            const string feed = "click FAB_Frame_Mobile_Root_TabletDualColumn (Instantiated)/_tabletDualColumn/LeftColumn/FAB_Frame_Mobile_Root_DiveFeed (Instantiated)/";
+            const string ok = "click DialogManager/DialogAlert/Buttons/AffirmativeButton";  // the new-app notice, then the delete question
+            const string delete = "click FAB_Frame_Mobile_Root_TabletDualColumn (Instantiated)/_tabletDualColumn/RightColumn/FAB_Frame_Mobile_Root_DiveDetails (Instantiated)/DeleteButton";
+            var trees = Trees(AppTests.RunApp("--mobile", data, "frames 300", "tree", feed + "EnhancedScroller/m_Content/Template_DiveCard#2/MainButton", "frames 60", "tree",
+                feed + "_sortOderType/Site", "frames 30", "tree", feed + "_sortOderType/Depth", "frames 30", "tree", feed + "_diveButtonTypeGroupController/Small", "frames 30", "tree",
+                ok, delete, "frames 5", "click DialogManager/DialogAlert/Buttons/DismissiveButton", "frames 30", "tree", delete, "frames 5", ok, "frames 60", "tree"));
+            Assert.Equal(3, Regex.Matches(trees[0], @"GraphImage \[image \d+x\d+\]").Count);
             Assert.DoesNotContain("NoGraphAvailable", trees[0]);
             Assert.Contains("DiveNumberText: 2", trees[0]);
             Assert.Contains("_maxDepthValue: <color=#E8E8E8>20.0<", trees[1]);
             Assert.Contains("_labels0: Model: ", trees[1]);
+            // The cards in the order of the sort field chosen (site, then depth: shallowest first, as the stored direction says), then small;
+            // the choices are stored for the next start.
+            string[] Cards(string tree) => Regex.Matches(tree, @"DiveNumberText: (\d+)").Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(new[] { "2", "1", "3" }, Cards(trees[2]));
+            Assert.Equal(new[] { "1", "2", "3" }, Cards(trees[3]));
+            Assert.Equal(3, Regex.Matches(trees[4], @"Tempalate_DiveCardSmall\n").Count);
+            var prefs = File.ReadAllText(Path.Combine(data, "playerprefs.json"));
+            Assert.Contains("\"SortSetting\": \"SORT_DEPTH2\"", prefs);
+            Assert.Contains("\"DiveListType\": 1", prefs);
+            // The shown dive is deleted from its details after the question; cancel keeps it.
+            Assert.Equal(new[] { "1", "2", "3" }, Cards(trees[5]));
+            Assert.Equal(new[] { "1", "3" }, Cards(trees[6]));
         }
 
         [Fact]

@@ -140,6 +140,8 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.OLDEST_FIRST));
             Assert.Equal(new[] { "3", "2", "1" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.DIVE_NUMBER_HIGHEST_FIRST));
             Assert.Equal(new[] { "1", "2", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.LENGTH_LONGEST_FIRST));
+            Assert.Equal(new[] { "3", "1", "2" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.SORT_SITE1));
+            Assert.Equal(new[] { "2", "1", "3" }, Order(CalraTo.SettingDefinitions.SORT_SETTINGS.SORT_SITE2));
         }
 
         [Fact]
@@ -177,12 +179,15 @@ namespace Enterprise.Tests
             var statsTree = stats.Substring(stats.LastIndexOf("InternetVerifier", StringComparison.Ordinal));
             Assert.Contains("FAB_Frame_Mobile_Root_LogStats", statsTree);
 
-            var more = AppTests.RunApp("--mobile", data, "frames 200", tabs + "4/Button", "frames 20",
+            var more = AppTests.RunApp("--mobile", data, "frames 200", tabs + "1/Button", "frames 20", tabs + "3/Button", "frames 20", tabs + "4/Button", "frames 20",
                 "click FAB_Frame_Mobile_Root_More (Instantiated)/SettingsButton", "frames 20", "tree");
             Assert.DoesNotContain("Exception", more);
             Assert.Contains("FAB_Frame_Mobile_Root_More", more);
             Assert.Contains("MetricToggle [x]", more);
-            Assert.DoesNotContain("FAB_Frame_Mobile_Root_LogStats", more.Substring(more.LastIndexOf("InternetVerifier", StringComparison.Ordinal)));
+            // The tabs left are closed: gone from the screen.
+            var moreTree = more.Substring(more.LastIndexOf("InternetVerifier", StringComparison.Ordinal));
+            Assert.DoesNotContain("FAB_Frame_Mobile_Root_LogStats", moreTree);
+            Assert.DoesNotContain("FAB_Frame_Desktop_OverlayPanel_ProfileStatus", moreTree);
         }
 
         /// <summary>A data folder whose local account "diver one" is made through the landing screen and holds one UDDF dive a day
@@ -222,9 +227,13 @@ namespace Enterprise.Tests
         {
             var (data, ids) = DesktopAccountWithDives("10", "20", "30");
             const string rows = "Main/_desktopDiveList/Table/Rows/Row";
-            var shown = AppTests.RunApp("--desktop", data, "frames 300", "click " + rows + ids[0], "hold LeftShift", "click " + rows + ids[2], "release LeftShift", "frames 20", "tree");
-            var table = shown.Substring(shown.LastIndexOf("      Rows", StringComparison.Ordinal));
-            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(table, "Selected: \\*").Count);
+            var shown = AppTests.RunApp("--desktop", data, "frames 300", "click " + rows + ids[0], "hold LeftShift", "click " + rows + ids[2], "release LeftShift", "frames 20", "tree",
+                "click " + rows + ids[2], "key DownArrow", "key LeftShift+End", "frames 5", "tree", "key Home", "frames 5", "tree");
+            // The rows selected in each tree (newest first): the range; after a click on the first, DownArrow and Shift+End the second
+            // to the last; Home the first.
+            var selected = shown.Split("\nInternetVerifier\n").Skip(1).Select(tree => System.Text.RegularExpressions.Regex.Matches(tree, @"Row(\S+) \[button\]\n\s*Selected: \*")
+                .Select(m => m.Groups[1].Value).ToArray()).ToArray();
+            Assert.Equal(new[] { ids.Reverse().ToArray(), new[] { ids[1], ids[0] }, new[] { ids[2] } }, selected);
         }
 
         [Fact]

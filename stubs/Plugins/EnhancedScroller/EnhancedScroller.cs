@@ -96,6 +96,8 @@ namespace EnhancedUI.EnhancedScroller
             if (cellView != null)
             {
                 _recycledCellViews.Remove(cellView);
+                // A cell being filled is active.
+                cellView.gameObject.SetActive(true);
                 return cellView;
             }
             cellView = Instantiate(cellPrefab, Container);

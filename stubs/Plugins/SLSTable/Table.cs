@@ -188,7 +188,12 @@ namespace SLS.Widgets.Table
                 NewText(button.transform, "Selected", _selected.Contains(datum.uid) ? "*" : "");
                 for (int i = 0; i < datum.elements.Count; i++)
                     NewText(button.transform, "Cell" + i, datum.elements[i]);
-                button.onClick.AddListener(() => _onCellSelected?.Invoke(NewPointerEvent(), row, columns.Count > 0 ? columns[0] : null));
+                button.onClick.AddListener(() =>
+                {
+                    _onCellSelected?.Invoke(NewPointerEvent(), row, columns.Count > 0 ? columns[0] : null);
+                    // A click on a row leaves the table's own selectable selected, as the table's cells are no selectables.
+                    if (TryGetComponent<Selectable>(out var selectable)) EventSystem.current?.SetSelectedGameObject(selectable.gameObject);
+                });
             }
         }
 

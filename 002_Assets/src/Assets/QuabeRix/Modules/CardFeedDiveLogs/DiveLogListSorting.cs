@@ -24,7 +24,9 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs
             {SORT_SETTINGS.LENGTH_LONGEST_FIRST, (a, b) => DiveLogSortMethodLength(b, a)},
             {SORT_SETTINGS.LENGTH_SHORTEST_FIRST, DiveLogSortMethodLength},
             {SORT_SETTINGS.COMPUTER, DiveLogSortMethodComputer},
-            {SORT_SETTINGS.COMPUTER_REV, (a, b) => DiveLogSortMethodComputer(b, a)}
+            {SORT_SETTINGS.COMPUTER_REV, (a, b) => DiveLogSortMethodComputer(b, a)},
+            {SORT_SETTINGS.SORT_SITE1, DiveLogSortMethodSite},
+            {SORT_SETTINGS.SORT_SITE2, (a, b) => DiveLogSortMethodSite(b, a)}
         };
 
         static int DiveLogSortMethodDiveNumber(DiveLog a, DiveLog b)
@@ -49,6 +51,11 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs
             float.TryParse(b.DiveLogDetails.Depth, NumberStyles.Any, CultureInfo.InvariantCulture, out float bDepth);
 
             return aDepth.CompareTo(bDepth);
+        }
+
+        static int DiveLogSortMethodSite(DiveLog a, DiveLog b)
+        {
+            return string.Compare(a.DiveLogDetails.Site.Value, b.DiveLogDetails.Site.Value, StringComparison.CurrentCultureIgnoreCase);
         }
 
         static int DiveLogSortMethodLength(DiveLog a, DiveLog b)
