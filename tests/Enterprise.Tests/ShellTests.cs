@@ -79,14 +79,30 @@ namespace Enterprise.Tests
         [Fact]
         public void MobileFeed_ShowsTheDivesAsCardsWithTheirGraphs_ACardOpensItsDetails()
         {
-            var data = NewAccountWithDives("Reef", "Wreck");
-            const string cards = "FAB_Frame_Mobile_Root_TabletDualColumn (Instantiated)/_tabletDualColumn/LeftColumn/FAB_Frame_Mobile_Root_DiveFeed (Instantiated)/EnhancedScroller/m_Content/";
-            var trees = Trees(AppTests.RunApp("--mobile", data, "frames 300", "tree", "click " + cards + "Template_DiveCard#2/MainButton", "frames 60", "tree"));
-            Assert.Equal(2, Regex.Matches(trees[0], @"GraphImage \[image \d+x\d+\]").Count);
+            var data = NewAccountWithDives("Reef", "Wreck", "Cave");
+            const string feed = "click FAB_Frame_Mobile_Root_TabletDualColumn (Instantiated)/_tabletDualColumn/LeftColumn/FAB_Frame_Mobile_Root_DiveFeed (Instantiated)/";
+            const string ok = "click DialogManager/DialogAlert/Buttons/AffirmativeButton";  // the new-app notice, then the delete question
+            const string delete = "click FAB_Frame_Mobile_Root_TabletDualColumn (Instantiated)/_tabletDualColumn/RightColumn/FAB_Frame_Mobile_Root_DiveDetails (Instantiated)/DeleteButton";
+            var trees = Trees(AppTests.RunApp("--mobile", data, "frames 300", "tree", feed + "EnhancedScroller/m_Content/Template_DiveCard#2/MainButton", "frames 60", "tree",
+                feed + "_sortOderType/Site", "frames 30", "tree", feed + "_sortOderType/Depth", "frames 30", "tree", feed + "_diveButtonTypeGroupController/Small", "frames 30", "tree",
+                ok, delete, "frames 5", "click DialogManager/DialogAlert/Buttons/DismissiveButton", "frames 30", "tree", delete, "frames 5", ok, "frames 60", "tree"));
+            Assert.Equal(3, Regex.Matches(trees[0], @"GraphImage \[image \d+x\d+\]").Count);
             Assert.DoesNotContain("NoGraphAvailable", trees[0]);
             Assert.Contains("DiveNumberText: 2", trees[0]);
             Assert.Contains("_maxDepthValue: <color=#E8E8E8>20.0<", trees[1]);
             Assert.Contains("_labels0: Model: ", trees[1]);
+            // The cards in the order of the sort field chosen (site, then depth: shallowest first, as the stored direction says), then small;
+            // the choices are stored for the next start.
+            string[] Cards(string tree) => Regex.Matches(tree, @"DiveNumberText: (\d+)").Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(new[] { "2", "1", "3" }, Cards(trees[2]));
+            Assert.Equal(new[] { "1", "2", "3" }, Cards(trees[3]));
+            Assert.Equal(3, Regex.Matches(trees[4], @"Tempalate_DiveCardSmall\n").Count);
+            var prefs = File.ReadAllText(Path.Combine(data, "playerprefs.json"));
+            Assert.Contains("\"SortSetting\": \"SORT_DEPTH2\"", prefs);
+            Assert.Contains("\"DiveListType\": 1", prefs);
+            // The shown dive is deleted from its details after the question; cancel keeps it.
+            Assert.Equal(new[] { "1", "2", "3" }, Cards(trees[5]));
+            Assert.Equal(new[] { "1", "3" }, Cards(trees[6]));
         }
 
         [Fact]
@@ -96,6 +112,9 @@ namespace Enterprise.Tests
             using var cloud = new CloudServer.LocalCloudServer(Path.Combine(root, "cloud"));
             cloud.Start();
             File.WriteAllText(Path.Combine(root, "cloud", "dev_options.json"), "{\"dev@example.com\": \"MCPLevel:5\"}");
+            // the latest release is this one: the update check at start says nothing, the About panel's button says it is up to date
+            File.WriteAllText(Path.Combine(root, "cloud", "latest.json"), "{\"Version\": \"1.0.0\", \"Description\": \"Faster downloads\"}");
+            const string about = "click FAB_Frame_Desktop_Overlay_About(Clone)/";
             const string register = Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/", login = Landing + "FAB_Frame_Desktop_ProfileUserLogin (Instantiated)/";
             const string ok = "click DialogManager/DialogAlert/Buttons/AffirmativeButton", commands = "FAB_Frame_Desktop_SupportCommands (Instantiated)/Commands/";
             Environment.SetEnvironmentVariable(Assets.Scripts.Communication.Cloud.CloudEndpoints.SETTING_NAME, cloud.BaseUrl);
@@ -107,9 +126,15 @@ namespace Enterprise.Tests
                 var output = AppTests.RunApp("--desktop", Path.Combine(root, "desk"), "frames 200", $"click \"{Landing}FAB_Desktop_NoUser (Instantiated)/_signInButton\"",
                     $"click \"{Landing}FAB_Frame_Desktop_SignInChoice (Instantiated)/_loginAddAccountButton\"", $"type \"{login}EmailInputField\" dev@example.com",
                     $"type \"{login}PasswordInputField\" Abcdef1!", $"click \"{login}LogInButton\"", "frames 100", ok, "frames 100", ok, $"click \"{login}LogInButton\"",
-                    "frames 300", "click Main/HeaderMenu/DeveloperButton", $"type \"{commands}FilterInputField\" version", $"click \"{commands}Scroller/CommandView/_selectButton\"", "frames 5");
+                    "frames 300", "click Main/HeaderMenu/DeveloperButton", $"type \"{commands}FilterInputField\" version", $"click \"{commands}Scroller/CommandView/_selectButton\"", "frames 5",
+                    "click Main/HeaderMenu/AboutButton/Button", "frames 20", about + "ContactUs", "frames 100", "tree", about + "CloudUpdate", "frames 100", "tree");
                 Assert.DoesNotContain("no active object", output);
                 Assert.Contains("Version: 1.0.0", output);
+                // About: contact us opens only the contact page, the update button runs only the check
+                var trees = Trees(output);
+                Assert.Single(Regex.Matches(output, @"Application.OpenURL: \S*contact/\?additional-information="));
+                Assert.DoesNotContain("Body: 1.0.0", trees[0]);
+                Assert.Contains("Body: 1.0.0", trees[1]);
             }
             finally
             {
