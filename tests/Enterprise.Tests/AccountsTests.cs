@@ -370,7 +370,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ManageAccountRenamesBacksUpAndRepairsTheAccount_BacksUpEmptiesAndRestoresTheAccountsFolder_ThenDeletesTheAccount()
+        public void ManageAccountRenamesBacksUpAndRepairsTheAccount_BacksUpEmptiesAndRestoresTheAccountsFolder_DeletesIt_SwitchesAndCleansAnother()
         {
             var manage = Overlay + "FAB_Frame_Desktop_ManageUserAccount (Instantiated)/";
             var options = Overlay + "FAB_Frame_Desktop_AdvancedOptions (Instantiated)/";
@@ -392,12 +392,14 @@ namespace Enterprise.Tests
                 $"click \"{manage}_advancedOptionsButton\"", $"click \"{options}_backupUsers\"", Ok, $"click \"{options}_wipeUsers\"", Ok,
                 $"click \"{options}_manageAccountsButton\"", "tree", $"click \"{options}_restoreUsers\"", Ok, $"click \"{options}_manageAccountsButton\"", "tree",
                 $"click \"{manage}_deleteButton\"", "tree", Ok, "frames 50" })
-                .Concat(SwitchTo("alpha")).Concat(SwitchTo("bravo")).ToArray());
-            // the account panel shows the account switched to: its name and its dives
-            var panels = output.Split("FAB_Frame_Desktop_ProfileStatusHome (Instantiated)").TakeLast(2)
+                .Concat(SwitchTo("alpha")).Concat(SwitchTo("bravo")).Concat(new[] { $"click \"{Overlay}FAB_Frame_Desktop_ProfileStatusHome (Instantiated)/_manageAccountButton\"",
+                    "frames 20", $"click \"{manage}_cleanDatabaseButton\"", "frames 100", "tree" }).ToArray());
+            // the account panel shows the account switched to: its name and its dives; then none, once its database is cleaned
+            var panels = output.Split("FAB_Frame_Desktop_ProfileStatusHome (Instantiated)").TakeLast(3)
                 .Select(panel => System.Text.RegularExpressions.Regex.Match(panel, @"_name: (.*)\n(?:.*\n)*?\s*TotalLocalDiveLogs\n.*\n\s*Value: (\d+)"))
                 .Select(m => m.Groups[1].Value + " " + m.Groups[2].Value);
-            Assert.Equal(new[] { "alpha 2", "bravo 1" }, panels);
+            Assert.Equal(new[] { "alpha 2", "bravo 1", "bravo 0" }, panels);
+            Assert.DoesNotContain("no such table", output);
             // the account's own backup holds its logbook; the repair rebuilds it
             Assert.Contains(new ICSharpCode.SharpZipLib.Zip.ZipFile(zip).Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), entry => entry.Name.EndsWith(ProfileDirectory.DATABASE_FILE_NAME));
             Assert.Contains("Body: " + I2.Loc.ScriptLocalization.profile.account_recovery_complete, output);

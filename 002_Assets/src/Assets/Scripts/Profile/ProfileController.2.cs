@@ -478,6 +478,8 @@ namespace Assets.Scripts.Profile
         {
             DataService dataService = (DataService)this._localCache.GetActiveDataService();
             this._activeConnectionReference.Open();
+            // a database file made anew (a cleaned account's) gets its tables before the dives are read
+            dataService.CreateDB();
             this._localCache.DataServiceUpdated();
             return dataService;
         }
