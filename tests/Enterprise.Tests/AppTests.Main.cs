@@ -113,8 +113,12 @@ namespace Enterprise.Tests
             // a name shorter than five characters is refused on the register panel before "diver one" is taken
             var register = "\"" + Landing + "FAB_Frame_Desktop_RegisterUserPanel (Instantiated)/";
             var first = RunApp("--desktop", data, NewLocalAccount.Take(2).Concat(new[] { "type " + register + "_usernameInputField\" Bob",
-                "click " + register + "_createAccountButton\"", "tree" }).Concat(NewLocalAccount.Skip(2)).ToArray());
+                "click " + register + "_createAccountButton\"", "tree" }).Concat(NewLocalAccount.Skip(2)).Append("tree").ToArray());
             Assert.Contains("TextLine: " + string.Format(ScriptLocalization.validation.f_minimum_number_of_chars, 5), first);
+            // once the account is made, the landing panel and the blocker behind it are gone
+            var made = first.Substring(first.LastIndexOf("\nInternetVerifier\n"));
+            Assert.DoesNotContain("FAB_Desktop_NoUser", made);
+            Assert.DoesNotContain("FAB_Frame_Root_Desktop_Empty", made);
             Assert.Contains("StartLastActiveUser", first);
             Assert.DoesNotContain("Exception", first);
             Assert.Equal("diver one", File.ReadAllText(Path.Combine(data, "persistent", "users", "active_account")));
