@@ -451,8 +451,9 @@ namespace Enterprise.Tests
             Application.DataRoot = Path.Combine(_root, "device");
             var dive = AddDives("watchdog@example.com", 1)[0];
 
-            // the auto-sync delay (15 s, the shortest setting) passes; the quit then has nothing to ask about
-            var output = RunApp("device", "frames 300", Row(dive), Notes + "reef", "frames 60", "tree", "frames 1100", "tree", "quit", "frames 20", "tree");
+            // the auto-sync delay (15 s, the shortest setting) passes; the quit then has nothing to ask about. An Escape first,
+            // with nothing open, leaves the fixed frames (the notifications') in place
+            var output = RunApp("device", "frames 300", "key Escape", Row(dive), Notes + "reef", "frames 60", "tree", "frames 1100", "tree", "quit", "frames 20", "tree");
             // the change is told as a notification (the sync status's toast)
             Assert.Contains("Label: " + I2.Loc.ScriptLocalization.sync.status_local_pending, output.Substring(output.IndexOf("FAB_NotificationController_Desktop")));
             Assert.Contains("_statusText: " + I2.Loc.ScriptLocalization.sync.status_update_to_date, output);

@@ -143,19 +143,28 @@ namespace Enterprise.Tests
             var data = Path.Combine(Path.GetTempPath(), "mobile-shell-" + Guid.NewGuid().ToString("N"));
             const string tabs = "click Main/HomeNavigationController/NavigationWidgets";
 
-            var stats = AppTests.RunApp("--mobile", data, "frames 200", tabs + "1/Button", "frames 20", "tree");
-            var statsTree = stats.Substring(stats.LastIndexOf("InternetVerifier", StringComparison.Ordinal));
-            Assert.Contains("FAB_Frame_Mobile_Root_LogStats", statsTree);
+            // The back key (Escape) at the feed, then the stats tab and the feed's tab again.
+            var stats = AppTests.RunApp("--mobile", data, "frames 200", "key Escape", "frames 5", tabs + "1/Button", "frames 20", "tree", tabs + "0/Button", "frames 20", "tree")
+                .Split("\nInternetVerifier\n").Skip(1).ToArray();
+            Assert.Contains("FAB_Frame_Mobile_Root_LogStats", stats[0]);
+            // The fixed frames stay: the feed is back in its container, the notifications' frame is there.
+            Assert.Contains("FAB_Frame_Mobile_Root_TabletDualColumn", stats[1]);
+            Assert.Contains("FAB_Frame_Mobile_Root_DiveFeed", stats[1]);
+            Assert.Contains("FAB_NotificationController_Desktop", stats[1]);
 
+            var settings = "click FAB_Frame_Mobile_Root_More (Instantiated)/SettingsButton";
             var more = AppTests.RunApp("--mobile", data, "frames 200", tabs + "1/Button", "frames 20", tabs + "3/Button", "frames 20", tabs + "4/Button", "frames 20",
-                "click FAB_Frame_Mobile_Root_More (Instantiated)/SettingsButton", "frames 20", "tree");
+                settings, "frames 20", "tree", tabs + "0/Button", "frames 20", "tree", tabs + "4/Button", "frames 20", "tree", settings, "frames 20", "tree");
             Assert.DoesNotContain("Exception", more);
-            Assert.Contains("FAB_Frame_Mobile_Root_More", more);
             Assert.Contains("MetricToggle [x]", more);
-            // The tabs left are closed: gone from the screen.
-            var moreTree = more.Substring(more.LastIndexOf("InternetVerifier", StringComparison.Ordinal));
-            Assert.DoesNotContain("FAB_Frame_Mobile_Root_LogStats", moreTree);
-            Assert.DoesNotContain("FAB_Frame_Desktop_OverlayPanel_ProfileStatus", moreTree);
+            // The tabs left are closed: gone from the screen; the feed's tab closes the Settings opened from More.
+            var moreTrees = more.Split("\nInternetVerifier\n").Skip(1).ToArray();
+            Assert.DoesNotContain("FAB_Frame_Mobile_Root_LogStats", moreTrees[0]);
+            Assert.DoesNotContain("FAB_Frame_Desktop_OverlayPanel_ProfileStatus", moreTrees[0]);
+            Assert.DoesNotContain("FAB_Frame_Mobile_Root_Settings", moreTrees[1]);
+            Assert.Contains("FAB_Frame_Mobile_Root_DiveFeed", moreTrees[1]);
+            Assert.Contains("FAB_Frame_Mobile_Root_More", moreTrees[2]);
+            Assert.Contains("MetricToggle [x]", moreTrees[3]);
         }
 
         /// <summary>A data folder whose local account "diver one" is made through the landing screen and holds one UDDF dive a day
