@@ -5,12 +5,13 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace SWC_NET.DeviceCommunication
 {
     /// <summary>
     /// One simulated dive computer. Name, signal, pin and protocols come from the file; Bonded starts from
-    /// the file and then follows pairing; InRange is false once the device leaves the file.
+    /// the file and then follows pairing, which writes it back to the file; InRange is false once the device leaves the file.
     /// </summary>
     public class SimulatedDevice
     {
@@ -72,6 +73,27 @@ namespace SWC_NET.DeviceCommunication
                 }
                 _loaded = true;
             }
+        }
+
+        /// <summary>
+        /// Pairing and unpairing set a device's bond, and the file keeps it, as the system keeps its pairings over
+        /// a restart (written whole beside it, then moved over it, so a scan never reads it half written).
+        /// </summary>
+        public static void KeepBond(SimulatedDevice device, bool bonded)
+        {
+            device.Bonded = bonded;
+            var path = Environment.GetEnvironmentVariable(DEVICES_FILE_SETTING);
+            if (string.IsNullOrEmpty(path))
+            {
+                return;
+            }
+            var inFile = JArray.Parse(File.ReadAllText(path));
+            foreach (var entry in inFile.Where(e => (string)e["Id"] == device.Id))
+            {
+                entry["Bonded"] = bonded;
+            }
+            File.WriteAllText(path + ".tmp", inFile.ToString());
+            File.Move(path + ".tmp", path, true);
         }
 
         public static SimulatedDevice Find(string id)

@@ -10,7 +10,8 @@ namespace SWC_NET.DeviceCommunication.Discovery.Windows10
 {
     /// <summary>
     /// A scan polls the radio every POLL_MS and reports what changed since the last poll, until it is
-    /// stopped or SCAN_DURATION_MS has passed; then OnScanFinished is raised.
+    /// stopped or SCAN_DURATION_MS has passed; then OnScanFinished is raised. A connected device no longer
+    /// advertises, so the scan leaves it out while it is connected and finds it again after it disconnects.
     /// </summary>
     public class Windows10DeviceDiscoverer
     {
@@ -77,7 +78,7 @@ namespace SWC_NET.DeviceCommunication.Discovery.Windows10
             while (!token.IsCancellationRequested)
             {
                 SimulatedRadio.Refresh();
-                var inRange = SimulatedRadio.Devices().Where(d => d.InRange && Matches(d, scanType)).Select(d => d.ToDiscoveredDevice()).ToList();
+                var inRange = SimulatedRadio.Devices().Where(d => d.InRange && !d.Connected && Matches(d, scanType)).Select(d => d.ToDiscoveredDevice()).ToList();
                 foreach (var device in inRange)
                 {
                     if (!seen.TryGetValue(device.Id, out var last))

@@ -29,7 +29,7 @@ namespace SWC_NET.DeviceCommunication.Connection.Pairing.Windows10
             {
                 return new PairingResult { Success = false, ErrorCode = ErrorConstants.ACCESS_DENIED, ErrorMessage = pin == null ? "No pin given" : "Wrong pin" };
             }
-            device.Bonded = true;
+            SimulatedRadio.KeepBond(device, true);
             return new PairingResult { Success = true };
         }
 
@@ -45,7 +45,7 @@ namespace SWC_NET.DeviceCommunication.Connection.Pairing.Windows10
             {
                 return Task.FromResult(error);
             }
-            device.Bonded = false;
+            SimulatedRadio.KeepBond(device, false);
             return Task.FromResult(new PairingResult { Success = true });
         }
 

@@ -27,10 +27,16 @@ namespace Enterprise.Tests
             console.Send("pin 1234", "Paired:");
             console.Send("connect " + Classic + " 1", "Connected:");
             console.Send("connect " + Classic + " 1", "Already Connected:");
+            // a connected device no longer advertises: the scan finds the other one alone, and this one once it is disconnected
+            var scanned = console.Output.Length;
+            console.Send("scan 4", "\"Name\":\"DC LE\"");
+            Assert.DoesNotContain("DC Classic", console.Output.Substring(scanned));
             console.Send("sendframe " + Classic + " 34f354", "Sent:");
             console.Send("frames " + Classic, "Frames ready to read: 1");
             console.Send("readframe " + Classic + " 2000", "read:34F354");
-            console.Send("disconnect " + Classic, "Disconnected:" + Classic);
+            console.Send("disconnect " + Classic, "\"Name\":\"DC Classic\"");
+            Assert.Contains("Disconnected:" + Classic, console.Output);
+            console.Send("stopscan", "scanfinished");
             console.Send("devices", "[]");
             console.Quit();
         }

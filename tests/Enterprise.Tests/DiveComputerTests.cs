@@ -26,6 +26,7 @@ namespace Enterprise.Tests
         private const string More = Window + "FAB_Desktop_Panel_DCMore (Instantiated)/";
         private const string Scan = Window + "FAB_Desktop_Panel_AddComputer (Instantiated)/_discoveredDevicesList/_discoveredDeviceTemplate";
         private const string PinPrompt = "DialogManager/DialogPrompt/";
+        private const string Queue = Window + "FAB_Desktop_Panel_DCQueue (Instantiated)/_sliders/_progressSlider0/";
         private const string Classic = "{ \"Id\": \"00:13:43:0A:1B:01\", \"Name\": \"Tordefen DC Classic\", \"ConnectionType\": 1, \"Pin\": \"0000\", \"Bonded\": false, \"SignalStrength\": -61, \"Protocols\": [1] }";
 
         // the mock Perdix AI, answering from its script
@@ -55,6 +56,9 @@ namespace Enterprise.Tests
             "frames 300", "tree", "click DialogManager/DialogCheckboxList/List/Option0", "click DialogManager/DialogCheckboxList/List/Option1",
             "click DialogManager/DialogCheckboxList/Buttons/AffirmativeButton", "frames 600",
         };
+
+        // the same, the queue panel opened as the download starts
+        private static readonly string[] DownloadBothQueueOpen = DownloadBoth.SkipLast(1).Append("click " + Panel + "_queueButton").ToArray();
 
         // On the phone, dives come into the logbook from the dive computer tab: the same window adds and downloads.
         [Fact]
@@ -114,7 +118,8 @@ namespace Enterprise.Tests
         {
             var data = NewData();
             File.WriteAllText(data + "-devices.json", "[" + Teric + "," + Perdix + "]");
-            var first = RunApp(data, NewAccountOpensTheWindow, AddThePerdix, new[] { "click " + Panel + "_moreButton", "frames 20", "tree",
+            var first = RunApp(data, NewAccountOpensTheWindow, AddThePerdix, DownloadBothQueueOpen, new[] { "click " + Queue + "CancelButton", "frames 2", "tree",
+                "frames 600", "click " + Panel + "_moreButton", "frames 20", "tree", "click " + More + "_optionsPanel/_forget", "frames 60",
                 "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 120", "click " + Scan + "#1", "frames 120",
                 "type " + PinPrompt + "FirstInputField 0000", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500", "tree" });
             // serial, model and firmware as the computer gave them
@@ -122,15 +127,20 @@ namespace Enterprise.Tests
             Assert.Contains("_serialNumberText: Serial number: 10000007", first);
             Assert.Contains("_firmwareText: Firmware version: 94 English", first);
             Assert.Contains("_connectionText: Connected", first);
+            // the queue's cancel at once leaves the running download alone; forget is refused while the computer is connected
+            Assert.Contains("Text: Download dives (1)", first);
+            Assert.Contains("Cell5: 18.5 m", first);
+            Assert.DoesNotContain("Cell5: 24.2 m", first);
+            Assert.Contains("not interactable: _forget", first);
             Assert.Matches("m_DiveComputerName: > Teric\\s+_mDeviceState: Connected", first);
 
-            // a restart, the computers still paired: the LE one connects by itself (auto-connect is on for LE computers),
-            // the classic one waits for Connect
-            File.WriteAllText(data + "-devices.json", ("[" + Teric + "," + Perdix + "]").Replace("\"Bonded\": false", "\"Bonded\": true"));
+            // a restart, the computers still paired (the Bluetooth stand-in keeps the bonds): the LE one connects by itself
+            // (auto-connect is on for LE computers) with no pin asked, the classic one waits for Connect
             var again = RunApp(data, new[] { "frames 200", "click Main/HeaderMenu/ConnectButton/Button", "frames 500", "tree",
                 "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_linkedDevicesList/_discoveredDeviceTemplate#2", "frames 20", "tree",
                 "click " + Panel + "ConnectButton", "frames 500", "tree" }).Split("\nInternetVerifier\n");
             Assert.Matches("Perdix AI\\s+_mDeviceState: Connected", again[1]);
+            Assert.DoesNotContain("Type in the pin", string.Concat(again));
             var classicPanel = again[2].Substring(again[2].IndexOf("Title: Teric"));
             Assert.Contains("ConnectButton [button]", classicPanel.Substring(0, classicPanel.IndexOf("FrameStack")));
             Assert.Matches("Teric\\s+_mDeviceState: Connected", again[3]);
@@ -152,7 +162,12 @@ namespace Enterprise.Tests
         [Fact]
         public void App_Job3_TheChosenDivesOfTheManifestAreDownloadedIntoTheDiveList()
         {
-            var output = RunApp(NewData(), NewAccountOpensTheWindow, AddThePerdix, DownloadBoth, new[] { "tree" });
+            var output = RunApp(NewData(), NewAccountOpensTheWindow, AddThePerdix, DownloadBothQueueOpen, new[] { "frames 2", "tree" },
+                Enumerable.Repeat(new[] { "frames 2", "tree" }, 40).SelectMany(l => l).ToArray(), new[] { "frames 600", "tree" });
+
+            // the queue panel shows the download with its count, and stays open while the second dive downloads
+            Assert.Contains("Text: Download dives (2)", output);
+            Assert.Contains("Text: Download dives (1)", output);
 
             Assert.Contains("Label: Dive number 63 08-04-2019 18.5m (2min)", output);
             var list = output.Substring(output.LastIndexOf("_desktopDiveList"));

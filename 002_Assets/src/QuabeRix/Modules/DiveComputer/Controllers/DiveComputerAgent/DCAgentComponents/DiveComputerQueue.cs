@@ -124,7 +124,8 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentCom
                 var finished = _current;
                 OnCommandComplete?.Invoke(finished);
                 _current = null;
-                OnCommandCountChanged?.Invoke();
+                // the next pending command becomes current at once: between two commands there is a current one
+                if (_pending.Count == 0) OnCommandCountChanged?.Invoke();
             }
         }
     }
