@@ -413,29 +413,80 @@ namespace Enterprise.Tests
             Assert.Equal("bravo", File.ReadAllText(Path.Combine(_root, "device", "persistent", "users", "active_account")));
         }
 
+        // two dives at saved sites (coordinates), as a UDDF file holds them
+        private const string SitedDives = "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\"><divesite>" +
+            "<site id=\"s1\"><name>Canyon</name><geography><location>Dahab</location><address><country>Egypt</country></address><latitude>28.5745</latitude><longitude>34.5392</longitude></geography></site>" +
+            "<site id=\"s2\"><name>Shark Reef</name><geography><location>Ras Mohammed</location><address><country>Egypt</country></address><latitude>27.7325</latitude><longitude>34.2551</longitude></geography></site>" +
+            "</divesite><profiledata><repetitiongroup id=\"r1\">" +
+            "<dive id=\"d1\"><informationbeforedive><link ref=\"s1\"/><divenumber>21</divenumber><datetime>2024-04-01T09:00:00</datetime></informationbeforedive><samples>" +
+            "<waypoint><depth>3</depth><divetime>10</divetime></waypoint><waypoint><depth>25</depth><divetime>600</divetime></waypoint></samples>" +
+            "<informationafterdive><greatestdepth>25</greatestdepth><diveduration>1800</diveduration></informationafterdive></dive>" +
+            "<dive id=\"d2\"><informationbeforedive><link ref=\"s2\"/><divenumber>22</divenumber><datetime>2024-04-02T09:00:00</datetime></informationbeforedive><samples>" +
+            "<waypoint><depth>3</depth><divetime>10</divetime></waypoint><waypoint><depth>18</depth><divetime>600</divetime></waypoint></samples>" +
+            "<informationafterdive><greatestdepth>18</greatestdepth><diveduration>2400</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>";
+
         [Fact]
-        public void TwoDevicesOfOneAccountSyncTheirDivesEditsAndDeletesAndTheHeaderShowsTheLastSync()
+        public void TwoDevicesOfOneAccountSyncTheirDivesEditsDeletesAndSitesAndTheHeaderShowsTheLastSync()
         {
             SignedIn("devices@example.com", "Abcdef1!");
             RunApp("phone", SignIn("devices@example.com", "Abcdef1!"));
             Application.DataRoot = Path.Combine(_root, "phone");
             var dives = AddDives("devices@example.com", 1, 2);
-            // a note typed on the phone is a change: quitting asks first, and its sync sends the dives up before the app ends
-            RunApp("phone", "frames 300", Row(dives[0]), Notes + "wreck", "quit", Ok, "frames 200");
+            var uddf = Path.Combine(_root, "sites.uddf");
+            File.WriteAllText(uddf, SitedDives);
+            // a note typed on the phone is a change: quitting asks first, and its sync sends the dives up before the app ends;
+            // the phone also imports dives at saved sites, and the sync sends the sites up
+            RunApp("phone", "frames 300", Row(dives[0]), Notes + "wreck", "click Main/HeaderMenu/FileButton/Button",
+                "click FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/ImportUDDF", uddf, "frames 5", Ok, "frames 200", Ok, "quit", Ok, "frames 400");
 
             // the desktop's sign-in (its first start shows what's new) finds the account changed online: its sync brings the
-            // dives and the note down; there the other dive gets a note and the first is deleted from the File menu
-            var desktop = RunApp("desktop", SignIn("devices@example.com", "Abcdef1!", "frames 400", Ok, Row(dives[0]), "tree",
-                Row(dives[1]), Notes + "cave", Row(dives[0]), "click Main/HeaderMenu/FileButton/Button",
-                "click \"FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/DeleteDives\"", Ok, "quit", Ok, "frames 200"));
+            // dives, the note and the sites down; its location panel shows the first dive's site at its coordinates, and a site
+            // made there from a map click (named after the nearest place) is renamed, moved and given to that dive; there the
+            // other dive gets a note and the first is deleted from the File menu
+            const string location = "Main/_diveDisplayPanelController/DiveSummaryPanel/_summaryPanelLocation";
+            const string map = location + "/_desktopPanelLocationSwapper", site = map + "/_diveSiteEditMenu", waypoint = map + "/_waypointEditMenu";
+            using var places = new MapServer.LocalMapServer().Start();
+            Environment.SetEnvironmentVariable("SWC_GEOCODING_URL", places.GeocodingUrl);
+            Environment.SetEnvironmentVariable("SWC_MAP_TILE_URL", places.TileUrlTemplate);
+            string desktop;
+            try
+            {
+                desktop = RunApp("desktop", SignIn("devices@example.com", "Abcdef1!", "frames 400", Ok, Row(dives[0]), "tree",
+                    Row("d1-1711962000"), "frames 100", "click " + location + "/_mapImageButton", "frames 50", "mouse 960 540 0 click", "frames 10", "tree",
+                    "mouse 930 570 0 click", "frames 5", "mouse 930 570 0 click", "frames 5",
+                    "click " + map + "/_mapClickController/_clickMarkerPlacementMenu/_rightClickmenu/TELBETEC_ColumnTextButton", "frames 150",
+                    "type " + site + "/_siteEditField/InputField Lighthouse Reef", "type " + site + "/_latitudeInputField/InputField 28.5748",
+                    "type " + site + "/_longitudeInputField/InputField 34.5395", "click " + site + "/_overwriteButton", "frames 150", "click " + site + "/_closeButton",
+                    "click " + location + "/_summaryWaypointPool/_waypointInfoPrefab(Clone)/_editButton", "frames 100",
+                    "pick " + waypoint + "/_diveSiteContainer/_diveSiteDropdown 1", "click " + waypoint + "/_saveButton", "frames 150",
+                    "click " + waypoint + "/_closeButton", "click " + map + "/_backButton",
+                    Row(dives[1]), Notes + "cave", Row(dives[0]), "click Main/HeaderMenu/FileButton/Button",
+                    "click \"FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/DeleteDives\"", Ok, "quit", Ok, "frames 400"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SWC_GEOCODING_URL", null);
+                Environment.SetEnvironmentVariable("SWC_MAP_TILE_URL", null);
+            }
             Assert.Contains("_notesInputField: wreck", desktop);
             Assert.Contains($"_lastTimeText: {I2.Loc.ScriptLocalization.sync.last_time_synced_text} {DateTime.Now:d}", desktop);
+            var sited = desktop.Substring(desktop.LastIndexOf("\nInternetVerifier\n"));
+            Assert.Contains("Cell4: Canyon\n", sited);
+            Assert.Contains("Cell4: Shark Reef\n", sited);
+            Assert.Contains("_waypointInfo: Canyon\n", sited);
+            Assert.Contains("_infoRowCoordinates: 28.5745 34.5392\n", sited);
 
-            // the phone's next start brings the desktop's edit and delete down; a note typed there then syncs (the watchdog)
-            var phone = RunApp("phone", "frames 400", Row(dives[1]), "tree", Notes + "kelp", "frames 1100", "tree");
+            // the phone's next start brings the desktop's edit, delete and site down; a note typed there then syncs (the watchdog)
+            var phone = RunApp("phone", "frames 600", Row(dives[1]), "tree", Notes + "kelp", "frames 1300", "tree");
             Assert.Contains("_notesInputField: cave", phone);
             Assert.Contains("Row" + dives[1], phone);
             Assert.DoesNotContain("Row" + dives[0], phone);
+            Assert.Contains("Cell4: Lighthouse Reef\n", phone);
+            Assert.Contains("Cell4: Shark Reef\n", phone);
+            // the phone keeps the site as moved there
+            var kept = new Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence.DiveSiteDB(
+                Path.Combine(_root, "phone", "persistent", "users", "devices@example.com", "divesites.db")).GetAllDiveSites().Result.Single(s => s.Name == "Lighthouse Reef");
+            Assert.Equal((28.5748, 34.5395), (kept.Latitude, kept.Longitude));
             // the received delete is no local change, and the next sync finds no sync rows of the deleted dive
             var statuses = System.Text.RegularExpressions.Regex.Matches(phone, "_statusText: (.*)").Select(m => m.Groups[1].Value);
             Assert.Equal(new[] { I2.Loc.ScriptLocalization.sync.status_update_to_date, I2.Loc.ScriptLocalization.sync.status_update_to_date }, statuses);

@@ -266,8 +266,8 @@ namespace Enterprise.Tests
             var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(dir);
             var reference = new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference(Path.Combine(dir, "user.db"));
-            reference.Connection.CreateTable<quaritor.Neptune.Integrations.Sync.SyncableMeta>();
             var sql = new QuabeRix.Neptune.NSQLLite.SWCNSQL(reference).NSQL;
+            sql.Connection.CreateTable<quaritor.Neptune.Integrations.Sync.SyncableMeta>();
             var files = new quaritor.Neptune.Stores.Files.JsonFileStore(Directory.CreateDirectory(Path.Combine(dir, "json")).FullName);
             T Wait<T>(System.Threading.Tasks.Task<T> task) { while (!task.IsCompleted) UnityEngine.EngineLoop.RunFrame(); return task.Result; }
             quaritor.Neptune.Integrations.Sync.SyncableMeta Meta(string id, string table) => new() { Id = id, NId = id, TableName = table };

@@ -7,12 +7,14 @@ using quaritor.Neptune.Integrations.Sync;
 using quaritor.Neptune.Stores.Database.SQLLite;
 using RalbeVia;
 using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
+using Assets.Scripts.UI;
 
 namespace QuabeRix.Neptune.Sync
 {
     /// <summary>
     /// Syncs the app's Neptune tables (each registered syncable class) with the cloud tables
-    /// through one SyncTable, and reports local commits of syncable records.
+    /// through one SyncTable, and reports local commits of syncable records (the deltas a saved
+    /// dive site records).
     /// </summary>
     public class SWCNeptuneSync
     {
@@ -28,13 +30,13 @@ namespace QuabeRix.Neptune.Sync
         {
             Syncer = new SyncTable(_tableMap, nsql);
             Register<dive_site>(SyncClass.GetSyncClassName<dive_site>(), USER_KEY_NAME);
-            nsql.OnCommit += result =>
+            // a site saved here records its delta: a local change; the sync's own commits are none
+            NeptuneDiveSiteStoreInterface.OnDeltasRecorded += deltas => OnSyncableCommitEvent?.Invoke(deltas);
+            // a sync of the sites (those received, sent or deleted) reopens the site store, on the main thread
+            Syncer.OnSyncResult += result =>
             {
-                var items = result?.GetType().GetProperty(nameof(StoreResult<object>.Items))?.GetValue(result) as System.Collections.IEnumerable;
-                if (items != null && items.OfType<ISyncableObject>().Any())
-                {
-                    OnSyncableCommitEvent?.Invoke(result);
-                }
+                if (result.ClassType == typeof(dive_site))
+                    EventProcessor.instance.QueueEvent(() => NeptuneDiveSiteStoreInterface.SyncItemsUpdated(result.UpdatedIds));
             };
         }
 

@@ -28,9 +28,9 @@ namespace quaritor.Neptune.Integrations.Sync
             var remoteIds = propData.RemoteChangedIds ?? ids;
 
             var knownSyncables = await GetKnownLocalSyncableObjects<TSubject>(remoteIds);
-            // Uses the ids not found locally; records that exist locally are left out of dummy
-            // deltas.
-            var idsWithNoLocalChanges = remoteIds.Except(knownSyncables.Keys).ToList();
+            // The remote ids without a local change (the commit sends those with one); a record
+            // known here lends its timestamps to its dummy delta.
+            var idsWithNoLocalChanges = remoteIds.Except(propData.LocalChangedIds).ToList();
             var emptyResolver = CreateEmptyResolverDeltasForRemoteResolving<TSubject>(idsWithNoLocalChanges, knownSyncables);
             MergeKnownTimeStampsIntoLocalDeltaTimeStamps(emptyResolver, knownSyncables);
 
@@ -47,9 +47,9 @@ namespace quaritor.Neptune.Integrations.Sync
         private async Task<Dictionary<string, ISyncableObject>> GetKnownLocalSyncableObjects<T>(List<string> ids)
         {
             string syncIdColumnName = SyncId.GetSyncIdName<T>();
-            // Loads only the sync id and timestamp columns, which keeps the query light.
+            // Loads only the id and timestamp columns, which keeps the query light.
             var result = await _store.GetAsync<T>(ids, 
-                new FieldQuery(syncIdColumnName, "modified_at", "timestamps"));
+                new FieldQuery(syncIdColumnName, "nid", "modified_at", "timestamps"));
             // Throws on duplicate NIds or if T is not ISyncableObject.
             return result.Items.ToDictionary(x => ((x as ISyncableObject)!).NId, x => x as ISyncableObject);
         }
@@ -60,8 +60,7 @@ namespace quaritor.Neptune.Integrations.Sync
             var dummyDeltas = new List<StoreDelta>();
             foreach (var id in idsWithNoLocalChanges)
             {
-                // Records here were not found locally, so this lookup misses and ModifiedAt falls
-                // back to -1.
+                // A record not found locally has no ModifiedAt; it falls back to -1.
                 var foundLocalKnowledge = knownSyncables.TryGetValue(id, out var found) ? found : null;
                 var delta = DeltaLib.CreateDelta(SyncClass.GetSyncClassName<T>(), SyncId.GetSyncIdName<T>(), id,
                     foundLocalKnowledge?.ModifiedAt ?? -1);

@@ -51,6 +51,12 @@ namespace quaritor.Neptune.Integrations.Sync
             foreach (var id in ids)
             {
                 var delta = DeltaLib.CreateDelta(syncClassName, syncIdName, id, now);
+                // The delta marks the record deleted now (with its id, so the server's row has its key).
+                foreach (var (key, value) in new (string, object)[] { (syncIdName, id), ("deleted_at", now), ("modified_at", now) })
+                {
+                    delta.SetChange(key, value);
+                    delta.SetTimeStamp(key, now);
+                }
                 deltas.Add(delta);
             }
 
@@ -58,6 +64,7 @@ namespace quaritor.Neptune.Integrations.Sync
             // removed.
             await _store.CommitAsync(deltas);
             await _store.DeleteAsync<StoreDelta>(ids);
+            OnCommit?.Invoke(deltas);
         }
     }
 }

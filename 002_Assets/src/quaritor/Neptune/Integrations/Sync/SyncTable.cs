@@ -175,7 +175,8 @@ namespace quaritor.Neptune.Integrations.Sync
         
 
         /// <summary>
-        /// Push local deltas in batches of 25; any exception or error message stops the run.
+        /// Push local deltas in batches of 25, then remove the deltas sent; any exception or error
+        /// message stops the run.
         /// </summary>
         private static NeptunePipeline CreateCommitPipeline(INeptuneStore store) =>
             new NeptunePipeline(
@@ -184,7 +185,8 @@ namespace quaritor.Neptune.Integrations.Sync
                 new FetchLocalDeltasBehaviour(store), // Get local updated items
                 new SendToServerBehaviour(),
                 new ProcessReturnDeltasForCommitBehaviour(), // Process server returned deltas.
-                new SyncStoreBehaviour(store)        // Apply changes to the local store
+                new SyncStoreBehaviour(store),       // Apply changes to the local store
+                new DeleteDeltaBehaviour(store)      // Delete the deltas sent
             )
             {
                 TerminateOnException = true,
@@ -195,7 +197,7 @@ namespace quaritor.Neptune.Integrations.Sync
             };
 
         /// <summary>
-        /// Pulls in batches of 50, and then removes local deltas for the ids the server returned.
+        /// Pulls in batches of 50.
         /// </summary>
         private static NeptunePipeline CreateGetPipeline(INeptuneStore store) =>
             new NeptunePipeline(
@@ -204,8 +206,7 @@ namespace quaritor.Neptune.Integrations.Sync
                 new PrepareNoLocalDeltasBehaviour(store),
                 new SendToServerBehaviour(),
                 new ProcessReturnDeltasForCommitBehaviour(),
-                new SyncStoreBehaviour(store),
-                new DeleteDeltaBehaviour(store) // Delete the delta, ids the server returned.
+                new SyncStoreBehaviour(store)
             )
             {
                 TerminateOnException = true,

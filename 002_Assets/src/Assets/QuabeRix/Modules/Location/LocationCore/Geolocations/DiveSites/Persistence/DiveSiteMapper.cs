@@ -5,7 +5,8 @@ using System.Linq;
 namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence
 {
     /// <summary>
-    /// Field-for-field copy between the app model and the table row, with UniqueId stored as Guid.
+    /// Field-for-field copy between the app model and the table row, with UniqueId stored as Guid
+    /// and as the Neptune id (nid) the sync keys the row by.
     /// A field added to only one of these methods is lost on either save or load.
     /// </summary>
     internal static class DiveSiteMapper
@@ -34,6 +35,7 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.P
             return new dive_site
             {
                 Guid = diveSite.UniqueId,
+                NId = diveSite.UniqueId,
                 GeoHash = diveSite.GeoHash,
                 Name = diveSite.Name,
                 Location = diveSite.Location,
