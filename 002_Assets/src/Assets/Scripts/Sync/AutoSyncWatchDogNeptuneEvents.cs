@@ -36,10 +36,10 @@ namespace Assets.Scripts.Sync
         private static void OnNeptuneSyncResult(quaritor.Neptune.Integrations.Sync.SyncResult syncResult, Action<List<string>> invalidateLogs)
         {
             // Only dive site results invalidate logs, since the selected dives display site data
-            // that may have changed.
+            // that may have changed. The result comes on the sync's thread; the dive list reloads on the main thread.
             if ( syncResult.ClassType == typeof( Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence.dive_site) )
             {
-                invalidateLogs(SelectionState.Instance.SelectedDives);
+                Assets.Scripts.UI.EventProcessor.instance.QueueEvent(() => invalidateLogs(SelectionState.Instance.SelectedDives));
             }
         }
     }
