@@ -54,9 +54,13 @@ namespace RalbeVia
 
         internal static string GetActiveDatabaseFileName(string accountName)
         {
-            // LoadUserProfile returns null when the file cannot be parsed, and then this line
-            // throws.
+            // LoadUserProfile returns null when the file cannot be parsed, and then the default
+            // database file name is used.
             var userInfo = UserAccountsPersistence.LoadUserProfile(accountName);
+            if (userInfo == null)
+            {
+                return DATABASE_FILE_NAME;
+            }
             return userInfo.DatabaseFileName;
         }
 
