@@ -219,9 +219,10 @@ namespace RalbeVia
             {
                 if (value == null)
                 {
-                    // Removing the key does not call Save, so clearing consent is not written to
-                    // disk until another Set runs.
+                    // Removing the key bypasses Set, so Save is invoked here to write the cleared
+                    // consent to disk.
                     OnlineData.Remove(ANALYTICS_AGREEMENT);
+                    Save?.Invoke();
                 }
                 else
                 {
