@@ -183,8 +183,10 @@ namespace RalbeVia
         public static List<UserAccountConfigModel> LoadAllUserProfiles()
         {
 
-            // Throws if the users folder does not exist yet, and picks up every .json file,
+            // Returns an empty list if the users folder does not exist yet, and picks up every .json file,
             // including any marked with the _corrupt suffix.
+            if (!Directory.Exists(DefaultUsersPath))
+                return new List<UserAccountConfigModel>();
             var profiles = Directory.GetFiles(DefaultUsersPath, $"*.{USER_FILE_NAME_EXTENSION}");
             var modelsList = new List<UserAccountConfigModel>();
             foreach (var profile in profiles)
