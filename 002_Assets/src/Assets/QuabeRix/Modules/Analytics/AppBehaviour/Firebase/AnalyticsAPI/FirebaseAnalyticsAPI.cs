@@ -65,7 +65,7 @@ namespace Assets.QuabeRix.Modules.Analytics.AppBehaviour.Firebase.AnalyticsAPI
             if (_debugStatements) PrintDebugInfo("Event Added " + eventName);
 
             //This line adds the current session-ID to the parameters. We do this as we bundle the events into payload.
-            eventParameters.Add("session_id", _sessionTracker.GetSessionID()); 
+            eventParameters.Add("session_id", _sessionTracker?.GetSessionID()); 
 
             var myPayload = new FirebaseAnalyticsEvent();
             myPayload.name = eventName;
