@@ -58,11 +58,11 @@ namespace Assets.QuabeRix.Modules.Analytics.AppBehaviour.Firebase.AnalyticsAPI.T
                 return;
             }
 
-            // After a fetch clears the dictionary, the current screen has no entry until it is
-            // reported again, so its time since then is not credited.
+            // After a fetch clears the dictionary, the current screen has no entry, so one is
+            // added before its time is credited.
             if (!_screenViewTimes.ContainsKey(_currentlyTrackedView))
             {
-                return;
+                _screenViewTimes.Add(_currentlyTrackedView, 0);
             }
 
             // Example: started at 120.0 and switched at 185.5 gives 65.5 seconds, added both to
@@ -87,6 +87,7 @@ namespace Assets.QuabeRix.Modules.Analytics.AppBehaviour.Firebase.AnalyticsAPI.T
         /// </summary>
         public List<FirebaseAnalyticsEvent> FetchAndClearScreenTimes(string sessionID)
         {
+            UpdateLastTrackedView();
             List<FirebaseAnalyticsEvent> screenEventList = ConvertScreenDataToCompressedEvents(sessionID);
 
             //Reset fields
