@@ -62,6 +62,7 @@ namespace Assets.QuabeRix.Modules.Bluetooth
         public async Task<ConnectToDiveComputerResult> ConnectAsync(string deviceId, int connectionType)
         {
             Logger?.Invoke($"Connect deviceId[{deviceId}] connectionType[{connectionType}]");
+            _asyncResultWait = null;
             _connector.ConnectToDevice(deviceId, (int)connectionType);
             // Polls until the connector event stores a result, then clears it so the next call
             // waits again. Concurrent calls would share the same slot.
