@@ -38,7 +38,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs
                 }
                 else
                 {
-                    groups.Last().AddRange(group);
+                    groups.Last().InsertRange(0, group);
                 }
             }
             // Restores the list's original order after merging.
