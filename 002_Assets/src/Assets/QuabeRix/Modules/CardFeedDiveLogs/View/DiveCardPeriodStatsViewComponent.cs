@@ -67,6 +67,14 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
                 return;
             }
 
+            var previousRt = GraphImageComponent.texture as RenderTexture;
+            if (previousRt != null)
+            {
+                GraphImageComponent.texture = null;
+                previousRt.Release();
+                Destroy(previousRt);
+            }
+
             var rt = new RenderTexture(width, height, 24, RenderTextureFormat.ARGB32); //in case we are recreating the scorllers, reset to default transparency texture.
             rt.Create();
             GraphImageComponent.texture = rt;
