@@ -64,6 +64,16 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
             DeviceOrientationChanged(Settings.MobileDeviceOrientation);
         }
 
+        public void OnDestroy()
+        {
+            Settings.deviceOrientationChanged -= DeviceOrientationChanged;
+            if (_navigationNestedWindowWrapper != null)
+            {
+                _navigationNestedWindowWrapper.OnClose -= ListOnClose;
+                _navigationNestedWindowWrapper.OnOpen -= ListOnOpen;
+            }
+        }
+
         private void ListOnOpen()
         {
             // Details open with the list in landscape-left only if a nested window is open; in
@@ -91,7 +101,8 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
         public void Update()
         {
             //Screen perspective
-            if (Settings.MobileDeviceOrientation == (int)ScreenOrientation.Portrait)
+            if (Settings.MobileDeviceOrientation == (int)ScreenOrientation.Portrait
+                || Settings.MobileDeviceOrientation == (int)ScreenOrientation.PortraitUpsideDown)
             {
                 return;
             }
