@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.DiveLog.UI.Components.DynamicPanels.DiveGraphPanel;
 using Assets.Scripts.Persistence.LocalCache;
@@ -91,9 +92,9 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
         }
         private static int DiveLogSortMethodDepth(DiveLog.DataModel.DiveLog a, DiveLog.DataModel.DiveLog b)
         {
-            // float.Parse uses the current culture, so the decimal separator in Depth must match
-            // it or parsing throws.
-            return float.Parse(a.DiveLogDetails.Depth).CompareTo(float.Parse(b.DiveLogDetails.Depth));
+            // float.Parse uses the invariant culture, so Depth is read with a dot as the decimal
+            // separator whatever the device locale.
+            return float.Parse(a.DiveLogDetails.Depth, CultureInfo.InvariantCulture).CompareTo(float.Parse(b.DiveLogDetails.Depth, CultureInfo.InvariantCulture));
         }
         private static int DiveLogSortMethodLength(DiveLog.DataModel.DiveLog a, DiveLog.DataModel.DiveLog b)
         {
@@ -131,6 +132,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
                     {
                         var diveCardInstance2 = scroller.GetCellView(_diveCardPrefab) as DiveCardViewComponentOffScreen;
 
+                        diveCardInstance2.MainButton.onClick.RemoveAllListeners();
                         diveCardInstance2.MainButton.onClick.AddListener(delegate { _onOpenCardAction(diveCardModel.DiveId); });
                         
                         diveCardInstance2.SetData(diveCardModel);
@@ -140,6 +142,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
                     {
                         var diveCardInstance1 = scroller.GetCellView(_diveCardPrefab) as DiveCardViewComponent;
 
+                        diveCardInstance1.MainButton.onClick.RemoveAllListeners();
                         diveCardInstance1.MainButton.onClick.AddListener(delegate { _onOpenCardAction(diveCardModel.DiveId); });
 
                         PopulateDiveCardComponent(diveCardInstance1, diveCardModel);
