@@ -126,6 +126,7 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
 
                     var diveCardInstance2 = scroller.GetCellView(_diveCardPrefab) as DiveCardViewComponentOffScreen;
 
+                    diveCardInstance2.MainButton.onClick.RemoveAllListeners();
                     diveCardInstance2.MainButton.onClick.AddListener(delegate { _onOpenCardAction(diveCardModel.DiveId); });
 
                     // Not awaited, so the cell goes back to the scroller before its data is set.
