@@ -82,6 +82,11 @@ namespace Assets.QuabeRix.Modules.GPS.WaypointGroups.Views
             _colorHelper.SetSelected(false);
         }
 
+        private void OnDestroy()
+        {
+            DisplayCellSelected -= AnotherCellSelected;
+        }
+
         public void SetSelected()
         {
             // Clears all cells, this one included, and then relights this one; the order matters.
