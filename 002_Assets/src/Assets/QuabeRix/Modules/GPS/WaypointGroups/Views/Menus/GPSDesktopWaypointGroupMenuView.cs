@@ -17,6 +17,7 @@ namespace Assets.QuabeRix.Modules.GPS.WaypointGroups.Views.Menus
 			_waypointGroupDisplayController.Init(localCache, selectionState);
 			// Static event, so the menu can be opened from the dive computer panel without holding
 			// a reference to it.
+			DiveComputerPanelController.OpenTheWaypointGroupMenuBecauseThisUICrapIsNestedSoFnDeepAndTheresNoBetterWayRightNow -= Open;
 			DiveComputerPanelController.OpenTheWaypointGroupMenuBecauseThisUICrapIsNestedSoFnDeepAndTheresNoBetterWayRightNow += Open;
 		}
 
@@ -33,6 +34,11 @@ namespace Assets.QuabeRix.Modules.GPS.WaypointGroups.Views.Menus
 		public bool IsOpen()
 		{
 			return _waypointGroupDisplayController.gameObject.activeInHierarchy;
+		}
+
+		private void OnDestroy()
+		{
+			DiveComputerPanelController.OpenTheWaypointGroupMenuBecauseThisUICrapIsNestedSoFnDeepAndTheresNoBetterWayRightNow -= Open;
 		}
 
 	}
