@@ -22,7 +22,7 @@ namespace Assets.QuabeRix.Modules.GPS.WaypointGroups.Views.Menus
 			_safeArea = _waypointGroupDisplayController.GetComponent<TELBETEC_MobileSafeArea>();
 			_safeArea.Init();
 
-			// Both subscriptions are static and are never removed here, so calling Init twice
+			// Both subscriptions are static and are removed only in OnDestroy, so calling Init twice
 			// would register Open and Close twice.
 			TELBETEC_OverlayController.OverlayControllerBackButtonPressed += Close;
 			DiveComputerPanelController.OpenTheWaypointGroupMenuBecauseThisUICrapIsNestedSoFnDeepAndTheresNoBetterWayRightNow += Open;
@@ -60,6 +60,13 @@ namespace Assets.QuabeRix.Modules.GPS.WaypointGroups.Views.Menus
 		private void UpdateSafeArea()
 		{
 			_safeArea.UpdateSafeArea();
+		}
+
+		private void OnDestroy()
+		{
+			TELBETEC_OverlayController.OverlayControllerBackButtonPressed -= Close;
+			DiveComputerPanelController.OpenTheWaypointGroupMenuBecauseThisUICrapIsNestedSoFnDeepAndTheresNoBetterWayRightNow -= Open;
+			MobileOrientationSetter.LandscapeOrientationUpdated -= UpdateSafeArea;
 		}
 	}
 }
