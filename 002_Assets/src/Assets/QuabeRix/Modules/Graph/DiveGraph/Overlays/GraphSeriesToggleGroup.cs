@@ -33,9 +33,18 @@ namespace Assets.QuabeRix.Modules.Graph.DiveGraph.Overlays
             _graphToggleAction = togglePressed;
             _headerScriptTerm = headerTranslationPath;
             InitToggles();
-            // The handler is added on each Init, so calling Init more than once makes labels
-            // update more than once.
-            Settings.displayLanguageChanged += UpdateLabels;
+            // The handler is removed before it is added, so calling Init more than once keeps a
+            // single subscription.
+            Settings.displayLanguageChanged -= UpdateLabels;
+            if (_graphSeriesTypes != null)
+            {
+                Settings.displayLanguageChanged += UpdateLabels;
+            }
+        }
+
+        private void OnDestroy()
+        {
+            Settings.displayLanguageChanged -= UpdateLabels;
         }
 
         private void InitToggles()
@@ -104,20 +113,20 @@ namespace Assets.QuabeRix.Modules.Graph.DiveGraph.Overlays
                 {
                     return;
                 }
-                // A series missing from the map disables its toggle and stops the loop for the
+                // A series missing from the map disables its toggle and the loop moves on to the
                 // toggles after it.
                 if (!validityMap.ContainsKey(seriesType))
                 {
                     //User defined profile, assume can not have Icd Lockout or others. 
                     _toggleColumn.ForceToggleIndexInteractability(i, false);
-                    return;
+                    continue;
                 }
 
-                // In range mode an unsupported series stops the loop, so the toggles after it are
-                // left unchanged.
+                // In range mode an unsupported series is skipped, and the toggles after it are
+                // still updated.
                 if (displayType == GraphDisplayType.Range && MultiGraphUtil.UnsupportedRangeSeries.Contains(seriesType))
                 {
-                    return;
+                    continue;
                 }
 
                 bool newInteractibility = validityMap[seriesType];
