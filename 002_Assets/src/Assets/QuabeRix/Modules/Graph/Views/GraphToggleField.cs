@@ -31,9 +31,15 @@ namespace Assets.QuabeRix.Modules.Graph.Views
 			var isToggled = GraphPreferences.GetGraphTogglePreference(_seriesType);
 			SetMaterialCheckbox(isToggled);
 			SetToggle(isToggled);
-			// Subscribed on every call, so calling Initialize twice adds the handler twice.
+			// Removed first, so calling Initialize twice still leaves a single handler.
+			Settings.displayLanguageChanged -= UpdateLanguage;
 			Settings.displayLanguageChanged += UpdateLanguage;
 			UpdateLanguage();
+		}
+
+		private void OnDestroy()
+		{
+			Settings.displayLanguageChanged -= UpdateLanguage;
 		}
 
 		public void SetAsValidToggle(Dictionary<GraphSeriesType, bool> validSeriesMap)
