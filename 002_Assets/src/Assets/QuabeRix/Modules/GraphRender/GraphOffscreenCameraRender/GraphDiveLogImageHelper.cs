@@ -85,8 +85,11 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
                         // When no data exists the card's entry is cancelled and removed, and the
                         // caller is told NoGraphAvailable with a null texture, since the cache
                         // lookup failed.
-                        _cardTargetCancelDict[diveCard].Cancel();
-                        _cardTargetCancelDict.Remove(diveCard);
+                        cts.Cancel();
+                        if (_cardTargetCancelDict.TryGetValue(diveCard, out var current) && current == cts)
+                        {
+                            _cardTargetCancelDict.Remove(diveCard);
+                        }
                     }
                     
                     await new WaitForUpdate();
@@ -164,7 +167,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
                 // safe to remove if not done already
                 lock (cancelDictLock)
                 {
-                    if (!_cardTargetCancelDict.ContainsKey(diveCard))
+                    if (!_cardTargetCancelDict.TryGetValue(diveCard, out var current) || current != cts)
                     {
                         return;
                     }
