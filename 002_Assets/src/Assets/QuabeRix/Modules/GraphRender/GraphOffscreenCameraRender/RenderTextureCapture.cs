@@ -30,14 +30,16 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
         }
 
         /// <summary>
-        /// Reads back only width by height pixels, yet the sprite rect still uses the texture's
-        /// full size.
+        /// Reads back only width by height pixels, and the sprite rect uses that same size.
         /// </summary>
         public Sprite CaptureSprite(RenderTexture rt, int width, int height)
         {
+            if (width <= 0 || height <= 0)
+                return null;
+
             return Sprite.Create(
                 CaptureTextureReadPixel(rt, width, height),
-                new Rect(0, 0, rt.width, rt.height),
+                new Rect(0, 0, width, height),
                 Vector2.zero);
         }
 
@@ -108,8 +110,8 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
             RenderTexture.active = rTex;
             try
             {
-                // Reads the full source size, not the requested width and height.
-                _tex.ReadPixels(new Rect(0, 0, rTex.width, rTex.height), 0, 0);
+                // Reads the requested width and height, limited to the source size.
+                _tex.ReadPixels(new Rect(0, 0, Mathf.Min(width, rTex.width), Mathf.Min(height, rTex.height)), 0, 0);
                 _tex.Apply();
             }
             catch (Exception e)
@@ -188,7 +190,7 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
             // Copy pixels from the render texture into a Texture2D.
             var targetTexture = new Texture2D(renderTextureWidth, renderTextureHeight, TextureFormat.ARGB32, false);
 
-            targetTexture.ReadPixels(new Rect(startX, startY, renderTextureWidth * 2, renderTextureHeight), 0, 0);
+            targetTexture.ReadPixels(new Rect(startX, startY, renderTextureWidth, renderTextureHeight), 0, 0);
             targetTexture.Apply();
 
             Camera.main.targetTexture = null;
