@@ -111,8 +111,8 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
         private float _lastScaleFactor;
 
         /// <summary>
-        /// Takes entries first in first out; the target is cast to RenderTexture, so a texture of
-        /// another type throws here.
+        /// Takes entries first in first out; the target is cast to RenderTexture, and an entry whose
+        /// texture is of another type, or whose package fails to generate, is logged and skipped.
         /// </summary>
         private IEnumerator RenderQueueProcessList()
         {
@@ -121,9 +121,18 @@ namespace Assets.QuabeRix.Modules.GraphRender.GraphOffscreenCameraRender
                 (_, PlotModel plotModel, Texture targetTexture, Action completeCallbackAction) = _queueList[0];
 
                 _queueList.RemoveAt(0);
-                var renderTexture = (RenderTexture)targetTexture;
-
-                var instructionPackage = _vectrosityRenderInstructionFactory.GenerateInstructionPackage(plotModel, targetTexture.width, targetTexture.height);
+                RenderTexture renderTexture;
+                VectrosityRenderInstructionPackage instructionPackage;
+                try
+                {
+                    renderTexture = (RenderTexture)targetTexture;
+                    instructionPackage = _vectrosityRenderInstructionFactory.GenerateInstructionPackage(plotModel, targetTexture.width, targetTexture.height);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    continue;
+                }
                 _background.color = instructionPackage.BackgroundColour;
 
                 if (!string.IsNullOrEmpty(instructionPackage.Error))
