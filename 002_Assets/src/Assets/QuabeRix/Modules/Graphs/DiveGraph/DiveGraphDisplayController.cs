@@ -59,6 +59,12 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph
             _refreshGraphAction = refreshGraphAction;
         }
 
+        private void OnDestroy()
+        {
+            GraphPreferences.GraphPreferencesChanged -= GraphPreferencesChanged;
+            Settings.SettingsChanged -= GraphPreferencesChanged;
+        }
+
         private void InitStyle()
         {
             var styleDataInitializer = new GraphStyleDataInitializer();
