@@ -131,13 +131,17 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             {
                 // Once the source runs out, the remaining slots are skipped, so the output can
                 // hold fewer points than computed.
+                while (previousSampleIndex < samplesToInterpolate.Count &&
+                       samplesToInterpolate[previousSampleIndex].x < targetSampleRate * i)
+                    previousSampleIndex++;
+
                 if (previousSampleIndex >= samplesToInterpolate.Count)
                     continue;
 
                 if ((targetSampleRate * i) % diveSampleRate * i == 0)
                 {
                     interpolatedSampleList.Add(samplesToInterpolate[previousSampleIndex]);
-                    previousSampleIndex += interval;
+                    previousSampleIndex++;
                     continue;
                 }
 
