@@ -215,7 +215,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
         private static List<GraphRangeData> CreateRangeFromMultiSeriesData(List<GraphableDataContainer> graphDataList, GraphSeriesType targetSeries)
         {
             List<List<List<Vector2>>> dataToRange = new List<List<List<Vector2>>>();
-            List<string> diveNumbers = new List<string>();
+            List<List<string>> diveNumbers = new List<List<string>>();
             int largestSampleCount = 0;
             float largestValue = 0;
             foreach (GraphableDataContainer graphData in graphDataList)
@@ -232,13 +232,13 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                             if (i > dataToRange.Count - 1)
                             {
                                 dataToRange.Add(new List<List<Vector2>>());
+                                diveNumbers.Add(new List<string>());
                             }
                             dataToRange[i].Add(seriesData.MultiSeriesPoints[i]);
+                            // Each group keeps its own dive numbers, so position i in a group
+                            // matches the dive of its series i.
+                            diveNumbers[i].Add(graphData.DiveNumber);
                         }
-                        // diveNumbers is indexed by dive, but a group beyond some dives'
-                        // sub-series count holds fewer entries, so in that group position i may
-                        // not match dive i.
-                        diveNumbers.Add(graphData.DiveNumber);
                         // Only the first sub-series sets the sample count; longer sub-series at
                         // higher indexes are cut to that length.
                         largestSampleCount = seriesData.MultiSeriesPoints[0].Count > largestSampleCount ? seriesData.MultiSeriesPoints[0].Count : largestSampleCount;
@@ -249,7 +249,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             List<GraphRangeData> rangeDataList = new List<GraphRangeData>();
             for (int i = 0; i < dataToRange.Count; i++)
             {
-                rangeDataList.Add(CreateRangeDataFromSamplePoints(dataToRange[i], diveNumbers, largestSampleCount));
+                rangeDataList.Add(CreateRangeDataFromSamplePoints(dataToRange[i], diveNumbers[i], largestSampleCount));
             }
             for (int i = 0; i < rangeDataList.Count; i++)
             {
@@ -271,8 +271,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
         private static List<GraphRangeData> CreateRangeFromPressureSeriesData(List<GraphableDataContainer> graphDataList, GraphSeriesType targetSeries)
         {
             List<List<List<Vector2>>> dataToRange = new List<List<List<Vector2>>>();
-            List<string> diveNumbers = new List<string>();
-            int largestSampleCount = 0;
+            List<List<string>> diveNumbers = new List<List<string>>();
+            List<int> tankSampleCounts = new List<int>();
             float largestValue = 0;
             foreach (GraphableDataContainer graphData in graphDataList)
             {
@@ -289,27 +289,29 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                             if(i >= dataToRange.Count)
                             {
                                 dataToRange.Add(new List<List<Vector2>>());
+                                diveNumbers.Add(new List<string>());
+                                tankSampleCounts.Add(0);
                             }
                             List<Vector2> validSeries = seriesData.TankInfo[i].SamplePoints;
                             if (!validSeries.IsNullOrEmpty())
                             {
                                 dataToRange[i].Add(validSeries);
-                                largestSampleCount = validSeries.Count > largestSampleCount ? validSeries.Count : largestSampleCount;
+                                diveNumbers[i].Add(graphData.DiveNumber);
+                                tankSampleCounts[i] = validSeries.Count > tankSampleCounts[i] ? validSeries.Count : tankSampleCounts[i];
                                 // One largest value is shared by all tanks and then set on every
                                 // tank's range.
                                 largestValue = seriesData.TankInfo[i].MaxValue > largestValue ? seriesData.TankInfo[i].MaxValue : largestValue;
                             }
                         }
-                        // The dive number is added once per dive, while tanks with empty samples
-                        // are skipped, so a tank list and the dive numbers can drift out of step.
-                        diveNumbers.Add(graphData.DiveNumber);
+                        // Dive numbers are kept per tank alongside that tank's samples, so each
+                        // tank list stays in step with its dive numbers.
                     }
                 }
             }
             List<GraphRangeData> rangeDataList = new List<GraphRangeData>();
             for (int i = 0; i < dataToRange.Count; i++)
             {
-                rangeDataList.Add(CreateRangeDataFromSamplePoints(dataToRange[i], diveNumbers, largestSampleCount));
+                rangeDataList.Add(CreateRangeDataFromSamplePoints(dataToRange[i], diveNumbers[i], tankSampleCounts[i]));
                 if (rangeDataList[i] != null)
                 {
                     List<GraphSeriesSubtype> subTypes = GraphSeriesCategoryResolver.GetSeriesSubtypeForSeries(targetSeries);
