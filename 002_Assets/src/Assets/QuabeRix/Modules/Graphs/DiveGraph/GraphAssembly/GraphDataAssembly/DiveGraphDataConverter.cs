@@ -62,10 +62,11 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                                                            maxDiveLength);
                 eventList.Add(diveStart);
                 var depthGraph = diveData[i].GraphableData[GraphSeriesType.Depth] as LineGraphGenericSeriesData;
-                // The next dive starts one gap after this dive's last depth time. With the example
-                // above, the next offset is 600 + 80 = 680. If a dive has no depth line read as
-                // LineGraphGenericSeriesData, the next offset drops back to 0.
-                offSet = (depthGraph == null) ? 0 : depthGraph.LargestTimePoint + eventPaddingAmount;
+                // The next dive starts one gap after this dive's last depth time, which the shift
+                // above has already moved by this dive's offset. With the example above, the next
+                // offset is 640 + 80 = 720. If a dive has no depth line read as
+                // LineGraphGenericSeriesData, the next offset is one gap after this dive's offset.
+                offSet = (depthGraph == null) ? offSet + eventPaddingAmount : depthGraph.LargestTimePoint + eventPaddingAmount;
             }
             var allEvents = new List<GraphableDataContainer>();
             allEvents.AddRange(diveData);
