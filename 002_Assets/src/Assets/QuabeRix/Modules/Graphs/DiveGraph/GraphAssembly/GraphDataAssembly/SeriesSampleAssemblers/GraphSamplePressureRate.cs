@@ -59,10 +59,14 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                         previousIndex = 0;
                     }
                     // Early samples fall back to index 0, so the rates in the first minute cover a
-                    // shorter span. At j = 0 the time difference is zero, which makes the first
-                    // rate NaN.
+                    // shorter span. At j = 0 the time difference is zero, so no rate is taken for
+                    // that sample.
                     float pressureDifference = tankData[j].y - tankData[previousIndex].y;
                     float timeDifferenceInSamples = tankData[j].x - tankData[previousIndex].x;
+                    if (timeDifferenceInSamples == 0f)
+                    {
+                        continue;
+                    }
                     
                     float pressureRate = (pressureDifference / timeDifferenceInSamples) * -1f;
                     averagedSamplesForTank.Add(pressureRate);
