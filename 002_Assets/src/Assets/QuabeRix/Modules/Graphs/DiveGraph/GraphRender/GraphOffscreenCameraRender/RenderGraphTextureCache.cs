@@ -53,9 +53,10 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCam
                 KeyValuePair<(string, int, int), RenderTextureCacheItem> oldestItem =
                     _cachedRenderTextures.OrderBy(keyValuePair => keyValuePair.Value?.LastAccessedTime.Ticks ?? 0 ).First();
                 
-                // The evicted texture is only dropped from the dictionary; it is not released
-                // here.
+                // The evicted texture is dropped from the dictionary, then released and
+                // destroyed here.
                 _cachedRenderTextures.Remove(oldestItem.Key);
+                ReleaseTexture(oldestItem.Value?.RenderTexture);
             }
 
             // The size part of the key comes from the texture itself, so later lookups must pass
@@ -66,7 +67,17 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCam
 
         public void Clear()
         {
+            foreach (RenderTextureCacheItem cachedItem in _cachedRenderTextures.Values)
+                ReleaseTexture(cachedItem?.RenderTexture);
             _cachedRenderTextures.Clear();
+        }
+
+        private static void ReleaseTexture(RenderTexture texture)
+        {
+            if (texture == null)
+                return;
+            texture.Release();
+            UnityEngine.Object.Destroy(texture);
         }
 
         private class RenderTextureCacheItem
