@@ -106,9 +106,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.GraphOffscreenCam
             RenderTexture.active = rTex;
             try
             {
-                // The read rectangle uses the source size, not width and height; a larger source
-                // would read outside the target, which is logged below instead of thrown.
-                _tex.ReadPixels(new Rect(0, 0, rTex.width, rTex.height), 0, 0);
+                // The read rectangle is limited to both the source size and width and height; a
+                // failed read is logged below instead of thrown.
+                _tex.ReadPixels(new Rect(0, 0, Mathf.Min(width, rTex.width), Mathf.Min(height, rTex.height)), 0, 0);
                 _tex.Apply();
             }
             catch (Exception ex)
