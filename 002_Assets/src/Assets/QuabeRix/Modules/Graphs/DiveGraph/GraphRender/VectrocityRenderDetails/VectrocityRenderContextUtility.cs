@@ -109,11 +109,16 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         /// </summary>
         public static OxySize GetOxySizeFromFontSize(this double fontSizeWidth, double fontSizeHeight)
         {
-            // The key depends only on the truncated width, so the height is ignored. For example,
-            // widths 12.7 and 12.2 share key 1200, and the second call returns the size cached by
-            // the first, including the first call's height.
+            // The key depends only on the truncated width. For example, widths 12.7 and 12.2 share
+            // key 1200, so the cached size is reused only when its width and height match exactly,
+            // and is replaced otherwise.
             _fontKey = ((int)fontSizeWidth * 100);
-            return !FontSizeMap.ContainsKey(_fontKey) ? (FontSizeMap[_fontKey] = new OxySize(fontSizeWidth, fontSizeHeight)) : FontSizeMap[_fontKey];
+            OxySize cached;
+            if (!FontSizeMap.TryGetValue(_fontKey, out cached) || cached.Width != fontSizeWidth || cached.Height != fontSizeHeight)
+            {
+                cached = FontSizeMap[_fontKey] = new OxySize(fontSizeWidth, fontSizeHeight);
+            }
+            return cached;
         }
     }
 }
