@@ -35,21 +35,23 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         public static void Reset(VectrosityRenderInstructionPackage vectrosityRenderInstructionPackage)
         {
             vectrosityRenderInstructionPackage.PolygonInstructionsCount = 0;
-            // Array.ForEach changes the items themselves here, which only has an effect if the
-            // instruction types are reference types; if they are structs it changes copies.
-            Array.ForEach(vectrosityRenderInstructionPackage.PolygonInstructions, item =>
+            // The entries are changed through their array slots, so struct entries are changed in
+            // place rather than as copies.
+            var polygonInstructions = vectrosityRenderInstructionPackage.PolygonInstructions;
+            for (int i = 0; i < polygonInstructions.Length; i++)
             {
-                item.Vertices = null;
-                item.Indices = null;
-                item.Colors = null;
-            });
+                polygonInstructions[i].Vertices = null;
+                polygonInstructions[i].Indices = null;
+                polygonInstructions[i].Colors = null;
+            }
 
             vectrosityRenderInstructionPackage.LineInstructionCount = 0;
-            Array.ForEach(vectrosityRenderInstructionPackage.LineInstructions, item =>
+            var lineInstructions = vectrosityRenderInstructionPackage.LineInstructions;
+            for (int i = 0; i < lineInstructions.Length; i++)
             {
-                item.Points2 = null;
-                item.dashes = null;
-            });
+                lineInstructions[i].Points2 = null;
+                lineInstructions[i].dashes = null;
+            }
             // Text entries are not cleared; with the count at zero they are just overwritten
             // later.
             vectrosityRenderInstructionPackage.TextInstructionCount = 0;
