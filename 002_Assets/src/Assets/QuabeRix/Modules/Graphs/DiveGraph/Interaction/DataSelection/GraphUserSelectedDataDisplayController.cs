@@ -245,7 +245,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.DataSelection
         private void ResetButtonClicked()
         {
             // Clears zoom on every axis, which brings back the full dive.
-            _plotModel.ZoomAllAxes(0);
+            _plotModel.ResetAllAxes();
             _plotModel.InvalidatePlot(true);
             ResetZoomFeature();
         }
