@@ -167,7 +167,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel
             {
                 var rectPos = _vectrosityReferencePackage.GraphDisplayRect.position;
                 return new Vector3(rectPos.x + _vectrosityReferencePackage.GraphDisplayRect.rect.width,
-                    _vectrosityReferencePackage.GraphDisplayRect.rect.yMax,
+                    rectPos.y + _vectrosityReferencePackage.GraphDisplayRect.rect.height,
                     0);
             }
 
