@@ -19,15 +19,14 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Hi
             var point = -1.0;
             var d = double.MaxValue;
             
-            var numSkipped = 0;
+            var numSkipped = startIdx;
 
             if (series.Points.IsNullOrEmpty())
             {
                 return null;
             }
 
-            // When startIdx is above zero, numSkipped counts from the skipped start, so Index is
-            // relative to startIdx rather than to the full list.
+            // numSkipped starts at startIdx, so Index stays relative to the full list.
             foreach (var p in series.Points.Skip(startIdx))
             {
                 if (!IsValidPoint(series, p))
