@@ -56,8 +56,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction
             
             foreach (var axis in plotModel.Axes)
             {
-                // Both bounds are applied to every axis, including the y axis, even though they
-                // are x data values.
+                // Both bounds are x data values, so they are applied to the horizontal axes only.
+                if (!axis.IsHorizontal()) continue;
                 axis.Zoom(lowDataPointX, highDataPointX);
             }
         }
