@@ -88,5 +88,10 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Menus
             // buttonIndex is used directly as an array index, so any value outside 0 to 2 throws.
             _interactionSettingsButtonActions[buttonIndex]?.Invoke(toOn);
         }
+
+        private void OnDestroy()
+        {
+            Settings.displayLanguageChanged -= UpdateLanguage;
+        }
     }
 }
