@@ -59,9 +59,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAs
             var existingAxis = DiveGraphOxyplotAxisUtils.GetExistingAxisForSeriesType(seriesType, plotModel);
             if (existingAxis != null)
             {
-                // A second dive widens the shared scale with a fixed 5, not with its own ascent
-                // extremes.
-                OxyplotLinearAxisUtil.UpdateAxisRange(existingAxis, 5,0);
+                // A second dive widens the shared scale with its own maximum ascent.
+                OxyplotLinearAxisUtil.UpdateAxisRange(existingAxis, (float)valuesData.MaxAscent,0);
                 return;
             }
 
