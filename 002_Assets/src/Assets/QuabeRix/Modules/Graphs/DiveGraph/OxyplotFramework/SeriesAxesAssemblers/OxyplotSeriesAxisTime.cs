@@ -95,8 +95,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAs
             float buffer = maxIntervalInSeconds * 0.01f;
             float newMax = maxIntervalInSeconds + buffer;
             // The range only grows. A shorter dive added later never shrinks the axis. While
-            // MaximumRange is still infinite, the first call always applies.
-            if (newMax > timeAxis.MaximumRange || double.IsInfinity(timeAxis.MaximumRange))
+            // Maximum is still unset, the first call always applies.
+            if (double.IsNaN(timeAxis.Maximum) || newMax > timeAxis.Maximum)
             {
                 timeAxis.Minimum = -buffer;
                 timeAxis.Maximum = newMax;
