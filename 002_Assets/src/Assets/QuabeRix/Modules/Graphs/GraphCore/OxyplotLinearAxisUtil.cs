@@ -119,6 +119,12 @@ namespace Assets.QuabeRix.Modules.Graphs.GraphCore
                 resetStep = true;
             }
 
+            // MaximumRange must also cover the union of all series' bounds.
+            if (axis.MaximumRange < axis.Maximum - axis.Minimum)
+            {
+                axis.MaximumRange = axis.Maximum - axis.Minimum;
+            }
+
             if (resetStep)
             {
                 // Here the step comes from the padded bounds already on the axis, not from the raw
