@@ -40,6 +40,7 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.SearchUI
 
         private List<GeolocationSite>               _lastCombinedResults            = new();
         private LocationDataSearchOptions           _searchOptions                  = new();
+        private int                                 _searchVersion;
 
         /// <summary>
         /// Call once: each call adds every listener again, so a second Init would run each search
@@ -132,6 +133,7 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.SearchUI
         {
             // Old results are dropped before the await, so clicks on rows still showing are
             // ignored until new results arrive.
+            int searchVersion = ++_searchVersion;
             _searchOptionsPanel.gameObject.SetActive(false);
             _lastCombinedResults.Clear();
 
@@ -148,11 +150,14 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.SearchUI
             if (_textBarInput.All(value => Char.IsNumber(value) || Char.IsPunctuation(value) || char.IsSeparator(value)))
             {
                 await RunCoordinatesSearch(_textBarInput);
+                if (searchVersion != _searchVersion) return;
                 DisplaySearchResults();
                 return;
             }
 
-            _lastCombinedResults = await _locationDataSearch.GetLocationsWithNameAsync(_textBarInput, _searchOptions);
+            var nameResults = await _locationDataSearch.GetLocationsWithNameAsync(_textBarInput, _searchOptions);
+            if (searchVersion != _searchVersion) return;
+            _lastCombinedResults = nameResults;
             DisplaySearchResults();
         }
 
@@ -169,7 +174,10 @@ namespace Assets.QuabeRix.Modules.Location.Integrations.SearchUI
                 return;
             }
 
-            _lastCombinedResults = await _locationDataSearch.GetLocationsForCoordinatesAsync(searchCoordinates, _searchOptions);
+            int searchVersion = _searchVersion;
+            var coordinateResults = await _locationDataSearch.GetLocationsForCoordinatesAsync(searchCoordinates, _searchOptions);
+            if (searchVersion != _searchVersion) return;
+            _lastCombinedResults = coordinateResults;
 
             GeolocationSite coordinatesAsGeoLocation = GeolocationSiteUtil.ConvertCoordinatesIntoBlankSite(searchCoordinates);
             // The typed coordinates are always row 0, ahead of any places found near them.
