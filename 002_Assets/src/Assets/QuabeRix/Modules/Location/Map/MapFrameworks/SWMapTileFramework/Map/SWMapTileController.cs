@@ -193,8 +193,8 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
         /// </summary>
         private async System.Threading.Tasks.Task PopulateTileDataAsync(string key, IResolveTileUrls tileResolver, SWMapTile tile)
         {
-            var request = tileResolver.GetWebRequestForTile(tile.BuildParams.Coord.x, tile.BuildParams.Coord.y,
-            tile.BuildParams.IntZoom);
+            using (var request = tileResolver.GetWebRequestForTile(tile.BuildParams.Coord.x, tile.BuildParams.Coord.y,
+            tile.BuildParams.IntZoom))
             {
                 try
                 {
@@ -212,7 +212,8 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
                 byte[] result = null;
                 // If the request reports an error, the tile is neither queued nor saved and keeps
                 // whatever texture its holder had.
-                if (string.IsNullOrEmpty(request.error))
+                if (string.IsNullOrEmpty(request.error)
+                    && tileResolver.DisplayedTiles.TryGetValue(key, out var displayedTile) && displayedTile == tile)
                 {
                     // have valid result of converting result image to usefull bytes
                     result = request.downloadHandler.data;
