@@ -47,12 +47,12 @@ namespace Assets.QuabeRix.Modules.Location.MapPanels.Overlays.Menus
         }
 
         /// <summary>
-        /// Every row is sized from a cell view of the same prefab, so all rows share one height. A
+        /// Every row is sized from the cell view prefab itself, so all rows share one height. A
         /// cell view without ApplicableWaypointCell gives 0.
         /// </summary>
         public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
         {
-            var waypointCell = scroller.GetCellView(_enhancedScrollerCell).GetComponent<ApplicableWaypointCell>();
+            var waypointCell = _enhancedScrollerCell.GetComponent<ApplicableWaypointCell>();
             if (waypointCell == null)
             {
                 return 0;
