@@ -124,6 +124,7 @@ namespace Assets.QuabeRix.Modules.Location.MapUI.Menus
             }
             diveSite.Name = _mapWaypointToEdit.MapWaypointInfo.SiteInfo.Name;
             diveSite.Location = _mapWaypointToEdit.MapWaypointInfo.SiteInfo.Location;
+            diveSite.Country = _mapWaypointToEdit.MapWaypointInfo.SiteInfo.Country;
             diveSite.Latitude = _mapWaypointToEdit.Latitude;
             diveSite.Longitude = _mapWaypointToEdit.Longitude;
             // The geohash follows the moved site, so searches near its new place find it.
