@@ -176,7 +176,7 @@ namespace Assets.QuabeRix.Modules.OEMs.Albevia.AlbeviaAlgorithm
             double safeChangeRate = 0.3 + Max(0, Min(0.10, (11.0 - time) / 100.0));
 
             // The wetsuit loses buoyancy as it gets compressed with depth
-            data.WetsuitBuoyancy = 0.6 * data.InitialWetsuitBuoyancy + (0.3 + safeChangeRate * data.InitialWetsuitBuoyancy / depthInAbsoluteAtm);
+            data.WetsuitBuoyancy = 0.6 * data.InitialWetsuitBuoyancy + (safeChangeRate * data.InitialWetsuitBuoyancy / depthInAbsoluteAtm);
         }
 
         // This function calculates the temperature change resulting from convection on the surface of the bladder.
