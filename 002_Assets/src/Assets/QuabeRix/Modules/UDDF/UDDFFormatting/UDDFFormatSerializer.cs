@@ -88,7 +88,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFFormatting
         {
             // A uddf root with no namespace declared gets the 3.2 namespace added, otherwise the
             // serializer does not bind the document.
-            if (xmlString.Contains("<uddf version"))
+            if (xmlString.Contains("<uddf version") && !RootDeclaresNamespace(xmlString))
             {
                 xmlString = xmlString.Replace("<uddf version", "<uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version");
             }
@@ -100,6 +100,14 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFFormatting
 
             xmlString = EnforceStandardNamespace(xmlString);
             return xmlString;
+        }
+
+        private static bool RootDeclaresNamespace(string xmlString)
+        {
+            var start = xmlString.IndexOf("<uddf version", StringComparison.Ordinal);
+            var end = xmlString.IndexOf('>', start);
+            var rootTag = end < 0 ? xmlString.Substring(start) : xmlString.Substring(start, end - start);
+            return rootTag.Contains("xmlns=");
         }
 
         private static string EnforceStandardNamespace(string xmlString)
