@@ -40,9 +40,9 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFFormatting
             {
                 try
                 {
-                    // DateTime.Parse follows the current culture and converts zoned input to local
-                    // time.
-                    var correctedDateTime = System.DateTime.Parse(dT.InnerText).ToString(dateTimeFormatString);
+                    // DateTimeOffset.Parse follows the current culture and keeps the clock time as
+                    // written.
+                    var correctedDateTime = System.DateTimeOffset.Parse(dT.InnerText).ToString(dateTimeFormatString);
                     dT.InnerText = correctedDateTime;
                 }
                 catch
