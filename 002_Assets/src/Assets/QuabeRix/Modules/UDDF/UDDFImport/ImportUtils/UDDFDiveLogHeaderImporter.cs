@@ -210,9 +210,9 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
             if (refData.Rebreathers == null || !refData.Rebreathers.Any()) return;
             // A sensor counts as present when its slot has a model. Only the first rebreather is
             // checked.
-            header.O2Sensor1Status = refData.Rebreathers[0]?.o2sensor[0]?.model != null ? true : false;
-            header.O2Sensor2Status = refData.Rebreathers[0]?.o2sensor[1]?.model != null ? true : false;
-            header.O2Sensor3Status = refData.Rebreathers[0]?.o2sensor[2]?.model != null ? true : false;
+            header.O2Sensor1Status = refData.Rebreathers[0]?.o2sensor?.ElementAtOrDefault(0)?.model != null ? true : false;
+            header.O2Sensor2Status = refData.Rebreathers[0]?.o2sensor?.ElementAtOrDefault(1)?.model != null ? true : false;
+            header.O2Sensor3Status = refData.Rebreathers[0]?.o2sensor?.ElementAtOrDefault(2)?.model != null ? true : false;
         }
 
         /// <summary>
