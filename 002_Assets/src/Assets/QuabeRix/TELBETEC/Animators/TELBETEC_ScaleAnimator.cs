@@ -29,6 +29,7 @@ namespace Assets.QuabeRix.TELBETEC.Animators
                 return;
             }
 
+            StopAllCoroutines();
             transform.localScale = fromScale;
             StartCoroutine(AnimateScale(toScale, targetTime));
         }
