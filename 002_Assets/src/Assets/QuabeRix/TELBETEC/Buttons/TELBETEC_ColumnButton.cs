@@ -43,18 +43,16 @@ namespace Assets.QuabeRix.TELBETEC.Buttons
         private void SetColor(Color targetColor)
         {
             _buttonImage.color = targetColor;
-            // Stores the shown colour as the base colour, so the disabled colour also becomes the
-            // base colour.
+            // Stores the shown colour as the base colour.
             _buttonColor = targetColor;
         }
 
         public void SetDisabled(bool toDisabled)
         {
             _isDisabled = toDisabled;
-            // Once disabled, the base colour is the disabled colour, so re-enabling shows that
-            // colour again instead of the original.
+            // The disabled colour is only displayed; re-enabling shows the base colour again.
             Color switchTo = toDisabled ? TordefenColorPallete.DisabledColor : _buttonColor;
-            SetColor(switchTo);
+            _buttonImage.color = switchTo;
         }
 
         private void ButtonClicked()
