@@ -98,7 +98,9 @@ namespace Assets.QuabeRix.TELBETEC.Buttons
             {
                 // Disabling shows the button as off but leaves _isOn unchanged, so re-enabling
                 // restores the state it had before.
+                bool wasOn = _isOn;
                 ForceButtonState(false);
+                _isOn = wasOn;
                 // These colours are set after ForceButtonState because it overwrites the border
                 // colour.
                 _label.color = _disabledColor;
