@@ -62,9 +62,9 @@ namespace Assets.QuabeRix.TELBETEC.Helpers
             {
                 // If the object is deactivated, the loop breaks, but the callback still runs.
                 if (!gameObject.activeInHierarchy) break;
-                // The timer uses scaled time while each step uses unscaled time, so a changed
-                // timeScale changes how far the scroll gets.
-                timePassed += Time.deltaTime;
+                // The timer and each step both use unscaled time, so timeScale does not
+                // change how far the scroll gets.
+                timePassed += Time.unscaledDeltaTime;
                 var deltaStep = (step / (TargetScrollTime) * Time.unscaledDeltaTime);
                 _scrollRect.content.anchoredPosition =
                     Vector2.MoveTowards(_scrollRect.content.anchoredPosition, targetPosition, deltaStep);
