@@ -34,7 +34,7 @@ namespace Assets.QuabeRix.TELBETEC.Helpers
             
             // Position has changed if it moved more than 0.001 world units. The stored Vector2
             // drops z, so z changes are not seen.
-            var distance = Mathf.Abs(Vector3.Distance(_position, _targetRectTransform.position));
+            var distance = Mathf.Abs(Vector2.Distance(_position, (Vector2)_targetRectTransform.position));
             return distance > 0.001f;
         }
 
