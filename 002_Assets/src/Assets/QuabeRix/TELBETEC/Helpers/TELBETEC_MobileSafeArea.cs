@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Assets.QuabeRix.TELBETEC.Helpers
 {
     /// <summary>
-    /// In landscape, insets the left and bottom edges by the screen area outside the safe area.
+    /// In landscape, insets the cutout-side edge and the bottom edge by the screen area outside the safe area.
     /// Other orientations are left unchanged.
     /// </summary>
     public class TELBETEC_MobileSafeArea : MonoBehaviour
@@ -42,6 +42,12 @@ namespace Assets.QuabeRix.TELBETEC.Helpers
             switch (orientation)
             {
                 case ScreenOrientation.LandscapeRight: 
+                    Debug.Log("safe set right");
+                    // The left and top edges are restored to their originals, and only the right
+                    // and bottom are inset.
+                    _targetRect.offsetMax = new Vector2(-horizontalOffset, _origOffsetMax.y);
+                    _targetRect.offsetMin = new Vector2(_origOffsetMin.x, GetVerticalOffset());
+                    break;
                 case ScreenOrientation.LandscapeLeft: 
                     Debug.Log("safe set right");
                     _targetRect.offsetMax = _origOffsetMax;
