@@ -13,6 +13,7 @@ namespace Assets.QuabeRix.TELBETEC.Overlays
         [SerializeField] private TextMeshProUGUI text;
         private TELBETEC_ScaleAnimator _scaleAnimator;
         private bool _closeWhenUserClicks = false;
+        private Coroutine _waitRoutine;
 
         private void Awake()
         {
@@ -26,6 +27,11 @@ namespace Assets.QuabeRix.TELBETEC.Overlays
             text.text = targetText;
             // Activated before animating, because the animator only animates an active object.
             gameObject.SetActive(true);
+            if (_waitRoutine != null)
+            {
+                StopCoroutine(_waitRoutine);
+                _waitRoutine = null;
+            }
             _scaleAnimator.AnimateScale(new Vector3(1, 0, 1), new Vector3(1, 1, 1), 0.1f);
         }
 
@@ -42,7 +48,7 @@ namespace Assets.QuabeRix.TELBETEC.Overlays
             ShowOverlayWithText(targetText);
             // Hiding the object stops this coroutine, so a pop-up closed early is not hidden again
             // later.
-            StartCoroutine(WaitRoutine(secondsToWait, delegate { HideOverlay(); }));
+            _waitRoutine = StartCoroutine(WaitRoutine(secondsToWait, delegate { HideOverlay(); }));
         }
 
         public void HideOverlay()
