@@ -109,5 +109,11 @@ namespace Assets.Scripts.AlbeviaTemp
         {
             gameObject.SetActive(toOn);
         }
+
+        private void OnDestroy()
+        {
+            SelectionState.Instance.OnDivesSelected -= OnDivesSelected;
+            Settings.displayLanguageChanged -= UpdateLocalizedText;
+        }
     }
 }
