@@ -46,10 +46,11 @@ namespace Assets.Scripts.Autocomplete.LuceneIntegration
             // Splitting on spaces only; tabs or other whitespace stay inside a word.
             foreach (string s in search.Split(new string[] { " " }, System.StringSplitOptions.RemoveEmptyEntries))
             {
-                fuzzyFilterString += s + "~ " + s + "* ";
+                string escaped = QueryParser.Escape(s);
+                fuzzyFilterString += escaped + "~ " + escaped + "* ";
             }
 
-            if (search.Length == 0)
+            if (fuzzyFilterString.Length == 0)
             {
                 fuzzyFilterString += "*";
             }
