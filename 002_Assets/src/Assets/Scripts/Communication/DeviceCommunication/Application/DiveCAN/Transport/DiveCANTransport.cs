@@ -334,8 +334,8 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.T
             }
 
             // The receive buffer starts at three times memSize and is doubled whenever a block
-            // would fill it. The returned array is this whole buffer, so its Length is usually
-            // larger than the number of bytes actually received. Bytes past that count stay zero.
+            // would fill it. Before it is returned, the buffer is trimmed to the number of bytes
+            // actually received.
             var receivedBytes = new byte[(int)memSize * 3];
             var totalBytesReceived = 0;
             var transferBlockCounter = 1;
@@ -423,6 +423,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Application.DiveCAN.T
             }
 
             LogManager.Trace($"{DateTime.Now:HH:mm:ss.fff} Upload from DC took {DateTime.Now - start} and got {totalBytesReceived} bytes. Expected {memSize} {(totalBytesReceived / (DateTime.Now - start).TotalSeconds):F} bytes/s");
+            Array.Resize(ref receivedBytes, totalBytesReceived);
             return new DiveCANResponse<Byte[]>
             {
                 Success = true,
