@@ -147,7 +147,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Connection.Android
     public async Task<byte[]> readCharacteristicAsync(string bluetoothAddress, string service, string characteristic)
     {
       AndroidJniHelpers.Debug_HandleResult_AttachCurrentThread(AndroidJNI.AttachCurrentThread());
-      return _connector.Call<byte[]>("subscribeToCharacteristic", bluetoothAddress, service, characteristic);
+      return _connector.Call<byte[]>("readCharacteristic", bluetoothAddress, service, characteristic);
     }
 
     public void ChangeLeMtu(string bluetoothAddress, int newMtu)
