@@ -54,7 +54,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Android
             long currentTimeSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
 
-            while (result == null || (responseBuffer.Count == 0 || responseBuffer[responseBuffer.Count - 1] != SLIP_END && currentTimeSeconds < endTimeTargetSeconds))
+            while (result == null || ((responseBuffer.Count == 0 || responseBuffer[responseBuffer.Count - 1] != SLIP_END) && currentTimeSeconds < endTimeTargetSeconds))
             {
                 // Each pass polls once and then sleeps TASK_DELAY_MS; failed polls add no bytes.
                 result = ReadFrame(timeoutMs);
