@@ -19,6 +19,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink
         private const double KEEP_ALIVE_TIME_MS = 4000.0;
 
         private bool _sendingFirmware;
+        private bool _disconnected;
 
         public int ConnectionType => _dataLink.ConnectionType;
         public int ConnectionProtocol => _dataLink.ConnectionProtocol;
@@ -29,11 +30,12 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink
         public DataLinkKeepAlive(IDiveComputerDataLink dataLink)
         {
             _dataLink = dataLink;
-            _dataLink.OnFrameReady += OnFrameReady;
+            _dataLink.OnFrameReady += (sender, args) => OnFrameReady?.Invoke(sender, args);
             // The timer is stopped and disposed here so no keep-alive goes out after the device
             // has gone.
             _dataLink.OnDeviceDisconnected += (object sender, string data) =>
             {
+                _disconnected = true;
                 _keepAliveTimer.Stop();
                 _keepAliveTimer.Dispose();
                 OnDeviceDisconnected(sender, data);
@@ -57,7 +59,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink
 
         private void RestartTimer()
         {
-            if (_sendingFirmware)
+            if (_sendingFirmware || _disconnected)
             {
                 return;
             }
