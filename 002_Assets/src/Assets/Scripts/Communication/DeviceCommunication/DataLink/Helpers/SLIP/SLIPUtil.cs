@@ -74,6 +74,10 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.SLIP
                         break;
                     case ESC:
                         i++;
+                        if (i >= data.Length)
+                        {
+                            return null;
+                        }
                         switch (data[i])
                         {
                             case ESC_END:
