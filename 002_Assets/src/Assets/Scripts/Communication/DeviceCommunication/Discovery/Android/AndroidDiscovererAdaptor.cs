@@ -36,7 +36,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Android
             _logAction("AndroidDiscovererAdaptor(logAction)");
             scanForDevicesCallback = new ScanForDevicesCallback();
             scanForDevicesCallback.OnScanFinishedEvent += (object sender, ScanFinishedEventArgs args) => { this.ScanFinished?.Invoke(sender, args); };
-            scanForDevicesCallback.OnDeviceDiscoveredEvent += (object sender, DiscoveredDevice device) => { this.DeviceUpdated?.Invoke(sender, device); };
+            scanForDevicesCallback.OnDeviceDiscoveredEvent += (object sender, DiscoveredDevice device) => { this.DeviceDiscovered?.Invoke(sender, device); };
             scanForDevicesCallback.OnDeviceUpdatedEvent += (object sender, DiscoveredDevice device) => { this.DeviceUpdated?.Invoke(sender, device); };
             _nativeDeviceDiscoverer = new AndroidJavaObject("com.tordefen.swc.discovery.DeviceDiscoverer", scanForDevicesCallback);
 
