@@ -103,7 +103,7 @@ namespace Assets.Scripts.Communication.Legacy.DeviceConnector.Commands
             return new UDSCommand()
             {
                 DeviceId = deviceId,
-                Command = CommandType.WDBI,
+                Command = CommandType.UDS,
                 ByteList = byteList
             };
         }
