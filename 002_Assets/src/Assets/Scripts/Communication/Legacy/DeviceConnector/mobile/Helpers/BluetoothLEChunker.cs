@@ -38,11 +38,18 @@ namespace Assets.Scripts.Communication.Legacy.DeviceConnector.mobile.Helpers
 		{
 			if (lastsuccessful)
 				SendNextPiece (_device, _bluetoothLeHardware);
+			else
+			{
+				sendData.Clear();
+				sendingInProgress = false;
+				BluetoothDeviceScript.OnMessageSent -= OnMessageSent;
+			}
 		};
         
 		public static void send(byte[] data, string device, IBluetoothLEHardwareInterface bluetoothLeHardware) {
 			_device = device;
 			_bluetoothLeHardware = bluetoothLeHardware;
+			BluetoothDeviceScript.OnMessageSent -= OnMessageSent;
 			BluetoothDeviceScript.OnMessageSent += OnMessageSent;
 			
 			var expectedFrames = 1;
