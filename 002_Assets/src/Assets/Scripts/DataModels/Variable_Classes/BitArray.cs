@@ -34,9 +34,8 @@ namespace Assets.Scripts.DataModels.Variable_Classes
         {
             get
             {
-                // Based on the original input array, plus any bits not yet flushed; after the
-                // null-input constructor, bytes is null and this throws.
-                return (Convert.ToInt32(bytes.Length) * 8) + Convert.ToInt32(writeBitPosition);
+                // Based on the bytes in the stream, plus any bits not yet flushed.
+                return (Convert.ToInt32(binaryWriter.BaseStream.Length) * 8) + Convert.ToInt32(writeBitPosition);
             }
         }
 
@@ -59,6 +58,7 @@ namespace Assets.Scripts.DataModels.Variable_Classes
                 LogManager.Trace("Reached end of bit array! ", LogManager.LOGLEVEL.GENERAL);
             }
             UInt32 currentByte;
+            bool fromStream = false;
 
             // Once the stream is used up, reads come from the unflushed partial byte.
             if (ReaderBitsAvailable() == 0 && writeBitPosition > readBitPosition)
@@ -68,6 +68,7 @@ namespace Assets.Scripts.DataModels.Variable_Classes
             else
             {
                 currentByte = Convert.ToUInt32(binaryReader.ReadByte() & 0xff);
+                fromStream = true;
             }
             // Bit 0 is the most significant, so readBitPosition 0 yields the 0x80 bit.
             int result = (((byte)currentByte << (byte)readBitPosition) & 128) == 128 ? 1 : 0;
@@ -81,7 +82,10 @@ namespace Assets.Scripts.DataModels.Variable_Classes
             }
             // Steps back so the next call rereads the same byte until all eight of its bits are
             // consumed.
-            binaryReader.BaseStream.Position--;
+            if (fromStream)
+            {
+                binaryReader.BaseStream.Position--;
+            }
 
             return result == 1;
         }
@@ -117,8 +121,8 @@ namespace Assets.Scripts.DataModels.Variable_Classes
 
             if (writeBitPosition == 8)
             {
-                // Writes outstandigBits as a uint, which puts four bytes into the stream, not one.
-                binaryWriter.Write(outstandigBits);
+                // Writes the completed byte to the stream.
+                binaryWriter.Write((byte)outstandigBits);
                 outstandigBits = 0;
                 writeBitPosition = 0;
             }
@@ -133,10 +137,17 @@ namespace Assets.Scripts.DataModels.Variable_Classes
                 byte[] buffer = new byte[4096];
                 int count;
 
-                // Copies from the current shared position to the end, not the whole buffer.
+                // Copies the whole stream, then restores the shared position.
+                long savedPosition = binaryReader.BaseStream.Position;
+                binaryReader.BaseStream.Position = 0;
                 while ((count = binaryReader.Read(buffer, 0, buffer.Length)) != 0)
                 {
                     memoryStream.Write(buffer, 0, count);
+                }
+                binaryReader.BaseStream.Position = savedPosition;
+                if (writeBitPosition > 0)
+                {
+                    memoryStream.WriteByte((byte)outstandigBits);
                 }
                 val = memoryStream.ToArray();
             }
