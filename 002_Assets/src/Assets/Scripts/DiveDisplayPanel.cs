@@ -54,6 +54,14 @@ namespace Assets.Scripts
 			Settings.displayLanguageChanged +=    ReloadDisplay;
 		}
 
+		private void OnDestroy()
+		{
+			if (_localCache != null)
+			{
+				UnRegisterForDisplayReload();
+			}
+		}
+
 		private void OnCacheInvalidated(object ignore, InvalidateEvent<string> param)
 		{
 			ReloadDisplay();
