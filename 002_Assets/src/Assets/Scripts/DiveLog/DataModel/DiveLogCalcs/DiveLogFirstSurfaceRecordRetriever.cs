@@ -16,9 +16,9 @@ namespace Assets.Scripts.DiveLog.DataModel.DiveLogCalcs
             // makes Last() throw.
             if (lastSampleIndexBelowDepthThreshold > 0)
             {
-                for (int index = lastSampleIndexBelowDepthThreshold; index < diveLogSamples.Count; index++)
+                for (int index = lastSampleIndexBelowDepthThreshold + 1; index < diveLogSamples.Count; index++)
                 {
-                    // Returns the first sample from the threshold index on whose depth is
+                    // Returns the first sample after the threshold index whose depth is
                     // non-negative.
                     if ((diveLogSamples[index].Depth >= 0))
                     {
