@@ -77,7 +77,7 @@ namespace Assets.Scripts.Extensions
                     {
                         uncompressedStream.CopyTo(compressor);
                     }
-                    compressed = compressedStream.GetBuffer();
+                    compressed = compressedStream.ToArray();
                     uncompressed = new byte[compressed.Length + 4];
                 }
             }
