@@ -57,7 +57,11 @@ namespace Assets.Scripts.Extensions
 
                     ms.Position = 0;
                     using (GZipStream gzip = new GZipStream(ms, CompressionMode.Decompress))
-                        gzip.Read(buffer, 0, buffer.Length);
+                    {
+                        int total = 0, read;
+                        while (total < buffer.Length && (read = gzip.Read(buffer, total, buffer.Length - total)) > 0)
+                            total += read;
+                    }
 
                     return Encoding.UTF8.GetString(buffer);
                 }
