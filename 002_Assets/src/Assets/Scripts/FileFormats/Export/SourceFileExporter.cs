@@ -72,7 +72,7 @@ namespace Assets.Scripts.FileFormats.Export
             string filePath = Path.Combine(path, "sf_" + id + "_" + suggestedName);
 
             // An earlier export of the same dive is replaced. If the delete throws, a "_0" suffix
-            // is inserted before the dot so the new file gets a different name.
+            // is inserted before the extension so the new file gets a different name.
             if (File.Exists(filePath))
             {
                 try
@@ -81,17 +81,17 @@ namespace Assets.Scripts.FileFormats.Export
                 }
                 catch
                 {
-                    filePath = filePath.Replace(".", "_0.");
+                    filePath = Path.Combine(path, "sf_" + id + "_" + Path.GetFileNameWithoutExtension(suggestedName) + "_0" + Path.GetExtension(suggestedName));
                 }
             }
 
             int number = 1;
 
-            // Steps the suffix _0, _1, _2, ... until the name is free. Only names that already
-            // hold "_{n}." are changed.
+            // Steps the suffix _0, _1, _2, ... until the name is free. The suffix goes before
+            // the extension, if there is one.
             while (File.Exists(filePath))
             {
-                filePath = filePath.Replace($"_{number - 1}.", $"_{number}.");
+                filePath = Path.Combine(path, "sf_" + id + "_" + Path.GetFileNameWithoutExtension(suggestedName) + $"_{number}" + Path.GetExtension(suggestedName));
 
                 ++number;
             }
