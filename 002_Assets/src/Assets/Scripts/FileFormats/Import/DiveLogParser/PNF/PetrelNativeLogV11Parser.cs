@@ -577,6 +577,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             };
 
             List<DiveLogSample> records = new List<DiveLogSample>();
+            int diveSampleCount = 0;
 
             // The log is walked in fixed 32-byte records, and byte 0 of each record is its type.
             // Every parser below reads its fields at offsets relative to the record start, so a
@@ -620,13 +621,13 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 
                     //Sample Records
                     case LOG_RECORD_TYPE_DIVE_SAMPLE:
-                        // A sample's time is the number of entries already in `records` times the
-                        // sample rate. Unknown and event records are also added to `records`, so
-                        // they advance the clock too. For example, 3 earlier entries at 10000 ms
+                        // A sample's time is the number of dive samples already parsed times the
+                        // sample rate. Unknown and event records are also added to `records`, but
+                        // they do not advance the clock. For example, 3 earlier samples at 10000 ms
                         // give a time of 30000. SampleRateMs, AI_Mode and Oem come from opening
                         // records 5 and 4. Any sample parsed before those records still holds the
                         // header's default values.
-                        records.Add(parseDiveSample(logData, offset, records.Count * diveLog.DiveLogHeader.SampleRateMs, diveLog.DiveLogHeader.AI_Mode, diveLog.DiveLogHeader.Oem));
+                        records.Add(parseDiveSample(logData, offset, diveSampleCount++ * diveLog.DiveLogHeader.SampleRateMs, diveLog.DiveLogHeader.AI_Mode, diveLog.DiveLogHeader.Oem));
                         break;
 
                     case LOG_RECORD_TYPE_FREEDIVE_SAMPLE:
@@ -699,8 +700,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 
                     default:
                         // Types without a decoder are also kept as raw 32-byte entries. This
-                        // includes opening 7, closing 7, tissues and surface PPO2. Each of them
-                        // still counts toward the sample clock.
+                        // includes opening 7, closing 7, tissues and surface PPO2. None of them
+                        // advances the dive sample clock.
                         records.Add(parseUnknownRecord(logData, offset, PNF_RECORD_SIZE));
                         break;
                 }
@@ -760,8 +761,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.O2Sensor1Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
             diveLogHeader.O2Sensor2Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLogHeader.O2Sensor3Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
-            diveLogHeader.LowPPO2Setpoint = logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100;
-            diveLogHeader.HighPPO2Setpoint = logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100;
+            diveLogHeader.LowPPO2Setpoint = logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100f;
+            diveLogHeader.HighPPO2Setpoint = logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogHeader.FirmwareVersion = logData[offset + HEADER_FIRMWARE_VERSION_OFFSET];
             // The firmware version is also stored as FinalLog.SoftwareVersion. Like the log
             // version, it is overwritten if a final-log record follows.
