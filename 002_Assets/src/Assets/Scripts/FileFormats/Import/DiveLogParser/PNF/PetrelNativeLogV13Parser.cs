@@ -782,8 +782,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.O2Sensor1Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
             diveLogHeader.O2Sensor2Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLogHeader.O2Sensor3Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
-            diveLogHeader.LowPPO2Setpoint = (logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET]) / 100;
-            diveLogHeader.HighPPO2Setpoint = (logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET]) / 100;
+            diveLogHeader.LowPPO2Setpoint = (logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET]) / 100f;
+            diveLogHeader.HighPPO2Setpoint = (logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET]) / 100f;
             diveLogHeader.FirmwareVersion = logData[offset + HEADER_FIRMWARE_VERSION_OFFSET];
             // The final-log software version is filled in from the header, so it has a value even
             // when no final record is present. parseFinalLog replaces the whole FinalLog object
@@ -1267,8 +1267,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLog.DiveLogFooter.O2Sensor1Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
             diveLog.DiveLogFooter.O2Sensor2Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLog.DiveLogFooter.O2Sensor3Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
-            diveLog.DiveLogFooter.LowPPO2Setpoint = (logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET]) / 100;
-            diveLog.DiveLogFooter.HighPPO2Setpoint = (logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET]) / 100;
+            diveLog.DiveLogFooter.LowPPO2Setpoint = (logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET]) / 100f;
+            diveLog.DiveLogFooter.HighPPO2Setpoint = (logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET]) / 100f;
             diveLog.DiveLogFooter.FirmwareVersion = "";
 
             diveLog.DiveLogFooter.OcGas0O2Percent = logData[offset + FOOTER_OC_GAS_0_O2PERCENT_OFFSET];
