@@ -1628,9 +1628,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.AI_T2_TankSize = (int)(logData[offset + FOOTER_AI_T2_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_TANK_SIZE_2ND_BYTE_OFFSET];
             diveLogFooter.AI_T2_MaxPressure = (int)(logData[offset + FOOTER_AI_T2_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_MAX_PRESSURE_2ND_BYTE_OFFSET];
             diveLogFooter.AI_T2_ReservePressure = (int)(logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
-            // The SAC value is read as four bytes from this offset and divided by 100. For
+            // The SAC value is read as two bytes from this offset and divided by 100. For
             // example, 1234 gives 12.34.
-            diveLogFooter.AverageSacPSIPerMin = (int)ParsingUtil.ParseQuad(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
+            diveLogFooter.AverageSacPSIPerMin = (int)ParsingUtil.ParseWord(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
             diveLogFooter.Language = (int)(logData[offset + HEADER_LANGUAGE]);
 
             return diveLog;
