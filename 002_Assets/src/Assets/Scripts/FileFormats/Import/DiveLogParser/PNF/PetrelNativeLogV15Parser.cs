@@ -1882,10 +1882,10 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLog.DiveLogFooter.AI_T2_ReservePressure =
                 Convert.ToInt32(logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8 |
                                 logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET]);
-            // ParseQuad starts at 0x13, and the result is divided by 100. For example, 1250 gives
+            // ParseWord starts at 0x13, and the result is divided by 100. For example, 1250 gives
             // 12.5.
             diveLog.DiveLogFooter.AverageSacPSIPerMin =
-                (int) ParsingUtil.ParseQuad(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
+                (int) ParsingUtil.ParseWord(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
             // Reads byte 0x1F of this record, the same position as the header language.
             diveLog.DiveLogFooter.Language = logData[offset + HEADER_LANGUAGE];
             return diveLog;
