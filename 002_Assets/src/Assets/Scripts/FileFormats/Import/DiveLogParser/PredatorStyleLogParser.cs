@@ -695,13 +695,13 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
 
         /// <summary>
         /// Joins the tail of the ring, from start to the ring's end, with its head, from 0 to end.
-        /// Example: start 130,000, end 2,048 and a 131,200-byte dump give 1,200 + 2,048 bytes, then
+        /// Example: start 130,000, end 2,048 and a 131,200-byte dump give 1,072 + 2,048 bytes, then
         /// the 128-byte final record.
         /// </summary>
         private static byte[] ExtractDiscreetLogDataLoop(byte[] logData, uint startPosition, uint endPosition)
         {
-            // The ring's end is 128 KiB plus 128, or the dump length if that is shorter.
-            int maxEnd = Math.Min(128 * 1024 + 128, logData.Length);
+            // The ring's end is 128 KiB, or the dump length if that is shorter.
+            int maxEnd = Math.Min(128 * 1024, logData.Length);
             // split it into two segments
             uint logBreakingPointSection1 = (uint)maxEnd - startPosition;
             uint logBreakingPointSection2 = endPosition;
@@ -935,7 +935,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
             // number and the error flags.
             if (logVersion >= 4)
             {
-                diveLogFooter.SurfacePressure = logData[offset + FOOTER_SURFACEPRESSURE_OFFSET];
+                diveLogFooter.SurfacePressure = Convert.ToInt32((logData[offset + HEADER_SURFACE_PRESSURE_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_SURFACE_PRESSURE_2ND_BYTE_OFFSET]);
                 diveLogFooter.CurrentEventLogNumber = logData[offset + FOOTER_CURRENTEVENTLOGNUMBER_OFFSET];
                 diveLogFooter.AverageDiveDepth = Convert.ToInt32((logData[offset + FOOTER_AVERAGEDIVEDEPTH_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_AVERAGEDIVEDEPTH_2ND_BYTE_OFFSET]);
                 diveLogFooter.ErrorFlags0 = new List<bool>();
@@ -1087,7 +1087,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
                 diveLogSample.BatteryVoltage = (float)((logData[offset + PREDATOR_FRMT_6_SELECTIVE_BATTERYVOLTAGE_1ST_BYTE_OFFSET] << 8) | logData[offset + PREDATOR_FRMT_6_SELECTIVE_BATTERYVOLTAGE_2ND_BYTE_OFFSET]) / 100;
             }
 
-            if (logVersion > 6)
+            if (logVersion > 6 && DiveLogUtil.isSelectiveDive(logData))
             {
                 int sac_data = Convert.ToInt32((logData[offset + PREDATOR_FRMT_7_RESPIRATORY_MINUTE_VOLUME_1ST_BYTE_OFFSET] << 8) | logData[offset + PREDATOR_FRMT_7_RESPIRATORY_MINUTE_VOLUME_2ND_BYTE_OFFSET]);
                 diveLogSample.sac_data = DiveLogUtil.ParseSacMessage(sac_data);
