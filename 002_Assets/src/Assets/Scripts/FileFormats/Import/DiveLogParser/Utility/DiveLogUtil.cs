@@ -503,11 +503,11 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Utility
         // Sac Message Parsing
         public static string ParseSacMessage_verbose(float sac)
         {
-            return ParseTankMessage_verbose(ReverseEngineerSacMessageCodeInt(sac));
+            return ParseSacMessage_verbose(ReverseEngineerSacMessageCodeInt(sac));
         }
         public static string ParseSacMessage_concise(float sac)
         {
-            return ParseTankMessage_concise(ReverseEngineerSacMessageCodeInt(sac));
+            return ParseSacMessage_concise(ReverseEngineerSacMessageCodeInt(sac));
         }
 
         // Verbose, Tanks on Home Screen and New Dive Summary 
