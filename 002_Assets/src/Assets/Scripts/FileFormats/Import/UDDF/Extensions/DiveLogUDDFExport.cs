@@ -583,14 +583,14 @@ namespace Assets.Scripts.FileFormats.Import.UDDF.Extensions
                         {
                             var sampleTankData = sample.tankpressure[0];
                             // Only the first two tank pressures are read, by array position rather
-                            // than by ref. The values stay in pascal exactly as stored in the
-                            // file.
-                            newRecord.WAISensor0Pressure = (int)(sampleTankData?.Value ?? 0);
+                            // than by ref. The values are converted from pascal, as stored in the
+                            // file, to psi.
+                            newRecord.WAISensor0Pressure = UnitConverter.PascalToPsi(sampleTankData?.Value ?? 0);
                         }
                         if (sample.tankpressure != null && sample.tankpressure.Length > 1)
                         {
                             var sampleTankData = sample.tankpressure[1];
-                            newRecord.WAISensor1Pressure = (int)(sampleTankData?.Value ?? 0);
+                            newRecord.WAISensor1Pressure = UnitConverter.PascalToPsi(sampleTankData?.Value ?? 0);
                         }
 
                         diveLogRecordList.Add(newRecord);
