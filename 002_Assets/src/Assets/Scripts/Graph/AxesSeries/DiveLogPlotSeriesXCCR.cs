@@ -166,7 +166,7 @@ namespace Assets.Scripts.Graph.AxesSeries
             get
             {
                 // If one is visible, both are visible
-                return _data.Tank0Info.Series.IsVisible;
+                return _data.Tank0Info.Series != null && _data.Tank0Info.Series.IsVisible;
             }
             set
             {
