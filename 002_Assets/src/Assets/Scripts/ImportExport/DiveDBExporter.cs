@@ -122,9 +122,10 @@ namespace Assets.Scripts.ImportExport
                 {
                     failedAction?.Invoke(I2.Loc.ScriptLocalization.file.export_unsuccessful, I2.Loc.ScriptLocalization.common.error);
                     LogManager.Trace($"DesktopFileMenuController.ExportSelectedDivesAsDB: Path[{result.Path}]\n{e}", LogManager.LOGLEVEL.Medium);
+                    return;
                 }
-                // Runs even after a failure in the inner try, so callers may get both failedAction
-                // and completionAction.
+                // Runs only when the inner try succeeds, so callers get either failedAction
+                // or completionAction.
                 completionAction?.Invoke(result.Path);
             }
             catch (Exception e)
