@@ -17,7 +17,7 @@ namespace Assets.Scripts.Persistence.LocalCache.Helpers {
     using DiveLog = DiveLog.DataModel.DiveLog;
     /// <summary>
     /// Decodes stored logs on parallel tasks, one per batch, keeping a placeholder entry for every
-    /// log that fails.
+    /// log that fails and has stored details.
     /// </summary>
     public static class DiveLogDecompressParallel {
         /// <summary>
@@ -64,8 +64,10 @@ namespace Assets.Scripts.Persistence.LocalCache.Helpers {
                         } catch (Exception) {
                             logDataWithIssues.Add(log);
                             DiveLogDetails details = diveDetailsDict.TryGetValueOrDefault(log.log_id);
-                            DiveLog diveLog = CreateDummyDiveLog(log, details);
-                            diveLogs.Add(diveLog);
+                            if (details != null) {
+                                DiveLog diveLog = CreateDummyDiveLog(log, details);
+                                diveLogs.Add(diveLog);
+                            }
                         }
 
                         // Cancellation is checked after each log, so a batch stops between logs,
