@@ -76,8 +76,8 @@ namespace Assets.Scripts.Profile.Common
 
         private void OnAgreementToggleChange(bool isOn)
         {
-            // The register button follows the terms toggle. SetInputsInteractable does not touch
-            // this button, so only the toggle turns it on or off.
+            // The register button follows the terms toggle. SetInputsInteractable also turns it off
+            // while loading and back to the toggle state afterwards.
             RegisterButton.interactable = isOn;
         }
 
@@ -192,6 +192,7 @@ namespace Assets.Scripts.Profile.Common
             PasswordInputField.interactable = isInteractable;
             ConfirmPasswordInputField.interactable = isInteractable;
             AgreeToPolicyToggle.interactable = isInteractable;
+            RegisterButton.interactable = isInteractable && AgreeToPolicyToggle.isOn;
             if (BackButton != null)
             {
                 BackButton.interactable = isInteractable;
