@@ -27,11 +27,21 @@ namespace Assets.Scripts.Profile.Common
             Init();
         }
 
+        void OnDestroy()
+        {
+            CloudServiceSync.OnGetServerSyncStatusSuccess -= GetServerSyncStatusSuccess;
+            CloudServiceSync.OnGetServerSyncStatusFail -= GetServerSyncStatusFail;
+            ProfileController.OnProfileSwitch -= ProfileControllerOnOnProfileSwitch;
+        }
+
         public void Init()
         {
             _dateTimeWidget.Prefix = _prefix;
-            // These are static events with no matching unsubscribe, so each Init call adds another
-            // handler.
+            // These are static events; handlers are removed first so each Init call keeps a single
+            // handler, and they are removed again in OnDestroy.
+            CloudServiceSync.OnGetServerSyncStatusSuccess -= GetServerSyncStatusSuccess;
+            CloudServiceSync.OnGetServerSyncStatusFail -= GetServerSyncStatusFail;
+            ProfileController.OnProfileSwitch -= ProfileControllerOnOnProfileSwitch;
             CloudServiceSync.OnGetServerSyncStatusSuccess += GetServerSyncStatusSuccess;
             CloudServiceSync.OnGetServerSyncStatusFail += GetServerSyncStatusFail;
             ProfileController.OnProfileSwitch += ProfileControllerOnOnProfileSwitch;
