@@ -123,6 +123,7 @@ namespace Assets.Scripts.Profile
 			// key is deleted only on success.
 			var backupPath = dataService.Connection.DatabasePath + ".orig";
 			PlayerPrefs.SetString(backupPathKey, backupPath);
+			var backupExisted = File.Exists(backupPath);
 
 			try
 			{
@@ -149,9 +150,12 @@ namespace Assets.Scripts.Profile
 
 				// Restore path: the recreated database is deleted and the moved original is put
 				// back under the live name.
-				localCache.GetActiveDataService().Connection.Close();
-				File.Delete(databasePath);
-				File.Move(backupPath, databasePath);
+				if (!backupExisted && File.Exists(backupPath))
+				{
+					localCache.GetActiveDataService().Connection.Close();
+					File.Delete(databasePath);
+					File.Move(backupPath, databasePath);
+				}
 
 				CommonFileDialogues.ShowErrorException(string.Empty, ex);
 			}
