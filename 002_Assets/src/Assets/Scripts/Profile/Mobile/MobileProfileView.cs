@@ -31,24 +31,32 @@ namespace Assets.Scripts.Profile.Mobile
             _syncThreadController = syncThreadController;
             mobileProfileMenuController.Initialize(profileController, userProfiles, _syncThreadController);
 
-            // The handler subscribes to a static event and is never removed, so calling Initialize
-            // twice doubles every dialog.
-            ProfileController.OnProfileSwitch += (sender, profileUpdateEvent) =>
-            {
-                UpdateUserViewStrings(profileUpdateEvent);
-
-                var previousProfile = profileUpdateEvent.PreviousProfileModel;
-                var newProfile = profileUpdateEvent.NewProfileModel;
-                
-                // Startup dialogs appear only on first load (no previous profile) or on a real
-                // user change; a re-raise for the same username only refreshes the label.
-                if (previousProfile == null || previousProfile.Username != newProfile.Username)
-                {
-                    DisplayStartupDialogs(profileUpdateEvent);
-                }
-            };
+            // The handler subscribes to a static event; it is removed first so calling Initialize
+            // twice keeps a single subscription, and it is removed again when the view is destroyed.
+            ProfileController.OnProfileSwitch -= HandleProfileSwitch;
+            ProfileController.OnProfileSwitch += HandleProfileSwitch;
 
             LambdAuthLogin.LoginOnlineTimeoutCallback += LoginOnlineTimeoutCallback;
+        }
+
+        private void HandleProfileSwitch(object sender, ProfileController.ProfileSwitchEvent profileUpdateEvent)
+        {
+            UpdateUserViewStrings(profileUpdateEvent);
+
+            var previousProfile = profileUpdateEvent.PreviousProfileModel;
+            var newProfile = profileUpdateEvent.NewProfileModel;
+            
+            // Startup dialogs appear only on first load (no previous profile) or on a real
+            // user change; a re-raise for the same username only refreshes the label.
+            if (previousProfile == null || previousProfile.Username != newProfile.Username)
+            {
+                DisplayStartupDialogs(profileUpdateEvent);
+            }
+        }
+
+        private void OnDestroy()
+        {
+            ProfileController.OnProfileSwitch -= HandleProfileSwitch;
         }
 
         /// <summary>
