@@ -79,14 +79,14 @@ namespace Assets.Scripts.Profile {
                     LogManager.Trace(JsonConvert.SerializeObject(dataDeletionResult));
                     var allDeletedResponse = dataDeletionResult.data;
                     // Deletion is repeated until every counter from the last pass is at most 1,
-                    // which treats one item or fewer as nothing left. A null counter compares as
-                    // false, so with a completed status a missing counter keeps the loop going.
+                    // which treats one item or fewer as nothing left. A missing counter is treated
+                    // as nothing left.
                     // Any other status ends it.
-                    done = (allDeletedResponse?.DeleteSWUserLogData?.Runs <= 1 || dataDeletionResult.status != StatusCode.OperationComplete) &&
-                           (allDeletedResponse?.WipeUserData?.TotalLogsDeleted <= 1 || dataDeletionResult.status != StatusCode.OperationComplete) &&
-                           (allDeletedResponse?.WipeUserData?.TotalDetailsDeleted <= 1 || dataDeletionResult.status != StatusCode.OperationComplete) &&
-                           (allDeletedResponse?.WipeUserData?.TotalSyncV3DivesDeleted <= 1 || dataDeletionResult.status != StatusCode.OperationComplete) &&
-                           (allDeletedResponse?.WipeUserData?.TotalSyncV3DetailsDeleted <= 1 || dataDeletionResult.status != StatusCode.OperationComplete);
+                    done = (!(allDeletedResponse?.DeleteSWUserLogData?.Runs > 1) || dataDeletionResult.status != StatusCode.OperationComplete) &&
+                           (!(allDeletedResponse?.WipeUserData?.TotalLogsDeleted > 1) || dataDeletionResult.status != StatusCode.OperationComplete) &&
+                           (!(allDeletedResponse?.WipeUserData?.TotalDetailsDeleted > 1) || dataDeletionResult.status != StatusCode.OperationComplete) &&
+                           (!(allDeletedResponse?.WipeUserData?.TotalSyncV3DivesDeleted > 1) || dataDeletionResult.status != StatusCode.OperationComplete) &&
+                           (!(allDeletedResponse?.WipeUserData?.TotalSyncV3DetailsDeleted > 1) || dataDeletionResult.status != StatusCode.OperationComplete);
                     // On a failed call onFail runs and the loop stops, but onComplete below still
                     // runs, so callers should expect both callbacks in that case.
                     if (dataDeletionResult.status != StatusCode.OperationComplete) {
