@@ -144,9 +144,9 @@ namespace Assets.Scripts.Profile
             LambdAuthLogin.InvokeLoginWithToken(account.Config.Email, account.Config.AuthWebToken, account.DeviceId,
                 (newWebAuthToken, sessionCredentials, identityId) =>
                 {
-                    // The refreshed token and credentials returned here are not stored; the
-                    // account is passed back unchanged.
-                    onSuccess(account);
+                    // The refreshed token and credentials returned here are stored on the
+                    // account before it is passed back.
+                    SuccessfullyInvokedLogin(account, newWebAuthToken, sessionCredentials, identityId, onSuccess);
                 },
                 (sessionFailure) =>
                 {
