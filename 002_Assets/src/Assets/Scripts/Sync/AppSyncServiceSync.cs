@@ -74,8 +74,8 @@ namespace Assets.Scripts.Sync
 
                 onUserStatusUpdate?.Invoke(dto);
 
-                // Reads response.data again outside the try, so this throws when data was null.
-                resultLastTimeUpdate.Invoke(response.data.updateUserSyncStatus);
+                // Passes the parsed data, which is null when the call failed.
+                resultLastTimeUpdate.Invoke(dto.data);
             });
         }
 
@@ -197,8 +197,8 @@ namespace Assets.Scripts.Sync
                 }
 
                 onUserStatusUpdate?.Invoke(dto);
-                // Also reads response.data directly and throws if it is null.
-                resultCallback?.Invoke(response.data.updateUserSyncStatus);
+                // Also passes the parsed data, which is null when the call failed.
+                resultCallback?.Invoke(dto.data);
             });
         }
     }
