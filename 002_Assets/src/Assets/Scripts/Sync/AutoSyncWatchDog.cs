@@ -31,6 +31,7 @@ namespace Assets.Scripts.Sync
         private readonly float _syncStartDelayOnLogin;
         private Action _promptSyncContinueAction;
         private bool _userHasConfirmedQuit;
+        private int _syncChangeCountAtStart;
 
         public Sre.AppSyncLite.AppSyncSubscriber Subscriber
         {
@@ -240,7 +241,9 @@ namespace Assets.Scripts.Sync
             Settings.RestrictScreenDim();
             _autoSyncTimer.Stop();
             // The pending change count is reset when the sync starts, so edits made during the
-            // sync count again and re-arm the timer.
+            // sync count again and re-arm the timer. The count is kept so that a failed sync can
+            // restore it.
+            _syncChangeCountAtStart = _currentProfile.Config.SyncChangeCount;
             UserSyncPersistentState.SetSyncChangeCount(_currentProfile, 0);
         }
 
@@ -440,6 +443,12 @@ namespace Assets.Scripts.Sync
 
         private void OnSyncFlowError(SyncProcessContext obj)
         {
+            if (_syncChangeCountAtStart > 0)
+            {
+                UserSyncPersistentState.SetSyncChangeCount(_currentProfile, _currentProfile.Config.SyncChangeCount + _syncChangeCountAtStart);
+                _syncChangeCountAtStart = 0;
+            }
+
             Settings.AllowScreenDim();
         }
 
