@@ -117,7 +117,7 @@ namespace Assets.Scripts.Sync
                 {
                     invocationTarget?.DynamicInvoke(_statusContext);
                 }
-                catch (SystemException e)
+                catch (Exception e)
                 {
                     LogManager.Trace($"SyncStatus.InvokeError: [{e}]", LogManager.LOGLEVEL.WARN);
                 }
