@@ -28,8 +28,8 @@ namespace Assets.Scripts.Sync.SyncV3
         }
 
         /// <summary>
-        /// Being async void, an exception here is not seen by any caller, and the dialog may stay
-        /// open.
+        /// Being async void, an exception here is not seen by any caller, so it is logged and the
+        /// dialog is closed here.
         /// </summary>
         private static async void OnAffirmativeButtonClicked(IDataService dataservice)
         {
@@ -50,6 +50,8 @@ namespace Assets.Scripts.Sync.SyncV3
             int numerator = 0;
             var createdDevice = Settings.DeviceUniqueIdentifier;
             // The database work runs off the main thread, so the dialog can keep drawing.
+            try
+            {
             await Task.Run(async () =>
             {
                 // The schema must be raised before any metadata rows are written into it.
@@ -102,9 +104,16 @@ namespace Assets.Scripts.Sync.SyncV3
                     numerator++;
                 }
             });
-
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogException(e);
+            }
+            finally
+            {
             // After the await, this runs on the captured context, normally Unity's main thread.
             HideLoadingBar();
+            }
         }
 
         private static void HideLoadingBar()
