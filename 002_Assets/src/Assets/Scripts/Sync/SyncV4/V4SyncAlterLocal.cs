@@ -501,8 +501,8 @@ namespace Assets.Scripts.Sync.SyncV4
 				//We need to capture error messages and retrieve the low lying results for each task.
 				var firstPassResult = firstPassTask.Result;
 				SyncFailureReason failure = null;
-				// The first-pass failure built here is not returned; whether the batch aborts is
-				// decided only by the retry result below.
+				// A first-pass failure with no ids left to retry ends the batch here; otherwise whether
+				// the batch aborts is decided by the retry result below.
 				if (firstPassResult.ErrorCode > 0)
 				{
 					failure = new SyncFailureReason
@@ -510,6 +510,10 @@ namespace Assets.Scripts.Sync.SyncV4
 						Code = firstPassResult.ErrorCode,
 						DeveloperMessage = firstPassResult.FailureMessage
 					};
+					if (firstPassResult.UnprocessedIds.Count == 0)
+					{
+						return new LocalSyncV3Report { DetailsFailureReason = failure };
+					}
 				}
 
 				watchDownload2.Start();
