@@ -26,16 +26,15 @@ namespace Assets.Scripts.Sync.SyncV4
             var localLogDataSyncInfo = dataService.GetLogDataSyncInfo();
             var logDataSyncInfo = localLogDataSyncInfo.Where(item =>
             {
-                // The indexer throws KeyNotFoundException if a sync info entry names a log id
-                // absent from the local dive log list.
-                return LogDataUtil.IsLogSyncable(context.LogDataDTOHeaderModes[item.log_id]);
+                // Sync info entries naming a log id absent from the local dive log list are
+                // dropped rather than throwing.
+                return context.LogDataDTOHeaderModes.ContainsKey(item.log_id) && LogDataUtil.IsLogSyncable(context.LogDataDTOHeaderModes[item.log_id]);
             }).ToArray();
 
             localDiveLogListMetaData = localDiveLogListMetaData.Where(item =>
             {
-                // No ContainsKey guard here either, so a changed log missing from the local list
-                // throws instead of being dropped.
-                return LogDataUtil.IsLogSyncable(context.LogDataDTOHeaderModes[item.Id]);
+                // A changed log missing from the local list is dropped rather than throwing.
+                return context.LogDataDTOHeaderModes.ContainsKey(item.Id) && LogDataUtil.IsLogSyncable(context.LogDataDTOHeaderModes[item.Id]);
             }).ToList();
             localDetailsMetaData = localDetailsMetaData.Where(item =>
             {
@@ -86,8 +85,8 @@ namespace Assets.Scripts.Sync.SyncV4
             var remoteLogDataSyncInfo = remoteLogDataSyncInfoTask.Result;
             
             // The StatusCode test is always false here because each earlier error already
-            // returned; only a null response reaches status 10.
-            if (result.StatusCode > 0 || remoteLogDataSyncInfo == null)
+            // returned; only a null response or one carrying an error code reaches status 10.
+            if (result.StatusCode > 0 || remoteLogDataSyncInfo == null || remoteLogDataSyncInfo.ErrorCode > 0)
             {
                 result.StatusCode = 10;
                 // A null response has no error code, so -1 stands in as the failure code.
