@@ -521,6 +521,20 @@ namespace Assets.Scripts.Sync.SyncV4
                         continue;
                     }
                 }
+
+                if (localLogDataSyncItem.modified_unixtime != remoteLogDataSyncItem.modified_unixtime)
+                {
+                    if (localLogDataSyncItem.modified_unixtime > remoteLogDataSyncItem.modified_unixtime)
+                    {
+                        listToUploadLogDatas.Add(localLogDataSyncItem);
+                        continue;
+                    }
+                    else
+                    {
+                        listToDownloadLogDatas.Add(remoteLogDataSyncItem);
+                        continue;
+                    }
+                }
             }
 
             SyncDiagnosticUtil.Log(
