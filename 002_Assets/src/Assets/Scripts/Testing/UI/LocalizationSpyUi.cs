@@ -40,9 +40,8 @@ namespace Assets.Scripts.Testing.UI
         {
             _routineRunner = this;
 
-            // Integer division: a screen narrower than 800 pixels gives 0 and collapses the window
-            // width, and 1920 gives 2.
-            _sizeScale = Screen.currentResolution.width / 800;
+            // Integer division, kept at least 1 for screens narrower than 800 pixels; 1920 gives 2.
+            _sizeScale = Mathf.Max(1, Screen.currentResolution.width / 800);
             windowRect = new Rect(20 * _sizeScale, 20 * _sizeScale, 200 * _sizeScale, 240);
             myStyle = new GUIStyle();
 
@@ -97,12 +96,15 @@ namespace Assets.Scripts.Testing.UI
         }
 
         /// <summary>
-        /// Clearing the field is what stops the loop; the coroutine notices at its next wake, so
-        /// one more language change can still happen.
+        /// Stops the running coroutine and clears the field so a new cycle can be started.
         /// </summary>
         public static void StopLanguageCycle()
         {
             Debug.Log("Stop Language Cycle");
+            if (LanguageCycleRoutine != null && _routineRunner != null)
+            {
+                _routineRunner.StopCoroutine(LanguageCycleRoutine);
+            }
             LanguageCycleRoutine = null;
         }
 
@@ -249,6 +251,9 @@ namespace Assets.Scripts.Testing.UI
         {
             AddSpyToCanvasesWhereNeeded();
             foreach (var spy in LocalizationSpy.Spies) {
+                if (spy == null) {
+                    continue;
+                }
                 LocalizationSpy.RecursiveTextOnOMG(spy.transform, true);
             }
 
