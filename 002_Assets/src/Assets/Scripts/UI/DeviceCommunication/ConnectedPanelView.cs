@@ -189,7 +189,7 @@ namespace Assets.Scripts.UI.DeviceCommunication
                 // its extra action.
                 _manifestListDialog = DialogManager.ShowCheckboxList(
                     manifestStrings.ToArray(),
-                    selectedIndices => OnDivesToDownloadSelected(selectedIndices, manifestRecords),
+                    selectedIndices => OnDivesToDownloadSelected(selectedIndices, skippedRecords),
                     ScriptLocalization.common.ok,
                     ScriptLocalization.dive_list.dives,
                     MaterialIconHelper.GetIcon(MaterialIconEnum.PLAYLIST_ADD),
