@@ -700,7 +700,7 @@ namespace Assets.Scripts.UI.DeviceCommunication
             await new WaitForUpdate();
 
             var loadingDialog = DiveComputerDialogues.ShowGenericLoading();
-            var isOemDevice = false;
+            var isOemDevice = _computerModel.CachedLinkedDevice.FirmwareType == "DiveCAN" && _computerModel.CachedLinkedDevice.OEM != 0;
 
             await _firmwareCache.FetchXmlDataAsync();
             var firmwareResponse = _firmwareCache.GetFirmwareFilterResponseForDiveComputer(fwid, isOemDevice);
@@ -737,11 +737,13 @@ namespace Assets.Scripts.UI.DeviceCommunication
             var response = await FirmwareCache.GetFirmwareBytesAsync(firmwareInformation.Uri.ToString()).ConfigureAwait(false);
             await new WaitForUpdate();
 
-            // After a failed download the error is shown, but execution still goes on to the
-            // update with the response's firmware bytes.
+            // After a failed download the loading dialog is hidden, the error is shown and no
+            // update is started.
             if (!response.Success)
             {
+                _connectedPanelView.HideLoadingDialog();
                 _connectedPanelView.DisplayResult(response);
+                return;
             }
             // Screen dimming is blocked for the transfer and allowed again in FirmwareUpdateAsync
             // once it ends.
