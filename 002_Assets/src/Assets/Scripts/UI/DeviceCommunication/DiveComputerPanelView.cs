@@ -310,7 +310,6 @@ namespace Assets.Scripts.UI.DeviceCommunication {
                 _onDisconnectButtonClicked.Invoke();
             });
             StatusBackButton?.onClick.AddListener(() => { _onBackButtonClicked.Invoke(); });
-            StatusBackButton?.onClick.AddListener(() => { _onBackButtonClicked.Invoke(); });
 
             ReleaseNotesButton?.onClick.AddListener(() => { OpenURL(_manualURL?.Invoke()); });
 
