@@ -133,12 +133,12 @@ namespace Assets.Scripts.UI.DeviceCommunication.ScanningPanel.LinkedDevicesList
                         ProgressBar.SetDirection(Slider.Direction.LeftToRight, true);
                         // Ratio of done to total, e.g. 30 of 120 gives 0.25; a zero total shows 0
                         // instead of dividing by zero.
-                        ProgressBar.value = deviceModel.Progress.Item2 != 0 ? (deviceModel.Progress.Item1 / deviceModel.Progress.Item2) : 0;
+                        ProgressBar.value = deviceModel.Progress != null && deviceModel.Progress.Item2 != 0 ? (deviceModel.Progress.Item1 / deviceModel.Progress.Item2) : 0;
                         break;
                     case ProgressStatus.DOWNLOADING:
                         ProgressBar.gameObject.SetActive(true);
                         ProgressBar.SetDirection(Slider.Direction.RightToLeft, true);
-                        ProgressBar.value = deviceModel.Progress.Item2 != 0 ? (deviceModel.Progress.Item1 / deviceModel.Progress.Item2) : 0;
+                        ProgressBar.value = deviceModel.Progress != null && deviceModel.Progress.Item2 != 0 ? (deviceModel.Progress.Item1 / deviceModel.Progress.Item2) : 0;
                         break;
                     case ProgressStatus.DISABLED:
                         ProgressBar.gameObject.SetActive(false);
