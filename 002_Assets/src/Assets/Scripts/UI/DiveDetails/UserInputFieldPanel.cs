@@ -88,8 +88,8 @@ namespace Assets.Scripts.UI.DiveDetails
     public void FocusOnInputField()
     {
       _inputField.ActivateInputField();
-      // Added on every call and removed only on an Enter submit. Repeated focusing without Enter
-      // stacks duplicate listeners.
+      // Any earlier copy is removed first, so repeated focusing keeps a single listener.
+      _inputField.onEndEdit.RemoveListener(OnEndEdit);
       _inputField.onEndEdit.AddListener(OnEndEdit);
     }
 
