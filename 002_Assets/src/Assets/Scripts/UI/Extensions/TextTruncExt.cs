@@ -21,9 +21,9 @@ namespace Assets.Scripts.UI.Extensions
         {
 
             var cache = cachedTextGenerator;
-            if (cache.characterCount > cache.characterCountVisible - 1)
+            if (this.text.Length > cache.characterCountVisible)
             {
-                if (cache.characterCount > 5) //to prevent crazy text messes on small text boxes
+                if (cache.characterCount > 5 && cache.characterCountVisible >= 3) //to prevent crazy text messes on small text boxes
                     updatedText = this.text.Substring(0, cachedTextGenerator.characterCountVisible - 3) + "...";
             }
 
