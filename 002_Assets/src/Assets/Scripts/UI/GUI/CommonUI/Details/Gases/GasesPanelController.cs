@@ -96,9 +96,10 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Details.Gases
                     // An empty result means the input could not be converted. The display is
                     // reloaded only for the first selected dive, which puts the last stored value
                     // back in the field; other dives are skipped without a save.
-                    if (string.IsNullOrEmpty(adjustedValue) && _selectionState.SelectedDives[0] == diveId)
+                    if (string.IsNullOrEmpty(adjustedValue))
                     {
-                        ReloadDisplay();
+                        if (_selectionState.SelectedDives[0] == diveId)
+                            ReloadDisplay();
 
                         continue;
                     }
