@@ -95,7 +95,10 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Details.Gases
 
             // Setting the text without notification keeps this redraw from firing the
             // value-changed listener and so starting an auto-save.
-            GasNotesInputField.SetTextWithoutNotify(data.GasNotes);
+            if (!GasNotesInputField.isFocused)
+            {
+                GasNotesInputField.SetTextWithoutNotify(data.GasNotes);
+            }
         }
 
         /// <summary>
