@@ -84,7 +84,8 @@ namespace Assets.Scripts.UI.GUI.CommonUI.SettingsSelection
         /// </summary>
         private void OnButtonClicked()
         {
-            OnSelectionValue(toggleBase.toggle.isOn ? 0 : 1);
+            var currentlyOn = toggleBase != null ? toggleBase.toggle.isOn : _settingsProperty.Value > 0;
+            OnSelectionValue(currentlyOn ? 0 : 1);
         }
 
         private void OnSelectionValue(int selectValue)
@@ -102,6 +103,9 @@ namespace Assets.Scripts.UI.GUI.CommonUI.SettingsSelection
 
             label = LocalizeHelper.Get(label, this);
             _textState.text = label ?? "";
+
+            if (toggleBase == null)
+                return;
 
             var isOn = _settingsProperty.Value > 0;
             toggleBase.toggle.isOn = isOn;
