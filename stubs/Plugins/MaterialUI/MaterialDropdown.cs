@@ -46,13 +46,7 @@ namespace MaterialUI
         /// <summary>Rebuilds one Button a option under the dropdown ("&gt; " marks the current one when highlighted).</summary>
         public void Show()
         {
-            foreach (var item in listItems)
-            {
-                if (item.gameObject == null) continue;
-                item.gameObject.SetActive(false);
-                Destroy(item.gameObject);
-            }
-            listItems.Clear();
+            Hide();
             for (int i = 0; i < optionDataList.options.Count; i++)
             {
                 int index = i;
@@ -62,6 +56,18 @@ namespace MaterialUI
                 button.buttonObject.onClick.AddListener(() => Select(index));
                 listItems.Add(new DropdownListItem { gameObject = button.gameObject, text = button.text });
             }
+        }
+
+        /// <summary>Removes the option Buttons.</summary>
+        public void Hide()
+        {
+            foreach (var item in listItems)
+            {
+                if (item.gameObject == null) continue;
+                item.gameObject.SetActive(false);
+                Destroy(item.gameObject);
+            }
+            listItems.Clear();
         }
 
         private void Select(int index)

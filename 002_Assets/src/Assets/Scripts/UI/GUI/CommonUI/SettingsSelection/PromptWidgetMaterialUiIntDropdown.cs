@@ -45,11 +45,11 @@ namespace Assets.Scripts.UI.GUI.CommonUI.SettingsSelection
         }
 
         /// <summary>
-        /// Complete opens the dropdown again instead of closing it.
+        /// Complete closes the dropdown.
         /// </summary>
         public void Complete()
         {
-            _materialDropdown.Show();
+            _materialDropdown.Hide();
         }
 
         public void Interact(Action<int> selectionCallback, int selectedIndex)
