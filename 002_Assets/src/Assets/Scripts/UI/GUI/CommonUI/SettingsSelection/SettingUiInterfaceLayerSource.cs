@@ -51,7 +51,7 @@ namespace Assets.Scripts.UI.GUI.CommonUI.SettingsSelection
                 GetValue = ()=> Settings.AutoUpdateTimeEnabled? 1:0, SetValue = (index)=>Settings.AutoUpdateTimeEnabled = index==1}
             },
             {"IsAutoSyncEnabled", new SettingUiInterfaceLayerItem(){Title = "settings/auto_sync_enable", SelectionList = SettingsSelectionDisplayInformation.EnableDisable, SelectionName = (index)=>SettingsSelectionDisplayInformation.EnableDisable[index],
-                 }
+                GetValue = ()=> Settings.IsAutoSyncEnabled? 1:0, SetValue = (index)=>{ if (RalbeVia.UserAccountsPersistence.ActiveUserConfig != null) RalbeVia.UserAccountsPersistence.ActiveUserConfig.AutoSync = index==1; }}
             },
             { "BluetoothUiMode", new SettingUiInterfaceLayerItem{ Title = "dc_bt/bluetooth_options", SelectionList = SettingsSelectionDisplayInformation.BluetoothMode, SelectionName = (index) => SettingsSelectionDisplayInformation.EnableDisable[index], GetValue = ()=> SettingsSelectionDisplayInformation.BluetoothMode.Length == 1 ? 0 : Settings.BluetoothUiMode, SetValue = (index) => {index = SettingsSelectionDisplayInformation.BluetoothMode.Length == 1 ? 1 : index; Settings.BluetoothUiMode = index; }} },
             { "BluetoothScanPriority", new SettingUiInterfaceLayerItem{ Title = "dc_bt/bluetooth_scan_priority", SelectionList = SettingsSelectionDisplayInformation.BluetoothScanPriority, SelectionName = (index) => SettingsSelectionDisplayInformation.EnableDisable[index], GetValue = ()=> Settings.BluetoothScanPriority, SetValue = (index) => Settings.BluetoothScanPriority= index} },
