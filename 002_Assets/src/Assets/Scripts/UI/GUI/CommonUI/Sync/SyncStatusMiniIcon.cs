@@ -26,6 +26,11 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Sync
             status.OnSyncStatus += SyncStatusChange;
         }
 
+        private void OnDestroy()
+        {
+            Settings.SettingsChanged -= UpdateIcon;
+        }
+
         private void SyncStatusChange(SyncStatus.SyncStatusContext syncStatusContext)
         {
             _syncStatusState = syncStatusContext.StatusState;
