@@ -70,6 +70,7 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Sync
 
         void ExitErrorState()
         {
+            _isInErrorState = false;
             _syncButtons.ForEach(button => button.onClick.RemoveListener(OnClickSyncSubscriberError));
         }
 
@@ -90,6 +91,10 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Sync
             if (statusCtx.InErrorState && !_isInErrorState)
             {
                 EnterErrorState(statusCtx);
+            }
+            else if (!statusCtx.InErrorState && _isInErrorState)
+            {
+                ExitErrorState();
             }
             
             _syncStatusState = statusCtx.StatusState;
