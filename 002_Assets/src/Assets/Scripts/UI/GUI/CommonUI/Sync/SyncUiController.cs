@@ -28,6 +28,7 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Sync
 		private SyncThreadController _threadController;
 		private AutoSyncWatchDog _watchDog;
 		private NotificationController _notificationController;
+		private SyncStatus _fixedWidgetsStatus;
 		
 		public void Init(AutoSyncWatchDog watchDog, SyncThreadController threadController, 
 			UserAccounts userProfiles, NotificationController notificationController)
@@ -45,19 +46,23 @@ namespace Assets.Scripts.UI.GUI.CommonUI.Sync
 
 		public void SetupUi()
 		{
-			_syncStatusViewController?.Init(_threadController, _status);
-			if (_toastStatusController != null)
+			if (_fixedWidgetsStatus != _status)
 			{
-				_toastStatusController.Init(_status, _notificationController);
-			}
-			
-			if (_syncStatusMiniIcon != null)
-			{
-				_syncStatusMiniIcon.Init(_status);
-			}
+				_fixedWidgetsStatus = _status;
+				_syncStatusViewController?.Init(_threadController, _status);
+				if (_toastStatusController != null)
+				{
+					_toastStatusController.Init(_status, _notificationController);
+				}
+				
+				if (_syncStatusMiniIcon != null)
+				{
+					_syncStatusMiniIcon.Init(_status);
+				}
 
-			// Null entries in the icon array are skipped; the array itself must not be null.
-			_syncStatusIcon.ToList().ForEach(icon => icon?.Init(_status));
+				// Null entries in the icon array are skipped; the array itself must not be null.
+				_syncStatusIcon.ToList().ForEach(icon => icon?.Init(_status));
+			}
 			_syncStatusLastModifiedTimeWidget?.Init(_status);
 			_syncStatusSocketWidget?.Init(_watchDog.Subscriber);
 			_syncStatusDebugWidget?.Init(_watchDog.Subscriber);
