@@ -39,6 +39,11 @@ namespace Assets.Scripts.UI.GUI.CommonWidgets
             Settings.SettingsChanged += UpdateTextToTime;
         }
 
+        void OnDestroy()
+        {
+            Settings.SettingsChanged -= UpdateTextToTime;
+        }
+
         public void SetDateTime(DateTime dateTime)
         {
             _dateTime = dateTime;
