@@ -72,9 +72,9 @@ namespace Assets.Scripts.UI.GUI.LanguageSource
             var translated = LocalizationManager.GetTranslation(term);
             // The loop stops at the first category that yields a result without "<!-" or
             // "missing_". If every category fails, the last attempt's text is returned. A null
-            // first translation throws here, and so does a null categories array when the first
+            // translation counts as missing. A null categories array throws when the first
             // lookup fails.
-            for (var i = 0; (translated.Contains("<!-") || translated.Contains("missing_")) && i < categories.Length; i++)
+            for (var i = 0; (translated == null || translated.Contains("<!-") || translated.Contains("missing_")) && i < categories.Length; i++)
             {
                 // For term "Depth" and categories {"Units","Dive"}, this tries "Units/Depth" and
                 // then "Dive/Depth".
@@ -148,15 +148,15 @@ namespace Assets.Scripts.UI.GUI.LanguageSource
 
             foreach (PropertyInfo pInfo in propInfoArray)
             {
-                // Any property or field that holds null throws on ToString. An indexed property
-                // also throws, because GetValue is called without index arguments.
-                WorkingDict[pInfo.Name] = pInfo.GetValue(model).ToString();
+                // Any property or field that holds null gives an empty string. An indexed property
+                // throws, because GetValue is called without index arguments.
+                WorkingDict[pInfo.Name] = Convert.ToString(pInfo.GetValue(model));
             }
 
             foreach (FieldInfo nInfo in publicFieldsArray)
             {
                 // Fields are written after properties, so a field wins when a name collides.
-                WorkingDict[nInfo.Name] = nInfo.GetValue(model).ToString();
+                WorkingDict[nInfo.Name] = Convert.ToString(nInfo.GetValue(model));
             }
 
             return WorkingDict;
