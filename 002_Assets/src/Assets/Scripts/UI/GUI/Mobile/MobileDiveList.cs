@@ -192,7 +192,7 @@ namespace Assets.Scripts.UI.GUI.Mobile
             }
 
             var first = FirstVisibleIndex();
-            if (_mobileDiveListVoList.Count == 0)
+            if (first >= _mobileDiveListVoList.Count)
             { 
                 return;
             }
