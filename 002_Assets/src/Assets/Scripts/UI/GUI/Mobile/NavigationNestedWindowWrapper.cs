@@ -12,7 +12,7 @@ namespace Assets.Scripts.UI.GUI.Mobile
         [SerializeField] private GameObject[] _mobileWindows;
 
         public int ActiveWindowIndex { get; set; }
-        public int OpenWindowIndex { get; private set; }
+        public int OpenWindowIndex { get; private set; } = -1;
 
         public Action OnOpen;
         public Action OnClose;
