@@ -134,8 +134,7 @@ namespace Assets.Scripts.UI.GUI
         }
 
         /// <summary>
-        /// Throws on a null or empty list, so a category value that matches no dive makes the whole
-        /// row fail.
+        /// Throws on a null or empty list, so callers skip a category value that matches no dive.
         /// </summary>
         public static T AggregateDiveLogSummary<T, TU>(List<DiveLog.DataModel.DiveLog> diveLogs, Func<DiveLog.DataModel.DiveLog, TU> selector, Func<TU[], T> aggregateFunc)
         {
@@ -205,7 +204,8 @@ namespace Assets.Scripts.UI.GUI
             dataRow.elements.Add(AggregateDiveLogSummary(diveLogs, selector, aggregateFunc).ToString());
             foreach (var kv in filterMap)
             {
-                dataRow.elements.Add(AggregateDiveLogSummary(diveLogs.Where(kv.Value).ToList(), selector,aggregateFunc).ToString());
+                var filteredLogs = diveLogs.Where(kv.Value).ToList();
+                dataRow.elements.Add(filteredLogs.Count == 0 ? "" : AggregateDiveLogSummary(filteredLogs, selector,aggregateFunc).ToString());
             }
             table.data.Add(dataRow, true);
         }
