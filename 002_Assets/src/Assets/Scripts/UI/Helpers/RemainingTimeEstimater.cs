@@ -40,6 +40,12 @@ namespace Assets.Scripts.UI.Helpers
             double percentPerSecond = (_samples[_samples.Count-1].Item2 - _samples[0].Item2)
                 / (_samples[_samples.Count - 1].Item1 - _samples[0].Item1).TotalSeconds;
 
+            if (!(percentPerSecond > 0) || double.IsInfinity(percentPerSecond))
+            {
+                // MaxValue also signals that no usable rate could be measured.
+                return TimeSpan.MaxValue;
+            }
+
             return TimeSpan.FromSeconds((int)(timeRemainingInSeconds / percentPerSecond));
         }
 
