@@ -107,6 +107,8 @@ namespace Assets.Scripts.Utility
 
             var tankStart = ConvertPSIPressureStringToSettingsUnit(tankData.StartPressurePSI);
             var tankEnd = ConvertPSIPressureStringToSettingsUnit(tankData.EndPressurePSI);
+            if (tankStart < 0 || tankEnd < 0)
+                return 0;
             var sac = CalculateSAC(tankStart, tankEnd, tankData.GasProfile.StartTimeInSeconds / 60f, tankData.GasProfile.EndTimeInSeconds / 60f,
                 absolute_pressure, tankData.SurfacePressureMBar);
             return float.IsNaN(sac) ? 0 : sac;
