@@ -61,11 +61,11 @@ namespace Assets.Scripts.Utility.Logging
                 OnLog(log);
             }
 
-            // The oldest entry is at the bottom of the stack, but Pop removes the newest one,
-            // which is the entry just added.
+            // The oldest entry is at the bottom of the stack, so the stack is rebuilt
+            // from the newest entries, dropping the oldest one.
             if (_logStack.Count > _maxSize)
             {
-                _logStack.Pop();
+                _logStack = new Stack<LogObject>(_logStack.Take(_maxSize).Reverse());
             }
         }
 
