@@ -14,8 +14,8 @@ namespace Assets.Scripts.VectrocityOxyplot
     public static class DataPointSeriesExtensions
     {
         /// <summary>
-        /// Only the horizontal distance counts. The returned index is relative to startIdx, but it
-        /// is used below as an absolute index.
+        /// Only the horizontal distance counts. The returned index is absolute, counted from the
+        /// start of the series.
         /// </summary>
         public static TrackerHitResult GetNearestPointToX(this DataPointSeries series, int startIdx, ScreenPoint point)
         {
@@ -25,7 +25,7 @@ namespace Assets.Scripts.VectrocityOxyplot
             var resultIdx = -1.0;
             
             var distance = double.MaxValue;
-            var idx = 0;
+            var idx = startIdx;
             // An empty or null series returns null. A series where every point is invalid also
             // returns null, through the check below.
             if (series.Points.IsNullOrEmpty())
@@ -135,9 +135,9 @@ namespace Assets.Scripts.VectrocityOxyplot
                 return null;
             }
             
-            // The item comes from series.Points, but resultIdx was computed over the points list
-            // that was passed in.
-            var item = series.Points[(int)Math.Round(resultIdx)];
+            // The item comes from the points list that was passed in, the same list resultIdx
+            // was computed over.
+            var item = points[(int)Math.Round(resultIdx)];
             
             return new TrackerHitResult
             {
