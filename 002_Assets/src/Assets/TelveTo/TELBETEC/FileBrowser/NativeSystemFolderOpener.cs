@@ -6,12 +6,19 @@ namespace Assets.TelveTo.TELBETEC.FileBrowser
     public class NativeSystemFolderOpener
     {
         /// <summary>
-        /// Every call goes to the macOS "open" path. The Windows explorer variant below is not
-        /// reached from here.
+        /// Windows uses the explorer variant below. Every other platform goes to the macOS
+        /// "open" path.
         /// </summary>
         public static void OpenSystemFolder(string path)
         {
-            OpenInMac(path);
+            if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+            {
+                OpenInWin(path);
+            }
+            else
+            {
+                OpenInMac(path);
+            }
         }
         
         /// <summary>
