@@ -80,9 +80,9 @@ namespace Assets.TelveTo.TELBETEC.FileBrowser
 
             Crosstales.FB.FileBrowser.Instance.OpenFilesAsync(paths =>
             {
-                // paths?[0] guards against null but not against an empty array. An empty array
-                // would throw inside the callback and leave the task incomplete.
-                tcs.SetResult(new FileChooseResult{IsCanceled = FileTools.IsCanceled(paths), Path = paths?[0] ?? string.Empty});
+                // A null or empty array gives an empty Path, so the callback cannot throw and
+                // leave the task incomplete.
+                tcs.SetResult(new FileChooseResult{IsCanceled = FileTools.IsCanceled(paths), Path = (paths != null && paths.Length > 0 ? paths[0] : null) ?? string.Empty});
             },title ?? I2.Loc.ScriptLocalization.file.open_file,startPath,string.Empty,false, extensionArray);
             
             return await tcs.Task;
@@ -105,7 +105,7 @@ namespace Assets.TelveTo.TELBETEC.FileBrowser
             Crosstales.FB.FileBrowser.Instance.OpenFoldersAsync(paths =>
             {
                 // Only the first selected folder is returned.
-                tcs.SetResult(new FileChooseResult { IsCanceled = FileTools.IsCanceled(paths), Path = paths?[0] ?? string.Empty });
+                tcs.SetResult(new FileChooseResult { IsCanceled = FileTools.IsCanceled(paths), Path = (paths != null && paths.Length > 0 ? paths[0] : null) ?? string.Empty });
             },title, startingDirectory,false);
             
             return await tcs.Task;
