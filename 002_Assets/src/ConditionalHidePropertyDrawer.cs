@@ -22,9 +22,19 @@ public class DisableIfNoDives : MonoBehaviour
 	void Awake()
     {
 		_localCache = Assets.Scripts.Persistence.LocalCache.SyncV2.LocalCacheToSyncableAdaptor.Instance;
-		// Re-evaluates whenever the cache is invalidated, not only on enable; the handler is never
-		// removed.
-		_localCache.Invalidated += (object obj, Assets.Scripts.Persistence.LocalCache.InvalidateEvent<string> args) => FadeDiveListButtonWhenNoDivesPresent();
+		// Re-evaluates whenever the cache is invalidated, not only on enable; the handler is
+		// removed on destroy.
+		_localCache.Invalidated += OnCacheInvalidated;
+	}
+
+	void OnDestroy()
+	{
+		_localCache.Invalidated -= OnCacheInvalidated;
+	}
+
+	private void OnCacheInvalidated(object obj, Assets.Scripts.Persistence.LocalCache.InvalidateEvent<string> args)
+	{
+		FadeDiveListButtonWhenNoDivesPresent();
 	}
 
 	void OnEnable()
