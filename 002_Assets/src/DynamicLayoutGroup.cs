@@ -41,7 +41,10 @@ public class DynamicLayoutGroup : UIBehaviour
     private void InitParameters()
     {
         CurrentLayout = GetComponent<HorizontalOrVerticalLayoutGroup>();
-        GetParameters(CurrentLayout);
+        if (CurrentLayout)
+        {
+            GetParameters(CurrentLayout);
+        }
         RectTransform = GetComponent<RectTransform>();
         Canvas = GetComponentInParent<Canvas>();
     }
