@@ -150,6 +150,11 @@ public class GraphManager: MonoBehaviour
         FullScreenButton.onClick.AddListener(SwitchToFullScreenMode);
         PortraitScreenButton.onClick.AddListener(SwitchToNonFullscreenOrientationMode);
     }
+
+    private void OnDestroy()
+    {
+        Settings.SettingsChanged -= Refresh;
+    }
     /// <summary>
     /// The first instance to finish the delay keeps Instance; later ones remove only this
     /// component, not their GameObject.
