@@ -121,8 +121,8 @@ public class LogManager
         // Subtracts hour × 60000 from the timestamp, then converts the result to seconds.
         int timestampSinceWdLaunch = timestamp - n.Hour * 60000; 
         int timestampSecondsSinceBoot = timestampSinceWdLaunch / 1000;
-        char[] s = timestampSecondsSinceBoot.ToString("X").ToCharArray();
-        // Requires at least 8 hex digits. Shorter hex strings throw an IndexOutOfRangeException,
+        char[] s = timestampSecondsSinceBoot.ToString("X8").ToCharArray();
+        // Padded to at least 8 hex digits with leading zeros,
         // and anything past the eighth digit is dropped.
         return s[0] + "" + s[1] + " " + s[2] + "" + s[3] + " " + s[4] + "" + s[5] + " " + s[6] + "" + s[7];
     }
