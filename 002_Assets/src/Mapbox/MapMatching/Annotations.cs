@@ -10,12 +10,12 @@ namespace Mapbox.MapMatching
 		/// member name.
 		/// </summary>
 		[System.ComponentModel.Description("duration")]
-		Duration = 0,
+		Duration = 1,
 		[System.ComponentModel.Description("distance")]
-		Distance = 1,
+		Distance = 2,
 		[System.ComponentModel.Description("speed")]
-		Speed = 2,
+		Speed = 4,
 		[System.ComponentModel.Description("congestion")]
-		Congestion = 3,
+		Congestion = 8,
 	}
 }
