@@ -75,11 +75,18 @@ namespace PasswordHashing
             ByteArrayToFile(DEBUG_PNG_DATA_PATH, imageBytes); // For debugging
 
             byte[] bitmapToSave = ConfigureImageData(diveComputerResponse, pix);
-            ByteArrayToFile(IMAGE_DATA_PATH, bitmapToSave);   // Save payload
+            if (bitmapToSave == null)
+            {
+                Debug.LogError("Unexpected dive computer response; no payload built.");
+                return image;
+            }
 
             // Must run after the payload is written, because it reads IMAGE_DATA_PATH back and
             // appends the CRC to that file.
-            CalculateImageFileCRC();
+            if (ByteArrayToFile(IMAGE_DATA_PATH, bitmapToSave))   // Save payload
+            {
+                CalculateImageFileCRC();
+            }
 
             return image;
             
@@ -99,7 +106,7 @@ namespace PasswordHashing
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Exception caught in process: {0}", ex);
+                Debug.LogError("Exception caught in process: " + ex);
                 return false;
             }
         }
