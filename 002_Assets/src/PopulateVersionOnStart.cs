@@ -14,6 +14,11 @@ public class PopulateVersionOnStart : MonoBehaviour
 		SetVersion();
 	}
 
+	void OnDestroy ()
+	{
+		Settings.displayLanguageChanged -= SetVersion;
+	}
+
 	private void SetVersion()
 	{
 		string version = Application.version;
