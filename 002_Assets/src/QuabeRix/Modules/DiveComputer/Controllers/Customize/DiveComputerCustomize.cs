@@ -202,7 +202,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.Customize
 
         public static bool IsSendEnableAIAvailable(DCDeviceAgent agent)
         {
-            if (agent.ConnectedDevice.Communicator == null)
+            if (agent?.ConnectedDevice?.Communicator == null)
                 return false;
             return agent.ConnectedDevice.Communicator.SupportsCommand("SendEnableAiAsync");
         }
