@@ -102,6 +102,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers
 
          Debug.Log("OnConnectionHelperConnected");
             DCDeviceAgent dcAgent = _dcAgentContainerController.GetModelByDeviceId(cld.DeviceID);
+            if (dcAgent == null) return;
             // The connecting notice is only dropped from the map here, not released; it expires
             // through its own five second timer.
             _notifications.TryGetValue(cld.DeviceID, out Notification connectingNotification);
