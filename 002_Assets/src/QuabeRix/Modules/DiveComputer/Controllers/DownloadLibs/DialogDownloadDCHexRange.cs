@@ -72,7 +72,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs
         private void OnEndAddressChanged(string address)
         {
             EndAddress = _isHex ? Convert.ToUInt32(address, 16) : Convert.ToUInt32(address, 10);
-            EndAddress = (uint)Mathf.Clamp(EndAddress, MinAddress + 128, MaxAddress);
+            EndAddress = (uint)Mathf.Clamp(EndAddress, StartAddress + 128, MaxAddress);
             UpdateText();
         }
 
@@ -80,14 +80,14 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.DownloadLibs
         {
             StartAddress = _isHex ? Convert.ToUInt32(address, 16) : Convert.ToUInt32(address, 10);
             // Example: with Min 0 and Max 0x8000, start is held at or below 0x7F80.
-            StartAddress = (uint)Mathf.Clamp(StartAddress, MinAddress, MaxAddress - 128);
+            StartAddress = (uint)Mathf.Clamp(StartAddress, MinAddress, EndAddress - 128);
             UpdateText();
         }
 
         private void UpdateText()
         {
-            // Nothing stops End falling below Start, and then this uint subtraction wraps to a
-            // very large size.
+            // If End ever fell below Start, this uint subtraction would wrap to a very large
+            // size.
             var size = EndAddress - StartAddress;
             if (_isHex)
             {
