@@ -62,6 +62,11 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.Firmware
             // Returns to the Unity update loop before the transfer starts, so the callback and
             // dialogues run on the main thread.
             await new WaitForUpdate();
+            if (!response.Success)
+            {
+                onSendFirmwareCompleteCallback?.Invoke(new DiveComputerResponse<bool> { Data = false, Success = false });
+                return;
+            }
             await BeginFirmwareUpdate(dcAgent, response.FirmwareBytes, progressBar, onSendFirmwareCompleteCallback);
         }
 
