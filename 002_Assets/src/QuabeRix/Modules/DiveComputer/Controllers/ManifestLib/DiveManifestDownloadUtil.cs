@@ -75,7 +75,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.ManifestLib
                 dcAgent.ConnectionRelay.ReportDiveComputerResponse(refreshedResult.DiveComputerResponse);
             }
 
-            if (refreshedResult.ParserResult.ResultCode != ManifestParser.ManifestParserResult.ResultCodes.ParseOk)
+            if (refreshedResult.ParserResult != null && refreshedResult.ParserResult.ResultCode != ManifestParser.ManifestParserResult.ResultCodes.ParseOk)
             {
                 dcAgent.ConnectionRelay.ReportDiveComputerResponse(refreshedResult.ParserResult);
             }
@@ -109,11 +109,11 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.ManifestLib
 
                 var parser = new ManifestParser(manifestResult.DiveComputerResponse.Data);
                 var parsedManifest = parser.GetManifestRecords();
+                manifestResult.ParserResult = parsedManifest;
                 if (parsedManifest.ResultCode != ManifestParser.ManifestParserResult.ResultCodes.ParseOk)
                 {
                     return manifestResult;
                 }
-                manifestResult.ParserResult = parsedManifest;
 
                 var manifestRecords = manifestResult.ParserResult.ManifestRecords;
                 // Each page is assumed to be newest first. Everything before the cached anchor is
