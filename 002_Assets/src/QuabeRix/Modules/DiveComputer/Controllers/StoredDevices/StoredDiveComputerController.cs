@@ -102,6 +102,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.StoredDevices
         }
         public class DataResponseOnlineStoredDiveComputer
         {
+            [JsonProperty("getStoredDiveComputerCache")]
             public OnlineStoredDiveComputer getOnlineStoredDiveComputer;
         }
 
