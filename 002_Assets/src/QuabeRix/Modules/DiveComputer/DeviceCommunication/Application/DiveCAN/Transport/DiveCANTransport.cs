@@ -352,7 +352,7 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN.
                 {
                     LogManager.Trace($"Resizing bytes! {totalBytesReceived} + {transferDataResponse.Response.Data.Length} = " +
                         $"{totalBytesReceived + transferDataResponse.Response.Data.Length} > {receivedBytes.Length}, so now {receivedBytes.Length * 2}");
-                    Array.Resize(ref receivedBytes, receivedBytes.Length * 2);
+                    Array.Resize(ref receivedBytes, Math.Max(receivedBytes.Length * 2, totalBytesReceived + transferDataResponse.Response.Data.Length));
                 }
 
                 transferDataResponse.Response.Data.CopyTo(receivedBytes, totalBytesReceived);
