@@ -82,7 +82,7 @@ public class MockDeviceConnector : IDeviceConnector
             {
                 DeviceId = deviceId, ConnectionType = connectionType, ConnectionProtocol = mockDiveComputer.ConnectionProtocol,
                 BroadcastName = broadcastName,
-                Communicator = await DiveComputerCommunicatorFactory.Construct((int)ConnectionProtocol.DIVECAN,
+                Communicator = await DiveComputerCommunicatorFactory.Construct((int)mockDiveComputer.ConnectionProtocol,
                     broadcastName, link, _logAction),
             }
         });
