@@ -83,10 +83,8 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android
 
                 cont = isTimeExpired ? false : cont;
                 cont = isFoundEndOfFrame ? false : cont;
-                // ReadFrame never hands back null here, so this ends the loop after the first pass
-                // whatever was read.
-                cont = result != null ? false : cont;
-                cont = buffer.Count > 0 ? false : cont;
+                // Stops only if ReadFrame hands back no result at all.
+                cont = result == null ? false : cont;
 
                 // Yields between reads so the caller's thread is not held while polling.
                 await Task.Delay(TASK_DELAY_MS); //Pay no heed.  This is here to keep MainThread alive
