@@ -53,6 +53,7 @@ public class AndroidBTLEDataLink : IDiveComputerDataLink
     private string _address;
     private bool _readyToWrite = true;
     private int _mtu = MIN_DIVECOMPUTER_MTU_SIZE;
+    private bool _mtuReported;
 
     public AndroidBTLEDataLink(string address, 
         NativeConnectorWrapper nativeConnectorWrapper,
@@ -91,20 +92,22 @@ public class AndroidBTLEDataLink : IDiveComputerDataLink
     {
         LogManager.Trace($"AndroidBTLEDataLink.OnCallbackOnOnMtuChanged: {mtu}");
         _mtu = mtu;
+        _mtuReported = true;
     }
 
     public async Task<bool> Initialize()
     {
         DateTime start = DateTime.Now;
+        _mtuReported = false;
         _nativeConnectorWrapper.ChangeLeMtu(_address, DESIRED_MTU);
-        // Polls every 20 ms for up to 10 s until the MTU callback reports exactly DESIRED_MTU; any
-        // other negotiated value returns false.
-        while (_mtu != DESIRED_MTU && DateTime.Now - start < TimeSpan.FromSeconds(10))
+        // Polls every 20 ms for up to 10 s until the MTU callback reports the negotiated MTU; no
+        // report within that time returns false.
+        while (!_mtuReported && DateTime.Now - start < TimeSpan.FromSeconds(10))
         {
             await Task.Delay(20);
         }
 
-        return _mtu == DESIRED_MTU;
+        return _mtuReported;
     }
 
     private void SetBalancedConnectionPriority(object sender, ElapsedEventArgs e)
@@ -259,9 +262,20 @@ public class AndroidBTLEDataLink : IDiveComputerDataLink
 
         while (!doneWrite)
         {
-            // Blocks until the previous chunk is acknowledged, checking every 5 ms.
+            // Blocks until the previous chunk is acknowledged or 5 s pass, checking every 5 ms.
+            var startWait = DateTime.Now;
             while (!_readyToWrite)
             {
+                if (DateTime.Now - startWait >= TimeSpan.FromMilliseconds(5000))
+                {
+                    _readyToWrite = true;
+                    return new DataLinkSendResult
+                    {
+                        ErrorCode = 999,
+                        ErrorMessage = "Send timed out",
+                        Success = false
+                    };
+                }
                 Thread.Sleep(TASK_SEND_CHUNK_DELAY_MS); //Pay no heed.  This is here to keep MainThread alive
             }
 
@@ -271,6 +285,7 @@ public class AndroidBTLEDataLink : IDiveComputerDataLink
             switch (sendChunkResult)
             {
                 case SendChunkResult.Failed:
+                    _readyToWrite = true;
                     return new DataLinkSendResult
                     {
                         Success = false,
