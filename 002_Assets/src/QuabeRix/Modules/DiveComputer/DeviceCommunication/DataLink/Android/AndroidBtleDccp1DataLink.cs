@@ -311,6 +311,7 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.DataLink.Android
                 switch(SendNextChunk())
                 {
                     case SendChunkResult.Failed:
+                        _readyToWrite = true;
                         return new DataLinkSendResult { Success = false, ErrorCode = 900, ErrorMessage = "BTLE_FAILED_WRITECHARACTERISTIC"}; 
                     case SendChunkResult.Complete:
                         doneWrite = true;
