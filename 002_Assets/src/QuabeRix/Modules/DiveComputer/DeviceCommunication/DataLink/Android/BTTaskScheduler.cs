@@ -53,6 +53,10 @@ public class BTTaskScheduler : TaskScheduler, IDisposable
             return;
 
         _tasksCollection.CompleteAdding();
+        // When called from a task on the worker thread, the loop ends on its own once the queue drains.
+        if (Thread.CurrentThread == mainThread)
+            return;
+        mainThread.Join();
         _tasksCollection.Dispose();
     }
 
