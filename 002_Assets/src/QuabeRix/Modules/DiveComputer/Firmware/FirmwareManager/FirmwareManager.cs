@@ -120,6 +120,7 @@ namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager
                 (result) =>
                 {
                     _commandManager.DownloadFirmware(result.Filename);
+                    onComplete(new InstallFirmwareResult());
 
 
                 }, // can't download firmware file
