@@ -86,10 +86,11 @@ namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager
             return FileNameToProductMap.FirstOrDefault(fileNameToProductNameKVP =>
             {
                 url = url.ToLower();
-                // The "_v" search wins only at an index above 0; a URL with neither "_v" nor "_"
-                // makes offset -1 and Substring throws.
-                var offset = url.IndexOf("_v") > 0 ? url.IndexOf("_v") : url.IndexOf("_");
-                var fileName = url.Substring(url.LastIndexOf('/') + 1, offset - url.LastIndexOf('/') - 1);
+                // The "_v" search wins only at an index above 0; a file name with neither "_v" nor "_"
+                // is compared whole.
+                var name = url.Substring(url.LastIndexOf('/') + 1);
+                var offset = name.IndexOf("_v") > 0 ? name.IndexOf("_v") : name.IndexOf("_");
+                var fileName = offset >= 0 ? name.Substring(0, offset) : name;
                 // The comparison is on the whole lowercased file name, so "petrel_3" never matches
                 // "petrel_gen2".
                 return fileName.ToLower() == fileNameToProductNameKVP.Key.ToLower();
