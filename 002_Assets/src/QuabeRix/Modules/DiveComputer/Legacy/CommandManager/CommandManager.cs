@@ -599,10 +599,11 @@ using Assets.Scripts.DataManagers;
 
         public void OnGetComputerTimeResponse(object sender, CommandCompleteEventArgs args)
         {
-            // An empty reply ends initialization without a time check. This handler stays
-            // subscribed in that case, because the unsubscribe comes after this return.
+            // An empty reply ends initialization without a time check. This handler is
+            // unsubscribed in that case before returning.
             if (string.IsNullOrEmpty(args.Response))
             {
+                _diveComputerConnector.CommandComplete -= OnGetComputerTimeResponse;
                 InitializationComplete();
                 return;
             }
@@ -622,6 +623,7 @@ using Assets.Scripts.DataManagers;
             catch (SystemException e)
             {
                 LogManager.Trace($"ImportWindowUI.OnGetComputerTimeResponse: cmd[{clockString}] Response[{args.Response}]\nError[{e}]", LogManager.LOGLEVEL.ERROR);
+                InitializationComplete();
                 return;
             }
             // A clock more than 300 seconds (five minutes) away from local time is rewritten; for
