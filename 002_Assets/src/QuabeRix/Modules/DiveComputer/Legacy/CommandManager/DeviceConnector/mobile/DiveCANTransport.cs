@@ -597,16 +597,19 @@ namespace QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.mo
                     break;
                 case 0x77:
                     RequestTransferExitResponse rter = RequestTransferExitResponse.Parse(receivedDCLink.Data);
+                    ConnectorCommand finishedCommand = _currentCommand;
                     if (rter == null)
                     {
                         OnLinkStatusError(new LinkStatusErrorEventArgs("255,Download from dive computer failed."));
                         OnCommandComplete(new CommandCompleteEventArgs(_currentCommand, false, ""));
+                        return;
                     }
                     else if (_transferState != TransferState.RequestTransferExit)
                     {
                         OnLinkStatusError(new LinkStatusErrorEventArgs("255,Download from dive computer failed."));
                         LogManager.Trace("Receive failed: Wrong Tranfer State. Expected RequestTransferExit", LogManager.LOGLEVEL.ERROR);
                         OnCommandComplete(new CommandCompleteEventArgs(_currentCommand, false, ""));
+                        return;
                     }
                     else
                     {
@@ -650,13 +653,11 @@ namespace QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.mo
                             BeginUploadCommandQueue();
                         }
 
-                        // Legacy single-log transfers announce the file with flag 0 and complete
-                        // the command.
+                        // Legacy single-log transfers clear the stored path; the file is announced
+                        // with flag 0 further below.
                         if (TransportStateState == ConnectorTransferState.LegacyLogTransfer)
                         {
-                            OnDiveLogDownload(new DiveLogDownloadedEventArgs(_transferFilePath, 0));
                             _transferFilePath = "";
-                            OnCommandComplete(new CommandCompleteEventArgs(_currentCommand, true, ""));
                         }
 
                         // The manifest states advance TransportStateState so that the next
@@ -696,7 +697,7 @@ namespace QuabeRix.Modules.DiveComputer.Legacy.CommandManager.DeviceConnector.mo
                         LogManager.Trace(String.Format("{0:HH:mm:ss.fff} Upload from DC took {1} and got {2} bytes.  {3:F} bytes/s", DateTime.Now, DateTime.Now - receiveStartTime, _transferData.Length, _transferData.Length / (DateTime.Now - receiveStartTime).TotalSeconds));
                         OnLinkStatusInfo(new LinkStatusInfoEventArgs("205,Download from dive computer complete."));
                     }
-                    OnCommandComplete(new CommandCompleteEventArgs(_currentCommand, true, ""));
+                    OnCommandComplete(new CommandCompleteEventArgs(finishedCommand, true, ""));
                     break;
                 default:
                     OnLinkStatusError(new LinkStatusErrorEventArgs("255,Download from dive computer failed."));
