@@ -204,6 +204,8 @@ namespace RalbeVia
         }
         public static int GetNumberOfUserAccountFiles(bool filterCorruptAccounts = false)
         {
+            if (!Directory.Exists(DefaultUsersPath))
+                return 0;
             var usersFiles = Directory.GetFiles(DefaultUsersPath, $"*.{USER_FILE_NAME_EXTENSION}");
             if (filterCorruptAccounts)
             {
