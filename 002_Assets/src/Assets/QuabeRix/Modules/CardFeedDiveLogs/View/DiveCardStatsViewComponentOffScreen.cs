@@ -58,7 +58,11 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
             // Texture matches the on-screen image size in pixels, with a 24-bit depth buffer.
             RenderTexture rt = new RenderTexture(width, height, 24);
             rt.Create();
-
+            var oldRt = GraphImageComponent.texture as RenderTexture;
+            if (oldRt != null)
+            {
+                oldRt.Release();
+            }
             GraphImageComponent.texture = rt;
         }
 
