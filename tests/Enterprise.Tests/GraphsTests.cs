@@ -414,6 +414,41 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 0f, 60f }, gf99.SamplePoints.Select(p => p.x));
         }
 
+        // Range of a dive sampled every 2 s and one every 3 s: the 3 s dive is resampled onto 2 s
+        // between its own samples, so two dives whose depth equals their time average to that time.
+        [Fact]
+        public void RangeResamplesADiveOfAnotherSampleRate()
+        {
+            var dives = new[] { 2f, 3f }.Select(rate => new GraphableDataContainer(new Dictionary<GraphSeriesType, object>
+                { { GraphSeriesType.Depth, new Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels.LineGraphGenericSeriesData
+                    { SamplePoints = Enumerable.Range(0, (int)(24 / rate) + 1).Select(i => new Vector2(i * rate, i * rate)).ToList() } } }, rate.ToString())).ToList();
+
+            var range = (Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels.GraphRangeData)
+                DiveGraphDataConverter.GetModifiedDataForDisplayType(dives, GraphDisplayType.Range)[0].GraphableData[GraphSeriesType.Depth];
+
+            Assert.Equal(13, range.AverageSeriesPoints.Count);
+            Assert.All(range.AverageSeriesPoints, p => Assert.Equal(p.x, p.y, 3));
+        }
+
+        // Range of pressure where the second tank holds fewer samples than the first: that tank's
+        // lines end with its own samples, each point at a real time with a real average.
+        [Fact]
+        public void RangeOfAShorterTankEndsWithItsSamples()
+        {
+            Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels.GraphValidPointsData Tank(int samples) => new()
+                { SamplePoints = Enumerable.Range(0, samples).Select(i => new Vector2(i * 10, 200 - i)).ToList(), MaxValue = 200 };
+            var dives = new[] { "1", "2" }.Select(n => new GraphableDataContainer(new Dictionary<GraphSeriesType, object>
+                { { GraphSeriesType.Depth, new Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels.LineGraphGenericSeriesData
+                    { SamplePoints = Enumerable.Range(0, 6).Select(i => new Vector2(i * 10, 5)).ToList() } },
+                  { GraphSeriesType.Pressure, new Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels.GraphPressureData { TankInfo = { Tank(6), Tank(3) } } } }, n)).ToList();
+
+            var ranged = DiveGraphDataConverter.GetModifiedDataForDisplayType(dives, GraphDisplayType.Range);
+            var tank = (Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels.GraphRangeData)ranged[1].GraphableData[GraphSeriesType.Pressure];
+
+            Assert.Equal(new[] { 0f, 10f, 20f }, tank.AverageSeriesPoints.Select(p => p.x));
+            Assert.Equal(new[] { 200f, 199f, 198f }, tank.AverageSeriesPoints.Select(p => p.y));
+        }
+
         // Event markers: the device's own tag types (0 to 5) keep the default blue, while the OEM
         // and graph-made tags get their own colours.
         [Fact]
