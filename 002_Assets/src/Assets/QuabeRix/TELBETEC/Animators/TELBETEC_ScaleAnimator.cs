@@ -44,9 +44,9 @@ namespace Assets.QuabeRix.TELBETEC.Animators
             var timePassed = 0f;
             while (timePassed <= targetTime && gameObject.activeInHierarchy == true)
             {
-                // The timer uses scaled time but the step uses unscaled time. If timeScale is 0
-                // the loop never ends, even though the scale still reaches its target.
-                timePassed += Time.deltaTime;
+                // The timer and each step both use unscaled time, so the loop also ends while
+                // timeScale is 0.
+                timePassed += Time.unscaledDeltaTime;
                 var localStep = (step / targetTime) * Time.unscaledDeltaTime;
                 transform.localScale = Vector3.MoveTowards(transform.localScale, targetScale, localStep);
                 yield return null;
