@@ -107,10 +107,9 @@ namespace Assets.Scripts.Source.OxyPlot.Rendering.Utilities
         public static OxySize GetOxySizeFromFontSize(double fontSizeWidth, double fontSizeHeight)
         {
             // The key uses only the width, scaled by 100 and truncated, so widths 12.341 and
-            // 12.349 share key 1234. The height from the first call is returned for all later
-            // calls with that key.
+            // 12.349 share key 1234. The cached size is replaced when its width or height differs.
             _fontKey = (int) (fontSizeWidth*100);
-            if (!FontSizeMap.ContainsKey(_fontKey))
+            if (!FontSizeMap.ContainsKey(_fontKey) || FontSizeMap[_fontKey].Width != fontSizeWidth || FontSizeMap[_fontKey].Height != fontSizeHeight)
             {
                 return FontSizeMap[_fontKey] = new OxySize(fontSizeWidth, fontSizeHeight);
             }
