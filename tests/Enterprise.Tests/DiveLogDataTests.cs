@@ -116,6 +116,12 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 0f, 1.3f, 1.3f }, samples.Select(sample => sample.AveragePPO2));
             // the file's metres and Celsius are what the header says they are
             Assert.Equal(((int)DiveLogModels.DepthUnit.Meters, (int)DiveLogModels.TempUnit.Celsius), (dive.DiveLogHeader.DepthUnitSystem, dive.DiveLogHeader.TempUnitSystem));
+
+            // a file whose root names its version first and whose start time has a zone: it imports with the time as written
+            var zoned = string.Format(UddfTwoDives, UddfDive("d3", 14, 10).Replace(":00:00<", ":00:00+02:00<"), "")
+                .Replace("xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\"", "version=\"3.2.3\" xmlns=\"http://www.streit.cc/uddf/3.2/\"");
+            var part = Assert.Single(Assets.QuabeRix.Modules.UDDF.UDDFFormatting.UDDFFormatSplitter.Split(zoned));
+            Assert.Equal("d3-1704103200", dataService.UpsertLogData("uddf", part, "zoned.uddf"));
             dataService.CloseConnection();
         }
 
