@@ -83,6 +83,12 @@ namespace Enterprise.Tests
 
             comparison[0].onClick.Invoke();
             Assert.All(graph.Render.ActualModel.Annotations.OfType<OxyPlot.Annotations.LineAnnotation>().Where(a => a.Text.StartsWith("Tag")), a => Assert.Equal(300, a.X));
+
+            // two short dives (2:30 and 1:00): the shared time axis still spans the longer one
+            foreach (var (dive, seconds) in dives.Zip(new[] { 2.5f, 1f }))
+                foreach (var sample in dive.DiveLogSamples) sample.TimeSinceStartInSeconds *= seconds / 10;
+            graph.Panel.DisplayDives(dives, dives.Select(d => d.DiveLogSamples.ToList()).ToList());
+            Assert.True(graph.Render.ActualModel.Axes.Single(a => a.Key == "TIME").ActualMaximum >= 150);
         }
 
         // The dive graph from AppHost's lines: hovering shows the sample under the pointer (its time, depth and Gf99); the keys
