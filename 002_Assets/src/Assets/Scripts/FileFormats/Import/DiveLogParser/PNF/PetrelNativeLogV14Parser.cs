@@ -909,9 +909,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.O2Sensor2Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLogHeader.O2Sensor3Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
             diveLogHeader.LowPPO2Setpoint =
-                (int)(logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100);
+                logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogHeader.HighPPO2Setpoint =
-                (int)(logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100);
+                logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogHeader.FirmwareVersion =
                 (uint)logData[offset + HEADER_FIRMWARE_VERSION_OFFSET];
             // The firmware byte is copied into the FinalLog too, so it is still there when no
@@ -1442,8 +1442,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.O2Sensor1Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
             diveLogFooter.O2Sensor2Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLogFooter.O2Sensor3Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
-            diveLogFooter.LowPPO2Setpoint = (int)(logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET] / 100);
-            diveLogFooter.HighPPO2Setpoint = (int)(logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET] / 100);
+            diveLogFooter.LowPPO2Setpoint = logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET] / 100f;
+            diveLogFooter.HighPPO2Setpoint = logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             string firmwareVersion = "";
             // The footer firmware field is always an empty string. The firmware number comes only
             // from the opening record and the final record.
