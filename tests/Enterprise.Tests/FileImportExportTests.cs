@@ -96,6 +96,31 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void CsvSummaryRowKeepsItsColumnsWhereTheDecimalSeparatorIsAComma()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var dive = Dive(4);
+            dive.DiveLogFooter.MaxDiveDepth = 12.5f;
+            var dataService = NewDatabase(dir, "dives.db");
+            var id = dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(dive)), "dive.json");
+            var cache = new LocalCache(dataService);
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            string[] csv;
+            try { csv = ExportToFolder(ExportFormat.CSV, cache, new[] { id }, Path.Combine(dir, "csv")); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+            var lines = File.ReadAllLines(csv[0]);
+            Assert.Equal(lines[0].Split(',').Length, lines[1].Split(',').Length);
+            Assert.Contains(",12.5,", lines[1]);
+        }
+
+        [Fact]
         public void XmlExportHoldsTheDiveDetailsRecord()
         {
             var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
