@@ -163,6 +163,23 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 4f, 8f, 12f }, target.GetDiveLogRecordsWithRaw(ids[0]).Select(s => s.Depth));
         }
 
+        [Fact]
+        public void PnfLogKeepsItsFractionalSetPointAndTwoByteAverageSac()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var log = DiveLogCacheTests.PnfLog(15, 4);
+            log[0x11] = 70; // opening record 0: low set point 0.70
+            var closing5 = Array.FindIndex(Enumerable.Range(0, log.Length / 32).ToArray(), r => log[r * 32] == 0x25) * 32;
+            log[closing5 + 0x13] = 0x04; log[closing5 + 0x14] = 0xE2; // average SAC 12.50
+
+            var dataService = NewDatabase(dir, "dives.db");
+            var diveLog = dataService.GetDiveLog(dataService.UpsertLogData("sw-pnf", log, "Perdix[1234]#7 2024-1-1 10-0-0.swlogdata"));
+
+            Assert.Equal(0.7f, diveLog.DiveLogHeader.LowPPO2Setpoint);
+            Assert.Equal(12.5f, diveLog.DiveLogFooter.AverageSacPSIPerMin);
+        }
+
         // The File menu from AppHost's typed lines (the app as README starts it).
         private const string Landing = "FAB_Frame_Desktop_OverlayPanel_Right(Clone)/FrameDisplay/_gameObject/";
         private const string Menu = "click FAB_Frame_Desktop_Overlay_FileMenu (Instantiated)/";
