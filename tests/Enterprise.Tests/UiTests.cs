@@ -253,6 +253,8 @@ namespace Enterprise.Tests
             var suggestions = lucene.PerformSearch("Site", "blu", 100, 5);
 
             Assert.Equal(new HashSet<string> { "Blue Hole", "Blue Lagoon" }, new HashSet<string>(suggestions));
+            // Text holding query-syntax characters is searched as typed.
+            Assert.Equal(new HashSet<string> { "Blue Hole", "Blue Lagoon" }, new HashSet<string>(lucene.PerformSearch("Site", "blue (", 100, 5)));
         }
     
         [Fact]
