@@ -304,6 +304,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
             this._passwordInputField.interactable = isInteractable;
             this._passwordConfirmInputField.interactable = isInteractable;
             this._agreeToPolicyToggle.interactable = isInteractable;
+            this._createAccountButton.interactable = isInteractable;
         }
 
         private void Tweet(string message)
