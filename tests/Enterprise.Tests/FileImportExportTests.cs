@@ -86,6 +86,9 @@ namespace Enterprise.Tests
             Assert.StartsWith("Dive Number,GF Minimum", lines[0]);
             Assert.StartsWith("4,", lines[1]);
             Assert.Equal(new[] { "4", "8", "12" }, lines.Skip(3).Select(line => line.Split(',')[1]));
+            // a SAC of zero is a value, not the tanks' "unavailable sensor data"
+            var sac = Array.IndexOf(lines[2].Split(','), "SAC Rate (2 minute avg)");
+            Assert.Equal(new[] { "0", "0", "0" }, lines.Skip(3).Select(line => line.Split(',')[sac]));
             var summaryLines = File.ReadAllLines(summary[1]);
             Assert.Equal(2, summaryLines.Length);
             Assert.StartsWith("5,", summaryLines[1]);
