@@ -211,6 +211,32 @@ namespace Enterprise.Tests
             }
         }
 
+        // The list names a firmware file the server has not got: the failed download is not sent to the computer.
+        [Fact]
+        public void App_Job4_AFirmwareThatFailsToDownloadIsNotUploaded()
+        {
+            var folder = Directory.CreateDirectory(NewData() + "-firmware").FullName;
+            var requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            using var server = new FirmwareServer.LocalFirmwareServer(folder) { Log = requests.Enqueue }.Start();
+            File.WriteAllText(Path.Combine(folder, "firmwareupdate.xml"), "<firmwareupdates><firmware model=\"0D-0D\"><url>" + server.BaseUrl
+                + "/perdix_ai_v95.aes</url><version>95</version><language>English</language></firmware></firmwareupdates>");
+            Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", server.BaseUrl + "/firmwareupdate.xml");
+            try
+            {
+                var output = RunApp(NewData(), NewAccountOpensTheWindow, AddThePerdix, new[] { "click " + Panel + "FirmwareButton", "frames 20",
+                    "click " + Window + "FAB_Desktop_Panel_DCFirmwareUpdate (Instantiated)/FirmwareUpdateButton", "frames 20",
+                    "click DialogManager/DialogAlert/Buttons/AffirmativeButton", "frames 300" });
+
+                Assert.Equal("GET /perdix_ai_v95.aes 404", string.Join(" ", requests.Last().Split(' ').Take(3)));
+                // no empty firmware goes to the computer's upload
+                Assert.DoesNotContain("DOWNLOAD_FIRMWARE failed", output);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", null);
+            }
+        }
+
         [Fact]
         public void App_Job5_TheStartupTextAndPictureAreSent_OptionsAndAboutOpen()
         {
