@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.DiveLog.UI.Components.DynamicPanels.DiveGraphPanel;
 using Assets.Scripts.Persistence.LocalCache;
@@ -91,9 +92,9 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
         }
         private static int DiveLogSortMethodDepth(DiveLog.DataModel.DiveLog a, DiveLog.DataModel.DiveLog b)
         {
-            // Parses with the current culture, so Depth has to use that culture's decimal
-            // separator.
-            return float.Parse(a.DiveLogDetails.Depth).CompareTo(float.Parse(b.DiveLogDetails.Depth));
+            // Parses with the invariant culture, so Depth is read with a dot as the decimal
+            // separator whatever the device locale.
+            return float.Parse(a.DiveLogDetails.Depth, CultureInfo.InvariantCulture).CompareTo(float.Parse(b.DiveLogDetails.Depth, CultureInfo.InvariantCulture));
         }
         private static int DiveLogSortMethodLength(DiveLog.DataModel.DiveLog a, DiveLog.DataModel.DiveLog b)
         {
