@@ -19,8 +19,8 @@ namespace QuabeRix.TELBETEC.Extensions
         {
             // Uses the generator state from the previous population of the mesh
             TextGenerator tText = base.cachedTextGenerator;
-            // Applies only when more than five characters exist and not all of them are visible.
-            if (tText.characterCount > tText.characterCountVisible - 1 && tText.characterCount > 5)
+            // Applies only when more than five characters exist and not all of them, but at least three, are visible.
+            if (base.text.Length > tText.characterCountVisible && tText.characterCount > 5 && tText.characterCountVisible >= 3)
             {
                 // Truncate the text to the visible characters and append an ellipsis
                 updatedText = base.text.Substring(0, base.cachedTextGenerator.characterCountVisible - 3) + "...";
