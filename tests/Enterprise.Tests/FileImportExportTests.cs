@@ -345,6 +345,36 @@ namespace Enterprise.Tests
                 Assert.Empty(report["unprintedFields"]);
             });
         }
+
+        [Fact]
+        public void PrintedSheet_ShowsNoSacForATankWhoseEndPressureIsCleared()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var dataService = NewDatabase(dir, "dives.db");
+            var diveLog = Dive(4);
+            diveLog.DiveLogHeader.AI_Mode = 1;
+            diveLog.DiveLogHeader.AI_T1_On = true;
+            diveLog.FinalLog.LogVersion = 15;
+            diveLog.DiveLogHeader.SurfacePressure = 1013;
+            diveLog.DiveLogHeader.Salinity = 1030;
+            foreach (var sample in diveLog.DiveLogSamples) { sample.CurrentGasO2Percent = 32; sample.CircuitMode = 1; sample.WAISensor0Pressure = 3000 - (int)sample.Depth * 50; }
+            var id = dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), "dive.json");
+            var cache = new LocalCache(dataService);
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
+
+            // The diver clears tank 1's end pressure in the gas panel: the stored profile keeps an empty end pressure.
+            var dive = cache.GetDiveLog(id);
+            var tanks = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertStringToTankProfileData(dive.DiveLogDetails.TankProfileData.Value);
+            Assert.Equal(("2800", "2400"), (tanks.TankData[0].StartPressurePSI, tanks.TankData[0].EndPressurePSI));
+            tanks.TankData[0].EndPressurePSI = "";
+            dive.DiveLogDetails.TankProfileData.Value = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertTankProfileToString(tanks);
+
+            var sheet = Assets.Scripts.Printing.Model.DiveLogPrintingModelFactory.BuildDiveLogPrintingModel(dive, cache.GetDisplayableDiveLogRecords(id));
+            Assert.Equal(I2.Loc.ScriptLocalization.dive_computer.not_applicable_abbreviation, sheet.TextFieldsDictionary["tank1_average_sac"]);
+            dataService.CloseConnection();
+        }
     }
 }
 #endif
