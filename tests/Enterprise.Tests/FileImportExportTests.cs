@@ -86,6 +86,9 @@ namespace Enterprise.Tests
             Assert.StartsWith("Dive Number,GF Minimum", lines[0]);
             Assert.StartsWith("4,", lines[1]);
             Assert.Equal(new[] { "4", "8", "12" }, lines.Skip(3).Select(line => line.Split(',')[1]));
+            // a SAC of zero is a value, not the tanks' "unavailable sensor data"
+            var sac = Array.IndexOf(lines[2].Split(','), "SAC Rate (2 minute avg)");
+            Assert.Equal(new[] { "0", "0", "0" }, lines.Skip(3).Select(line => line.Split(',')[sac]));
             var summaryLines = File.ReadAllLines(summary[1]);
             Assert.Equal(2, summaryLines.Length);
             Assert.StartsWith("5,", summaryLines[1]);
@@ -93,6 +96,31 @@ namespace Enterprise.Tests
             Assert.Equal(CSVAlbeviaExporter.HEADER_ROW, albeviaLines[0]);
             Assert.Equal(new[] { "0,4,", "10,8,", "20,12," }, albeviaLines.Skip(1).Select(line => line.Substring(0, line.IndexOf(',', line.IndexOf(',') + 1) + 1)));
             Assert.All(albeviaLines.Skip(1), line => Assert.Equal("20", line.Split(',')[3]));
+        }
+
+        [Fact]
+        public void CsvSummaryRowKeepsItsColumnsWhereTheDecimalSeparatorIsAComma()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var dive = Dive(4);
+            dive.DiveLogFooter.MaxDiveDepth = 12.5f;
+            var dataService = NewDatabase(dir, "dives.db");
+            var id = dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(dive)), "dive.json");
+            var cache = new LocalCache(dataService);
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            string[] csv;
+            try { csv = ExportToFolder(ExportFormat.CSV, cache, new[] { id }, Path.Combine(dir, "csv")); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+            var lines = File.ReadAllLines(csv[0]);
+            Assert.Equal(lines[0].Split(',').Length, lines[1].Split(',').Length);
+            Assert.Contains(",12.5,", lines[1]);
         }
 
         [Fact]
@@ -136,6 +164,23 @@ namespace Enterprise.Tests
             var target = NewDatabase(dir, "target.db");
             Assert.Equal(ids[0], target.UpsertLogData("sw-clouddb", File.ReadAllBytes(files[0]), Path.GetFileName(files[0])));
             Assert.Equal(new[] { 4f, 8f, 12f }, target.GetDiveLogRecordsWithRaw(ids[0]).Select(s => s.Depth));
+        }
+
+        [Fact]
+        public void PnfLogKeepsItsFractionalSetPointAndTwoByteAverageSac()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var log = DiveLogCacheTests.PnfLog(15, 4);
+            log[0x11] = 70; // opening record 0: low set point 0.70
+            var closing5 = Array.FindIndex(Enumerable.Range(0, log.Length / 32).ToArray(), r => log[r * 32] == 0x25) * 32;
+            log[closing5 + 0x13] = 0x04; log[closing5 + 0x14] = 0xE2; // average SAC 12.50
+
+            var dataService = NewDatabase(dir, "dives.db");
+            var diveLog = dataService.GetDiveLog(dataService.UpsertLogData("sw-pnf", log, "Perdix[1234]#7 2024-1-1 10-0-0.swlogdata"));
+
+            Assert.Equal(0.7f, diveLog.DiveLogHeader.LowPPO2Setpoint);
+            Assert.Equal(12.5f, diveLog.DiveLogFooter.AverageSacPSIPerMin);
         }
 
         // The File menu from AppHost's typed lines (the app as README starts it).
@@ -299,6 +344,36 @@ namespace Enterprise.Tests
                 Assert.Equal(1, (int)report["printedPages"]);
                 Assert.Empty(report["unprintedFields"]);
             });
+        }
+
+        [Fact]
+        public void PrintedSheet_ShowsNoSacForATankWhoseEndPressureIsCleared()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var dataService = NewDatabase(dir, "dives.db");
+            var diveLog = Dive(4);
+            diveLog.DiveLogHeader.AI_Mode = 1;
+            diveLog.DiveLogHeader.AI_T1_On = true;
+            diveLog.FinalLog.LogVersion = 15;
+            diveLog.DiveLogHeader.SurfacePressure = 1013;
+            diveLog.DiveLogHeader.Salinity = 1030;
+            foreach (var sample in diveLog.DiveLogSamples) { sample.CurrentGasO2Percent = 32; sample.CircuitMode = 1; sample.WAISensor0Pressure = 3000 - (int)sample.Depth * 50; }
+            var id = dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(diveLog)), "dive.json");
+            var cache = new LocalCache(dataService);
+            var load = cache.LoadAllDivesAsync();
+            while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
+
+            // The diver clears tank 1's end pressure in the gas panel: the stored profile keeps an empty end pressure.
+            var dive = cache.GetDiveLog(id);
+            var tanks = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertStringToTankProfileData(dive.DiveLogDetails.TankProfileData.Value);
+            Assert.Equal(("2800", "2400"), (tanks.TankData[0].StartPressurePSI, tanks.TankData[0].EndPressurePSI));
+            tanks.TankData[0].EndPressurePSI = "";
+            dive.DiveLogDetails.TankProfileData.Value = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertTankProfileToString(tanks);
+
+            var sheet = Assets.Scripts.Printing.Model.DiveLogPrintingModelFactory.BuildDiveLogPrintingModel(dive, cache.GetDisplayableDiveLogRecords(id));
+            Assert.Equal(I2.Loc.ScriptLocalization.dive_computer.not_applicable_abbreviation, sheet.TextFieldsDictionary["tank1_average_sac"]);
+            dataService.CloseConnection();
         }
     }
 }

@@ -909,9 +909,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.O2Sensor2Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLogHeader.O2Sensor3Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
             diveLogHeader.LowPPO2Setpoint =
-                (int)(logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100);
+                logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogHeader.HighPPO2Setpoint =
-                (int)(logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100);
+                logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogHeader.FirmwareVersion =
                 (uint)logData[offset + HEADER_FIRMWARE_VERSION_OFFSET];
             // The firmware byte is copied into the FinalLog too, so it is still there when no
@@ -1442,8 +1442,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.O2Sensor1Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
             diveLogFooter.O2Sensor2Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLogFooter.O2Sensor3Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
-            diveLogFooter.LowPPO2Setpoint = (int)(logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET] / 100);
-            diveLogFooter.HighPPO2Setpoint = (int)(logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET] / 100);
+            diveLogFooter.LowPPO2Setpoint = logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET] / 100f;
+            diveLogFooter.HighPPO2Setpoint = logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             string firmwareVersion = "";
             // The footer firmware field is always an empty string. The firmware number comes only
             // from the opening record and the final record.
@@ -1628,9 +1628,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.AI_T2_TankSize = (int)(logData[offset + FOOTER_AI_T2_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_TANK_SIZE_2ND_BYTE_OFFSET];
             diveLogFooter.AI_T2_MaxPressure = (int)(logData[offset + FOOTER_AI_T2_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_MAX_PRESSURE_2ND_BYTE_OFFSET];
             diveLogFooter.AI_T2_ReservePressure = (int)(logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
-            // The SAC value is read as four bytes from this offset and divided by 100. For
+            // The SAC value is read as two bytes from this offset and divided by 100. For
             // example, 1234 gives 12.34.
-            diveLogFooter.AverageSacPSIPerMin = (int)ParsingUtil.ParseQuad(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
+            diveLogFooter.AverageSacPSIPerMin = (int)ParsingUtil.ParseWord(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
             diveLogFooter.Language = (int)(logData[offset + HEADER_LANGUAGE]);
 
             return diveLog;

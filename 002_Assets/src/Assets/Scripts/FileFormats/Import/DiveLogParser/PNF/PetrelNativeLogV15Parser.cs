@@ -988,8 +988,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.O2Sensor3Status =
                 Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
             diveLogHeader.LowPPO2Setpoint =
-                logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100;
-            diveLogHeader.HighPPO2Setpoint = logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100;
+                logData[offset + HEADER_LOW_PPO2_SET_POINT_OFFSET] / 100f;
+            diveLogHeader.HighPPO2Setpoint = logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogHeader.FirmwareVersion = logData[offset + HEADER_FIRMWARE_VERSION_OFFSET];
             // Copied into FinalLog so the version is available even when the log has no final
             // record. A later final log overwrites it.
@@ -1619,8 +1619,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.O2Sensor1Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
             diveLogFooter.O2Sensor2Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLogFooter.O2Sensor3Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);
-            diveLogFooter.LowPPO2Setpoint = logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET] / 100;
-            diveLogFooter.HighPPO2Setpoint = logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET] / 100;
+            diveLogFooter.LowPPO2Setpoint = logData[offset + FOOTER_LOW_PPO2_SET_POINT_OFFSET] / 100f;
+            diveLogFooter.HighPPO2Setpoint = logData[offset + FOOTER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogFooter.FirmwareVersion = "";
             diveLogFooter.OcGas0O2Percent = logData[offset + FOOTER_OC_GAS_0_O2PERCENT_OFFSET];
             diveLogFooter.OcGas1O2Percent = logData[offset + FOOTER_OC_GAS_1_O2PERCENT_OFFSET];
@@ -1882,10 +1882,10 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLog.DiveLogFooter.AI_T2_ReservePressure =
                 Convert.ToInt32(logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8 |
                                 logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET]);
-            // ParseQuad starts at 0x13, and the result is divided by 100. For example, 1250 gives
+            // ParseWord starts at 0x13, and the result is divided by 100. For example, 1250 gives
             // 12.5.
             diveLog.DiveLogFooter.AverageSacPSIPerMin =
-                (int) ParsingUtil.ParseQuad(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
+                (int) ParsingUtil.ParseWord(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
             // Reads byte 0x1F of this record, the same position as the header language.
             diveLog.DiveLogFooter.Language = logData[offset + HEADER_LANGUAGE];
             return diveLog;
