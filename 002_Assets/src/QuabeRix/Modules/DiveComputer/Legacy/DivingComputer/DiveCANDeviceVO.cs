@@ -78,13 +78,12 @@ namespace QuabeRix.Modules.DiveComputer.Legacy.DivingComputer
             try
             {
                 
-                // Only the last character of the first group is read, so an Id above 9 cannot be
-                // represented.
-                Id = int.Parse(subStringArray[1].Substring(subStringArray[1].Length - 1));
+                // The text after the last space or colon of the first group is read as hex, matching
+                // ToString.
+                Id = Convert.ToInt32(subStringArray[1].Substring(subStringArray[1].LastIndexOfAny(new[] { ' ', ':' }) + 1), 16);
                 SerialNumber = subStringArray[2];
-                // Parsed as decimal although ToString writes it as hex, so a value like "A" throws
-                // and ends the parse.
-                ManufacturerId = int.Parse(subStringArray[3]);
+                // Parsed as hex, matching ToString, so a value like "A" becomes 10.
+                ManufacturerId = Convert.ToInt32(subStringArray[3], 16);
                 Description = subStringArray[4];
                 SoftwareVersion = subStringArray[5];
                 FirmwareDownloadSupported = subStringArray[6] == "1";
