@@ -92,6 +92,17 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
         /// </summary>
         public void OnDestroy()
         {
+            Settings.blueToothModeChange -= OnBluetoothModeChangeCallback;
+            var commandManager = CommandManager.CommandManager.instance;
+            if (commandManager != null)
+            {
+                commandManager.OnDivesDownloaded -= OnDivesDownloaded;
+                commandManager.OnFailedInitialization -= FailedInitializationDialog;
+                commandManager.OnFirmwareUpdated -= OnFirmwareTransferComplete;
+                commandManager.OnManifestDownloadComplete -= DisplayManifest;
+                commandManager.OnConnectionFinalized -= OnConnectionFinalized;
+                commandManager.OnDisconnect -= HidePanelsOnDisconnect;
+            }
             _diveComputerConnector?.Dispose();
         }
 
@@ -362,6 +373,7 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
         void ShowLoadingDialog(int totalItems = 0)
         {
             String str = LStr.common.loading;
+            _totalDownloadingItems = totalItems;
             if (totalItems > 0)
             {
                 str = $"{LStr.common.loading} : {_currentDownloadingItem + 1}/{totalItems}";
