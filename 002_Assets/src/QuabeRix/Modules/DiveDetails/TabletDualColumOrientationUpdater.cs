@@ -8,6 +8,7 @@ namespace QuabeRix.Modules.DiveDetails
     {
         public ScreenOrientation KnownOrientation { get { return _knownOrientation; } }
         private ScreenOrientation _knownOrientation = ScreenOrientation.Portrait;
+        private bool IsPortrait => _knownOrientation == ScreenOrientation.Portrait || _knownOrientation == ScreenOrientation.PortraitUpsideDown;
 
 
         private Vector2 _lastResolution = Vector2.zero;
@@ -46,10 +47,10 @@ namespace QuabeRix.Modules.DiveDetails
 
             // In portrait the right frame stacks, hides when stacked, and closes on escape, like
             // an ordinary pushed screen.
-            _leftFrame.HideIfStacked = _knownOrientation == ScreenOrientation.Portrait;
-            _rightFrame.HideIfStacked = _knownOrientation == ScreenOrientation.Portrait;
-            _rightFrame.IsStackable = _knownOrientation == ScreenOrientation.Portrait;
-            _rightFrame.EscapeClosesFrame = _knownOrientation == ScreenOrientation.Portrait;
+            _leftFrame.HideIfStacked = IsPortrait;
+            _rightFrame.HideIfStacked = IsPortrait;
+            _rightFrame.IsStackable = IsPortrait;
+            _rightFrame.EscapeClosesFrame = IsPortrait;
         }
 
         /// <summary>
@@ -58,7 +59,7 @@ namespace QuabeRix.Modules.DiveDetails
         /// </summary>
         private void LeftOnOpen()
         {
-            if (_knownOrientation == ScreenOrientation.Portrait)
+            if (IsPortrait)
             {
                 return;
             }
@@ -67,7 +68,7 @@ namespace QuabeRix.Modules.DiveDetails
 
         private void LeftOnClose()
         {
-            if (_knownOrientation == ScreenOrientation.Portrait)
+            if (IsPortrait)
             {
                 return;
             }
