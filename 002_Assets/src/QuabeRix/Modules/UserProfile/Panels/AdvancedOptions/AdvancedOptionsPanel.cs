@@ -98,7 +98,10 @@ namespace QuabeRix.Modules.UserProfile.Panels.AdvancedOptions
         private void ClearSettings()
         {
             ApplicationDialogues.ShowClearAppSettings(delegate {
-                Directory.Delete(CoreFirmwareHelper.FirmwarePath, true);
+                if (Directory.Exists(CoreFirmwareHelper.FirmwarePath))
+                {
+                    Directory.Delete(CoreFirmwareHelper.FirmwarePath, true);
+                }
                 
                 QuabeRix.App.SWAppVersion.SWCVersion.Clear();
                 UserAccountsPersistence.Clear();
