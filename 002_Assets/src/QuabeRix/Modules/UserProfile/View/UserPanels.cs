@@ -368,7 +368,7 @@ namespace QuabeRix.Modules.UserProfile.View
             _frameController.GetOrLoad<UserProfileCorruptView>(assetName, out var frame, out var controller, parent ?? Context.RightDesktopTranform);
 
             controller.SetUserProfile(corruptModel);
-            controller.OnAccountDeleted += (profileModel) =>
+            controller.OnAccountDeleted = (profileModel) =>
             {
                 onAccountDeletedProfile?.Invoke(profileModel);
                 frame.Close();

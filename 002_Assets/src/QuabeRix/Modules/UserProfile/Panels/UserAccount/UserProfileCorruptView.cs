@@ -19,7 +19,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.UserAccount
         [SerializeField] private Button _deleteButton;
         [SerializeField] private Button _contactSupportButton;
 
-        public event Action<UserAccount> OnAccountDeleted;
+        public Action<UserAccount> OnAccountDeleted;
 
         private UserAccounts _userAccounts;
         private UserAccount _account;
