@@ -37,7 +37,7 @@ namespace QuabeRix.Modules.UserProfile.View
         public Transform GetTransformForPlatform()
         {
             bool isRightOpen = FrameController.IsOpen(RightDesktopFrame);
-            bool isSmallOpen = SmallDesktopFrame != null;
+            bool isSmallOpen = SmallDesktopFrame != null && FrameController.IsOpen(SmallDesktopFrame);
 
             if (isRightOpen)
             {
