@@ -117,8 +117,12 @@ namespace QuabeRix.Modules.UserProfile.View
 
         private void OnUserStatusUpdate(ResponseDto<UserStatusModel> status)
         {
-            // The status payload is not read; any status update marks the account online, then
-            // AutoSync may override it.
+            // The status payload is not read; once an account is set, any status update marks it
+            // online, then AutoSync may override it.
+            if (_account == null)
+            {
+                return;
+            }
             SetCloudAccountOnline();
         }
 
