@@ -24,9 +24,9 @@ namespace QuabeRix.TELBETEC.Frames
 
         public void Invoke(T obj)
         {
-            // A handler that adds or removes handlers while this loop runs makes the enumeration
-            // throw.
-            foreach (Action<T> handler in Handlers)
+            // The loop runs over a snapshot, so a handler may add or remove handlers while this loop
+            // runs.
+            foreach (Action<T> handler in Handlers.ToArray())
             {
                 try
                 {
