@@ -64,10 +64,10 @@ namespace QuabeRix.TELBETEC.Helpers
                 return;
             
             var targetPos = _target.position;
-            var targetWidth = _target.sizeDelta.x;
-            var selfPos = transform.position;
+            var targetWidth = _target.sizeDelta.x * _target.lossyScale.x;
+            var selfPos = _self.position;
             var newX = targetPos.x + targetWidth + _offset.x;
-            transform.position = new Vector3(newX, selfPos.y, selfPos.z);
+            _self.position = new Vector3(newX, selfPos.y, selfPos.z);
             
             Debug.Log($"AlignHorizontalPosition: {newX} {selfPos.y} {selfPos.z}");
         }
@@ -82,10 +82,10 @@ namespace QuabeRix.TELBETEC.Helpers
                 return;
             
             var targetPos = _target.position;
-            var targetHeight = _target.sizeDelta.y;
-            var selfPos = transform.position;
+            var targetHeight = _target.sizeDelta.y * _target.lossyScale.y;
+            var selfPos = _self.position;
             var newY = targetPos.y +targetHeight + _offset.y;
-            transform.position = new Vector3(selfPos.x, newY, selfPos.z);
+            _self.position = new Vector3(selfPos.x, newY, selfPos.z);
             
             Debug.Log($"AlignVerticalPosition: {selfPos.x} {newY} {selfPos.z}");
         }
