@@ -53,6 +53,9 @@ namespace QuabeRix.TELBETEC.Helpers
 
         public void OnOrientationChange(ScreenOrientation orientation)
         {
+            // The rotation manager may outlive this component; ignore callbacks once destroyed.
+            if (this == null) { return; }
+
             if (orientation == ScreenOrientation.Portrait)
             {
                 SetPortrait();
