@@ -37,7 +37,7 @@ namespace QuabeRix.TELBETEC.Materials
 
         /// <summary>
         /// Creates a new material unless the graphic already uses this shader with a material
-        /// present; the old one is destroyed first so it does not leak.
+        /// present; an old one that is not a project asset is destroyed first so it does not leak.
         /// </summary>
         private void CreateMatIfNeeded()
         {
@@ -46,8 +46,12 @@ namespace QuabeRix.TELBETEC.Materials
                 maskableGraphic.material.shader == Shader.Find("Custom/CircleBorderMaskShader"))
                 return;
 
+#if UNITY_EDITOR
+            if (_material != null && !UnityEditor.EditorUtility.IsPersistent(_material))
+#else
             if (_material != null)
-                DestroyImmediate(_material, true);
+#endif
+                DestroyImmediate(_material);
             _material = new Material(Shader.Find("Custom/CircleBorderMaskShader"));
             maskableGraphic.material = _material;
         }
