@@ -17,6 +17,8 @@ namespace QuabeRix.TELBETEC.Widgets.Notification
         [SerializeField] private GameObject _notiPrefab;
 
         private List<Notification> _notifications = new List<Notification>();
+
+        private HashSet<Notification> _releasing = new HashSet<Notification>();
         
         private EZObjectPool _notiObjectPool = null;
         
@@ -96,6 +98,11 @@ namespace QuabeRix.TELBETEC.Widgets.Notification
 
         public async void Release(Notification noti)
         {
+            if (!_notifications.Contains(noti) || !_releasing.Add(noti))
+            {
+                return;
+            }
+
             // Waits for the slide-out before detaching, then one frame before the remaining
             // notices re-index their slots.
             noti.NotiMover.MoveOut();
@@ -114,6 +121,7 @@ namespace QuabeRix.TELBETEC.Widgets.Notification
             ResetNoti(noti);
             
             noti.GameObject.SetActive(false);
+            _releasing.Remove(noti);
         }
 
         private void ResetNoti(Notification noti)
