@@ -67,8 +67,8 @@ namespace QuabeRix.TELBETEC.Widgets
         public void SetContent(SelectViewContent content)
         {
             SetLabelAndValue(content.Label, content.Value);
-            SetIcon(content.Icon, _iconVectorImage, _iconImage, _iconVectorSize, content.LeftIconColour);
-            SetIcon(content.SubIcon, _subIconVectorImage, _subIconImage, _subIconVectorSize, content.RightIconColour);
+            SetIcon(content.Icon, _iconGameObject, _iconVectorImage, _iconImage, _iconVectorSize, content.LeftIconColour);
+            SetIcon(content.SubIcon, _subIconGameObject, _subIconVectorImage, _subIconImage, _subIconVectorSize, content.RightIconColour);
             SetActionOnButton(_selectButton, content.Action);
             SetActionOnButton(_leftButton, content.LeftAction);
             SetActionOnButton(_rightButton, content.RightAction);
@@ -116,7 +116,7 @@ namespace QuabeRix.TELBETEC.Widgets
         /// Icon kind is chosen by runtime type: icon enum or image data use the vector image, a
         /// string uses the named-size icon, a sprite uses the image, a GameObject is reparented.
         /// </summary>
-        private void SetIcon(object iconValue, VectorImage vectorImage,
+        private void SetIcon(object iconValue, GameObject iconHolder, VectorImage vectorImage,
             Image image, VectorImageSize vectorImageSize, Color? iconColour = null)
         {
             // All icon displays are hidden first so switching icon type never leaves a stale icon
@@ -124,6 +124,7 @@ namespace QuabeRix.TELBETEC.Widgets
             vectorImage?.gameObject?.SetActive(false);
             image?.gameObject?.SetActive(false);
             vectorImageSize?.gameObject?.SetActive(false);
+            iconHolder?.SetActive(false);
             if (iconValue is MaterialIconEnum materialIconEnum)
             {
                 vectorImage.gameObject.SetActive(true);
@@ -170,12 +171,12 @@ namespace QuabeRix.TELBETEC.Widgets
             }
             else if (iconValue is GameObject)
             {
-                _iconGameObject.SetActive(true);
+                iconHolder.SetActive(true);
                 var obj = iconValue as GameObject;
                 var rect = (iconValue as GameObject).GetComponent<RectTransform>();
                 // Stretches the given object over the holder by zeroing offsets; the object is
                 // moved, not copied.
-                rect.SetParent(_iconGameObject.GetComponent<RectTransform>());
+                rect.SetParent(iconHolder.GetComponent<RectTransform>());
                 rect.localPosition = Vector3.zero;
                 rect.localScale = Vector3.one;
                 rect.offsetMin = Vector2.zero;
