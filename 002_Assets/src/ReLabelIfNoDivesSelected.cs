@@ -29,4 +29,10 @@ public class ReLabelIfNoDivesSelected : MonoBehaviour
         _text.text = list.Any() ? _enabledText : DisabledText;
     }
 
+    void OnDestroy()
+    {
+        if (_selectionState != null)
+            _selectionState.OnDivesSelected -= OnDivesSelected;
+    }
+
 }
