@@ -8,7 +8,18 @@ public class ShowIfNoDives : MonoBehaviour
 	void Awake()
     {
 		_localCache = Assets.Scripts.Persistence.LocalCache.SyncV2.LocalCacheToSyncableAdaptor.Instance;
-		_localCache.Invalidated += (object obj, Assets.Scripts.Persistence.LocalCache.InvalidateEvent<string> args) => ShowObject();
+		_localCache.Invalidated += OnInvalidated;
+	}
+
+	void OnDestroy()
+	{
+		if (_localCache != null)
+			_localCache.Invalidated -= OnInvalidated;
+	}
+
+	private void OnInvalidated(object obj, Assets.Scripts.Persistence.LocalCache.InvalidateEvent<string> args)
+	{
+		ShowObject();
 	}
 
 	void OnEnable()
