@@ -75,8 +75,8 @@ public class VectrocityRenderContext : RenderContextBase
         _rectLineBatchData = VectrosityLineBatchUtil.CreateBatch();
         _segmentedLineBatchData = VectrosityLineBatchUtil.CreateBatch();
 
-        // The array is sized once to BatchLineSegmentedVectorMaxPointsSize and reused by every
-        // DrawLineSegments call.
+        // The array starts at BatchLineSegmentedVectorMaxPointsSize and is reused by every
+        // DrawLineSegments call, growing when a call needs more.
         FillLineSegmentedVectors(BatchLineSegmentedVectorMaxPointsSize);
 
 		// Looks up children named by the same batch ids under the same parents as the lines
@@ -175,9 +175,12 @@ public class VectrocityRenderContext : RenderContextBase
 
     public override void DrawLineSegments(IList<ScreenPoint> points, OxyColor stroke, double thickness = 1, double[] dashArray = null, LineJoin lineJoin = LineJoin.Miter, bool aliased = false)
     {
-		// Precondition: points.Count must not exceed the 5000 preallocated slots in
-		// _unityLineSegmentedVector2s.
+		// The preallocated slots in _unityLineSegmentedVector2s grow to points.Count when needed.
 		int pointsLength = points.Count;
+		if (pointsLength > _unityLineSegmentedVector2s.Length)
+		{
+			FillLineSegmentedVectors(pointsLength);
+		}
 	    for (int i = 0; i < points.Count; i++)
 	    {
 		    _unityLineSegmentedVector2s[i].Set(
