@@ -7,13 +7,24 @@ public class hideIfThereAreDives : MonoBehaviour
 	void Awake()
     {
 		_localCache = Assets.Scripts.Persistence.LocalCache.SyncV2.LocalCacheToSyncableAdaptor.Instance;
-		_localCache.Invalidated += (object obj, Assets.Scripts.Persistence.LocalCache.InvalidateEvent<string> args) => doIt();
+		_localCache.Invalidated += OnInvalidated;
 
         // Checked in Awake too, since an object deactivated here gets no OnEnable.
         doIt();
     }
 
 	void OnEnable()
+    {
+		doIt();
+	}
+
+	void OnDestroy()
+    {
+		if (_localCache != null)
+			_localCache.Invalidated -= OnInvalidated;
+	}
+
+	private void OnInvalidated(object obj, Assets.Scripts.Persistence.LocalCache.InvalidateEvent<string> args)
     {
 		doIt();
 	}
