@@ -17,14 +17,15 @@ namespace quaritor.Neptune.Behaviours
 		}
 
 		/// <summary>
-		/// Commits originalItems, not context.Items. The continuation never reads t, so the
-		/// returned task completes even when the store commit faults.
+		/// Commits originalItems, not context.Items. The continuation waits on t, so the
+		/// returned task faults when the store commit faults.
 		/// </summary>
 		public Task CommitAsync<T>( BehaviourContext<T> context, List<T> originalItems )
 		{
 			return _store.CommitAsync( originalItems )
 			             .ContinueWith( t =>
 			                            {
+				                            t.Wait();
 			                            } );
 		}
 
