@@ -52,15 +52,15 @@ namespace quaritor.Neptune.Integrations.Sync
 
             int maxBatchCount = Math.Max(remoteBatches.Count, localBatches.Count);
 
-            // Whichever list has fewer chunks is replaced by a copy of the longer one, so indexing
+            // Whichever list has fewer chunks is padded with empty chunks, so indexing
             // up to maxBatchCount never goes out of range.
             localBatches = localBatches.Count >= maxBatchCount
                 ? localBatches
-                : remoteBatches.Select(x => x.ToList()).ToList();
+                : localBatches.Concat(Enumerable.Range(0, maxBatchCount - localBatches.Count).Select(_ => new List<string>())).ToList();
 
             remoteBatches = remoteBatches.Count >= maxBatchCount
                 ? remoteBatches
-                : localBatches.Select(x => x.ToList()).ToList();
+                : remoteBatches.Concat(Enumerable.Range(0, maxBatchCount - remoteBatches.Count).Select(_ => new List<string>())).ToList();
 
 
             var batches = new List<SyncOpData>();
