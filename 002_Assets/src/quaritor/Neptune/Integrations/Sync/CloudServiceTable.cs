@@ -56,9 +56,9 @@ namespace quaritor.Neptune.Integrations.Sync
         /// </summary>
         public static async Task<List<T>> GetTableDataAsyncTask<T>(string accountName, Credentials credentials, string credentialToken, List<string> ids,System.Action<Response,int,int, T[]> onProgressCallback = null)
         {
-            // Flattens every page; an empty Response from a failed page has null Datas and makes
-            // SelectMany throw.
-            return (await GetTableDataAsyncTask<T>(accountName, credentials,credentialToken,ids,new string[0], onProgressCallback)).SelectMany(x => x.Datas).Cast<T>().ToList();
+            // Flattens every page; an empty Response from a failed page has null Datas and adds
+            // no items.
+            return (await GetTableDataAsyncTask<T>(accountName, credentials,credentialToken,ids,new string[0], onProgressCallback)).SelectMany(x => x.Datas ?? new object[0]).Cast<T>().ToList();
         }
         
         public static async Task<QueryResponse<T>> QueryTableDataAsyncTask<T>(string accountName, Credentials credentials, string tableName, string primeKeyName, string sortKeyName, string[] ids = null, string[] selectFields = null, object conditions = null, System.Action<QueryResponse<T>,int,int,T[]> onProgressCallback = null)
