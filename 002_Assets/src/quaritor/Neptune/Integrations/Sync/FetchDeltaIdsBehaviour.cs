@@ -60,9 +60,9 @@ namespace quaritor.Neptune.Integrations.Sync
         public async Task DeleteAsync<T>(BehaviourContext<T> context, List<string> ids)
         {
             var propData = context.PropData.Get<SyncOpData>();
-            // Unlike Get and Commit, this reads ids from T's own table rather than from StoreDelta
-            // rows.
-            var localChanges = await _store.GetNIds<T>();
+            // Like Get and Commit, this reads delta rows filtered by this type's sync table name.
+            var localChanges = await _store.GetNIds<StoreDelta>(
+                new WhereClauses($"table_name = {SyncClass.GetSyncClassName<T>()}"));
             ids.AddRange(localChanges);
 
             propData.LocalChangedIds = localChanges;
