@@ -16,7 +16,7 @@ namespace quaritor.Neptune.Integrations.Sync
                 JToken selectedToken = jsonObject.SelectToken(jsonPath.Key);
                 // A path that matches nothing in the object is skipped silently; no new property
                 // is created.
-                selectedToken?.Replace(JToken.FromObject(jsonPath.Value));
+                selectedToken?.Replace(jsonPath.Value == null ? JValue.CreateNull() : JToken.FromObject(jsonPath.Value));
             }
 
             // Populate the target with the updated JSON
