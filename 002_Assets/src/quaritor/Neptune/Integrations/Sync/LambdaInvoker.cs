@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Globalization;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -33,8 +34,8 @@ namespace quaritor.Neptune.Integrations.Sync
             // The same instant feeds both header and scope; if they came from two clock reads, a
             // midnight crossing could make the date and scope disagree and the signature would be
             // rejected.
-            string amzDate = utcNow.ToString("yyyyMMddTHHmmssZ");
-            string dateStamp = utcNow.ToString("yyyyMMdd");
+            string amzDate = utcNow.ToString("yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture);
+            string dateStamp = utcNow.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
 
             request.Headers["X-Amz-Date"] = amzDate;
             if (!string.IsNullOrEmpty(sessionToken))
@@ -144,8 +145,8 @@ namespace quaritor.Neptune.Integrations.Sync
             request.ContentType = "application/json";
 
             DateTime utcNow = DateTime.UtcNow;
-            string amzDate = utcNow.ToString("yyyyMMddTHHmmssZ");
-            string dateStamp = utcNow.ToString("yyyyMMdd");
+            string amzDate = utcNow.ToString("yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture);
+            string dateStamp = utcNow.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
 
             request.Headers["X-Amz-Date"] = amzDate;
             if (!string.IsNullOrEmpty(sessionToken))
