@@ -139,7 +139,7 @@ namespace quaritor.Neptune.Integrations.Sync
         {
             var differences = new Dictionary<string, object>();
 
-            // Only keys in updated are checked, so paths removed in updated are never reported.
+            // Keys in updated are checked first; paths missing from updated are reported as null below.
             foreach (var kvp in updated)
             {
                 var path = kvp.Key;
@@ -156,6 +156,13 @@ namespace quaritor.Neptune.Integrations.Sync
                     {
                         differences[path] = updatedValue;
                     }
+                }
+            }
+            foreach (var kvp in source)
+            {
+                if (!updated.ContainsKey(kvp.Key))
+                {
+                    differences[kvp.Key] = null;
                 }
             }
             return differences;
