@@ -34,7 +34,7 @@ namespace quaritor.Neptune.Integrations.Sync
         private static void ProcessProperties(object obj1, object obj2, Type type, Dictionary<string, Change> differences)
         {
             // SyncIgnore properties are skipped; the key is the SyncProperty name if there is one.
-            foreach (var prop in type.GetProperties().Where(p => p.GetCustomAttribute<SyncIgnore>() == null))
+            foreach (var prop in type.GetProperties().Where(p => p.GetCustomAttribute<SyncIgnore>() == null && p.GetIndexParameters().Length == 0))
             {
                 var syncProps = prop.GetCustomAttribute<SyncPropertyAttribute>();
                 var value1 = prop.GetValue(obj1);
