@@ -69,7 +69,7 @@ namespace quaritor.Neptune.Integrations.Sync
             visited.Add(right);
             
             //Handle collections
-            switch (right)
+            switch (right ?? left)
             {
                 case IEnumerable collection when right is not string:
                 {
