@@ -86,17 +86,26 @@ namespace quaritor.Neptune.Integrations.Sync
         }
 
 
-        public string UpdateByQuery<T>(StoreDelta delta)
+        /// <summary>
+        /// The values and ids go in args, in the order of the statements' placeholders.
+        /// </summary>
+        public string UpdateByQuery<T>(StoreDelta delta, out object[] args)
         {
             var changeSet = delta.Updates;
 
             var query = "";
+            var values = new List<object>();
             var tableName = SyncClass.GetSyncClassName<T>();
             var idName = SyncId.GetSyncIdName<T>();
             foreach (var change in changeSet)
+            {
                 query += $"UPDATE {delta.TableName} " +
-                         $"SET {change.Key} = {change.Value} " +
-                         $"WHERE {idName} = {delta.Id};";
+                         $"SET {change.Key} = ? " +
+                         $"WHERE {idName} = ?;";
+                values.Add(change.Value);
+                values.Add(delta.Id);
+            }
+            args = values.ToArray();
             return query;
         }
     }
