@@ -56,7 +56,7 @@ namespace quaritor.Neptune.Integrations.Sync
 							foreach ( var nestedProp in prop.PropertyType.GetProperties() )
 							{
 								var nestedValue = nestedProp.GetValue( propValue );
-								jsonObject.Add( $"{jsonKey}.{nestedProp.Name}", JToken.FromObject( nestedValue, serializer ) );
+								jsonObject.Add( $"{jsonKey}.{nestedProp.Name}", nestedValue == null ? JValue.CreateNull() : JToken.FromObject( nestedValue, serializer ) );
 							}
 						}
 						else
@@ -86,7 +86,7 @@ namespace quaritor.Neptune.Integrations.Sync
 							foreach ( var nestedField in field.FieldType.GetFields() )
 							{
 								var nestedValue = nestedField.GetValue( fieldValue );
-								jsonObject.Add( $"{jsonKey}.{nestedField.Name}", JToken.FromObject( nestedValue, serializer ) );
+								jsonObject.Add( $"{jsonKey}.{nestedField.Name}", nestedValue == null ? JValue.CreateNull() : JToken.FromObject( nestedValue, serializer ) );
 							}
 						}
 						else
@@ -121,7 +121,7 @@ namespace quaritor.Neptune.Integrations.Sync
 						var nestedInstance = Activator.CreateInstance( prop.PropertyType );
 						foreach ( var nestedProp in prop.PropertyType.GetProperties() )
 						{
-							var nestedToken = jsonObject.SelectToken( $"{jsonKey}.{nestedProp.Name}" );
+							var nestedToken = jsonObject[ $"{jsonKey}.{nestedProp.Name}" ];
 							if ( nestedToken != null )
 							{
 								var nestedValue = nestedToken.ToObject( nestedProp.PropertyType, serializer );
@@ -159,7 +159,7 @@ namespace quaritor.Neptune.Integrations.Sync
 						var nestedInstance = Activator.CreateInstance( field.FieldType );
 						foreach ( var nestedField in field.FieldType.GetFields() )
 						{
-							var nestedToken = jsonObject.SelectToken( $"{jsonKey}.{nestedField.Name}" );
+							var nestedToken = jsonObject[ $"{jsonKey}.{nestedField.Name}" ];
 							if ( nestedToken != null )
 							{
 								var nestedValue = nestedToken.ToObject( nestedField.FieldType, serializer );
