@@ -66,13 +66,13 @@ namespace quaritor.Neptune
         }
 
         /// <summary>
-        /// The commit is started without being awaited, so this returns the input items at once.
-        /// The pipeline may still be running, and any exception it throws is not observed here.
+        /// The commit is awaited, so this returns the items the pipeline produced once it has finished.
+        /// Any exception the pipeline throws reaches the caller.
         /// </summary>
-        public Task<StoreResult<T>> CommitAsync<T>(List<T> items, params object[] otherData)
+        public async Task<StoreResult<T>> CommitAsync<T>(List<T> items, params object[] otherData)
         {
-            Commit(items, otherData);
-            return Task.FromResult(new StoreResult<T>() { Items = items });
+            var results = await Commit(items, otherData);
+            return new StoreResult<T>() { Items = results.Items };
         }
 
         /// <summary>
