@@ -28,8 +28,8 @@ namespace quaritor.Neptune.Pipeline
             object[] otherData,
             Func<BehaviourContext<TSubject>, IBehaviour, List<TInput>, Task> behaviourExecutor)
         {
-            // The context starts empty; items are added only when TInput can be assigned from
-            // TSubject, otherwise the steps must fill it themselves.
+            // The context starts empty; items are added only when TSubject can be assigned from
+            // TInput, otherwise the steps must fill it themselves.
             var context = ProcessorUtils.CreateContext<TSubject>(null, new PropData(otherData));
             context.PipelineId = pipeline.Id;
             ProcessorUtils.ApplyInputDataToContextIfAssignable<TSubject,TInput>(context, dataItems);
@@ -105,9 +105,10 @@ namespace quaritor.Neptune.Pipeline
             while (taskQueueData.TryDequeue(out var taskData))
             {
                 // Waiting here before starting each task keeps the number of running batches
-                // within the semaphore count; each task releases its slot in finally.
+                // within the semaphore count; each task releases its slot in finally, or on
+                // cancellation when it never starts.
                 await semaphore.WaitAsync();
-                tasks.Add(Task.Run(async () =>
+                var task = Task.Run(async () =>
                 {
                     try
                     {
@@ -115,8 +116,8 @@ namespace quaritor.Neptune.Pipeline
 
                         foreach (var behaviour in pipeline.Behaviours)
                         {
-                            // Steps with a pre- or post-batch attribute on the class run outside
-                            // the batch loop, so they are skipped here.
+                            // Steps with a pre- or post-batch attribute on the class or a method
+                            // run outside the batch loop, so they are skipped here.
                             if (IsPreOrPostBehaviour(behaviour))
                                 continue;
 
@@ -132,6 +133,7 @@ namespace quaritor.Neptune.Pipeline
                     }
                     catch (Exception ex)
                     {
+                        taskData.context.AddError(-1, ex.Message);
                         Debug.LogError(
                             $"{nameof(NeptunePipeline)}: Critical Error in {pipeline.GetType().Name}: {ex.Message}\n------------- Stack Trace Below -------------");
                         Debug.LogException(ex);
@@ -146,7 +148,9 @@ namespace quaritor.Neptune.Pipeline
                     {
                         semaphore.Release();
                     }
-                }, cancellationTokenSource.Token));
+                }, cancellationTokenSource.Token);
+                task.ContinueWith(_ => semaphore.Release(), TaskContinuationOptions.OnlyOnCanceled);
+                tasks.Add(task);
             }
 
             try
@@ -201,7 +205,8 @@ namespace quaritor.Neptune.Pipeline
         {
             // Inherited attributes count, so a subclass of a pre- or post-batch step is also kept
             // out of the batch loop.
-            return behaviour.GetType().GetCustomAttributes(typeof(TAttribute), true).Length > 0;
+            return behaviour.GetType().GetCustomAttributes(typeof(TAttribute), true).Length > 0
+                || behaviour.GetType().GetMethods().Any(m => m.GetCustomAttributes(typeof(TAttribute), true).Length > 0);
         }
 
         /// <summary>
@@ -238,9 +243,10 @@ namespace quaritor.Neptune.Pipeline
 
         static List<IBehaviour> GetBehavioursWithMethodAttribute<TAttribute>(NeptunePipeline pipeline)
         {
-            // This looks at attributes on the methods, while IsPreOrPostBehaviour looks at the
-            // class, so one step can match one check and not the other.
-            return pipeline.Behaviours.Where(b => b.GetType().GetMethods().Any(m => m.GetCustomAttributes(typeof(TAttribute), true).Length > 0)).ToList();
+            // This looks at attributes on the class and on the methods, as IsPreOrPostBehaviour
+            // does, so both checks match the same steps.
+            return pipeline.Behaviours.Where(b => b.GetType().GetCustomAttributes(typeof(TAttribute), true).Length > 0
+                || b.GetType().GetMethods().Any(m => m.GetCustomAttributes(typeof(TAttribute), true).Length > 0)).ToList();
         }
     }
 }
