@@ -32,13 +32,12 @@ namespace quaritor.Neptune.Pipeline
 
         internal static void ApplyInputDataToContextIfAssignable<TSubject, TInput>(BehaviourContext<TSubject> context, List<TInput> inputData)
         {
-            if (!typeof(TInput).IsAssignableFrom(typeof(TSubject)))
+            if (!typeof(TSubject).IsAssignableFrom(typeof(TInput)))
             {
                 return;
             }
 
-            // The cast throws at run time if an element is not really a TSubject, even though the
-            // type check passed.
+            // Once the type check has passed, every element is a TSubject and the cast succeeds.
             context.Items.AddRange(inputData.Cast<TSubject>());
         }
 
@@ -51,7 +50,7 @@ namespace quaritor.Neptune.Pipeline
             List<List<TInput>> batchesData)
         {
             var batches = CreateContextBatches(context, batchesData.Count);
-            if (!typeof(TInput).IsAssignableFrom(typeof(TSubject)))
+            if (!typeof(TSubject).IsAssignableFrom(typeof(TInput)))
             {
                 return batches;
             }
@@ -92,9 +91,12 @@ namespace quaritor.Neptune.Pipeline
 
             for (int i = 0; i < batchCount; i++)
             {
-                // Values are keyed again by their run-time type name, so keys stored with Set<T>
-                // under a base type name come back under the concrete type name.
-                PropData itemPropData = new PropData(sourceContext.PropData.Values.ToArray());
+                // Values keep the keys they were stored under in the source context.
+                PropData itemPropData = new PropData();
+                foreach (var entry in sourceContext.PropData)
+                {
+                    itemPropData[entry.Key] = entry.Value;
+                }
                 var context = new BehaviourContext<T>
                 {
                     PropData = itemPropData,
