@@ -92,6 +92,8 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
             // id would exist and nothing would count as added.
             AddToQueue($"{map.TableName}-commit", () =>
             {
+                try
+                {
                 var itemIds = items.Cast<INeptuneId>().Select(item => item.NId).ToList();
                 // Single quotes are doubled inside each id, so an id of O'Neil becomes 'O''Neil'
                 // in the IN list.
@@ -110,6 +112,12 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
                 // before the commit listeners have run.
                 tcs.SetResult(sResult);
                 OnCommit?.Invoke(sResult);
+                }
+                catch (Exception e)
+                {
+                    tcs.TrySetException(e);
+                    throw;
+                }
             });
             return tcs.Task;
         }
@@ -121,6 +129,8 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
             var map = Connection.GetMapping(typeof(T), CreateFlags.None);
             AddToQueue($"{map.TableName}-delete", () =>
             {
+                try
+                {
                 // The mapping is read again inside the queued action, so it follows the connection
                 // that is current when the action runs.
                 var map = Connection.GetMapping(typeof(T), CreateFlags.None);
@@ -134,6 +144,12 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
                 string query = $"DELETE FROM {map.TableName} WHERE {map.PK.Name} IN ({idCsv})";
                 Connection.Execute(query);
                 tcs.SetResult(sResult);
+                }
+                catch (Exception e)
+                {
+                    tcs.TrySetException(e);
+                    throw;
+                }
             });
             return tcs.Task;
         }
@@ -152,6 +168,8 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
             // other operations.
             AddToQueue("get", () =>
             {
+                try
+                {
                 var map = Connection.GetMapping(typeof(T), CreateFlags.None);
                 var query = $"SELECT NId FROM {map.TableName}";
 
@@ -163,6 +181,12 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
                 // Rows are cast to INeptuneId, so T must implement it.
                 var nids = results.Select(r => (r as INeptuneId).NId).ToList();
                 tcs.SetResult(nids);
+                }
+                catch (Exception e)
+                {
+                    tcs.TrySetException(e);
+                    throw;
+                }
             });
             return tcs.Task;
         }
@@ -179,6 +203,8 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
             var map = Connection.GetMapping(typeof(T), CreateFlags.None);
             AddToQueue($"{map.TableName}-get", () =>
             {
+                try
+                {
                 var map = Connection.GetMapping(typeof(T), CreateFlags.None);
                 string tableName = map.TableName ?? typeof(T).Name;
                 // The key column is fixed as "nid" instead of the mapped primary key.
@@ -199,6 +225,12 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
                 sResult.Items.AddRange(results);
 
                 tcs.SetResult(sResult);
+                }
+                catch (Exception e)
+                {
+                    tcs.TrySetException(e);
+                    throw;
+                }
             });
             return tcs.Task;
         }
