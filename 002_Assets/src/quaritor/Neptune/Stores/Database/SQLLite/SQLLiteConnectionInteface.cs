@@ -67,8 +67,15 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
 
             _sql.AddToQueue($"{map.TableName}-get", () =>
             {
-                var results = Task.FromResult(Connection.DeferredQuery(map, query).ToArray()).Result.Select(r => (T)r).ToArray();
-                tcs.SetResult(results.ToList());
+                try
+                {
+                    var results = Task.FromResult(Connection.DeferredQuery(map, query).ToArray()).Result.Select(r => (T)r).ToArray();
+                    tcs.SetResult(results.ToList());
+                }
+                catch (Exception e)
+                {
+                    tcs.SetException(e);
+                }
             });
 
             await tcs.Task;
@@ -121,9 +128,16 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
             var map = Connection.GetMapping(typeof(T), CreateFlags.None);
             _sql.AddToQueue($"{map.TableName}-commit", () =>
             {
-                // Writes context.Items, not the items argument.
-                Connection.InsertOrReplaceAll(context.Items);
-                tcs.SetResult(true);
+                try
+                {
+                    // Writes the items argument.
+                    Connection.InsertOrReplaceAll(items);
+                    tcs.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    tcs.SetException(e);
+                }
             });
 
             return tcs.Task;
@@ -138,8 +152,8 @@ namespace quaritor.Neptune.Stores.Database.SQLLite
         {
             var map = Connection.GetMapping(typeof(T), CreateFlags.None);
             var idCsv = string.Join(",", ids.Select(id => $"'{id?.Replace("'", "''")}'"));
-            // Rows are matched on a column named pid, not on the mapped primary key.
-            string query = $"DELETE FROM {map.TableName} WHERE pid IN ({idCsv})";
+            // Rows are matched on the mapped primary key.
+            string query = $"DELETE FROM {map.TableName} WHERE {map.PK.Name} IN ({idCsv})";
             Connection.Execute(query);
 
             return Task.CompletedTask;
