@@ -91,9 +91,9 @@ namespace quaritor.Neptune.Stores.Files
 
         public Task<List<string>> GetNIds<T>(params object[] otherData)
         {
-            // Every file in the folder is read as a T, whatever its name, so files of other types
-            // are included or may fail to deserialize.
-            var files = Directory.GetFiles(FolderPath);
+            // Only files whose names fit the pattern for T are read as a T.
+            var searchPattern = string.Format(FileNamePattern, typeof(T).Name, "*");
+            var files = Directory.GetFiles(FolderPath, searchPattern);
             var ids = new List<string>();
             foreach (var file in files)
             {
