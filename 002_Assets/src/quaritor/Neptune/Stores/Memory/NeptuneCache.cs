@@ -116,10 +116,11 @@ namespace quaritor.Neptune.Stores.Memory
 
         public Task<List<string>> GetNIds<T>(params object[] otherData)
         {
-            // Returns the NIds of every type in the cache, not only those of T. Only the prefix
-            // for T's Name is stripped from the keys.
+            // Returns the NIds of the entries whose key carries the prefix for T's Name, with
+            // that prefix stripped from the keys.
             return Task.FromResult(
-                this.Keys.Select(key => key.Replace(typeof(T).Name + "_", "")).ToList()
+                this.Keys.Where(key => key.StartsWith(typeof(T).Name + "_", StringComparison.Ordinal))
+                    .Select(key => key.Substring(typeof(T).Name.Length + 1)).ToList()
             );
         }
 
@@ -129,9 +130,8 @@ namespace quaritor.Neptune.Stores.Memory
             
             // These may not be T items so we need to convert them to strings first
             List<string> idsWType = ids.Select(id => GetStoreId<T>(id)).ToList();
-            // Every key not asked for in this call is queued for removal, so a Get clears all
-            // other entries, including those of other types.
-            List<string> oldIds = Keys.Where(key => !idsWType.Contains(key)).ToList();
+            // Requested keys found expired in this call are queued for removal.
+            List<string> oldIds = new List<string>();
 
             foreach(var id  in idsWType)
             {
