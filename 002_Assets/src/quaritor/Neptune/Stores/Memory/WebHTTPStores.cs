@@ -22,8 +22,13 @@ namespace quaritor.Neptune.Stores.Memory
                 var task = Task.Run(() =>
                 {
                     // Make an HTTP request to the url and get the response
-                    var response = new HttpClient().GetAsync(url).Result;
-                    var json = response.Content.ReadAsStringAsync().Result;
+                    string json;
+                    using (var client = new HttpClient())
+                    using (var response = client.GetAsync(url).Result)
+                    {
+                        response.EnsureSuccessStatusCode();
+                        json = response.Content.ReadAsStringAsync().Result;
+                    }
                     // The shared list is locked because several pool threads add to it at the same
                     // time.
                     lock (result)
