@@ -150,10 +150,7 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
             _transferstatemachine = PCConnector.instance;
             _transferstatemachine.OnDiveLogDownloadComplete += OnDiveDownloaded;
             _pairedDiveComputers = PairedDiveComputers.instance;
-            _pairedDiveComputers.OnListChanged += ((obj, eventargs) =>
-            {
-                refreshDCButtons();
-            });
+            _pairedDiveComputers.OnListChanged += OnPairedListChanged;
 
             refreshDCButtons();
             if (this.dc_ButtonList != null && this.dc_ButtonList.Count > 0)
@@ -264,6 +261,43 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
         {
             _firmwareManifestDownloadDialogueUi = new FirmwareManifestDownloadDialogueUI();
             _firmwareManifestDownloadDialogueUi.InitializeUIDialogues();
+        }
+
+        private void OnPairedListChanged(object sender, EventArgs e)
+        {
+            refreshDCButtons();
+        }
+
+        public void OnDestroy()
+        {
+            Settings.blueToothModeChange -= OnBluetoothModeChangeCallback;
+            var commandManager = CommandManager.CommandManager.instance;
+            if (commandManager != null)
+            {
+                commandManager.OnDivesDownloaded -= OnDivesDownloaded;
+                commandManager.OnDivesDownloaded -= OnDiagnosticsDownloaded;
+                commandManager.OnFailedInitialization -= FailedInitializationDialog;
+                commandManager.OnFirmwareUpdated -= OnFirmwareTransferComplete;
+                commandManager.OnManifestDownloadComplete -= DisplayManifest;
+                commandManager.OnManifestDownloadComplete -= DisplayDiagnosticsManifest;
+                commandManager.OnConnectionFinalized -= OnConnectionFinalized;
+                commandManager.OnDisconnect -= OnDisconnect;
+                commandManager.OnDeviceConnecting -= OnDeviceConnecting;
+            }
+            if (_diveComputerConnector != null)
+            {
+                _diveComputerConnector.Info -= ConnectorMessage;
+                _diveComputerConnector.Error -= ConnectorError;
+                _diveComputerConnector.TransferProgress -= OnProgress;
+            }
+            if (_transferstatemachine != null)
+            {
+                _transferstatemachine.OnDiveLogDownloadComplete -= OnDiveDownloaded;
+            }
+            if (_pairedDiveComputers != null)
+            {
+                _pairedDiveComputers.OnListChanged -= OnPairedListChanged;
+            }
         }
 
         void DisablePanels()
