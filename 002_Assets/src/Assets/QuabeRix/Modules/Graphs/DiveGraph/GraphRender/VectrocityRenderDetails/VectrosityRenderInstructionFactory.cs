@@ -28,10 +28,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         /// </summary>
         private readonly Vector2[] _twoPoints = new Vector2[2];
         /// <summary>
-        /// Scratch buffer reused across calls; a DrawLineSegments call with more than 5000 points
-        /// overruns it and throws.
+        /// Scratch buffer reused across calls; it grows when a DrawLineSegments call has more points.
         /// </summary>
-        private readonly Vector2[] _unityLineSegmentedVector2S = new Vector2[BatchLineSegmentedVectorMaxPointsSize];
+        private Vector2[] _unityLineSegmentedVector2S = new Vector2[BatchLineSegmentedVectorMaxPointsSize];
         private readonly Triangulator _triangulator = new Triangulator();
         private ObjectPool<VectrosityRenderInstructionPackage> _pool;
         private float _width;
@@ -197,6 +196,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphRender.VectrocityRenderD
         {
             var segmentedLineBatchData = _instructionPackage.SegmentedLineBatchData;
             var count = points.Count;
+            if (count > _unityLineSegmentedVector2S.Length)
+                _unityLineSegmentedVector2S = new Vector2[count];
 
             // Points are copied into the shared buffer first so the pair loop below reads Unity
             // vectors without converting each point twice.
