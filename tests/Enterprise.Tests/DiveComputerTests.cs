@@ -262,5 +262,19 @@ namespace Enterprise.Tests
             Assert.Contains("_autoConnectToggle", output);
             Assert.Contains("_serialNumberText: Serial number: 10000007", output);
         }
+
+        // A paired computer is kept as its identity line and read back on the next start, and the DiveCAN device list
+        // gives the same line: the hex id and maker code come back as written (80 the gateway, 12 eighteen, maker A or 10).
+        [Fact]
+        public void PairedComputerReadsBackWithItsHexIdAndMakerCode()
+        {
+            var paired = new QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer { Id = 0x80, ManufacturerId = 0x0A,
+                SerialNumber = "D08F69C1", Description = "Teric", SoftwareVersion = "94", HardwareType = "0A-0A", FirmwareLanguage = "0",
+                BluetoothID = "00:13:43:0A:1B:09", BluetoothProtocol = "Classic", FriendlyName = "Mine" };
+            var read = new QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer(paired.ToString());
+            Assert.Equal((0x80, 0x0A, "Teric", "Mine"), (read.Id, read.ManufacturerId, read.Description, read.FriendlyName));
+            var gateway = new QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer("405,12, D08F69C1, 10 Teric, 94, DF=1 0 0, UL=1 0 0 HT=0A-0A LANG=0");
+            Assert.Equal((0x12, 0x10, "Teric"), (gateway.Id, gateway.ManufacturerId, gateway.Description));
+        }
     }
 }
