@@ -304,6 +304,17 @@ namespace Enterprise.Tests
             notification.OnClick();
             EngineLoop.RunUntil(() => !notification.GameObject.activeSelf, 60 * 10);
             Assert.False(notification.GameObject.activeSelf);
+
+            // clicked twice while it slides out: the next notice, shown in its place, stays with its own text
+            var twice = controller.Show("Sync complete");
+            twice.OnClick();
+            EngineLoop.RunFrames(30);
+            twice.OnClick();
+            EngineLoop.RunUntil(() => !twice.GameObject.activeSelf, 60 * 10);
+            var next = controller.Show("2 dives downloaded");
+            EngineLoop.RunFrames(60);
+            Assert.True(next.GameObject.activeSelf);
+            Assert.Equal("2 dives downloaded", next.View.Label.text);
         }
 
         private static void SetField(object target, Type type, string name, object value)
