@@ -10,6 +10,7 @@ namespace QuabeRix.TELBETEC.Extensions
     public class TextTruncExt : Text
     {
         string updatedText = string.Empty;
+        string truncatedFrom = string.Empty;
 
         /// <summary>
         /// The generator still holds counts from the previous build, so truncation takes effect one
@@ -23,6 +24,7 @@ namespace QuabeRix.TELBETEC.Extensions
             if (base.text.Length > tText.characterCountVisible && tText.characterCount > 5 && tText.characterCountVisible >= 3)
             {
                 // Truncate the text to the visible characters and append an ellipsis
+                truncatedFrom = base.text;
                 updatedText = base.text.Substring(0, base.cachedTextGenerator.characterCountVisible - 3) + "...";
             }
 
@@ -35,7 +37,7 @@ namespace QuabeRix.TELBETEC.Extensions
         /// </summary>
         private void Update()
         {
-            if (updatedText != string.Empty && updatedText != base.text)
+            if (updatedText != string.Empty && updatedText != base.text && base.text == truncatedFrom)
             {
                 base.text = updatedText;
             }
