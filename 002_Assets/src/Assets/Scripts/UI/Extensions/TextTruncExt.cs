@@ -9,6 +9,7 @@ namespace Assets.Scripts.UI.Extensions
     {
         #region Private/Protected Variables
         string updatedText = string.Empty;
+        string truncatedFrom = string.Empty;
         #endregion
         #region UnityOverriddenMethods
         /// <summary>
@@ -24,7 +25,10 @@ namespace Assets.Scripts.UI.Extensions
             if (this.text.Length > cache.characterCountVisible)
             {
                 if (cache.characterCount > 5 && cache.characterCountVisible >= 3) //to prevent crazy text messes on small text boxes
+                {
+                    truncatedFrom = this.text;
                     updatedText = this.text.Substring(0, cachedTextGenerator.characterCountVisible - 3) + "...";
+                }
             }
 
             base.OnPopulateMesh(toFill);
@@ -37,7 +41,7 @@ namespace Assets.Scripts.UI.Extensions
         {
             if (updatedText != string.Empty)
             {
-                if (updatedText != text)
+                if (updatedText != text && text == truncatedFrom)
                 {
                     this.text = updatedText;
                 }
