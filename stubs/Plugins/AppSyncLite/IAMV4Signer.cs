@@ -20,8 +20,8 @@ namespace Sre.AppSyncLite
             var uri = new Uri(url);
             var service = uri.AbsolutePath.EndsWith("/graphql") || uri.AbsolutePath.EndsWith("/connect") ? "appsync" : "lambda";
             var now = DateTime.UtcNow;
-            var amzDate = now.ToString("yyyyMMddTHHmmssZ");
-            var dateStamp = now.ToString("yyyyMMdd");
+            var amzDate = now.ToString("yyyyMMddTHHmmssZ", System.Globalization.CultureInfo.InvariantCulture);
+            var dateStamp = now.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
             var result = new Dictionary<string, string>(headers ?? new Dictionary<string, string>());
             result["X-Amz-Date"] = amzDate;
