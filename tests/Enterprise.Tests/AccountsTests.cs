@@ -278,6 +278,26 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ASiteSavedOnOneDeviceArrivesOnAnotherWhereMoreSitesThanAGetBatchWaitToBeSent()
+        {
+            var session = SignedIn("batches@example.com", "Abcdef1!");
+            // each device's sites as its store saves them, synced as the app syncs them
+            List<string> SaveAndSync(string device, params string[] names)
+            {
+                var db = Path.Combine(_root, device + ".db");
+                var sites = Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence.NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(db);
+                foreach (var name in names) sites.SaveDiveSite(new Assets.QuabeRix.Modules.Location.LocationCore.Models.GeolocationSite { Name = name, UniqueId = device + name });
+                var neptune = new SWCNeptuneSync(new quaritor.Neptune.Stores.Database.SQLLite.NeptuneSQL(new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference(db)));
+                Pump(() => neptune.Sync(new ServiceCredentials { IdentityId = session.identityId, TemporaryCredentials = session.credentials }));
+                return new Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence.DiveSiteDB(db).GetAllDiveSites().Result.Select(s => s.Name).ToList();
+            }
+
+            SaveAndSync("phone", "Canyon");
+            // the desktop has 51 sites not sent yet, more than the get's batch of 50: its sync still brings the phone's site
+            Assert.Contains("Canyon", SaveAndSync("desktop", Enumerable.Range(0, 51).Select(i => "Reef " + i).ToArray()));
+        }
+
+        [Fact]
         public void ConsentSwitchRecordsTheAnalyticsAgreementOnTheAccount()
         {
             var account = new UserAccounts().CreateAccount("cloud@example.com", "Cloud", "cloud@example.com");
