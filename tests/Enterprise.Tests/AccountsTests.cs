@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using Amazon.SecurityToken.Model;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.Sync;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
+using Assets.QuabeRix.Modules.Location.LocationCore.Models;
 using quaritor.Neptune.Integrations.Sync;
 using quaritor.Neptune.Pipeline;
 using Assets.QuabeRix.Modules.UserProfile.Panels.ManageUserAccount;
@@ -295,6 +297,31 @@ namespace Enterprise.Tests
             SaveAndSync("phone", "Canyon");
             // the desktop has 51 sites not sent yet, more than the get's batch of 50: its sync still brings the phone's site
             Assert.Contains("Canyon", SaveAndSync("desktop", Enumerable.Range(0, 51).Select(i => "Reef " + i).ToArray()));
+        }
+
+        [Fact]
+        public void ASiteWhoseRegionIsClearedOnOneDeviceIsUpdatedOnTheOther()
+        {
+            var session = SignedIn("sites@example.com", "Abcdef1!");
+            var credentials = new ServiceCredentials { IdentityId = session.identityId, TemporaryCredentials = session.credentials };
+            // two devices of the account, each syncing the sites database beside its user database, as the app opens it
+            var devices = new[] { "one", "two" }.Select(name =>
+            {
+                Directory.CreateDirectory(Path.Combine(_root, name));
+                var sync = new SWCNeptuneSync(new QuabeRix.Neptune.NSQLLite.SWCNSQL(new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference(Path.Combine(_root, name, "user.db"))).NSQL);
+                return (sync, db: Path.Combine(_root, name, DiveSiteDBFactory.DiveSiteDatabaseName));
+            }).ToArray();
+            var store = NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(devices[0].db);
+            var site = new GeolocationSite { UniqueId = "site-1", Name = "Reef", Region = "Red Sea", Latitude = 27.9, Longitude = 34.3 };
+            store.SaveDiveSite(site);
+            foreach (var device in devices) Pump(() => device.sync.Sync(credentials));
+
+            site.Name = "Lighthouse Reef";
+            site.Region = null;
+            store.SaveDiveSite(site);
+            foreach (var device in devices) Pump(() => device.sync.Sync(credentials));
+            var kept = new DiveSiteDB(devices[1].db).GetAllDiveSites().Result.Single();
+            Assert.Equal(("Lighthouse Reef", (string)null), (kept.Name, kept.Region));
         }
 
         [Fact]
