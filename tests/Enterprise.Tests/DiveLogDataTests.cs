@@ -273,6 +273,11 @@ namespace Enterprise.Tests
             Directory.CreateDirectory(dir);
             var reference = new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference(Path.Combine(dir, "user.db"));
             var sql = new QuabeRix.Neptune.NSQLLite.SWCNSQL(reference).NSQL;
+            // a save before its table is made ends with the store's error, and the batches behind it are let go, not waited for
+            var table = new quaritor.Neptune.NeptuneTable(new quaritor.Neptune.Pipeline.NeptunePipeline(
+                new quaritor.Neptune.Integrations.Sync.SyncDeltaCommitBehaviour(sql)) { TerminateOnException = true, BatchSize = 1 });
+            var failed = System.Threading.Tasks.Task.Run(() => table.Commit(new System.Collections.Generic.List<quaritor.Neptune.Integrations.Sync.SyncableMeta> { Meta("x", "gear"), Meta("y", "gear"), Meta("z", "gear") }));
+            Assert.True(failed.Wait(TimeSpan.FromSeconds(30)) && failed.Result.HasError);
             sql.Connection.CreateTable<quaritor.Neptune.Integrations.Sync.SyncableMeta>();
             var files = new quaritor.Neptune.Stores.Files.JsonFileStore(Directory.CreateDirectory(Path.Combine(dir, "json")).FullName);
             T Wait<T>(System.Threading.Tasks.Task<T> task) { while (!task.IsCompleted) UnityEngine.EngineLoop.RunFrame(); return task.Result; }
