@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using Amazon.SecurityToken.Model;
 using Assets.Scripts.Communication.Cloud;
 using Assets.Scripts.Sync;
+using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence;
+using Assets.QuabeRix.Modules.Location.LocationCore.Models;
 using quaritor.Neptune.Integrations.Sync;
 using quaritor.Neptune.Pipeline;
 using Assets.QuabeRix.Modules.UserProfile.Panels.ManageUserAccount;
@@ -275,6 +277,51 @@ namespace Enterprise.Tests
             var context = new BehaviourContext<object> { PropData = new PropData(syncOp), CurrentBehaviourType = typeof(SendToServerBehaviour) };
             Pump(async () => { await new SendToServerBehaviour().DoAsync(context); return true; });
             Assert.Contains(context.Messages, message => message.Error);
+        }
+
+        [Fact]
+        public void ASiteSavedOnOneDeviceArrivesOnAnotherWhereMoreSitesThanAGetBatchWaitToBeSent()
+        {
+            var session = SignedIn("batches@example.com", "Abcdef1!");
+            // each device's sites as its store saves them, synced as the app syncs them
+            List<string> SaveAndSync(string device, params string[] names)
+            {
+                var db = Path.Combine(_root, device + ".db");
+                var sites = Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence.NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(db);
+                foreach (var name in names) sites.SaveDiveSite(new Assets.QuabeRix.Modules.Location.LocationCore.Models.GeolocationSite { Name = name, UniqueId = device + name });
+                var neptune = new SWCNeptuneSync(new quaritor.Neptune.Stores.Database.SQLLite.NeptuneSQL(new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference(db)));
+                Pump(() => neptune.Sync(new ServiceCredentials { IdentityId = session.identityId, TemporaryCredentials = session.credentials }));
+                return new Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persistence.DiveSiteDB(db).GetAllDiveSites().Result.Select(s => s.Name).ToList();
+            }
+
+            SaveAndSync("phone", "Canyon");
+            // the desktop has 51 sites not sent yet, more than the get's batch of 50: its sync still brings the phone's site
+            Assert.Contains("Canyon", SaveAndSync("desktop", Enumerable.Range(0, 51).Select(i => "Reef " + i).ToArray()));
+        }
+
+        [Fact]
+        public void ASiteWhoseRegionIsClearedOnOneDeviceIsUpdatedOnTheOther()
+        {
+            var session = SignedIn("sites@example.com", "Abcdef1!");
+            var credentials = new ServiceCredentials { IdentityId = session.identityId, TemporaryCredentials = session.credentials };
+            // two devices of the account, each syncing the sites database beside its user database, as the app opens it
+            var devices = new[] { "one", "two" }.Select(name =>
+            {
+                Directory.CreateDirectory(Path.Combine(_root, name));
+                var sync = new SWCNeptuneSync(new QuabeRix.Neptune.NSQLLite.SWCNSQL(new QuabeRix.Neptune.NSQLLite.SQLiteConnectionReference(Path.Combine(_root, name, "user.db"))).NSQL);
+                return (sync, db: Path.Combine(_root, name, DiveSiteDBFactory.DiveSiteDatabaseName));
+            }).ToArray();
+            var store = NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(devices[0].db);
+            var site = new GeolocationSite { UniqueId = "site-1", Name = "Reef", Region = "Red Sea", Latitude = 27.9, Longitude = 34.3 };
+            store.SaveDiveSite(site);
+            foreach (var device in devices) Pump(() => device.sync.Sync(credentials));
+
+            site.Name = "Lighthouse Reef";
+            site.Region = null;
+            store.SaveDiveSite(site);
+            foreach (var device in devices) Pump(() => device.sync.Sync(credentials));
+            var kept = new DiveSiteDB(devices[1].db).GetAllDiveSites().Result.Single();
+            Assert.Equal(("Lighthouse Reef", (string)null), (kept.Name, kept.Region));
         }
 
         [Fact]
