@@ -8,7 +8,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
     /// <summary>
-    /// Issue 17: the shell's jobs (settings and language, filter, layout, mobile feed, in-app commands) from AppHost's typed lines.
+    /// The shell's jobs (settings and language, filter, layout, mobile feed, in-app commands) from AppHost's typed lines.
     /// </summary>
     [Collection("Engine")]
     public class ShellTests
