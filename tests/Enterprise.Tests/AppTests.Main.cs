@@ -14,7 +14,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
     /// <summary>
-    /// Part A jobs whose classes reach Main (Settings' analytics, the console commands): this file builds once Main.cs is in.
+    /// The jobs whose classes reach Main (Settings' analytics, the console commands), and the helpers that start the app.
     /// </summary>
     public partial class AppTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
     /// <summary>
-    /// Part A: the app's own buttons and commands (version, what's new, settings, console commands).
+    /// The app's own buttons and commands (version, what's new, settings, console commands).
     /// </summary>
     [Collection("Engine")]
     public partial class AppTests : IDisposable

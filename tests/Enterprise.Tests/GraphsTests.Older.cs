@@ -22,7 +22,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-    // Part E's older graph path and statistics.
+    // The older graph path and the statistics.
     public partial class GraphsTests
     {
         internal static readonly string[] SeriesColourKeys = { "depth", "temp", "deco_fill", "gf", "ppO2", "ppHe", "ppN2", "O2Mv_low", "O2Mv_med", "O2Mv_high",

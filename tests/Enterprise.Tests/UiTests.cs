@@ -28,7 +28,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
     /// <summary>
-    /// Part F: the UI shell, dive list, dive details and autocomplete, through the app's own classes.
+    /// The UI shell, dive list, dive details and autocomplete, through the app's own classes.
     /// </summary>
     [Collection("Engine")]
     public class UiTests : IDisposable
