@@ -170,11 +170,11 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                 return graphAscentData;
             }
             
-            for (int i1 = 0; i1 < graphAscentData.AscentSamples.Count; i1++)
+            for (int i = 0; i < graphAscentData.AscentSamples.Count; i++)
             {
-                Vector2 depthSample = graphAscentData.AscentSamples[i1];
+                Vector2 depthSample = graphAscentData.AscentSamples[i];
                 depthSample.x += delta;
-                graphAscentData.AscentSamples[i1] = depthSample;
+                graphAscentData.AscentSamples[i] = depthSample;
             }
 
             return graphAscentData;

@@ -89,9 +89,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                 }
                 
                 float currentLastTimePoint = lastTimePoint;
-                for (int i1 = 0; i1 < decoData.TrackerPoints.Count; i1++)
+                for (int i = 0; i < decoData.TrackerPoints.Count; i++)
                 {
-                    Vector2 item = decoData.TrackerPoints[i1];
+                    Vector2 item = decoData.TrackerPoints[i];
                     item.x += currentLastTimePoint;
                     lastTimePoint = item.x;
                     resultDataObject.TrackerPoints.Add(item);
@@ -114,9 +114,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                         ClampDecoBack(decoData);
                     }
 
-                    for (int i1 = 0; i1 < decoData.DecoStopPoints.Count; i1++)
+                    for (int i = 0; i < decoData.DecoStopPoints.Count; i++)
                     {
-                        Vector2 item = decoData.DecoStopPoints[i1];
+                        Vector2 item = decoData.DecoStopPoints[i];
                         item.x += currentLastTimePoint;
                         resultDataObject.DecoStopPoints.Add(item);
                     }
@@ -124,29 +124,29 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
 
                 // Message points are shifted in place in the source lists before being copied, so
                 // the inputs carry the merged times afterwards.
-                for (int i1 = 0; i1 < decoData.MessagePoints.Count; i1++)
+                for (int i = 0; i < decoData.MessagePoints.Count; i++)
                 {
-                    var item = decoData.MessagePoints[i1];
+                    var item = decoData.MessagePoints[i];
                     item.TimePoint += currentLastTimePoint;
-                    decoData.MessagePoints[i1] = item;
+                    decoData.MessagePoints[i] = item;
                 }
 
                 resultDataObject.MessagePoints.AddRange(decoData.MessagePoints);
 
-                for (int i1 = 0; i1 < decoData.TtsMessagePoints.Count; i1++)
+                for (int i = 0; i < decoData.TtsMessagePoints.Count; i++)
                 {
-                    var item = decoData.TtsMessagePoints[i1];
+                    var item = decoData.TtsMessagePoints[i];
                     item.TimePoint += currentLastTimePoint;
-                    decoData.TtsMessagePoints[i1] = item;
+                    decoData.TtsMessagePoints[i] = item;
                 }
 
                 resultDataObject.TtsMessagePoints.AddRange(decoData.TtsMessagePoints);
 
-                for (int i1 = 0; i1 < decoData.TtsAtPlusFiveMessagePoints.Count; i1++)
+                for (int i = 0; i < decoData.TtsAtPlusFiveMessagePoints.Count; i++)
                 {
-                    var item = decoData.TtsAtPlusFiveMessagePoints[i1];
+                    var item = decoData.TtsAtPlusFiveMessagePoints[i];
                     item.TimePoint += currentLastTimePoint;
-                    decoData.TtsAtPlusFiveMessagePoints[i1] = item;
+                    decoData.TtsAtPlusFiveMessagePoints[i] = item;
                 }
 
                 resultDataObject.TtsAtPlusFiveMessagePoints.AddRange(decoData.TtsAtPlusFiveMessagePoints);
@@ -190,42 +190,42 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                 return graphDecoData;
             }
 
-            for (int i1 = 0; i1 < graphDecoData.TrackerPoints.Count; i1++)
+            for (int i = 0; i < graphDecoData.TrackerPoints.Count; i++)
             {
-                Vector2 item3 = graphDecoData.TrackerPoints[i1];
-                item3.x += delta;
-                graphDecoData.TrackerPoints[i1] = item3;
+                Vector2 trackerPoint = graphDecoData.TrackerPoints[i];
+                trackerPoint.x += delta;
+                graphDecoData.TrackerPoints[i] = trackerPoint;
             }
 
             if (graphDecoData.DecoStopPoints.Count > 0)
             {
-                for (int i1 = 0; i1 < graphDecoData.DecoStopPoints.Count; i1++)
+                for (int i = 0; i < graphDecoData.DecoStopPoints.Count; i++)
                 {
-                    Vector2 item3 = graphDecoData.DecoStopPoints[i1];
-                    item3.x += delta;
-                    graphDecoData.DecoStopPoints[i1] = item3;
+                    Vector2 stopPoint = graphDecoData.DecoStopPoints[i];
+                    stopPoint.x += delta;
+                    graphDecoData.DecoStopPoints[i] = stopPoint;
                 }
             }
 
-            for (int i1 = 0; i1 < graphDecoData.MessagePoints.Count; i1++)
+            for (int i = 0; i < graphDecoData.MessagePoints.Count; i++)
             {
-                var item = graphDecoData.MessagePoints[i1];
+                var item = graphDecoData.MessagePoints[i];
                 item.TimePoint += delta;
-                graphDecoData.MessagePoints[i1] = item;
+                graphDecoData.MessagePoints[i] = item;
             }
 
-            for (int i1 = 0; i1 < graphDecoData.TtsMessagePoints.Count; i1++)
+            for (int i = 0; i < graphDecoData.TtsMessagePoints.Count; i++)
             {
-                var item = graphDecoData.TtsMessagePoints[i1];
+                var item = graphDecoData.TtsMessagePoints[i];
                 item.TimePoint += delta;
-                graphDecoData.TtsMessagePoints[i1] = item;
+                graphDecoData.TtsMessagePoints[i] = item;
             }
 
-            for (int i1 = 0; i1 < graphDecoData.TtsAtPlusFiveMessagePoints.Count; i1++)
+            for (int i = 0; i < graphDecoData.TtsAtPlusFiveMessagePoints.Count; i++)
             {
-                var item = graphDecoData.TtsAtPlusFiveMessagePoints[i1];
+                var item = graphDecoData.TtsAtPlusFiveMessagePoints[i];
                 item.TimePoint += delta;
-                graphDecoData.TtsAtPlusFiveMessagePoints[i1] = item;
+                graphDecoData.TtsAtPlusFiveMessagePoints[i] = item;
             }
 
             return graphDecoData;
