@@ -68,37 +68,37 @@ namespace Assets.QuabeRix.Modules.Graphs.GraphCore.CustomSeries
         public string GetNearestStringToX(int startIdx, ScreenPoint point)
         {
             // A default struct has a null Message, so with no valid message the result is null.
-            AiMessagePoint point1 = new AiMessagePoint();
-            double num1 = double.MaxValue;
+            AiMessagePoint nearestMessagePoint = new AiMessagePoint();
+            double nearestMessageDistance = double.MaxValue;
             foreach (var iaMessagePoint in AiMessagePoints.Skip(startIdx))
             {
                 if (this.IsValidPoint(iaMessagePoint.TimePoint, point.Y))
                 {
-                    double num2 = Math.Abs(this.XAxis.Transform(iaMessagePoint.TimePoint, point.Y, this.YAxis).X - point.X);
-                    if (num2 < num1)
+                    double distance = Math.Abs(this.XAxis.Transform(iaMessagePoint.TimePoint, point.Y, this.YAxis).X - point.X);
+                    if (distance < nearestMessageDistance)
                     {
-                        point1 = iaMessagePoint;
-                        num1 = num2;
+                        nearestMessagePoint = iaMessagePoint;
+                        nearestMessageDistance = distance;
                     }
                 }
             }
 
-            double num3 = double.MaxValue;
+            double nearestDataPointDistance = double.MaxValue;
             foreach (var validDataPointSet in ValidDataPointSets)
             {
                 foreach (var dataPoint in validDataPointSet)
                 {
                     if (this.IsValidPoint(dataPoint))
                     {
-                        double num2 = Math.Abs(this.XAxis.Transform(dataPoint.X, dataPoint.Y, this.YAxis).X - point.X);
-                        if (num2 < num3)
-                            num3 = num2;
+                        double distance = Math.Abs(this.XAxis.Transform(dataPoint.X, dataPoint.Y, this.YAxis).X - point.X);
+                        if (distance < nearestDataPointDistance)
+                            nearestDataPointDistance = distance;
                     }
                 }
             }
-            if (num3 < num1)
+            if (nearestDataPointDistance < nearestMessageDistance)
                 return null;
-            return point1.Message;
+            return nearestMessagePoint.Message;
         }
 
         public struct AiMessagePoint
