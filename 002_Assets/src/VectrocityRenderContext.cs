@@ -350,13 +350,13 @@ public class VectrocityRenderContext : RenderContextBase
             return;
         }
 
-        Text text2 = textObject.GetComponent<Text>();
+        Text textComponent = textObject.GetComponent<Text>();
         RectTransform rectTransform = textObject.GetComponent<RectTransform>();
 
-        text2.text = text;
-        text2.alignment = VectrocityRenderContextUtility.OxyPlotAlignmentToTextAlignment(horizontalAlignment, verticalAlignment);
-        text2.fontSize = (int) fontSize;
-        text2.color = VectrocityRenderContextUtility.GetColorFromOxyColor(fill);
+        textComponent.text = text;
+        textComponent.alignment = VectrocityRenderContextUtility.OxyPlotAlignmentToTextAlignment(horizontalAlignment, verticalAlignment);
+        textComponent.fontSize = (int) fontSize;
+        textComponent.color = VectrocityRenderContextUtility.GetColorFromOxyColor(fill);
 
         textObject.transform.SetParent(_vectrosityRenderingPrefabPackage.VectorCanvas.transform, false);
         // Rotating about -Z turns the label clockwise for positive angles.
