@@ -209,8 +209,7 @@ public class GraphManager: MonoBehaviour
 
     private string ColorToHex(Color32 color)
     {
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
     
     public void LoadDiveGraphObjects(Assets.Scripts.DiveLog.DataModel.DiveLog divelog, List<DiveLogRecord> diveLogRecords)

@@ -67,8 +67,7 @@ namespace Assets.Scripts.Graph.OxyPlotVectorcityRenderContext
             T[] arrayToCopy = new T[rhs.Count];
             System.Array.Copy(rhs._array, arrayToCopy, rhs.Count);
 
-            List<T> result = new List<T>(arrayToCopy);
-            return result;
+            return new List<T>(arrayToCopy);
         }
 
         public void Add(T value)

@@ -267,8 +267,7 @@ namespace Assets.Scripts.Graph.VectrocityOxyplot.PlotView.VectrocityInfoPanel
             string seconds2DecimalString = seconds.ToString("00") + string.Format(FORMAT_STRING_COLOUR, UNITS_COLOUR_STRING, secondsAbbreviation);
 
             string depthDisplayString = hoursString + minutesString + seconds2DecimalString + "\n";
-            string result = string.Format(FORMAT_STRING_COLOUR, "#BBBBBB", ScriptLocalization.common.time) + " " + depthDisplayString;
-            return result;
+            return string.Format(FORMAT_STRING_COLOUR, "#BBBBBB", ScriptLocalization.common.time) + " " + depthDisplayString;
         }
 
         private string GetDecoString(DecoMessageAreaSeries decoMessageSeries, TrackerHitResult trackerHitResult, DataPointSeries modelDataPointSeries, bool isHoveredOver)

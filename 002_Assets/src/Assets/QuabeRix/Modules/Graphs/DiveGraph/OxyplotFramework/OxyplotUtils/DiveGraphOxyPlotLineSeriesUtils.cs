@@ -83,12 +83,10 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.OxyplotUtils
         {
             if (seriesType == GraphSeriesType.PressureRate)
             {
-                var seriesColourMap = styleContainer.SeriesColourMap[GraphSeriesSubtypeDictionaries.TankPressureRateColours[subType]];
-                return seriesColourMap;
+                return styleContainer.SeriesColourMap[GraphSeriesSubtypeDictionaries.TankPressureRateColours[subType]];
             }
 
-            var defaultColourMap = styleContainer.SeriesColourMap[GraphSeriesSubtypeDictionaries.SeriesSubtypeColourKeys[subType]];
-            return defaultColourMap;
+            return styleContainer.SeriesColourMap[GraphSeriesSubtypeDictionaries.SeriesSubtypeColourKeys[subType]];
         }
 
         /// <summary>

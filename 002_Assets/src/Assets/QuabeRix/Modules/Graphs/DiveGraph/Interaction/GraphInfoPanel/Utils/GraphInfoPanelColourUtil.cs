@@ -37,8 +37,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Ut
         public static string OxyColourToHex(OxyColor oxyColour)
         {
             // Alpha is dropped, so the result is always #RRGGBB, e.g. #00FFFF for cyan.
-            string colourStringHex = "#" + oxyColour.R.ToString("X2") + oxyColour.G.ToString("X2") + oxyColour.B.ToString("X2");
-            return colourStringHex;
+            return "#" + oxyColour.R.ToString("X2") + oxyColour.G.ToString("X2") + oxyColour.B.ToString("X2");
         }
 
         public static string GetSeriesColourHex(Series series)
