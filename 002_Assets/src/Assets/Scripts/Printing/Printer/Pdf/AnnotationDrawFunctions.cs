@@ -109,15 +109,15 @@ namespace Assets.Scripts.Printing.Printer.Pdf
             try
             {
                 // A field without /Q is treated as left aligned (0).
-                var value2 = 0;
+                var alignment = 0;
                 if (field != null && field.Alignment != null)
                 {
-                    value2 = field.Alignment.Value;
+                    alignment = field.Alignment.Value;
                 }
                 // Point and format must come from the same alignment value so the anchor and the
                 // text's alignment about it agree.
-                XPoint point = ConvertAlignmentToPoint(value2, field);
-                XStringFormat format = ConvertAlignmentFormat(value2);
+                XPoint point = ConvertAlignmentToPoint(alignment, field);
+                XStringFormat format = ConvertAlignmentFormat(alignment);
 
                 font = FitFontToFieldWidth(xGraphics, font, field, value);
 
