@@ -184,7 +184,7 @@ namespace Assets.Scripts.Printing.Model
             // The unit of the logged temperatures is taken from the log's depth unit system, not
             // from a separate temperature field. Min, max and average are converted to the user's
             // unit and then rounded to one decimal.
-            TemperatureUnits logCelsius = (TemperatureUnits)Settings.ToTemperatureUnits((LengthUnits)diveLog.DiveLogHeader.DepthUnitSystem);
+            TemperatureUnits logCelsius = Settings.ToTemperatureUnits((LengthUnits)diveLog.DiveLogHeader.DepthUnitSystem);
             float min = UnitConverter.PreciseRound(UnitConverter.ConvertTemperature(diveLog.InterpretedLogData.MinTemp, logCelsius, Settings.TemperatureUnit), 1);
             float max = UnitConverter.PreciseRound(UnitConverter.ConvertTemperature(diveLog.InterpretedLogData.MaxTemp, logCelsius, Settings.TemperatureUnit), 1);
             float avg = UnitConverter.PreciseRound(UnitConverter.ConvertTemperature(diveLog.InterpretedLogData.AverageTemp, logCelsius, Settings.TemperatureUnit), 1);

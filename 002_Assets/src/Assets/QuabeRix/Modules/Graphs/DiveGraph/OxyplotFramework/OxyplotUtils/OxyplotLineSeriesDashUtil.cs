@@ -79,7 +79,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.OxyplotUtils
         {
             if (seriesIndex >= _dashStyles.Count)
             {
-                int maxMultiplier = (int) Mathf.Floor((float) (seriesIndex / _dashStyles.Count));
+                int maxMultiplier = (int) Mathf.Floor(seriesIndex / _dashStyles.Count);
                 seriesIndex -= _dashStyles.Count * maxMultiplier;
             }
 
@@ -94,7 +94,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.OxyplotUtils
         {
             if (seriesIndex >= _dashStyles.Count)
             {
-                int maxMultiplier = (int)Mathf.Floor((float) (seriesIndex / _dashStyles.Count));
+                int maxMultiplier = (int)Mathf.Floor(seriesIndex / _dashStyles.Count);
                 seriesIndex -= _dashStyles.Count * maxMultiplier;
             }
 

@@ -186,7 +186,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             }
 
             // For events, the start is taken from OffsetValue and not from the first event time.
-            float startingPoint = (float) pointsData.OffsetValue;
+            float startingPoint = pointsData.OffsetValue;
             var delta = timeToAdd - startingPoint;
             if (delta == 0)
             {

@@ -74,7 +74,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             // Any tank message means the pressure reading is not usable.
             var sensor0Messages = Assets.Scripts.FileFormats.Import.DiveLogParser.Utility.DiveLogParserLocalizedUtil.ParseTankMessage_verbose(sample.WAISensor0Battery, sample.WAISensor0Pressure);
             if (sensor0Messages.IsNullOrEmpty())
-                return UnitConverter.ConvertTankUnits((float)sample.WAISensor0Pressure, TankUnits.BAR);
+                return UnitConverter.ConvertTankUnits(sample.WAISensor0Pressure, TankUnits.BAR);
 
             // -1 marks an unusable reading and is passed on to the model as is.
             return -1f;

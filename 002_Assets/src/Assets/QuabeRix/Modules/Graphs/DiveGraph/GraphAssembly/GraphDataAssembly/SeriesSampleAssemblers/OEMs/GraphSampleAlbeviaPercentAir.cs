@@ -72,11 +72,11 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             // Only the maximum is tracked; MinValue keeps its default value from
             // GraphValidPointsData.
             if (sample.AlbeviaGasPercentRemaining > sampleData.MaxValue)
-                sampleData.MaxValue = (float)sample.AlbeviaGasPercentRemaining;
+                sampleData.MaxValue = sample.AlbeviaGasPercentRemaining;
 
             // The same value goes both into the current run and into the flat sample list.
-            sampleData.CurrentSetBeingAssembled.Add(new Vector2(sample.TimeSinceStartInSeconds, (float)sample.AlbeviaGasPercentRemaining));
-            sampleData.SamplePoints.Add(new Vector2(sample.TimeSinceStartInSeconds, (float)sample.AlbeviaGasPercentRemaining));
+            sampleData.CurrentSetBeingAssembled.Add(new Vector2(sample.TimeSinceStartInSeconds, sample.AlbeviaGasPercentRemaining));
+            sampleData.SamplePoints.Add(new Vector2(sample.TimeSinceStartInSeconds, sample.AlbeviaGasPercentRemaining));
         }
 
         public object MergeDataSets(List<object> dataObjectList)
