@@ -41,13 +41,13 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             // Converts a per-sample depth change into a per-minute rate, or per-second in mode 7.
             // Example: SampleRateMs 2000 gives 30, so a 0.5 change between samples reads as 15 per
             // minute. A SampleRateMs of 0 makes this infinite.
-            float num = MsPerMinute / diveLog.DiveLogHeader.SampleRateMs;
+            float samplesPerTimeUnit = MsPerMinute / diveLog.DiveLogHeader.SampleRateMs;
             if (diveLog.DiveLogHeader.Mode == 7)
             {
-                num = MsPerSecond / diveLog.DiveLogHeader.SampleRateMs;
+                samplesPerTimeUnit = MsPerSecond / diveLog.DiveLogHeader.SampleRateMs;
             }
 
-            sampleData.DiveTimeSampleRate = num;
+            sampleData.DiveTimeSampleRate = samplesPerTimeUnit;
         }
 
         private void SetFirstSample(GraphAscentData sampleData, List<DiveLogSample> diveLogRecords)
