@@ -107,7 +107,7 @@ namespace Assets.Scripts.Graph.AxesSeries
         public static float DepthInUserUnits(DiveLogContextModel context, float depth)
         {
             var header = context.DiveLog.DiveLogHeader;
-            if (header.DisplayMode == 7)
+            if (header.DisplayMode == CoreParserUtilities.Enums.DiveMode.Freedive)
             {
                 depth = UnitConverter.Convert_pressure_mBars_to_depth_m_f(depth, (int)header.SurfacePressure, header.Salinity);
                 return UnitConverter.ConvertDepth(depth, 0, (int)Settings.LengthUnit);

@@ -30,7 +30,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssembler
 			sampleData.CurrentValue = record.Depth;
 			// In display mode 7 the stored value is a pressure in mbar. It is turned into metres
 			// using surface pressure and salinity, then into the user's unit.
-			if (diveLog.DiveLogHeader.DisplayMode == 7)
+			if (diveLog.DiveLogHeader.DisplayMode == CoreParserUtilities.Enums.DiveMode.Freedive)
 			{
 				sampleData.CurrentValue = UnitConverter.Convert_pressure_mBars_to_depth_m_f(sampleData.CurrentValue, diveLog.DiveLogHeader.SurfacePressure, diveLog.DiveLogHeader.Salinity);
 				sampleData.CurrentValue = UnitConverter.ConvertDepth(sampleData.CurrentValue, (int)UnitSystem.METER, (int)Settings.LengthUnit);

@@ -37,11 +37,11 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
 
 		private void InitializeSampleData(GraphAscentData sampleData, DiveLog diveLog)
 		{
-			sampleData.isFreedive = diveLog.DiveLogHeader.Mode == 7;
+			sampleData.isFreedive = diveLog.DiveLogHeader.Mode == CoreParserUtilities.Enums.DiveMode.Freedive;
 			// Samples per time unit. For example, with a 2000 ms sample rate: 60000 / 2000 = 30
 			// per minute, or 1000 / 2000 = 0.5 per second in mode 7.
 			var timeUnit = MsPerMinute / diveLog.DiveLogHeader.SampleRateMs;
-			if (diveLog.DiveLogHeader.Mode == 7)
+			if (diveLog.DiveLogHeader.Mode == CoreParserUtilities.Enums.DiveMode.Freedive)
 			{
 				timeUnit = MsPerSecond / diveLog.DiveLogHeader.SampleRateMs;
 			}
@@ -87,7 +87,7 @@ namespace Assets.QuabeRix.Modules.Graph.SeriesSampleAssemblers
 			var sampleDepth = (sampleData.LastDepth  - record.Depth) * sampleData.DiveTimeSampleRate;
 			sampleData.LastDepth = record.Depth;
 
-			if (diveLog.DiveLogHeader.DisplayMode == 7)
+			if (diveLog.DiveLogHeader.DisplayMode == CoreParserUtilities.Enums.DiveMode.Freedive)
 			{
 				// A zero surface pressure is passed because this is a pressure difference, not an
 				// absolute depth.

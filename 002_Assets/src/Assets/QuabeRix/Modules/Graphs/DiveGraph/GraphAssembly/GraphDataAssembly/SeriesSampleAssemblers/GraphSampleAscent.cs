@@ -37,12 +37,12 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
 
         private void InitializeSampleData(GraphAscentData sampleData, DiveLog diveLog)
         {
-            sampleData.isFreedive = diveLog.DiveLogHeader.Mode == 7;
+            sampleData.isFreedive = diveLog.DiveLogHeader.Mode == CoreParserUtilities.Enums.DiveMode.Freedive;
             // Converts a per-sample depth change into a per-minute rate, or per-second in mode 7.
             // Example: SampleRateMs 2000 gives 30, so a 0.5 change between samples reads as 15 per
             // minute. A SampleRateMs of 0 makes this infinite.
             float samplesPerTimeUnit = MsPerMinute / diveLog.DiveLogHeader.SampleRateMs;
-            if (diveLog.DiveLogHeader.Mode == 7)
+            if (diveLog.DiveLogHeader.Mode == CoreParserUtilities.Enums.DiveMode.Freedive)
             {
                 samplesPerTimeUnit = MsPerSecond / diveLog.DiveLogHeader.SampleRateMs;
             }
@@ -96,7 +96,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             // In display mode 7 the difference is treated as a pressure change and converted with
             // zero surface pressure, since only the delta matters, then from metres to the user's
             // unit.
-            if (diveLog.DiveLogHeader.DisplayMode == 7)
+            if (diveLog.DiveLogHeader.DisplayMode == CoreParserUtilities.Enums.DiveMode.Freedive)
             {
                 depthSample =
                     UnitConverter.Convert_pressure_mBars_to_depth_m_f(depthSample, 0,

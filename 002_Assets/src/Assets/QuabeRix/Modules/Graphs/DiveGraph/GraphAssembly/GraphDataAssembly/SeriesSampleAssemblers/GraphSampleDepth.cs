@@ -34,7 +34,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
 
             // In display mode 7 the stored depth is a pressure and is converted with the dive's
             // surface pressure and salinity, then from metres to the user's unit.
-            if (diveLog.DiveLogHeader.DisplayMode == 7)
+            if (diveLog.DiveLogHeader.DisplayMode == CoreParserUtilities.Enums.DiveMode.Freedive)
             {
                 //convert depth float from CCR freedive units to dive-able sea level units rather than freediving m to DL units
                 depthSample =
