@@ -152,18 +152,12 @@ namespace Assets.Scripts.Graph.OxyPlotVectorcityRenderContext
 
         private ScreenPoint FlipPointVertical(ScreenPoint point)
         {
-            float canvasHeight = _canvasHeight;
-            point = new ScreenPoint(point.X, canvasHeight - point.Y);
-
-            return point;
+            return new ScreenPoint(point.X, _canvasHeight - point.Y);
         }
 
         private ScreenPoint FlipPointVerticalMask(ScreenPoint point)
         {
-            float canvasHeight = _maskHeight;
-            point = new ScreenPoint(point.X, canvasHeight - point.Y);
-
-            return point;
+            return new ScreenPoint(point.X, _maskHeight - point.Y);
         }
     }
 }
