@@ -37,17 +37,17 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
 
         private void InitializeSampleData(GraphAscentData sampleData, DiveLog diveLog)
         {
-            sampleData.isFreedive = diveLog.DiveLogHeader.Mode == 7;
+            sampleData.isFreedive = diveLog.DiveLogHeader.Mode == CoreParserUtilities.Enums.DiveMode.Freedive;
             // Converts a per-sample depth change into a per-minute rate, or per-second in mode 7.
             // Example: SampleRateMs 2000 gives 30, so a 0.5 change between samples reads as 15 per
             // minute. A SampleRateMs of 0 makes this infinite.
-            float num = MsPerMinute / diveLog.DiveLogHeader.SampleRateMs;
-            if (diveLog.DiveLogHeader.Mode == 7)
+            float samplesPerTimeUnit = MsPerMinute / diveLog.DiveLogHeader.SampleRateMs;
+            if (diveLog.DiveLogHeader.Mode == CoreParserUtilities.Enums.DiveMode.Freedive)
             {
-                num = MsPerSecond / diveLog.DiveLogHeader.SampleRateMs;
+                samplesPerTimeUnit = MsPerSecond / diveLog.DiveLogHeader.SampleRateMs;
             }
 
-            sampleData.DiveTimeSampleRate = num;
+            sampleData.DiveTimeSampleRate = samplesPerTimeUnit;
         }
 
         private void SetFirstSample(GraphAscentData sampleData, List<DiveLogSample> diveLogRecords)
@@ -96,7 +96,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
             // In display mode 7 the difference is treated as a pressure change and converted with
             // zero surface pressure, since only the delta matters, then from metres to the user's
             // unit.
-            if (diveLog.DiveLogHeader.DisplayMode == 7)
+            if (diveLog.DiveLogHeader.DisplayMode == CoreParserUtilities.Enums.DiveMode.Freedive)
             {
                 depthSample =
                     UnitConverter.Convert_pressure_mBars_to_depth_m_f(depthSample, 0,
@@ -170,11 +170,11 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                 return graphAscentData;
             }
             
-            for (int i1 = 0; i1 < graphAscentData.AscentSamples.Count; i1++)
+            for (int i = 0; i < graphAscentData.AscentSamples.Count; i++)
             {
-                Vector2 depthSample = graphAscentData.AscentSamples[i1];
+                Vector2 depthSample = graphAscentData.AscentSamples[i];
                 depthSample.x += delta;
-                graphAscentData.AscentSamples[i1] = depthSample;
+                graphAscentData.AscentSamples[i] = depthSample;
             }
 
             return graphAscentData;
