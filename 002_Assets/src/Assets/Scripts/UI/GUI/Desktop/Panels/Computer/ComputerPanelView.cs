@@ -83,8 +83,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour((data.TimezoneOffsetMinutes / 60.0f).ToString() + UIStandards.ApplyUnitsColour("h")),
                     UIStandards.ApplyValueColour(data.DaylightSavings? I2.Loc.ScriptLocalization.common.on : I2.Loc.ScriptLocalization.common.off),
             };
-            var str3 = string.Join("\n", content);
-            CompInfoGroup2ValuesText.text = str3;
+            CompInfoGroup2ValuesText.text = string.Join("\n", content);
         }
     
         /// <summary>
@@ -125,8 +124,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour(data.DaylightSavings? I2.Loc.ScriptLocalization.common.on : I2.Loc.ScriptLocalization.common.off),
                     UIStandards.ApplyValueColour(surfaceGfString),
             };
-            var str3 = string.Join("\n", content);
-            CompInfoGroup2ValuesText.text = str3;
+            CompInfoGroup2ValuesText.text = string.Join("\n", content);
         }
 
         /// <summary>
@@ -173,8 +171,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour(data.DaylightSavings? I2.Loc.ScriptLocalization.common.on : I2.Loc.ScriptLocalization.common.off),
                     surfaceGfString,
             };
-            var str3 = string.Join("\n", content);
-            CompInfoGroup2ValuesText.text = str3;
+            CompInfoGroup2ValuesText.text = string.Join("\n", content);
         }
         
         /// <summary>
@@ -226,9 +223,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour(data.DataFormat)
             };
 
-            var str2 = string.Join("\n", values);
-                
-            CompInfoGroup1ValuesText.text = str2;
+            CompInfoGroup1ValuesText.text = string.Join("\n", values);
         }
 
         #endregion Private interface
