@@ -160,8 +160,8 @@ namespace Assets.Scripts.UI.GUI.Desktop
                 Table.data.FinishAndRebuild();
             }
             
-            float axis_x = (float)current / total;
-            ProgressBar.SetProgress(axis_x, true);
+            float progress = (float)current / total;
+            ProgressBar.SetProgress(progress, true);
         }
 
 
@@ -395,7 +395,7 @@ namespace Assets.Scripts.UI.GUI.Desktop
             GotoLastSelectedDive();
         }
 
-        private void OnHeaderClick(Column column, PointerEventData arg2)
+        private void OnHeaderClick(Column column, PointerEventData eventData)
         {
             _columnComponent.SortBySelectedColumn(Table, column);
 
