@@ -110,11 +110,11 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Environment
             var units = UIStandards.ApplyUnitsColour(Settings.FriendlyTemperatureUnit);
             // Float ToString uses the current culture, so the decimal separator follows the system
             // locale.
-            var encoded_string = environmentPanelData.MinTempInSettingsUnits.ToString() + units + System.Environment.NewLine + 
+            var valuesText = environmentPanelData.MinTempInSettingsUnits.ToString() + units + System.Environment.NewLine + 
                 environmentPanelData.MaxTempInSettingsUnits.ToString() + units + System.Environment.NewLine + 
                 environmentPanelData.AverageTempInSettingsUnits.ToString()  + units + System.Environment.NewLine +
                 UnitFormatter.GetSurfacePressure(environmentPanelData.SurfacePressuremBar);
-            EnvInfoValuesText.text = UIStandards.ApplyValueColour(encoded_string);
+            EnvInfoValuesText.text = UIStandards.ApplyValueColour(valuesText);
             #endregion
         }
 
