@@ -28,7 +28,7 @@ namespace Assets.Scripts.Profile
 			string fromPath = backupFromImportPath;
 
 			//backup existing database
-			string fromPath1 = dataService.Connection.DatabasePath;
+			string databasePath = dataService.Connection.DatabasePath;
 			string toPath = fromPath;
 
 			// Both connections are closed before the move; an open SQLite handle on the file would
@@ -37,9 +37,9 @@ namespace Assets.Scripts.Profile
 			dataService.CloseConnection();
 			// The moved file at backupFromImportPath becomes the import source, so the original
 			// path is empty when DataService recreates it.
-			File.Move(fromPath1, toPath);
+			File.Move(databasePath, toPath);
 
-			dataService = new DataService(fromPath1);
+			dataService = new DataService(databasePath);
 			dataService.UpdateDbToMinVersion();
 
 			CommonFileController.ImportQuabeRixDb(
