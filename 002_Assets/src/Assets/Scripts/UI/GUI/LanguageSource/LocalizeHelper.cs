@@ -98,20 +98,20 @@ namespace Assets.Scripts.UI.GUI.LanguageSource
 
             // here we add the ExpandoObject to the working dictionary object.
 
-            foreach (var obj in model)
+            foreach (var entry in model)
             {
                 // Assigning by key rather than calling Add means a repeated key overwrites instead
                 // of throwing.
-                WorkingDict[obj.Key] = obj.Value;
+                WorkingDict[entry.Key] = entry.Value;
             }
 
             // here we add the working dictionary to the LocalisationParamManager 
             // as per the documentation, although we need to resolve the terms automatically.
 
-            foreach (KeyValuePair<string, object> obj in WorkingDict)
+            foreach (KeyValuePair<string, object> entry in WorkingDict)
             {
                 // A null value in the model throws here, since ToString is called on every value.
-                lpm.SetParameterValue(obj.Key, obj.Value.ToString());
+                lpm.SetParameterValue(entry.Key, entry.Value.ToString());
             }
         }
         /// <summary>
@@ -126,9 +126,9 @@ namespace Assets.Scripts.UI.GUI.LanguageSource
             // The returned dictionary is the shared WorkingDict. It is only valid until the next
             // call that clears it.
             Dictionary<string, object> dataDict = GetDataDictFromModel<T>(model);
-            foreach (KeyValuePair<string, object> obj in dataDict)
+            foreach (KeyValuePair<string, object> entry in dataDict)
             {
-                lpm.SetParameterValue(obj.Key, obj.Value.ToString());
+                lpm.SetParameterValue(entry.Key, entry.Value.ToString());
             }
         }
 
@@ -153,10 +153,10 @@ namespace Assets.Scripts.UI.GUI.LanguageSource
                 WorkingDict[pInfo.Name] = Convert.ToString(pInfo.GetValue(model));
             }
 
-            foreach (FieldInfo nInfo in publicFieldsArray)
+            foreach (FieldInfo fInfo in publicFieldsArray)
             {
                 // Fields are written after properties, so a field wins when a name collides.
-                WorkingDict[nInfo.Name] = Convert.ToString(nInfo.GetValue(model));
+                WorkingDict[fInfo.Name] = Convert.ToString(fInfo.GetValue(model));
             }
 
             return WorkingDict;
