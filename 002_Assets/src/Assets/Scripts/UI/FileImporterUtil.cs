@@ -67,7 +67,7 @@ namespace Assets.Scripts.UI
                 progressDialog.SetBodyText(string.Format(ScriptLocalization.file.f_importing_0, file));
                 // Progress is files succeeded over total, e.g. 3 of 4 gives 0.75; a failed file
                 // leaves the bar unchanged.
-                progressDialog.progressIndicator.SetProgress((float)(++cnt) / (float)filePaths.Length);
+                progressDialog.progressIndicator.SetProgress((float)(++cnt) / filePaths.Length);
 
                 // Per-file waits add up to about one second, e.g. 4 files wait 0.25 s each.
                 await new WaitForSeconds((1f / filePaths.Length));
