@@ -68,8 +68,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
             };
             // Labels and values are separate Text components joined by newlines, so row N of the
             // label array must match row N of the value array in every layout.
-            var str = string.Join("\n", group2texts);
-            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", group2texts));
 
             // Values
             String[] content = {
@@ -103,8 +102,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     I2.Loc.ScriptLocalization.dive_details.daylight_savings + ": ",
                     I2.Loc.ScriptLocalization.dive_details.end_surface_gf + ": ",
             };
-            var str = string.Join("\n", groupTexts);
-            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", groupTexts));
 
             // Values
             String surfaceGfString = UIStandards.ApplyValueColour(I2.Loc.ScriptLocalization.dive_details.not_available);
@@ -148,8 +146,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     I2.Loc.ScriptLocalization.dive_details.daylight_savings + ": ",
                     I2.Loc.ScriptLocalization.dive_details.end_surface_gf + ": ",
             };
-            var str = string.Join("\n", groupTexts);
-            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", groupTexts));
 
             // Values
             String surfaceGfString = UIStandards.ApplyValueColour(I2.Loc.ScriptLocalization.dive_details.not_available);
@@ -204,8 +201,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     I2.Loc.ScriptLocalization.dive_details.surface_pressure + ": ",
                     I2.Loc.ScriptLocalization.dive_computer.label_data_format + ": "
             };
-            var str = string.Join("\n", content);
-            CompInfoGroup1LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup1LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", content));
 
             // Values
             String[] values = {
