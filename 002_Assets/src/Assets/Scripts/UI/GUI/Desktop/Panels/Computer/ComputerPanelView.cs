@@ -68,8 +68,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
             };
             // Labels and values are separate Text components joined by newlines, so row N of the
             // label array must match row N of the value array in every layout.
-            var str = string.Join("\n", group2texts);
-            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", group2texts));
 
             // Values
             String[] content = {
@@ -83,8 +82,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour((data.TimezoneOffsetMinutes / 60.0f).ToString() + UIStandards.ApplyUnitsColour("h")),
                     UIStandards.ApplyValueColour(data.DaylightSavings? I2.Loc.ScriptLocalization.common.on : I2.Loc.ScriptLocalization.common.off),
             };
-            var str3 = string.Join("\n", content);
-            CompInfoGroup2ValuesText.text = str3;
+            CompInfoGroup2ValuesText.text = string.Join("\n", content);
         }
     
         /// <summary>
@@ -104,8 +102,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     I2.Loc.ScriptLocalization.dive_details.daylight_savings + ": ",
                     I2.Loc.ScriptLocalization.dive_details.end_surface_gf + ": ",
             };
-            var str = string.Join("\n", groupTexts);
-            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", groupTexts));
 
             // Values
             String surfaceGfString = UIStandards.ApplyValueColour(I2.Loc.ScriptLocalization.dive_details.not_available);
@@ -125,8 +122,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour(data.DaylightSavings? I2.Loc.ScriptLocalization.common.on : I2.Loc.ScriptLocalization.common.off),
                     UIStandards.ApplyValueColour(surfaceGfString),
             };
-            var str3 = string.Join("\n", content);
-            CompInfoGroup2ValuesText.text = str3;
+            CompInfoGroup2ValuesText.text = string.Join("\n", content);
         }
 
         /// <summary>
@@ -150,8 +146,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     I2.Loc.ScriptLocalization.dive_details.daylight_savings + ": ",
                     I2.Loc.ScriptLocalization.dive_details.end_surface_gf + ": ",
             };
-            var str = string.Join("\n", groupTexts);
-            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup2LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", groupTexts));
 
             // Values
             String surfaceGfString = UIStandards.ApplyValueColour(I2.Loc.ScriptLocalization.dive_details.not_available);
@@ -173,8 +168,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour(data.DaylightSavings? I2.Loc.ScriptLocalization.common.on : I2.Loc.ScriptLocalization.common.off),
                     surfaceGfString,
             };
-            var str3 = string.Join("\n", content);
-            CompInfoGroup2ValuesText.text = str3;
+            CompInfoGroup2ValuesText.text = string.Join("\n", content);
         }
         
         /// <summary>
@@ -207,8 +201,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     I2.Loc.ScriptLocalization.dive_details.surface_pressure + ": ",
                     I2.Loc.ScriptLocalization.dive_computer.label_data_format + ": "
             };
-            var str = string.Join("\n", content);
-            CompInfoGroup1LabelsDesktopText.text = UIStandards.ApplyTitleColour(str);
+            CompInfoGroup1LabelsDesktopText.text = UIStandards.ApplyTitleColour(string.Join("\n", content));
 
             // Values
             String[] values = {
@@ -226,9 +219,7 @@ namespace Assets.Scripts.UI.GUI.Desktop.Panels.Computer
                     UIStandards.ApplyValueColour(data.DataFormat)
             };
 
-            var str2 = string.Join("\n", values);
-                
-            CompInfoGroup1ValuesText.text = str2;
+            CompInfoGroup1ValuesText.text = string.Join("\n", values);
         }
 
         #endregion Private interface
