@@ -130,34 +130,33 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
 
         private void CreateOfflineAccount()
         {
-            string text = this._usernameInputField.text.Trim();
+            string userName = this._usernameInputField.text.Trim();
             // Length is measured after trimming. For example, "Bob" is rejected and "Bobby" passes
             // the limit of 5.
-            bool flag = text.Length < this.MINIMUM_LOCAL_ACCOUNT_NAME_LENGTH;
-            if (flag)
+            if (userName.Length < this.MINIMUM_LOCAL_ACCOUNT_NAME_LENGTH)
             {
-                string text2 = ScriptLocalization.validation.f_minimum_number_of_chars.EFormat(new object[]
+                string tooShortMessage = ScriptLocalization.validation.f_minimum_number_of_chars.EFormat(new object[]
                 {
                     this.MINIMUM_LOCAL_ACCOUNT_NAME_LENGTH
                 });
-                this.FeedbackTextForUser.TweetError(text2, null);
+                this.FeedbackTextForUser.TweetError(tooShortMessage, null);
             }
             else
             {
                 Action<string, string, bool> onAccountSuccess = this.OnAccountSuccess;
                 if (onAccountSuccess != null)
                 {
-                    onAccountSuccess(text, string.Empty, false);
+                    onAccountSuccess(userName, string.Empty, false);
                 }
             }
         }
 
         private bool ValidateOnlineInformation()
         {
-            bool flag = this.ValidateFields();
-            this._createAccountButton.interactable = flag;
-            this._createAccountButton.GetComponent<MaterialButton>().interactable = flag;
-            return flag;
+            bool isValid = this.ValidateFields();
+            this._createAccountButton.interactable = isValid;
+            this._createAccountButton.GetComponent<MaterialButton>().interactable = isValid;
+            return isValid;
         }
 
         /// <summary>
@@ -166,17 +165,17 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
         /// </summary>
         private bool ValidateFields()
         {
-            string text = this._passwordInputField.text;
-            string text2 = this._passwordConfirmInputField.text;
+            string password = this._passwordInputField.text;
+            string passwordConfirm = this._passwordConfirmInputField.text;
             if (!this._emailInputField.GetComponent<MaterialInputField>().customTextValidator.IsTextValid())
             {
                 return false;
             }
-            string text3 = CloudValidation.ValidatePasswordMessage(text, text2);
+            string passwordError = CloudValidation.ValidatePasswordMessage(password, passwordConfirm);
             bool isOn = this._agreeToPolicyToggle.isOn;
-            if (!string.IsNullOrEmpty(text3))
+            if (!string.IsNullOrEmpty(passwordError))
             {
-                this.TweetError(text3);
+                this.TweetError(passwordError);
                 return false;
             }
             if (!isOn)
@@ -191,8 +190,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
         private void CreateAccount()
         {
             // The toggle being on means a cloud account.
-            bool flag = this._offlineOnlineToggle.isOn;
-            if (flag)
+            if (this._offlineOnlineToggle.isOn)
             {
                 this.CreatShearwaterAccount();
             }
@@ -205,13 +203,12 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
         private void CreatShearwaterAccount()
         {
             this.FeedbackTextForUser.Tweet(string.Empty, null, false, null);
-            bool flag = !this.ValidateOnlineInformation();
-            if (!flag)
+            if (this.ValidateOnlineInformation())
             {
                 this.SetLoadingState(true);
                 string email = this._emailInputField.text.Trim().ToLower();
-                string text = this._passwordInputField.text.Trim();
-                UserAccountUtils.RegisterOnlineUserProfile(email, text, delegate
+                string password = this._passwordInputField.text.Trim();
+                UserAccountUtils.RegisterOnlineUserProfile(email, password, delegate
                 {
                     this.OnRegisterSuccess(email);
                 }, delegate (int code, string msg)
@@ -227,16 +224,15 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
             this.SetLoadingState(false);
             // The username is optional online. When it is empty, a name derived from the e-mail is
             // used.
-            string text = this._usernameInputField.text.Trim();
-            bool flag = string.IsNullOrEmpty(text);
-            if (flag)
+            string userName = this._usernameInputField.text.Trim();
+            if (string.IsNullOrEmpty(userName))
             {
-                text = EmailUtil.GenerateDisplayNameFromEmail(email);
+                userName = EmailUtil.GenerateDisplayNameFromEmail(email);
             }
             Action<string, string, bool> onAccountSuccess = this.OnAccountSuccess;
             if (onAccountSuccess != null)
             {
-                onAccountSuccess(text, email, true);
+                onAccountSuccess(userName, email, true);
             }
         }
 
@@ -287,8 +283,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
         private void SetLoadingState(bool loadingState)
         {
             this.SetInputsInteractable(!loadingState);
-            bool flag = loadingState;
-            if (flag)
+            if (loadingState)
             {
                 this.ProgressIndicator.Show(true);
             }

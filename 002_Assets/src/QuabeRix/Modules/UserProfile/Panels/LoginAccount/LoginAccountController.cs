@@ -107,11 +107,10 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
         /// </summary>
         private bool ValidateSignInInformation()
         {
-            string text = this.PasswordInputField.text;
-            string errorMsg = CloudValidation.ValidatePasswordMessage(text, text);
-            bool flag = string.IsNullOrEmpty(errorMsg);
+            string password = this.PasswordInputField.text;
+            string errorMsg = CloudValidation.ValidatePasswordMessage(password, password);
             bool result;
-            if (flag)
+            if (string.IsNullOrEmpty(errorMsg))
             {
                 this._tweeter.Tweet("", null, false, null);
                 result = true;
@@ -156,25 +155,24 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
             // Clears the feedback first, so a stale error never stays on screen during a new
             // attempt.
             this._tweeter.Tweet(string.Empty, null, false, null);
-            bool flag = !this.ValidateSignInInformation();
-            if (!flag)
+            if (this.ValidateSignInInformation())
             {
                 // Lower-cased so the same address typed in a different case maps to the same
                 // account. Failure messages also use this form.
-                string lowerInvariant = this.EmailInputField.text.Trim().ToLower();
-                string text = this.PasswordInputField.text;
+                string email = this.EmailInputField.text.Trim().ToLower();
+                string password = this.PasswordInputField.text;
                 
                 // A preset account from SetEmail takes priority over a temporary one. Its e-mail
                 // is still overwritten with the typed value below.
-                UserAccount user = _userAccount ?? CreateTempAccountClass(lowerInvariant);
+                UserAccount user = _userAccount ?? CreateTempAccountClass(email);
 
                 this.SetLoadingState(true);
-                user.Config.Email = lowerInvariant;
+                user.Config.Email = email;
                 // The field is editable only when SetEmail received an empty address, which marks
                 // a fresh sign-in. The value is captured now because the field can change before
                 // the callback runs.
                 bool fromSignIn = EmailInputField.interactable;
-                this._profileController.LoginWithPassword(user, text, delegate (UserAccount account)
+                this._profileController.LoginWithPassword(user, password, delegate (UserAccount account)
                 {
                     _tweeter.Tweet(ScriptLocalization.profile.login_success, null, false, null);
                     SetLoadingState(false);
@@ -203,7 +201,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
                 {
                     int failureCode = loginResponse.failureCode;
                     string reason = loginResponse.reason;
-                    OnLoginFailResult(failureCode, reason, lowerInvariant);
+                    OnLoginFailResult(failureCode, reason, email);
                 });
             }
         }
@@ -215,8 +213,7 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
         private void OnLoginFailResult(int errorCode, string reason, string email)
         {
             this.SetLoadingState(false);
-            bool flag = errorCode == 4;
-            if (flag)
+            if (errorCode == 4)
             {
                 this.DisplayConfirmResendVerificationDialog(email);
             }
