@@ -836,7 +836,7 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
                 // fills it exactly.
                 int width = (int)rt.rect.width;
                 int height = (int)rt.rect.height;
-                Texture2D texture = TextureScale.Point(DiveComputerImageProcessor.GetUpdateImageForFile(result.Path, _deviceResponseData), (int)width, (int)height);
+                Texture2D texture = TextureScale.Point(DiveComputerImageProcessor.GetUpdateImageForFile(result.Path, _deviceResponseData), width, height);
                 StartUpImagePreview.sprite = Sprite.Create(texture, new Rect(Vector2.zero, new Vector2(width, height)), new Vector2(0.5f, 0.5f));
 
                 Debug.Log("[Open File] Selected file: " + result.Path);
@@ -923,7 +923,7 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
             uint diveNumber = manifestRecord.DiveNumber;
             string diveDate = ((long)manifestRecord.StartTime).FromUnixTime().ToString(TO_STRING_FORMAT);
 
-            var depth = UnitFormatter.FormatDepth((float)manifestRecord.MaxDepth, (int)manifestRecord.UnitSystem,
+            var depth = UnitFormatter.FormatDepth((float)manifestRecord.MaxDepth, manifestRecord.UnitSystem,
                 (int)Settings.LengthUnit);
 
             return

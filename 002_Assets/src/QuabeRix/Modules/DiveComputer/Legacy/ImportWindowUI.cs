@@ -464,7 +464,7 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
             // with one decimal.
             var depth = UnitFormatter.FormatDepth(
                 (float)manifestRecord.MaxDepth, 
-                (int)manifestRecord.UnitSystem, (int)Settings.LengthUnit, "#.0");
+                manifestRecord.UnitSystem, (int)Settings.LengthUnit, "#.0");
             return $"{LStr.dive_list.dive_number_hash}{diveNumber} {diveDate} {depth}" +
                    $" ({UnitFormatter.FriendlyTimeFromSeconds((int)manifestRecord.DiveTimeInSeconds)})"; 
         }

@@ -167,7 +167,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.ManifestLib
             var diveNumber = manifestRecord.DiveNumber;
             // The format is month-day-year and is not localised.
             string diveTimestamp = DateTime.Now.FromUnixTimeStamp(manifestRecord.StartTime).ToString(TO_STRING_FORMAT);
-            string maxDepth = Assets.Scripts.Utility.UnitFormatter.FormatDepth((float)manifestRecord.MaxDepth, (int)manifestRecord.UnitSystem, (int)Settings.LengthUnit, "#.0");
+            string maxDepth = Assets.Scripts.Utility.UnitFormatter.FormatDepth((float)manifestRecord.MaxDepth, manifestRecord.UnitSystem, (int)Settings.LengthUnit, "#.0");
             return $"{I2.Loc.ScriptLocalization.dive_details.dive_number} {diveNumber} {diveTimestamp} {maxDepth} ({Assets.Scripts.Utility.UnitFormatter.FriendlyTimeFromSeconds((int)manifestRecord.DiveTimeInSeconds)})";
         }
 
