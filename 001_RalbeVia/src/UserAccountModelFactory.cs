@@ -24,11 +24,11 @@ namespace RalbeVia
             Dictionary<string, UserAccount> toReturn = new Dictionary<string, UserAccount>();
             foreach (var config in configs)
             {
-                UserAccount line = CreateUser(config.AccountName);
+                UserAccount userAccount = CreateUser(config.AccountName);
                 // Config is set here because the constructor leaves it null and most properties
                 // read through it.
-                line.Config = config;
-                toReturn.Add(config.AccountName, line);
+                userAccount.Config = config;
+                toReturn.Add(config.AccountName, userAccount);
             }
             return toReturn;
         }
@@ -43,16 +43,15 @@ namespace RalbeVia
             // one is assigned.
             foreach (string accountName in GetExistingFoldersInDirectory(folderPath))
             {
-                UserAccount line = CreateUser(accountName);
-                toReturn.Add(accountName, line);
+                UserAccount userAccount = CreateUser(accountName);
+                toReturn.Add(accountName, userAccount);
             }
             return toReturn;
         }
 
         public static UserAccount CreateUser(string accountName)
         {
-            UserAccount line = new UserAccount(accountName);
-            return line;
+            return new UserAccount(accountName);
         }
 
         /// <summary>
