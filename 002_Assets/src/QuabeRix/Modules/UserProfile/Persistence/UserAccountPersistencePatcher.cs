@@ -41,8 +41,7 @@ namespace QuabeRix.Modules.UserProfile.Persistence
             // Global legacy prefs are dropped before per-profile ones; per-profile values are read
             // inside the loop below before they are deleted.
             ClearOldPlayerPrefs();
-            var configList = CreateProfileConfigsFromLegacyProfiles();
-            return configList;
+            return CreateProfileConfigsFromLegacyProfiles();
         }
 
         internal static void FixUpOldPlayerPrefs()

@@ -92,8 +92,7 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application
                 deviceConnection = new DataLinkKeepAlive(deviceConnection);
             }
             
-            var communicator = CreateDeviceCommunicator(modelName, deviceConnection, firmwareVersionResult.Data);
-            return communicator;
+            return CreateDeviceCommunicator(modelName, deviceConnection, firmwareVersionResult.Data);
         }
 
         /// <summary>

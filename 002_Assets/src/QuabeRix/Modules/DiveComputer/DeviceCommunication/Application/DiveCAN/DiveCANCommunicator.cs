@@ -339,8 +339,7 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN
         private static int ProcessOEMType(byte[] bytes)
         {
             // Only the first byte counts; an empty array throws.
-            var retData = bytes[0];
-            return retData;
+            return bytes[0];
         }
 
         public async Task<DiveComputerResponse<int>> GetOEMAsync()
@@ -510,8 +509,7 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN
             
             readAddress = start.Data;
 
-            var logResult = await GetSelectiveDiveLogRawDataHexAsyncOneRun(address, readAddress, size, dataFormat);
-            return logResult;
+            return await GetSelectiveDiveLogRawDataHexAsyncOneRun(address, readAddress, size, dataFormat);
         }
 
         /// <summary>
