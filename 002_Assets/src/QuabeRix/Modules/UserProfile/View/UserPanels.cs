@@ -336,10 +336,10 @@ namespace QuabeRix.Modules.UserProfile.View
 
             controller.OnAccountSuccess = (displayName, email, isSoftware) =>
             {
-                var newLocal = Assets.Scripts.Profile.UserAccountFunctions.ConfirmCreateAccount(Context.UserAccounts, displayName, email, isSoftware);
+                var newAccount = Assets.Scripts.Profile.UserAccountFunctions.ConfirmCreateAccount(Context.UserAccounts, displayName, email, isSoftware);
                 frame.Close();
 
-                onAccountCreatedCallback?.Invoke(newLocal);
+                onAccountCreatedCallback?.Invoke(newAccount);
             };
 
             _frameController.Open(frame);
