@@ -41,11 +41,11 @@ namespace QuabeRix.TELBETEC.Extensions
         /// </summary>
         protected override void OnRectTransformDimensionsChange()
         {
-            string pW = _originalText;
-            float w = _text.rectTransform.rect.width;
+            string fittedText = _originalText;
+            float availableWidth = _text.rectTransform.rect.width;
             float measurement = _text.CalculateTextWidth(_originalText);
             int iteration = 0;
-            while (measurement > w && pW.Length > 0)
+            while (measurement > availableWidth && fittedText.Length > 0)
             {
                 iteration++;
                 // Stops before the cut reaches zero length, which would leave only the suffix.
@@ -54,12 +54,12 @@ namespace QuabeRix.TELBETEC.Extensions
                     break;
                 }
 
-                pW = pW.Substring(0, _originalText.Length - iteration);
-                pW += _suffix;
-                measurement = _text.CalculateTextWidth(pW);
+                fittedText = fittedText.Substring(0, _originalText.Length - iteration);
+                fittedText += _suffix;
+                measurement = _text.CalculateTextWidth(fittedText);
             }
 
-            _text.text = pW;
+            _text.text = fittedText;
         }
 
         private string _originalText = "";
