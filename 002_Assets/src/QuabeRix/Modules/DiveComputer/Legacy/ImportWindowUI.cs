@@ -372,16 +372,16 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
         /// </summary>
         void ShowLoadingDialog(int totalItems = 0)
         {
-            String str = LStr.common.loading;
+            String loadingText = LStr.common.loading;
             _totalDownloadingItems = totalItems;
             if (totalItems > 0)
             {
-                str = $"{LStr.common.loading} : {_currentDownloadingItem + 1}/{totalItems}";
+                loadingText = $"{LStr.common.loading} : {_currentDownloadingItem + 1}/{totalItems}";
             }
 
             // The dialog's cancel action disconnects the computer.
             _dialog = DialogManager.ShowProgressLinear(LStr.common.transfer_in_progress_string,
-                str, MaterialIconHelper.GetIcon(MaterialIconEnum.HOURGLASS_EMPTY),
+                loadingText, MaterialIconHelper.GetIcon(MaterialIconEnum.HOURGLASS_EMPTY),
                 false, OnDisconnectButtonClick);
         }
 

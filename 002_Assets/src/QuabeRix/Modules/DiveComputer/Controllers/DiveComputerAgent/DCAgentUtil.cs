@@ -51,8 +51,8 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent
         /// </summary>
         public static bool IsFullQuickConnctSupport(CachedLinkedDevice cld)
         {
-            FirmwareDataInfo t = FirmwareDataSupport.GetDataByModelName(cld.DeviceName) ?? FirmwareDataSupport.GetDataByModelName(cld.BroadcastName) ?? FirmwareDataSupport.GetDataByFWID(cld.FWID);
-            if (t == null)
+            FirmwareDataInfo firmwareData = FirmwareDataSupport.GetDataByModelName(cld.DeviceName) ?? FirmwareDataSupport.GetDataByModelName(cld.BroadcastName) ?? FirmwareDataSupport.GetDataByFWID(cld.FWID);
+            if (firmwareData == null)
             {
                 // A device with no firmware entry counts as fully supported, so unknown models are
                 // never blocked.
@@ -60,7 +60,7 @@ namespace QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent
             }
             // Strictly greater: a device running exactly the gate version is not yet treated as
             // fully supported.
-            return cld.FirmwareVersion > t.FWVerSentListGateOpened;
+            return cld.FirmwareVersion > firmwareData.FWVerSentListGateOpened;
         }
     }
 }

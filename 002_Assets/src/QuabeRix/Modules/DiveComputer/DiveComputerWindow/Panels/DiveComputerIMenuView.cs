@@ -77,12 +77,12 @@ namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels
         
         public bool IsNewToothOpen()
         {
-            var newToothIdentityOpen = _frameController.IsOpen(_frameController.GetFrameFromType<DveComputerView.DiveComputerPanelView>());
-            var newToothIdentityOpen1 = _frameController.IsOpen(_frameController.GetFrameFromType<DiveComputerList.DiveComputerScreenViewController>());
+            var newToothPanelOpen = _frameController.IsOpen(_frameController.GetFrameFromType<DveComputerView.DiveComputerPanelView>());
+            var newToothListOpen = _frameController.IsOpen(_frameController.GetFrameFromType<DiveComputerList.DiveComputerScreenViewController>());
             
             return
-                newToothIdentityOpen ||
-                newToothIdentityOpen1;
+                newToothPanelOpen ||
+                newToothListOpen;
         }
 
 

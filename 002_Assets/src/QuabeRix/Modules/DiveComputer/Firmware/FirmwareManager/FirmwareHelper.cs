@@ -88,9 +88,9 @@ namespace QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager
         {
             Int32 result;
 
-            String str1 = input.Split(' ')[0].ToLower().Replace("v", "");
+            String versionNumber = input.Split(' ')[0].ToLower().Replace("v", "");
 
-            if (Int32.TryParse(str1, out result))
+            if (Int32.TryParse(versionNumber, out result))
             {
                 return result;
             }

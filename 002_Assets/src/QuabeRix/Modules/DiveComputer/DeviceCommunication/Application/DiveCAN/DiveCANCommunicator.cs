@@ -268,9 +268,9 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN
                 return new DiveComputerResponse<int>() { Success = false, ErrorCode = 5, ErrorMessage = "Message not long enough to extract version"};
             }
 
-            int vTemp = ExtractVersionNumberFromByte(rd.Response.DataRecords);
+            int version = ExtractVersionNumberFromByte(rd.Response.DataRecords);
 
-            return new DiveComputerResponse<int>() { Success = rd.Success, Data = vTemp, ErrorCode = rd.ErrorCode, ErrorMessage = rd.ErrorMessage };
+            return new DiveComputerResponse<int>() { Success = rd.Success, Data = version, ErrorCode = rd.ErrorCode, ErrorMessage = rd.ErrorMessage };
 
         }
 
@@ -379,11 +379,11 @@ namespace QuabeRix.Modules.DiveComputer.DeviceCommunication.Application.DiveCAN
                     // Byte 1 of the reply selects the format, so a reply shorter than 2 bytes
                     // throws IndexOutOfRangeException. The value 0x90 is folded into PredatorLike;
                     // any other value is cast directly, even if the enum does not define it.
-                    var data8021 = (LogSupportedFormat)bytes[1];
+                    var logFormat = (LogSupportedFormat)bytes[1];
 
                     // This overrides the direct cast only for 0x90.
-                    data8021 = (bytes[1] == 0x90) ? LogSupportedFormat.PredatorLike : data8021;
-                    return data8021;
+                    logFormat = (bytes[1] == 0x90) ? LogSupportedFormat.PredatorLike : logFormat;
+                    return logFormat;
                 });
         }
 
