@@ -241,29 +241,29 @@ namespace QuabeRix.Modules.UserProfile.Panels.CreateAccount
             this.SetLoadingState(false);
             // The prefix holds the localized word "error" and the code; known codes then append a
             // reason. Code -1 is reported as an unreachable server.
-            string text = string.Format("[{0}] : {1}]", ScriptLocalization.common.error, errorCode);
-            CalraTo.LogManager.Trace("RegisterPanelController.OnRegisterFailure: " + text + " " + reason, CalraTo.LogManager.LOGLEVEL.INFO);
+            string message = string.Format("[{0}] : {1}]", ScriptLocalization.common.error, errorCode);
+            CalraTo.LogManager.Trace("RegisterPanelController.OnRegisterFailure: " + message + " " + reason, CalraTo.LogManager.LOGLEVEL.INFO);
             switch (errorCode)
             {
                 case 1:
                 {
-                    text += string.Format(ScriptLocalization.profile.f_user_already_exists_0, email);
+                    message += string.Format(ScriptLocalization.profile.f_user_already_exists_0, email);
                     break;
                 }
                 case -1:
                 {
-                    text += ScriptLocalization.profile.server_could_not_be_reached;
+                    message += ScriptLocalization.profile.server_could_not_be_reached;
                     break;
                 }
                 case 2:
                 case 3:
                 case 4:
                 {
-                    text += string.Format(ScriptLocalization.profile.generic_verify_error, "info@company.example");
+                    message += string.Format(ScriptLocalization.profile.generic_verify_error, "info@company.example");
                     break;
                 }
             }
-            this.TweetError(text);
+            this.TweetError(message);
         }
 
         /// <summary>

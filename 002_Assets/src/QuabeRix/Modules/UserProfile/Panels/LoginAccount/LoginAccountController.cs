@@ -231,30 +231,30 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
         /// </summary>
         public static string GetLoginErrorMessage(int errorCode, string reason, string email)
         {
-            string text = "\n";
+            string message = "\n";
             switch (errorCode)
             {
                 case 1:
                     {
                         //username does not exist
-                        text += string.Format(ScriptLocalization.profile.f_user_does_not_exist_string_0, email);
+                        message += string.Format(ScriptLocalization.profile.f_user_does_not_exist_string_0, email);
                         break;
                     }
                 case 2:
                     {
                         //Something wrong happened when validation a password
-                        text += ScriptLocalization.profile.incorrect_password_error;
+                        message += ScriptLocalization.profile.incorrect_password_error;
                         break;
                     }
                 case 7:
                     {
-                        text += ScriptLocalization.profile.profile_does_not_exist_locally;
+                        message += ScriptLocalization.profile.profile_does_not_exist_locally;
                         break;
                     }
                 case 9:
                     {
                         //error when trying to load offline
-                        text += ScriptLocalization.profile.internet_not_on_string;
+                        message += ScriptLocalization.profile.internet_not_on_string;
                         break;
                     }
                 case 5:
@@ -262,19 +262,19 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
                 case 8:
                     {
                         string formatedString = string.Format(ScriptLocalization.profile.f_login_error_default_error_0, "info@company.example");
-                        text += formatedString;
+                        message += formatedString;
                         break;
                     }
                 case 5003:
                     {
                         //Server error
-                        text += ScriptLocalization.file.contact_server_error;
+                        message += ScriptLocalization.file.contact_server_error;
                         break;
                     }
                 case 11:
                     {
                         var errorString = string.Format("[{0}] Data integrity error. Unable to use database", errorCode);
-                        text += errorString;
+                        message += errorString;
                         break;
                     }
                 case 0:
@@ -287,8 +287,8 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
                         break;
                     }
             }
-            text += string.Format("[Error Code: {0}]", errorCode);
-            return text;
+            message += string.Format("[Error Code: {0}]", errorCode);
+            return message;
         }
 
         private void DisplayConfirmResendVerificationDialog(string email)
@@ -317,38 +317,38 @@ namespace QuabeRix.Modules.UserProfile.Panels.LoginAccount
             {
                 ProgressIndicator.SetProgress(0f, false);
                 Debug.LogError(reason);
-                string text = "\n";
+                string message = "\n";
                 // These codes come from the verification call and do not match the login codes;
                 // for example, 2 here means throttled. Unlisted codes show only the number.
                 switch (errorCode)
                 {
                     case 1:
                         {
-                            text += ScriptLocalization.profile.user_already_verified_error;
+                            message += ScriptLocalization.profile.user_already_verified_error;
                             break;
                         }
                     case 2:
                         {
-                            text += string.Format(ScriptLocalization.profile.f_send_verification_throttled_error_0, "info@company.example");
+                            message += string.Format(ScriptLocalization.profile.f_send_verification_throttled_error_0, "info@company.example");
                             break;
                         }
                     case 3:
                     case 4:
                     case 5:
                         {
-                            text += string.Format(ScriptLocalization.profile.f_send_verification_unable_to_send_error_0, "info@company.example");
+                            message += string.Format(ScriptLocalization.profile.f_send_verification_unable_to_send_error_0, "info@company.example");
                             break;
                         }
                     case 10:
                         {
                             //Server error
-                            text += ScriptLocalization.file.contact_server_error;
+                            message += ScriptLocalization.file.contact_server_error;
                             break;
                         }
                 }
-                text += string.Format("[Error Code: {0}]", errorCode);
+                message += string.Format("[Error Code: {0}]", errorCode);
                 // The second button on the error dialog retries the resend with the same address.
-                DialogManager.ShowAlert(text, delegate
+                DialogManager.ShowAlert(message, delegate
                 {
                 }, ok, ScriptLocalization.dc_bt.send_verification_response_error_title, MaterialIconHelper.GetIcon(MaterialIconEnum.EMAIL), delegate
                 {
