@@ -69,7 +69,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Mock
                     Connected = true,
                     Id = computer.ConnectionId,
                     Name = computer.Description,
-                    SignalStrength = (int)rssi
+                    SignalStrength = rssi
                 });
                 rssi -= 5;
             }
@@ -89,7 +89,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Mock
                     Connected = true,
                     Id = computer.ConnectionId,
                     Name = computer.Description,
-                    SignalStrength = (int)rssi
+                    SignalStrength = rssi
                 });
                 rssi -= 5;
             }

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.Blue
 
             if (data.Length > mtuBytes - HEADER_FRAMES_LENGTH)
             {
-                numPackets = (int)Math.Ceiling((float)data.Length / (float)(mtuBytes - HEADER_FRAMES_LENGTH));
+                numPackets = (int)Math.Ceiling((float)data.Length / (mtuBytes - HEADER_FRAMES_LENGTH));
             }
 
             for (int i = 0; i < numPackets; i++)
