@@ -54,7 +54,7 @@ namespace quaritor.Neptune.Integrations.Sync
             var syncObject = syncableObjects?.Find(x => x.NId == id);
             // T must have a public parameterless constructor and implement ISyncableObject, or
             // this throws.
-            if (syncObject == null) syncObject = (ISyncableObject)(object)System.Activator.CreateInstance(typeof(T));
+            if (syncObject == null) syncObject = (ISyncableObject)System.Activator.CreateInstance(typeof(T));
             return syncObject;
         }
 
