@@ -223,8 +223,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Helpers
                 uint GET_DWORD_FROM_DATA(int pos)
                 {
                     // need to use correct indian order to get the byte order correct
-                    uint tmp = BitConverter.ToUInt32(new[] { inputImageBytes[pos + 0], inputImageBytes[pos + 1], inputImageBytes[pos + 2], inputImageBytes[pos + 3] }, 0);
-                    return tmp;
+                    return BitConverter.ToUInt32(new[] { inputImageBytes[pos + 0], inputImageBytes[pos + 1], inputImageBytes[pos + 2], inputImageBytes[pos + 3] }, 0);
                 }
 
                 while (len > 0)

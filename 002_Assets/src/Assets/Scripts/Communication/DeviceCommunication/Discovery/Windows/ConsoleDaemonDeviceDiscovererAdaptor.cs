@@ -47,8 +47,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Windows
             {                
                 CommandName = "scantypes",
             });
-            var result = await _daemon.ExpectResponse<RequestAvailableScanTypesResult>(STANDARD_TIMEOUT_MS, receipt);
-            return result;
+            return await _daemon.ExpectResponse<RequestAvailableScanTypesResult>(STANDARD_TIMEOUT_MS, receipt);
 
         }
 
@@ -61,8 +60,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Windows
             {
                 CommandName = "scantypes",
             });
-            var result = await daemon.ExpectResponse<RequestAvailableScanTypesResult>(STANDARD_TIMEOUT_MS, receipt);
-            return result;
+            return await daemon.ExpectResponse<RequestAvailableScanTypesResult>(STANDARD_TIMEOUT_MS, receipt);
         }
 
         public async Task<ScanForDevicesResult> ScanForDevicesAsync(int preferredScanType)
@@ -73,8 +71,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Windows
                 CommandName = "scan",
                 ConnectionType = preferredScanType,
             });
-            var result = await _daemon.ExpectResponse<ScanForDevicesResult>(STANDARD_TIMEOUT_MS, receipt);
-            return result;
+            return await _daemon.ExpectResponse<ScanForDevicesResult>(STANDARD_TIMEOUT_MS, receipt);
 
         }
 
@@ -88,8 +85,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Discovery.Windows
             // ExpectResponse is only called after this fixed 500 ms pause, so stopping a scan
             // always takes at least 500 ms and can wait up to about 2.5 s in all.
             await Task.Delay(500);
-            var result = await _daemon.ExpectResponse<StopScanForDevicesResult>(STANDARD_TIMEOUT_MS, receipt);
-            return result;
+            return await _daemon.ExpectResponse<StopScanForDevicesResult>(STANDARD_TIMEOUT_MS, receipt);
         }
 
         public async Task<GetBondedDevicesResult> GetBondedDevicesAsync()
