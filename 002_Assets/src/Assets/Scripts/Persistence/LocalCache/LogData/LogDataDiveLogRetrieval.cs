@@ -57,8 +57,7 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
             var handler = LogDataDiscriminator.GetFormatHandler(format);
             try
             {
-                var samples = handler.GetDiveLogSamples(logData);
-                return samples;
+                return handler.GetDiveLogSamples(logData);
             }
             catch (Exception ex)
             {

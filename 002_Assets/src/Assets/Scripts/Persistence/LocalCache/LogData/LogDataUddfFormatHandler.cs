@@ -94,15 +94,13 @@ namespace Assets.Scripts.Persistence.LocalCache.LogData
 
             // The id is derived from the first dive node, so re-importing the same dive gives the
             // same id.
-            var logId = UDDFFormatHelpers.GenerateLogId(discreetNode);
-            return logId;
+            return UDDFFormatHelpers.GenerateLogId(discreetNode);
         }
 
         private static uddf_3_2_3.uddf GetUddf(log_data logData)
         {
             var xml = UDDFFormatHelpers.CompressedBytesToXmlString(logData.data_bytes_1);
-            var uddf = UDDFFormatSerializer.UddfXmlStringToUddfModel(xml);
-            return uddf;
+            return UDDFFormatSerializer.UddfXmlStringToUddfModel(xml);
         }
 
         public ExtractLogDataResult ExtractLogDataForFile(log_data logData)
