@@ -148,8 +148,7 @@ namespace Assets.Scripts.Sync
                         }
                     };
 
-                    string response = JsonConvert.SerializeObject(vErrors);
-                    return response;
+                    return JsonConvert.SerializeObject(vErrors);
                 }
                 else
                 {

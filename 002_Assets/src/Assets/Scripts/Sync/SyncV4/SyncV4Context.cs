@@ -106,14 +106,12 @@ namespace Assets.Scripts.Sync.SyncV4
         /// </summary>
         public DateTime GetLastRemoteDateTime()
         {
-            var remoteDetails = GetLastModifiedDateTime(ToDownloadResource.DetailsMetas);
-            return remoteDetails;
+            return GetLastModifiedDateTime(ToDownloadResource.DetailsMetas);
         }
 
         public DateTime GetLastLocalDateTime()
         {
-            var lastLocalDateTime = GetLastModifiedDateTime(ToUploadResource.DetailsMetas);
-            return lastLocalDateTime;
+            return GetLastModifiedDateTime(ToUploadResource.DetailsMetas);
         }
         
         /// <summary>
