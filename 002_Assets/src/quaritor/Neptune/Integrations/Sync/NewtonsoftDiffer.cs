@@ -95,8 +95,7 @@ namespace quaritor.Neptune.Integrations.Sync
 
         public static object GetValueFromPath(JObject jsonObject, string path)
         {
-            var token = jsonObject.SelectToken(path);
-            return token;
+            return jsonObject.SelectToken(path);
         }
 
         public static Dictionary<string, object> GetValuesFromPaths(object obj, List<string> paths)

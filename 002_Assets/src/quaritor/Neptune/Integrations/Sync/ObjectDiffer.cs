@@ -112,8 +112,7 @@ namespace quaritor.Neptune.Integrations.Sync
             var jsonPropertyAttr = prop.GetCustomAttribute<JsonPropertyAttribute>(true);
             var syncPropertyAttr = prop.GetCustomAttribute<SyncPropertyAttribute>(true);
             // SyncProperty name wins over JsonProperty, then the CLR name.
-            string propertyName = syncPropertyAttr?.Name ?? jsonPropertyAttr?.PropertyName ?? prop.Name;
-            return propertyName;
+            return syncPropertyAttr?.Name ?? jsonPropertyAttr?.PropertyName ?? prop.Name;
         }
 
         private static bool IsSimpleType(Type type)

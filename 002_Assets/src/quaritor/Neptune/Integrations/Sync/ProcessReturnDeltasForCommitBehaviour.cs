@@ -72,8 +72,7 @@ namespace quaritor.Neptune.Integrations.Sync
         {
             // Strips the "$." root prefix so keys become plain property names, e.g. "$.depth"
             // becomes "depth".
-            var json = Newtonsoft.Json.JsonConvert.SerializeObject(changeSet).Replace("$.", "");
-            return json;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(changeSet).Replace("$.", "");
         }
 
         private static string ApplyNewtonSoftJsonPathsValuesToObject(Dictionary<string, object> changeSet, object obj)
