@@ -1111,15 +1111,15 @@ namespace Assets.Scripts.Persistence.LocalCache
                 query = "SELECT * FROM dive_logs WHERE diveId IN (" + inString + ")";
             }
 
-            var cipherDiveLogs = Connection.Query<dive_logs>(query);
-            var GBDeatch2RecordsId = new List<DiveLog>();
-            foreach (var cipherDiveLog in cipherDiveLogs)
+            var diveLogRows = Connection.Query<dive_logs>(query);
+            var hydratedDiveLogs = new List<DiveLog>();
+            foreach (var diveLogRow in diveLogRows)
             {
-                var diveLog = PopulateWithDetailsAndRecordsWithRaw(cipherDiveLog);
-                GBDeatch2RecordsId.Add(diveLog);
+                var diveLog = PopulateWithDetailsAndRecordsWithRaw(diveLogRow);
+                hydratedDiveLogs.Add(diveLog);
             }
 
-            return GBDeatch2RecordsId;
+            return hydratedDiveLogs;
         }
 
         public void AddOrUpdateDiveLogSyncMetadata(SyncV3Metadata data)
@@ -1145,8 +1145,8 @@ namespace Assets.Scripts.Persistence.LocalCache
         {
             var arrayStr = SQLLiteUtil.GetINConditionValues(ids.ToArray());
             var query = "SELECT * FROM SyncV3MetadataDiveDetail WHERE Id IN (" + arrayStr + ")";
-            var cipherSyncV3Metadatas = Connection.Query<SyncV3MetadataDiveDetail>(query);
-            return cipherSyncV3Metadatas.Select(x => x.ToSyncV3Metadata()).ToList();
+            var detailMetadataRows = Connection.Query<SyncV3MetadataDiveDetail>(query);
+            return detailMetadataRows.Select(x => x.ToSyncV3Metadata()).ToList();
         }
 
         public List<SyncV3Metadata> GetDiveLogDetailsSyncMetadataSince(DateTime sinceDateTime)
