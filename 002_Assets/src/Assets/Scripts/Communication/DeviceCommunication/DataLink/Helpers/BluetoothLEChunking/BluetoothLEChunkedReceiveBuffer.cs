@@ -36,7 +36,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.DataLink.Helpers.Blue
             // A packet shorter than the two-byte header throws here.
             byte[] payload = new byte[data.Length - HEADER_FRAMES_LENGTH];
 
-            Array.Copy(data, HEADER_FRAMES_LENGTH, payload, 0, data.Length - 2);
+            Array.Copy(data, HEADER_FRAMES_LENGTH, payload, 0, data.Length - HEADER_FRAMES_LENGTH);
 
             // (Re)initialize
             if (frameNumber == 0)
