@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using Assets.Scripts.Persistence.LocalCache.Schema;
 using QuabeRix.Modules.DiveComputer;
 using QuabeRix.Modules.DiveComputer.Persistence;
@@ -49,8 +50,8 @@ namespace Assets.Scripts.Persistence.LocalCache
 					CustomDiveComputerModel customDiveComputerModel = item.Data;
 					// Auto-connect and auto-download keep their defaults only when the linked
 					// device's connection type is 2; any other type turns both off.
-					customDiveComputerModel.AutoConnect = ((cachedLinkedDevice.ConnectionType == 2) ? DiveComputerContext.DefaultAutoConnect : 0);
-					customDiveComputerModel.AutoDownload = ((cachedLinkedDevice.ConnectionType == 2) ? DiveComputerContext.DefaultAutoDownload : 0);
+					customDiveComputerModel.AutoConnect = ((cachedLinkedDevice.ConnectionType == ConnectionType.BLUETOOTH_LOW_ENERGY) ? DiveComputerContext.DefaultAutoConnect : 0);
+					customDiveComputerModel.AutoDownload = ((cachedLinkedDevice.ConnectionType == ConnectionType.BLUETOOTH_LOW_ENERGY) ? DiveComputerContext.DefaultAutoDownload : 0);
 					// The new JSON is also written onto the in-memory record, but AddOrUpdate
 					// writes the row that is persisted.
 					item.JsonData = Newtonsoft.Json.JsonConvert.SerializeObject(customDiveComputerModel);
