@@ -600,10 +600,10 @@ namespace Assets.Scripts.Sync.SyncV4
         /// </summary>
         public static HashSet<string> GetUniqueLogDataIds(LogDataSyncItem[] listOne, LogDataSyncItem[] listTwo)
         {
-            var array1 = listOne.Select(info => info.log_id).ToArray();
-            var array2 = listTwo.Select(info => info.log_id).ToArray();
-            var result = new HashSet<string>(array1);
-            result.UnionWith(array2);
+            var logIdsOne = listOne.Select(info => info.log_id).ToArray();
+            var logIdsTwo = listTwo.Select(info => info.log_id).ToArray();
+            var result = new HashSet<string>(logIdsOne);
+            result.UnionWith(logIdsTwo);
             return result;
         }
 
