@@ -54,7 +54,7 @@ namespace quaritor.Neptune.Integrations.Sync
             var syncObject = syncableObjects?.Find(x => x.NId == id);
             // T must have a public parameterless constructor and implement ISyncableObject, or
             // this throws.
-            if (syncObject == null) syncObject = (ISyncableObject)(object)System.Activator.CreateInstance(typeof(T));
+            if (syncObject == null) syncObject = (ISyncableObject)System.Activator.CreateInstance(typeof(T));
             return syncObject;
         }
 
@@ -72,8 +72,7 @@ namespace quaritor.Neptune.Integrations.Sync
         {
             // Strips the "$." root prefix so keys become plain property names, e.g. "$.depth"
             // becomes "depth".
-            var json = Newtonsoft.Json.JsonConvert.SerializeObject(changeSet).Replace("$.", "");
-            return json;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(changeSet).Replace("$.", "");
         }
 
         private static string ApplyNewtonSoftJsonPathsValuesToObject(Dictionary<string, object> changeSet, object obj)
