@@ -69,23 +69,23 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
             {
                 // The model always stores PSI strings, so the typed value is converted first and
                 // compared against the stored PSI text, not the displayed text.
-                string text = ForceValueToPSI(value);
-                if (_tankProfileData.TankData[_tankIndex].StartPressurePSI != text)
+                string pressurePSI = ForceValueToPSI(value);
+                if (_tankProfileData.TankData[_tankIndex].StartPressurePSI != pressurePSI)
                 {
-                    _tankProfileData.TankData[_tankIndex].StartPressurePSI = text;
+                    _tankProfileData.TankData[_tankIndex].StartPressurePSI = pressurePSI;
                     // The change is mirrored into the DiveLogDetails start pressure for the same
                     // tank index before saving, so both copies hold the same PSI text.
-                    OldDiveLogDetailsGasTemporaryLifetimeSupport.UpdateOldStartPressureForTankIndex(_diveLog.DiveLogDetails, text, _tankIndex);
+                    OldDiveLogDetailsGasTemporaryLifetimeSupport.UpdateOldStartPressureForTankIndex(_diveLog.DiveLogDetails, pressurePSI, _tankIndex);
                     _saveTankDataAction?.Invoke(_tankProfileData);
                 }
             });
             _endPressureInput.BindEditFunction(delegate (string value)
             {
-                string text = ForceValueToPSI(value);
-                if (_tankProfileData.TankData[_tankIndex].EndPressurePSI != text)
+                string pressurePSI = ForceValueToPSI(value);
+                if (_tankProfileData.TankData[_tankIndex].EndPressurePSI != pressurePSI)
                 {
-                    _tankProfileData.TankData[_tankIndex].EndPressurePSI = text;
-                    OldDiveLogDetailsGasTemporaryLifetimeSupport.UpdateOldEndPressureForTankIndex(_diveLog.DiveLogDetails, text, _tankIndex);
+                    _tankProfileData.TankData[_tankIndex].EndPressurePSI = pressurePSI;
+                    OldDiveLogDetailsGasTemporaryLifetimeSupport.UpdateOldEndPressureForTankIndex(_diveLog.DiveLogDetails, pressurePSI, _tankIndex);
                     _saveTankDataAction?.Invoke(_tankProfileData);
                 }
             });
@@ -146,22 +146,22 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
 
         private void UpdateTitle(DiveLogTankData tankData)
         {
-            string text = string.Format(I2.Loc.ScriptLocalization.dive_details.f_tank_0, _tankIndex + 1);
+            string tankTitle = string.Format(I2.Loc.ScriptLocalization.dive_details.f_tank_0, _tankIndex + 1);
             // The transmitter name is added in parentheses only when a transmitter is present and
             // switched on; otherwise the title ends with a trailing space.
-            string text2 = ((tankData.DiveTransmitter != null && tankData.DiveTransmitter.IsOn) ? ("(" + tankData.DiveTransmitter.Name + ")") : "");
-            _title.text = text + " " + text2;
+            string transmitterName = ((tankData.DiveTransmitter != null && tankData.DiveTransmitter.IsOn) ? ("(" + tankData.DiveTransmitter.Name + ")") : "");
+            _title.text = tankTitle + " " + transmitterName;
         }
 
         private void UpdateTransmitterInfo(DiveLogTankData tankData)
         {
-            string text = I2.Loc.ScriptLocalization.common.none;
+            string transmitterText = I2.Loc.ScriptLocalization.common.none;
             if (tankData.DiveTransmitter != null && tankData.DiveTransmitter.IsOn)
             {
-                text = DiveLogByteUtil.GetDisplayableTankTitle(tankData.DiveTransmitter);
+                transmitterText = DiveLogByteUtil.GetDisplayableTankTitle(tankData.DiveTransmitter);
             }
 
-            _transmitter.SetDetails(I2.Loc.ScriptLocalization.dive_details.transmitter, text);
+            _transmitter.SetDetails(I2.Loc.ScriptLocalization.dive_details.transmitter, transmitterText);
         }
 
         private void PopulateGasPressures(DiveLogTankData tankData)
@@ -174,20 +174,20 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
             _startPressureInput.SetLabelText(I2.Loc.ScriptLocalization.dive_details.start_pressure + " (" + _pressureUnit + ")");
             _startPressureInput.SetInputFieldText(GetDisplayablePressureText(pressure));
 
-            float num = (float)Math.Round(GasUtil.ConvertPSIPressureStringToSettingsUnit(tankData.EndPressurePSI), 2);
+            float endPressure = (float)Math.Round(GasUtil.ConvertPSIPressureStringToSettingsUnit(tankData.EndPressurePSI), 2);
 
             _endPressureInput.SetLabelText(I2.Loc.ScriptLocalization.dive_details.end_pressure + " (" + _pressureUnit + ")");
-            _endPressureInput.SetInputFieldText(GetDisplayablePressureText(num));
+            _endPressureInput.SetInputFieldText(GetDisplayablePressureText(endPressure));
 
-            string text = I2.Loc.ScriptLocalization.dive_computer.not_applicable_abbreviation;
+            string pressureChangeText = I2.Loc.ScriptLocalization.dive_computer.not_applicable_abbreviation;
             // The drop is shown only when both pressures are non-negative and start is not below
             // end, e.g. 200 and 50 give "150"; otherwise the not-applicable text is shown.
-            if (pressure >= 0f && num >= 0f && pressure >= num)
+            if (pressure >= 0f && endPressure >= 0f && pressure >= endPressure)
             {
-                text = Math.Round(pressure - num, 2).ToString(CultureInfo.CurrentCulture) + " " + _pressureUnit;
+                pressureChangeText = Math.Round(pressure - endPressure, 2).ToString(CultureInfo.CurrentCulture) + " " + _pressureUnit;
             }
 
-            _pressureChange.SetDetails(I2.Loc.ScriptLocalization.dive_details.pressure_change, text);
+            _pressureChange.SetDetails(I2.Loc.ScriptLocalization.dive_details.pressure_change, pressureChangeText);
         }
 
         private string GetDisplayablePressureText(float pressure)
@@ -205,18 +205,18 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
         private void PopulateGasMixesOptions(System.Collections.Generic.List<DiveGasProfile> gasProfiles)
         {
             _gasMixDropdown.ClearOptions();
-            System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.List<string> options = new System.Collections.Generic.List<string>();
             for (int i = 0; i < gasProfiles.Count; i++)
             {
                 string circuitModeName = DiveLogModeUtils.GetCircuitModeName(DiveLogModeUtils.GetDiveModeValueFromCircuitSetting(gasProfiles[i].CircuitMode, gasProfiles[i].CircuitSwitchType));
-                string text = $"{circuitModeName} {gasProfiles[i].O2Percent}/{gasProfiles[i].HePercent}";
-                string input = UnitFormatter.FriendlyTimeFromSecondsWithUIStandards(gasProfiles[i].StartTimeInSeconds);
-                string input2 = UnitFormatter.FriendlyTimeFromSecondsWithUIStandards(gasProfiles[i].EndTimeInSeconds);
-                string text2 = $"{input} - {input2}";
-                list.Add(text + " (" + text2 + ")");
+                string gasMixName = $"{circuitModeName} {gasProfiles[i].O2Percent}/{gasProfiles[i].HePercent}";
+                string startTime = UnitFormatter.FriendlyTimeFromSecondsWithUIStandards(gasProfiles[i].StartTimeInSeconds);
+                string endTime = UnitFormatter.FriendlyTimeFromSecondsWithUIStandards(gasProfiles[i].EndTimeInSeconds);
+                string timeRange = $"{startTime} - {endTime}";
+                options.Add(gasMixName + " (" + timeRange + ")");
             }
 
-            _gasMixDropdown.AddOptions(list);
+            _gasMixDropdown.AddOptions(options);
             // Selecting by profileIndex assumes it equals the option's list position;
             // SetValueWithoutNotify avoids firing the change listener and saving.
             _gasMixDropdown.SetValueWithoutNotify(_tankProfileData.TankData[_tankIndex].GasProfile.profileIndex);
@@ -234,16 +234,16 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
                 return;
             }
 
-            double num = Math.Round(GasUtil.CalculateSacValueFromTankData(tankData), 2);
-            string text = UIStandards.ApplyUnitsColour(SettingDefinitions.FriendlyTankUnit(Settings.TankUnit) + "/min");
-            string text2 = num.ToString(CultureInfo.CurrentCulture) + " " + text;
+            double sac = Math.Round(GasUtil.CalculateSacValueFromTankData(tankData), 2);
+            string sacUnit = UIStandards.ApplyUnitsColour(SettingDefinitions.FriendlyTankUnit(Settings.TankUnit) + "/min");
+            string sacText = sac.ToString(CultureInfo.CurrentCulture) + " " + sacUnit;
             // A negative rounded SAC is shown as not applicable instead of a number.
-            if (num < 0.0)
+            if (sac < 0.0)
             {
-                text2 = I2.Loc.ScriptLocalization.dive_computer.not_applicable_abbreviation;
+                sacText = I2.Loc.ScriptLocalization.dive_computer.not_applicable_abbreviation;
             }
 
-            _calculatedSac.SetDetails(I2.Loc.ScriptLocalization.dive_details.sac_calculated, text2);
+            _calculatedSac.SetDetails(I2.Loc.ScriptLocalization.dive_details.sac_calculated, sacText);
         }
 
         public void HidePanel()
