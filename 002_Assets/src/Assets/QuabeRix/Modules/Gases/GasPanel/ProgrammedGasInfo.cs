@@ -43,32 +43,32 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
             List<string> ocGasses = DiveLogGasUtil.GetOcGasses(diveLog.DiveLogHeader);
             // Programmed gases come from the log header, while the used gases below come from the
             // per-tank gas profiles.
-            string text = ((ocGasses.IsNullOrEmpty()) ? I2.Loc.ScriptLocalization.common.none : string.Join(" ", ocGasses));
-            _ocProgDisplayField.DisplayText.text = text;
+            string ocProgrammedGases = ((ocGasses.IsNullOrEmpty()) ? I2.Loc.ScriptLocalization.common.none : string.Join(" ", ocGasses));
+            _ocProgDisplayField.DisplayText.text = ocProgrammedGases;
 
             _ocUsedDisplayField.DisplayText.text = GetOpenCircuitGasesUsed(tankProfileData);
 
             List<string> ccGasses = DiveLogGasUtil.GetCcGasses(diveLog.DiveLogHeader);
-            string text2 = ((ccGasses.IsNullOrEmpty()) ? I2.Loc.ScriptLocalization.common.none : string.Join(" ", ccGasses));
-            _ccProgDisplayField.DisplayText.text = text2;
+            string ccProgrammedGases = ((ccGasses.IsNullOrEmpty()) ? I2.Loc.ScriptLocalization.common.none : string.Join(" ", ccGasses));
+            _ccProgDisplayField.DisplayText.text = ccProgrammedGases;
 
             _ccUsedDisplayField.DisplayText.text = GetClosedCircuitGasesUsed(tankProfileData);
         }
 
         private string GetOpenCircuitGasesUsed(TankProfileData tankProfileData)
         {
-            List<string> list = new List<string>();
+            List<string> gasesUsed = new List<string>();
             for (int i = 0; i < tankProfileData.GasProfiles.Count; i++)
             {
                 if (DiveLogModeUtils.IsOpenCircuit(tankProfileData.GasProfiles[i].CircuitMode, tankProfileData.GasProfiles[i].CircuitSwitchType))
                 {
-                    AddGasToListIfApplicable(list, tankProfileData.GasProfiles[i]);
+                    AddGasToListIfApplicable(gasesUsed, tankProfileData.GasProfiles[i]);
                 }
             }
 
-            if (!list.IsNullOrEmpty())
+            if (!gasesUsed.IsNullOrEmpty())
             {
-                return string.Join(" ", list);
+                return string.Join(" ", gasesUsed);
             }
 
             return I2.Loc.ScriptLocalization.common.none;
@@ -76,20 +76,20 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
 
         private string GetClosedCircuitGasesUsed(TankProfileData tankProfileData)
         {
-            List<string> list = new List<string>();
+            List<string> gasesUsed = new List<string>();
             for (int i = 0; i < tankProfileData.GasProfiles.Count; i++)
             {
                 // Every profile that is not open circuit counts as closed circuit, so each profile
                 // appears in exactly one of the two lists.
                 if (!DiveLogModeUtils.IsOpenCircuit(tankProfileData.GasProfiles[i].CircuitMode, tankProfileData.GasProfiles[i].CircuitSwitchType))
                 {
-                    AddGasToListIfApplicable(list, tankProfileData.GasProfiles[i]);
+                    AddGasToListIfApplicable(gasesUsed, tankProfileData.GasProfiles[i]);
                 }
             }
 
-            if (!list.IsNullOrEmpty())
+            if (!gasesUsed.IsNullOrEmpty())
             {
-                return string.Join(" ", list);
+                return string.Join(" ", gasesUsed);
             }
 
             return I2.Loc.ScriptLocalization.common.none;
@@ -115,61 +115,61 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
         private void DisplaySetTransmitters(DiveLog diveLog)
         {
             System.Collections.Generic.List<DiveTransmitterModel> transmitterProfileForDive = TankTransmitterProfileRetriever.GetTransmitterProfileForDive(diveLog);
-            List<string> list = new List<string>();
-            foreach (DiveTransmitterModel item in transmitterProfileForDive)
+            List<string> transmitterInfos = new List<string>();
+            foreach (DiveTransmitterModel transmitter in transmitterProfileForDive)
             {
-                if (item.IsOn)
+                if (transmitter.IsOn)
                 {
-                    list.Add(DiveLogGasUtil.GetDisplayableTankInfo(diveLog, item));
+                    transmitterInfos.Add(DiveLogGasUtil.GetDisplayableTankInfo(diveLog, transmitter));
                 }
             }
 
             // Only transmitters switched on are listed, one per line.
-            string text = ((list.IsNullOrEmpty()) ? I2.Loc.ScriptLocalization.common.none : string.Join("\n", list));
-            _transmitterDisplayField.DisplayText.text = text;
+            string transmittersText = ((transmitterInfos.IsNullOrEmpty()) ? I2.Loc.ScriptLocalization.common.none : string.Join("\n", transmitterInfos));
+            _transmitterDisplayField.DisplayText.text = transmittersText;
         }
 
         private void DisplayGtr(DiveLog diveLog, TankProfileData tankProfileData)
         {
             // The GTR string is built before the null check on tankProfileData, so a null profile
             // reaches GetGTRString first.
-            string gTRString = GetGTRString(diveLog, tankProfileData);
-            if (tankProfileData == null || !DiveLogAIUtil.IsAIEnabled(diveLog) || !DiveLogGtrUtil.GtrEnabled(diveLog) || gTRString.IsNullOrEmpty())
+            string gtrString = GetGTRString(diveLog, tankProfileData);
+            if (tankProfileData == null || !DiveLogAIUtil.IsAIEnabled(diveLog) || !DiveLogGtrUtil.GtrEnabled(diveLog) || gtrString.IsNullOrEmpty())
             {
                 SetNoGTR(diveLog);
                 return;
             }
 
-            string text = "(" + I2.Loc.ScriptLocalization.dive_details.single_tank + ")";
+            string tankArrangement = "(" + I2.Loc.ScriptLocalization.dive_details.single_tank + ")";
             if (DiveLogGtrUtil.IsSidemountDive(diveLog))
             {
-                text = "(" + I2.Loc.ScriptLocalization.dive_details.sidemount + ")";
+                tankArrangement = "(" + I2.Loc.ScriptLocalization.dive_details.sidemount + ")";
             }
 
-            _gtrDisplayField.DisplayText.text = gTRString + " " + text;
+            _gtrDisplayField.DisplayText.text = gtrString + " " + tankArrangement;
         }
 
         private void SetNoGTR(DiveLog diveLog)
         {
             // With GTR enabled but no usable data the field reads not available; with GTR disabled
             // it reads off.
-            string text2 = (DiveLogGtrUtil.GtrEnabled(diveLog) ? I2.Loc.ScriptLocalization.dive_details.not_available : I2.Loc.ScriptLocalization.common.off);
-            _gtrDisplayField.DisplayText.text = text2;
+            string gtrStatus = (DiveLogGtrUtil.GtrEnabled(diveLog) ? I2.Loc.ScriptLocalization.dive_details.not_available : I2.Loc.ScriptLocalization.common.off);
+            _gtrDisplayField.DisplayText.text = gtrStatus;
         }
 
         private string GetGTRString(DiveLog diveLog, TankProfileData tankProfile)
         {
-            List<int> gTRTanks = DiveLogGtrUtil.GetGTRTanks(diveLog);
-            List<string> list = new List<string>();
-            for (int i = 0; i < gTRTanks.Count; i++)
+            List<int> gtrTanks = DiveLogGtrUtil.GetGTRTanks(diveLog);
+            List<string> tankTitles = new List<string>();
+            for (int i = 0; i < gtrTanks.Count; i++)
             {
                 // Each GTR tank number is used directly as an index into TankData, so it must be
                 // in range.
-                string displayableTankTitle = DiveLogByteUtil.GetDisplayableTankTitle(tankProfile.TankData[gTRTanks[i]].DiveTransmitter);
-                list.Add(displayableTankTitle);
+                string displayableTankTitle = DiveLogByteUtil.GetDisplayableTankTitle(tankProfile.TankData[gtrTanks[i]].DiveTransmitter);
+                tankTitles.Add(displayableTankTitle);
             }
 
-            return string.Join(" + ", list);
+            return string.Join(" + ", tankTitles);
         }
 
         private void DisplaySac(DiveLog diveLog, TankProfileData tankProfileData)
@@ -190,9 +190,9 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
                 return;
             }
 
-            string text = DiveLogByteUtil.PressureText(diveLog.DiveLogFooter.AverageSacPSIPerMin);
-            string text2 = UIStandards.ApplyUnitsColour(SettingDefinitions.FriendlyTankUnit(Settings.TankUnit) + "/min");
-            _sacDisplayField.SetDetails(I2.Loc.ScriptLocalization.dive_details.sac_recorded, text + " " + text2);
+            string sacText = DiveLogByteUtil.PressureText(diveLog.DiveLogFooter.AverageSacPSIPerMin);
+            string sacUnit = UIStandards.ApplyUnitsColour(SettingDefinitions.FriendlyTankUnit(Settings.TankUnit) + "/min");
+            _sacDisplayField.SetDetails(I2.Loc.ScriptLocalization.dive_details.sac_recorded, sacText + " " + sacUnit);
         }
     }
 }
