@@ -63,11 +63,11 @@ namespace Assets.QuabeRix.Modules.Location.Map.Common
                 return;
             }
 
-            var val = _locationToPositionFunc.Invoke(_markerWaypoint.Latitude, _markerWaypoint.Longitude);
+            var position = _locationToPositionFunc.Invoke(_markerWaypoint.Latitude, _markerWaypoint.Longitude);
             // The layer sets the height that separates overlapping markers; for example, layer 100
             // gives y 1.0 and layer 99 gives 0.99.
-            val.y = _markerLayer * 0.01f;
-            transform.localPosition = val;
+            position.y = _markerLayer * 0.01f;
+            transform.localPosition = position;
         }
 
         public MapWaypoint GetMarkerWaypoint()
