@@ -248,9 +248,9 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
         public void PanTheMap(Vector3 delta)
         {
             // Moving the location by the negated delta makes the content follow the drag.
-            var p = PositionToLocation(-delta);
-            Longitude = p.x;
-            Latitude = p.y;
+            var location = PositionToLocation(-delta);
+            Longitude = location.x;
+            Latitude = location.y;
         }
 
         /// <summary>
@@ -262,10 +262,10 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
             int intZoom = _mapZoomController.GetIntZoom();
             Vector2d pos1 = LocationHelper.WorldToTilePos(Longitude, Latitude, intZoom);
             Vector2d pos2 = LocationHelper.WorldToTilePos(lon, lat, intZoom);
-            float v = (float)(pos2.x - pos1.x);
-            float v2 = (float)(pos1.y - pos2.y);
-            if (float.IsNaN(v) || float.IsNaN(v2)) return Vector3.zero;
-            return new Vector3(v, 0, v2) * _mapZoomController.ActualTileSize;
+            float offsetX = (float)(pos2.x - pos1.x);
+            float offsetZ = (float)(pos1.y - pos2.y);
+            if (float.IsNaN(offsetX) || float.IsNaN(offsetZ)) return Vector3.zero;
+            return new Vector3(offsetX, 0, offsetZ) * _mapZoomController.ActualTileSize;
         }
 
         /// <summary>
