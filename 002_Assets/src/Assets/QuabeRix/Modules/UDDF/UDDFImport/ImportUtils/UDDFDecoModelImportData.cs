@@ -134,9 +134,9 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
         {
             foreach (var link in links)
             {
-                var tmp = containList.Find(item => link.@ref.Contains(item));
+                var match = containList.Find(item => link.@ref.Contains(item));
 
-                if (tmp != null)
+                if (match != null)
                 {
                     return link.@ref;
                 }
