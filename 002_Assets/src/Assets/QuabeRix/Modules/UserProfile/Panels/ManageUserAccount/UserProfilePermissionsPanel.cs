@@ -41,13 +41,13 @@ namespace Assets.QuabeRix.Modules.UserProfile.Panels.ManageUserAccount
         {
             _analyticsToggle.toggle.onValueChanged.AddListener(value =>
             {
-                var r = ConsentRecordFactory
+                var consentRecord = ConsentRecordFactory
                     .CreateConsentRecord(value
                             ? ConsentRecordFactory.ConsentStyle.Granted
                             : ConsentRecordFactory.ConsentStyle.Revoked,
                         ConsentRecordFactory.AnaltyicsAgreementString, 
                         "Options Toggle/Switch in the account options");
-                _account.Config.AnalyticsAgreement = r;
+                _account.Config.AnalyticsAgreement = consentRecord;
             });
         }
 
@@ -58,13 +58,13 @@ namespace Assets.QuabeRix.Modules.UserProfile.Panels.ManageUserAccount
                 // Copies the Albevia data out, sets its record, and assigns it back, so the Config
                 // setter is invoked with the updated value.
                 var albeviaData = _account.Config.AlbeviaUserData;
-                var r = ConsentRecordFactory
+                var consentRecord = ConsentRecordFactory
                     .CreateConsentRecord(value
                             ? ConsentRecordFactory.ConsentStyle.Granted
                             : ConsentRecordFactory.ConsentStyle.Revoked,
                         ConsentRecordFactory.AlbeviaAgreementString, 
                         "Options Toggle/Switch in the account options");
-                albeviaData.ConsentRecord = r;
+                albeviaData.ConsentRecord = consentRecord;
                 _account.Config.AlbeviaUserData = albeviaData;
             });
         }
