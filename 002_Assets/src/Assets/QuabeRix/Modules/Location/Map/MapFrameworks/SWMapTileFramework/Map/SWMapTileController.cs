@@ -237,8 +237,7 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
 
            // Zoom and a framework prefix keep entries from different zooms and tile sources apart
            // in the shared disk cache, e.g. "{prefix}_tile_5_{y}_{x}".
-           var key = $"{prefixString}_tile_{buildParams.IntZoom}_{worldPos.y}_{worldPos.x}";
-           return key;
+           return $"{prefixString}_tile_{buildParams.IntZoom}_{worldPos.y}_{worldPos.x}";
         }
 
         /// <summary>
