@@ -20,8 +20,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFFormatting
         public static string CompressedBytesToXmlString(byte[] compressedBytes)
         {
             byte[] originalBytes = compressedBytes.FromCompressedByteArray();
-            string xmlString = Encoding.Default.GetString(originalBytes);
-            return xmlString;
+            return Encoding.Default.GetString(originalBytes);
         }
 
         public static string GenerateLogId(XmlNode diveNode)
@@ -94,9 +93,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFFormatting
                 return "";
             }
 
-            var inside = xmlNodes[0].GetBetweenSubStrings(attributeName + "=\"", "\"");
-
-            return inside;
+            return xmlNodes[0].GetBetweenSubStrings(attributeName + "=\"", "\"");
         }
     }
 }
