@@ -17,15 +17,13 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
         /// </summary>
         public static IEnumerable<(int, int)> GetSpiralFromCenter(int startX, int startY, int width, int height)
         {
-            int startX2 = startX;
-            int startY2 = startY;
             // Half the larger side is enough to reach every edge, even for even sizes where the
             // middle cell sits right of centre.
             int maxRadius = Math.Max(width, height) / 2;
-            int x = startX2 + width / 2;
-            int y = startY2 + height / 2;
-            int boundX = startX2 + width;
-            int boundY = startY2 + height;
+            int x = startX + width / 2;
+            int y = startY + height / 2;
+            int boundX = startX + width;
+            int boundY = startY + height;
             if (TryOutputResultForS(x, y, out var s))
             {
                 yield return s;
@@ -68,29 +66,29 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
 
                 // Side columns skip the corner rows, which the top and bottom rows already
                 // yielded.
-                for (int for2 = 0; for2 < radius; for2++)
+                for (int j = 0; j < radius; j++)
                 {
-                    if (TryOutputResultForS(leftX, y + for2, out s))
+                    if (TryOutputResultForS(leftX, y + j, out s))
                     {
                         yield return s;
                     }
 
-                    if (TryOutputResultForS(rightX, y + for2, out s))
+                    if (TryOutputResultForS(rightX, y + j, out s))
                     {
                         yield return s;
                     }
 
-                    if (for2 <= 0)
+                    if (j <= 0)
                     {
                         continue;
                     }
 
-                    if (TryOutputResultForS(leftX, y - for2, out s))
+                    if (TryOutputResultForS(leftX, y - j, out s))
                     {
                         yield return s;
                     }
 
-                    if (TryOutputResultForS(rightX, y - for2, out s))
+                    if (TryOutputResultForS(rightX, y - j, out s))
                     {
                         yield return s;
                     }
@@ -102,7 +100,7 @@ namespace Assets.QuabeRix.Modules.Location.Map.MapFrameworks.SWMapTileFramework.
             bool TryOutputResultForS(int xx, int yy, out (int, int) point)
             {
                 point = (xx, yy);
-                return xx >= startX2 && xx < boundX && yy >= startY2 && yy < boundY;
+                return xx >= startX && xx < boundX && yy >= startY && yy < boundY;
             }
         }
     }
