@@ -159,10 +159,10 @@ namespace Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.GeocodingSe
                 newSite.Longitude = GeocoordinateHelperUtil.ConvertCoordinateStringToValue(psCodingData.longitude);
                 // The bounding box is assigned only when present, so the site keeps its default
                 // otherwise.
-                BoundingBox result2 = GetBoundingBoxFromResult(psCodingData);
-                if (result2 != null)
+                BoundingBox boundingBox = GetBoundingBoxFromResult(psCodingData);
+                if (boundingBox != null)
                 {
-                    newSite.BoundingBox = result2;
+                    newSite.BoundingBox = boundingBox;
                 }
                 result.Add(newSite);
             }
