@@ -57,15 +57,15 @@ namespace Assets.QuabeRix.TELBETEC.Buttons
 
         public void SetButtonLocalizationTerm(string term)
         {
-            Localize local = _label.GetComponent<Localize>();
-            if (local == null)
+            Localize localize = _label.GetComponent<Localize>();
+            if (localize == null)
             {
                 return;
             }
 
-            string str = Assets.Scripts.UI.GUI.LanguageSource.LocalizeHelper.Get(term);
-            SetButtonText(str);
-            local.Term = term;
+            string localizedText = Assets.Scripts.UI.GUI.LanguageSource.LocalizeHelper.Get(term);
+            SetButtonText(localizedText);
+            localize.Term = term;
         }
 
         private void ButtonClicked()

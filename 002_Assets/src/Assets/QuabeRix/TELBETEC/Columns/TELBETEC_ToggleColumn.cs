@@ -69,16 +69,16 @@ namespace Assets.QuabeRix.TELBETEC.Columns
 
         public void SetHeaderLabelTerm(string term)
         {
-            I2.Loc.Localize local = _headerLabel.GetComponent<I2.Loc.Localize>();
-            if (local == null)
+            I2.Loc.Localize localize = _headerLabel.GetComponent<I2.Loc.Localize>();
+            if (localize == null)
             {
                 return;
             }
 
-            string str = Assets.Scripts.UI.GUI.LanguageSource.LocalizeHelper.Get(term);
-            _headerLabel.text = str;
+            string localizedText = Assets.Scripts.UI.GUI.LanguageSource.LocalizeHelper.Get(term);
+            _headerLabel.text = localizedText;
             // The text is set before the term, so the header updates right away.
-            local.Term = term;
+            localize.Term = term;
         }
 
         public void SetToggleButtonTerms(string[] labels)

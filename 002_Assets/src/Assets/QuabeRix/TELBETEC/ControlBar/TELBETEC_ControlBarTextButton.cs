@@ -36,19 +36,19 @@ namespace Assets.QuabeRix.TELBETEC.ControlBar
 
         public void UpdateButtonScriptTerm(string scriptTerm)
         {
-            Localize local = _buttonLabel.GetComponent<Localize>();
+            Localize localize = _buttonLabel.GetComponent<Localize>();
             // Without a Localize component the term is ignored and the label keeps its current
             // text.
-            if (local == null)
+            if (localize == null)
             {
                 return;
             }
 
-            string str = Assets.Scripts.UI.GUI.LanguageSource.LocalizeHelper.Get(scriptTerm);
-            UpdateButtonText(str);
+            string localizedText = Assets.Scripts.UI.GUI.LanguageSource.LocalizeHelper.Get(scriptTerm);
+            UpdateButtonText(localizedText);
             // The translated text is written first, so the label shows the right string even
             // before Localize refreshes from the new term.
-            local.Term = scriptTerm;
+            localize.Term = scriptTerm;
         }
 
         public void SetButtonActive(bool isActive)
