@@ -237,7 +237,7 @@ namespace Assets.QuabeRix.Modules.DiveDetails.Panels
                 string.Format("{0} {1}",localTankSize, units),
                 string.Format("{0} {1}",localRMV, flowUnits),
                 string.Format("{0} {1} - {2} {3}", System.Math.Round(localMinRmv, 2), flowUnits, System.Math.Round(localMaxRmv, 2), flowUnits),
-                 string.Format("{0} {1}",UnitConverter.ConvertTankUnits((float)diveLog.InterpretedLogData.AlbeviaMaxPressure, Settings.TankUnit), UIStandards.ApplyUnitsColour(FriendlyTankUnit(Settings.TankUnit))),
+                 string.Format("{0} {1}",UnitConverter.ConvertTankUnits(diveLog.InterpretedLogData.AlbeviaMaxPressure, Settings.TankUnit), UIStandards.ApplyUnitsColour(FriendlyTankUnit(Settings.TankUnit))),
             };
             _gasSection.SetSectionValues(gasValues);
         }
