@@ -189,7 +189,7 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
             header.Timestamp = dive.informationbeforedive.datetime.ToUnixTimeStamp();
             // An interval of infinity gives -1 seconds, and integer division of -1 by 60 gives 0
             // minutes.
-            header.SurfaceTime = (int)GetPassedTimeInSeconds(dive.informationbeforedive) / 60;
+            header.SurfaceTime = GetPassedTimeInSeconds(dive.informationbeforedive) / 60;
             header.SampleRateMs = referencedUddfDiveData.SampleRateSeconds * 1000;
             header.TotalOnTimeInSeconds = (int)dive.informationafterdive.desaturationtime;
             var siteReference = dive.informationbeforedive?.link?.MatchLinkToReferencedData(diveUddf?.divesite?.site);
