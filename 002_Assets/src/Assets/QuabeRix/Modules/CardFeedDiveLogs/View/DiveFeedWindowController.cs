@@ -191,8 +191,8 @@ namespace Assets.QuabeRix.Modules.CardFeedDiveLogs.View
 
         private void EnsureSortToggle()
         {
-            var index = (int) Settings.sortSetting % 2 == 1;
-            _sortOrderDirectionToggle.Toggle.IsOn = index;
+            var isReversed = (int) Settings.sortSetting % 2 == 1;
+            _sortOrderDirectionToggle.Toggle.IsOn = isReversed;
         }
 
         private void BindButtonGroups()
