@@ -100,13 +100,13 @@ namespace CalraTo
 							if (!name.Contains("DS_Store"))
 							{
 								Debug.Log("Unpacking zip file entry: " + name);
-								byte[] array = new byte[4096];
+								byte[] buffer = new byte[4096];
 								Stream inputStream = zipFile.GetInputStream(item);
 								// Folder paths inside the archive are dropped, so entries with the
 								// same file name overwrite each other in the target folder.
-								using (FileStream fileStream2 = File.Create(Path.Combine(targetFilePath, Path.GetFileName(name))))
+								using (FileStream entryFileStream = File.Create(Path.Combine(targetFilePath, Path.GetFileName(name))))
 								{
-									StreamUtils.Copy(inputStream, fileStream2, array);
+									StreamUtils.Copy(inputStream, entryFileStream, buffer);
 								}
 							}
 						}
