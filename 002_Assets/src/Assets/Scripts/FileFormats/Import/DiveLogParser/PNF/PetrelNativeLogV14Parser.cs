@@ -843,7 +843,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             }
             // The calculated row count is the length divided by 32. After a final record it
             // exceeds the parsed count, because the final record's extra slots are skipped.
-            LogManager.Trace(string.Format("ParseLog calculatedRowCount[{0}] parsedRowCount[{1}] samples[{2}] unknown[{3}]", byteData.Length / (long)PNF_RECORD_SIZE, parsedRowCount, sampleCount, unknownCount));
+            LogManager.Trace(string.Format("ParseLog calculatedRowCount[{0}] parsedRowCount[{1}] samples[{2}] unknown[{3}]", byteData.Length / PNF_RECORD_SIZE, parsedRowCount, sampleCount, unknownCount));
             // The list replaces any DiveLogRecords the log held before.
             diveLog.DiveLogRecords = diveLogRecords;
         }
@@ -913,36 +913,36 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.HighPPO2Setpoint =
                 logData[offset + HEADER_HIGH_PPO2_SET_POINT_OFFSET] / 100f;
             diveLogHeader.FirmwareVersion =
-                (uint)logData[offset + HEADER_FIRMWARE_VERSION_OFFSET];
+                logData[offset + HEADER_FIRMWARE_VERSION_OFFSET];
             // The firmware byte is copied into the FinalLog too, so it is still there when no
             // final record follows. A final record replaces the whole FinalLog and overwrites it.
             diveLog.FinalLog.SoftwareVersion = (int)diveLogHeader.FirmwareVersion;
             diveLogHeader.OcGas0O2Percent =
-                (int)(logData[offset + HEADER_OC_GAS_0_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_OC_GAS_0_O2PERCENT_OFFSET];
             diveLogHeader.OcGas1O2Percent =
-                (int)(logData[offset + HEADER_OC_GAS_1_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_OC_GAS_1_O2PERCENT_OFFSET];
             diveLogHeader.OcGas2O2Percent =
-                (int)(logData[offset + HEADER_OC_GAS_2_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_OC_GAS_2_O2PERCENT_OFFSET];
             diveLogHeader.OcGas3O2Percent =
-                (int)(logData[offset + HEADER_OC_GAS_3_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_OC_GAS_3_O2PERCENT_OFFSET];
             diveLogHeader.OcGas4O2Percent =
-                (int)(logData[offset + HEADER_OC_GAS_4_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_OC_GAS_4_O2PERCENT_OFFSET];
             diveLogHeader.CcGas0O2Percent =
-                (int)(logData[offset + HEADER_CC_GAS_0_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_CC_GAS_0_O2PERCENT_OFFSET];
             diveLogHeader.CcGas1O2Percent =
-                (int)(logData[offset + HEADER_CC_GAS_1_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_CC_GAS_1_O2PERCENT_OFFSET];
             diveLogHeader.CcGas2O2Percent =
-                (int)(logData[offset + HEADER_CC_GAS_2_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_CC_GAS_2_O2PERCENT_OFFSET];
             diveLogHeader.CcGas3O2Percent =
-                (int)(logData[offset + HEADER_CC_GAS_3_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_CC_GAS_3_O2PERCENT_OFFSET];
             diveLogHeader.CcGas4O2Percent =
-                (int)(logData[offset + HEADER_CC_GAS_4_O2PERCENT_OFFSET]);
+                logData[offset + HEADER_CC_GAS_4_O2PERCENT_OFFSET];
             // Only the He values for gases 0 and 1 fit in this record. Gases 2 to 4 continue in
             // opening record 1.
             diveLogHeader.OcGas0HePercent =
-                (int)(logData[offset + HEADER_OC_GAS_0_HEPERCENT_OFFSET]);
+                logData[offset + HEADER_OC_GAS_0_HEPERCENT_OFFSET];
             diveLogHeader.OcGas1HePercent =
-                (int)(logData[offset + HEADER_OC_GAS_1_HEPERCENT_OFFSET]);
+                logData[offset + HEADER_OC_GAS_1_HEPERCENT_OFFSET];
             diveLog.DiveLogHeader = diveLogHeader;
             return diveLog;
         }
@@ -952,24 +952,24 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
         /// </summary>
         private DiveLog.DataModel.DiveLog parseOpeningRecord1(byte[] logData, uint offset, DiveLog.DataModel.DiveLog diveLog)
         {
-            diveLog.DiveLogHeader.OcGas2HePercent = (int)(logData[offset + HEADER_OC_GAS_2_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.OcGas3HePercent = (int)(logData[offset + HEADER_OC_GAS_3_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.OcGas4HePercent = (int)(logData[offset + HEADER_OC_GAS_4_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.CcGas0HePercent = (int)(logData[offset + HEADER_CC_GAS_0_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.CcGas1HePercent = (int)(logData[offset + HEADER_CC_GAS_1_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.CcGas2HePercent = (int)(logData[offset + HEADER_CC_GAS_2_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.CcGas3HePercent = (int)(logData[offset + HEADER_CC_GAS_3_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.CcGas4HePercent = (int)(logData[offset + HEADER_CC_GAS_4_HEPERCENT_OFFSET]);
-            diveLog.DiveLogHeader.SwitchUpSetting = (int)(logData[offset + HEADER_SWITCH_UP_SETTING_OFFSET]);
-            diveLog.DiveLogHeader.SwitchUpDepth = (int)(logData[offset + HEADER_SWITCH_UP_DEPTH_OFFSET]);
-            diveLog.DiveLogHeader.SwitchDownSetting = (int)(logData[offset + HEADER_SWITCH_DOWN_SETTING_OFFSET]);
-            diveLog.DiveLogHeader.SwitchDownDepth = (int)(logData[offset + HEADER_SWITCH_DOWN_DEPTH_OFFSET]);
-            diveLog.DiveLogHeader.O2SensorMode = (int)(logData[offset + HEADER_O2_SENSOR_MODE_OFFSET]);
-            diveLog.DiveLogHeader.SurfacePressure = (int)(logData[offset + HEADER_SURFACE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SURFACE_PRESSURE_2ND_BYTE_OFFSET];
+            diveLog.DiveLogHeader.OcGas2HePercent = logData[offset + HEADER_OC_GAS_2_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.OcGas3HePercent = logData[offset + HEADER_OC_GAS_3_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.OcGas4HePercent = logData[offset + HEADER_OC_GAS_4_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.CcGas0HePercent = logData[offset + HEADER_CC_GAS_0_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.CcGas1HePercent = logData[offset + HEADER_CC_GAS_1_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.CcGas2HePercent = logData[offset + HEADER_CC_GAS_2_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.CcGas3HePercent = logData[offset + HEADER_CC_GAS_3_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.CcGas4HePercent = logData[offset + HEADER_CC_GAS_4_HEPERCENT_OFFSET];
+            diveLog.DiveLogHeader.SwitchUpSetting = logData[offset + HEADER_SWITCH_UP_SETTING_OFFSET];
+            diveLog.DiveLogHeader.SwitchUpDepth = logData[offset + HEADER_SWITCH_UP_DEPTH_OFFSET];
+            diveLog.DiveLogHeader.SwitchDownSetting = logData[offset + HEADER_SWITCH_DOWN_SETTING_OFFSET];
+            diveLog.DiveLogHeader.SwitchDownDepth = logData[offset + HEADER_SWITCH_DOWN_DEPTH_OFFSET];
+            diveLog.DiveLogHeader.O2SensorMode = logData[offset + HEADER_O2_SENSOR_MODE_OFFSET];
+            diveLog.DiveLogHeader.SurfacePressure = (logData[offset + HEADER_SURFACE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SURFACE_PRESSURE_2ND_BYTE_OFFSET];
             // The serial number is four bytes summed high first. Each byte sits in its own bit
             // range, so summing matches OR-ing. For example, 00 01 E2 40 gives 123456.
             diveLog.DiveLogHeader.ComputerSerialNumber = (uint)((logData[offset + HEADER_SERIAL_NUMBER_1ST_BYTE_OFFSET] << 24) + (logData[offset + HEADER_SERIAL_NUMBER_2ND_BYTE_OFFSET] << 16) + (logData[offset + HEADER_SERIAL_NUMBER_3RD_BYTE_OFFSET] << 8) + logData[offset + HEADER_SERIAL_NUMBER_4TH_BYTE_OFFSET]);
-            diveLog.DiveLogHeader.DiveAutoIncValue = (int)(logData[offset + DIVE_AUTO_INC_VALUE_1ST_BYTE_OFFSET] << 8) + (logData[offset + DIVE_AUTO_INC_VALUE_2ND_BYTE_OFFSET]);
+            diveLog.DiveLogHeader.DiveAutoIncValue = (logData[offset + DIVE_AUTO_INC_VALUE_1ST_BYTE_OFFSET] << 8) + (logData[offset + DIVE_AUTO_INC_VALUE_2ND_BYTE_OFFSET]);
 
             return diveLog;
         }
@@ -1007,22 +1007,22 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.ErrorAcks1.AddRange(DiveLogUtil.getErrorCodes(logData, offset + HEADER_ERROR_ACKS_1_3RD_BYTE_OFFSET));
             diveLogHeader.ErrorAcks1.AddRange(DiveLogUtil.getErrorCodes(logData, offset + HEADER_ERROR_ACKS_1_4TH_BYTE_OFFSET));
 
-            diveLogHeader.ProductVersion = (int)(logData[offset + PRODUCT_VERSION_OFFSET]);
+            diveLogHeader.ProductVersion = logData[offset + PRODUCT_VERSION_OFFSET];
             // The deco model read here decides how every later dive sample reads bytes 24 and 25.
             diveLogHeader.DecoModel = logData[offset + HEADER_DECO_MODEL];
 
-            diveLogHeader.VpmbConservatism = (int)(logData[offset + HEADER_VPMB_CONSERVATISM]);
+            diveLogHeader.VpmbConservatism = logData[offset + HEADER_VPMB_CONSERVATISM];
             diveLogHeader.SolenoidDepthCompensation = (logData[offset + HEADER_SOLENOID_DEPTH_COMPENSATION]) != 0 ? true : false;
-            diveLogHeader.OcMinimumPPO2 = (int)(logData[offset + HEADER_OCSC_MINIMUM_PPO2] / 100);
-            diveLogHeader.OcMaximumPPO2 = (int)(logData[offset + HEADER_OCSC_MAXIMUM_PPO2] / 100);
-            diveLogHeader.OcDecoPPO2 = (int)(logData[offset + HEADER_OCSC_DECO_PPO2] / 100);
-            diveLogHeader.CcMinimumPPO2 = (int)(logData[offset + HEADER_CC_MINIMUM_PPO2] / 100);
-            diveLogHeader.CcMaximumPPO2 = (int)(logData[offset + HEADER_CC_MAXIMUM_PPO2] / 100);
+            diveLogHeader.OcMinimumPPO2 = logData[offset + HEADER_OCSC_MINIMUM_PPO2] / 100;
+            diveLogHeader.OcMaximumPPO2 = logData[offset + HEADER_OCSC_MAXIMUM_PPO2] / 100;
+            diveLogHeader.OcDecoPPO2 = logData[offset + HEADER_OCSC_DECO_PPO2] / 100;
+            diveLogHeader.CcMinimumPPO2 = logData[offset + HEADER_CC_MINIMUM_PPO2] / 100;
+            diveLogHeader.CcMaximumPPO2 = logData[offset + HEADER_CC_MAXIMUM_PPO2] / 100;
             diveLogHeader.SensorDisplay = logData[offset + HEADER_SENSOR_DISPLAY];
             diveLogHeader.DecoViolatedDisplayed = logData[offset + HEADER_DECO_VIOLATED_MESSAGE] != 0;
-            diveLogHeader.LastStopDepth = (int)(logData[offset + HEADER_LAST_STOP_DEPTH]);
-            diveLogHeader.EndDiveDelay = (int)((logData[offset + HEADER_END_DIVE_DELAY_1ST_BYTE_OFFSET] << 8) + (logData[offset + HEADER_END_DIVE_DELAY_2ND_BYTE_OFFSET]));
-            diveLogHeader.ClockFormat = (int)(logData[offset + HEADER_CLOCK_FORMAT]);
+            diveLogHeader.LastStopDepth = logData[offset + HEADER_LAST_STOP_DEPTH];
+            diveLogHeader.EndDiveDelay = (logData[offset + HEADER_END_DIVE_DELAY_1ST_BYTE_OFFSET] << 8) + (logData[offset + HEADER_END_DIVE_DELAY_2ND_BYTE_OFFSET]);
+            diveLogHeader.ClockFormat = logData[offset + HEADER_CLOCK_FORMAT];
             diveLog.DiveLogHeader = diveLogHeader;
 
             return diveLog;
@@ -1035,24 +1035,24 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
         {
             DiveLogHeader diveLogHeader = diveLog.DiveLogHeader;
 
-            diveLogHeader.TitleColor = (int)(logData[offset + HEADER_TITLE_COLOUR]);
+            diveLogHeader.TitleColor = logData[offset + HEADER_TITLE_COLOUR];
             diveLogHeader.ShowOCOnlyPPO2 = logData[offset + HEADER_SHOW_PPO2_IN_OC_MODE] != 0;
-            diveLogHeader.Salinity = (int)(logData[offset + HEADER_SALINITY_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SALINITY_2ND_BYTE_OFFSET];
-            diveLogHeader.Gfs = (int)(logData[offset + HEADER_GFS_VALUE]);
+            diveLogHeader.Salinity = (logData[offset + HEADER_SALINITY_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SALINITY_2ND_BYTE_OFFSET];
+            diveLogHeader.Gfs = logData[offset + HEADER_GFS_VALUE];
             // The calibration byte uses the same per-sensor bit positions as the O2 status byte.
             diveLogHeader.Sensor1Calibrated = Convert.ToBoolean(logData[offset + HEADER_CALIBRATION_STATUS] & O2_SENSOR_1_MASK);
             diveLogHeader.Sensor2Calibrated = Convert.ToBoolean(logData[offset + HEADER_CALIBRATION_STATUS] & O2_SENSOR_2_MASK);
             diveLogHeader.Sensor3Calibrated = Convert.ToBoolean(logData[offset + HEADER_CALIBRATION_STATUS] & O2_SENSOR_3_MASK);
-            diveLogHeader.Sensor1CalibrationValue = (int)(logData[offset + HEADER_SENSOR_1_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SENSOR_1_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
-            diveLogHeader.Sensor2CalibrationValue = (int)(logData[offset + HEADER_SENSOR_2_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SENSOR_2_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
-            diveLogHeader.Sensor3CalibrationValue = (int)(logData[offset + HEADER_SENSOR_3_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SENSOR_3_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
-            diveLogHeader.Sensor1ADCOffset = (int)(logData[offset + HEADER_SENSOR_1_ADC_OFFSET]);
-            diveLogHeader.Sensor2ADCOffset = (int)(logData[offset + HEADER_SENSOR_2_ADC_OFFSET]);
-            diveLogHeader.Sensor3ADCOffset = (int)(logData[offset + HEADER_SENSOR_3_ADC_OFFSET]);
-            diveLogHeader.Co2TempEnabled = (int)(logData[offset + HEADER_RMS_TEMP_ENABLED]);
-            diveLogHeader.Co2TempWarmupFlags = (int)(logData[offset + HEADER_RMS_WARMUP_FLAGS]);
-            diveLogHeader.Co2TempReadyFlags = (int)(logData[offset + HEADER_RMS_READY_FLAGS]);
-            diveLogHeader.Co2TempScrubberState = (int)(logData[offset + HEADER_RMS_SCRUBBER_STATE]);
+            diveLogHeader.Sensor1CalibrationValue = (logData[offset + HEADER_SENSOR_1_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SENSOR_1_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
+            diveLogHeader.Sensor2CalibrationValue = (logData[offset + HEADER_SENSOR_2_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SENSOR_2_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
+            diveLogHeader.Sensor3CalibrationValue = (logData[offset + HEADER_SENSOR_3_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_SENSOR_3_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
+            diveLogHeader.Sensor1ADCOffset = logData[offset + HEADER_SENSOR_1_ADC_OFFSET];
+            diveLogHeader.Sensor2ADCOffset = logData[offset + HEADER_SENSOR_2_ADC_OFFSET];
+            diveLogHeader.Sensor3ADCOffset = logData[offset + HEADER_SENSOR_3_ADC_OFFSET];
+            diveLogHeader.Co2TempEnabled = logData[offset + HEADER_RMS_TEMP_ENABLED];
+            diveLogHeader.Co2TempWarmupFlags = logData[offset + HEADER_RMS_WARMUP_FLAGS];
+            diveLogHeader.Co2TempReadyFlags = logData[offset + HEADER_RMS_READY_FLAGS];
+            diveLogHeader.Co2TempScrubberState = logData[offset + HEADER_RMS_SCRUBBER_STATE];
             diveLogHeader.Co2TempCurrentRct = System.Convert.ToInt32((logData[offset + HEADER_CURRENT_RCT_IN_MINUTES_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_CURRENT_RCT_IN_MINUTES_2ND_BYTE_OFFSET]);
             diveLogHeader.Co2TempCurrentRst = System.Convert.ToInt32((logData[offset + HEADER_CURRENT_RST_IN_MINUTES_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_CURRENT_RST_IN_MINUTES_2ND_BYTE_OFFSET]);
             diveLogHeader.Co2TempMinimumRct = System.Convert.ToInt32((logData[offset + HEADER_MINIMUM_RCT_IN_MINUTES_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_MINIMUM_RCT_IN_MINUTES_2ND_BYTE_OFFSET]);
@@ -1083,13 +1083,13 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogHeader.BatterySetting = logData[offset + HEADER_BATTERY_TYPE_SETTING];
             diveLogHeader.BatteryWarningLevel = System.Convert.ToInt32((logData[offset + HEADER_BATTERY_WARNING_LEVEL_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_BATTERY_WARNING_LEVEL_2ND_BYTE_OFFSET]);
             diveLogHeader.BatteryCriticalLevel = System.Convert.ToInt32((logData[offset + HEADER_BATTERY_CRITICAL_LEVEL_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_BATTERY_CRITICAL_LEVEL_2ND_BYTE_OFFSET]);
-            diveLogHeader.HSI_Trim_Location = (int)(logData[offset + HEADER_HSI_TRIM_LOCATION_SETTING]);
+            diveLogHeader.HSI_Trim_Location = logData[offset + HEADER_HSI_TRIM_LOCATION_SETTING];
             diveLogHeader.LogVersion = logData[offset + HEADER_LOG_VERSION];
             // The log version is copied into the FinalLog, like the firmware version, for logs
             // with no final record.
             diveLog.FinalLog.LogVersion = diveLogHeader.LogVersion;
-            diveLogHeader.GasState = (int)((logData[offset + HEADER_GAS_STATE_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_GAS_STATE_2ND_BYTE_OFFSET]);
-            diveLogHeader.TempUnitSystem = (int)(logData[offset + HEADER_CURRENT_TEMPERATURE_UNITS]);
+            diveLogHeader.GasState = (logData[offset + HEADER_GAS_STATE_1ST_BYTE_OFFSET] << 8) | logData[offset + HEADER_GAS_STATE_2ND_BYTE_OFFSET];
+            diveLogHeader.TempUnitSystem = logData[offset + HEADER_CURRENT_TEMPERATURE_UNITS];
             diveLogHeader.ErrorFlags2 = new List<bool>();
             diveLogHeader.ErrorFlags2.AddRange(DiveLogUtil.getErrorCodes(logData, offset + HEADER_ERROR_FLAGS_2_1ST_BYTE_OFFSET));
             diveLogHeader.ErrorFlags2.AddRange(DiveLogUtil.getErrorCodes(logData, offset + HEADER_ERROR_FLAGS_2_2ND_BYTE_OFFSET));
@@ -1103,9 +1103,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             // The AI mode set here is passed to every dive sample and extension parsed after this
             // record.
             diveLogHeader.AI_Mode = logData[offset + HEADER_AI_MODE];
-            diveLogHeader.GTR_Mode = (int)(logData[offset + HEADER_GTR_MODE]);
-            diveLogHeader.AI_Unit = (int)(logData[offset + HEADER_AI_UNIT]);
-            diveLogHeader.Oem = (int)(logData[offset + HEADER_OEM]);
+            diveLogHeader.GTR_Mode = logData[offset + HEADER_GTR_MODE];
+            diveLogHeader.AI_Unit = logData[offset + HEADER_AI_UNIT];
+            diveLogHeader.Oem = logData[offset + HEADER_OEM];
             // Depends on Mode from this record and DepthUnitSystem from opening record 0. Record 0
             // must come first, or the fallback takes whatever unit value the header held.
             diveLogHeader.DiveSampleUnitSystem = diveLogHeader.Mode == (int)PnfNativeDiveMode.AUTO_GAUGE_MODE ? (int)CalraTo.SettingDefinitions.LengthUnits.DepthM : diveLogHeader.DepthUnitSystem;
@@ -1128,24 +1128,24 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 logData[offset + HEADER_AI_T1_SERIAL_NUMBER_2ND_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT) +
                 logData[offset + HEADER_AI_T1_SERIAL_NUMBER_1ST_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT);
 
-            diveLogHeader.AI_T1_TankSize = (int)(logData[offset + HEADER_AI_T1_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T1_TANK_SIZE_2ND_BYTE_OFFSET];
-            diveLogHeader.AI_T1_MaxPressure = (int)(logData[offset + HEADER_AI_T1_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T1_MAX_PRESSURE_2ND_BYTE_OFFSET];
-            diveLogHeader.AI_T1_ReservePressure = (int)(logData[offset + HEADER_AI_T1_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T1_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogHeader.AI_T1_TankSize = (logData[offset + HEADER_AI_T1_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T1_TANK_SIZE_2ND_BYTE_OFFSET];
+            diveLogHeader.AI_T1_MaxPressure = (logData[offset + HEADER_AI_T1_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T1_MAX_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogHeader.AI_T1_ReservePressure = (logData[offset + HEADER_AI_T1_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T1_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
             diveLogHeader.AI_T2_SerialNumber =
                 logData[offset + HEADER_AI_T2_SERIAL_NUMBER_3RD_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT) +//big endian..
                 logData[offset + HEADER_AI_T2_SERIAL_NUMBER_2ND_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT) +
                 logData[offset + HEADER_AI_T2_SERIAL_NUMBER_1ST_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT);
 
-            diveLogHeader.AI_T2_TankSize = (int)(logData[offset + HEADER_AI_T2_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T2_TANK_SIZE_2ND_BYTE_OFFSET];
-            diveLogHeader.AI_T2_MaxPressure = (int)(logData[offset + HEADER_AI_T2_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T2_MAX_PRESSURE_2ND_BYTE_OFFSET];
-            diveLogHeader.AI_T2_ReservePressure = (int)(logData[offset + HEADER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogHeader.AI_T2_TankSize = (logData[offset + HEADER_AI_T2_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T2_TANK_SIZE_2ND_BYTE_OFFSET];
+            diveLogHeader.AI_T2_MaxPressure = (logData[offset + HEADER_AI_T2_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T2_MAX_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogHeader.AI_T2_ReservePressure = (logData[offset + HEADER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + HEADER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
             // The interval in milliseconds that sets every sample's time. If it is 0, all samples
             // get time 0.
             diveLogHeader.SampleRateMs = System.Convert.ToInt32((logData[offset + SAMPLE_RATE_OFFSET_1ST_BYTE] << 8) + (logData[offset + SAMPLE_RATE_OFFSET_2ND_BYTE]));
             // Built from int shifts, so a set top bit gives a negative offset in minutes.
             diveLogHeader.TimeZoneOffsetInMinutes = (logData[offset + TIME_ZONE_OFFSET_BYTE_1] << 24) | (logData[offset + TIME_ZONE_OFFSET_BYTE_2] << 16) | (logData[offset + TIME_ZONE_OFFSET_BYTE_3] << 8) | logData[offset + TIME_ZONE_OFFSET_BYTE_4];
             diveLogHeader.DayLightSavings = logData[offset + DAYLIGHT_SAVINGS] > 0;
-            diveLogHeader.Language = (int)(logData[offset + HEADER_LANGUAGE]);
+            diveLogHeader.Language = logData[offset + HEADER_LANGUAGE];
             diveLog.DiveLogHeader = diveLogHeader;
 
             return diveLog;
@@ -1274,13 +1274,13 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             {
                 // Byte 10 holds two things. With no stop depth it is the no-deco limit, otherwise
                 // the next stop's time. Only one of the two fields is set per sample.
-                diveLogSample.CurrentNoDecoLimit = (int)logData[offset + CURRENTNODECOLIMIT_OFFSET];
+                diveLogSample.CurrentNoDecoLimit = logData[offset + CURRENTNODECOLIMIT_OFFSET];
             }
             else
             {
-                diveLogSample.NextStopTime = (int)logData[offset + CURRENTNODECOLIMIT_OFFSET];
+                diveLogSample.NextStopTime = logData[offset + CURRENTNODECOLIMIT_OFFSET];
             }
-            diveLogSample.BatteryPercentRemaining = (int)Convert.ToInt32(logData[offset + BATTERY_PERCENT_REMAINING_OFFSET]);
+            diveLogSample.BatteryPercentRemaining = Convert.ToInt32(logData[offset + BATTERY_PERCENT_REMAINING_OFFSET]);
             diveLogSample.CurrentPPO2SetPoint = logData[offset + CURRENTPPO2SETPOINT_OFFSET];
             diveLogSample.CentralNervousSystemPercentage = logData[offset + CENTRALNERVOUSSYSTEMPERCENTAGE_OFFSET];
 
@@ -1298,8 +1298,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             }
             else
             {
-                diveLogSample.DecoCeiling = (int)logData[offset + DECOCEILING_OFFSET];
-                diveLogSample.Gf99 = (int)logData[offset + GF99_OFFSET];
+                diveLogSample.DecoCeiling = logData[offset + DECOCEILING_OFFSET];
+                diveLogSample.Gf99 = logData[offset + GF99_OFFSET];
             }
 
             diveLogSample.AtPlusFive = Convert.ToInt32((logData[offset + ATPLUSFIVE_1ST_BYTE_OFFSET] << 8) + logData[offset + ATPLUSFIVE_2ND_BYTE_OFFSET]);
@@ -1402,7 +1402,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 DiveLogSample fd = new DiveLogSample();
                 // The subsamples are spaced one sample period apart from the starting time. For
                 // example, a start of 6000 with 1000 ms gives 6000, 7000, 8000 and 9000.
-                fd.Time = (int)(startingTime + (i * sampleRate));
+                fd.Time = startingTime + (i * sampleRate);
                 // The depth is stored unscaled, while dive sample depth is divided by ten.
                 fd.Depth = Convert.ToInt32((logData[recordOffset + DEPTH_1ST_BYTE_OFFSET] << 8) | logData[recordOffset + DEPTH_2ND_BYTE_OFFSET]);
                 // The temperature is in tenths of a °C, converted to the unit derived from the
@@ -1448,40 +1448,40 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             // The footer firmware field is always an empty string. The firmware number comes only
             // from the opening record and the final record.
             diveLogFooter.FirmwareVersion = firmwareVersion;
-            diveLogFooter.OcGas0O2Percent = (int)(logData[offset + FOOTER_OC_GAS_0_O2PERCENT_OFFSET]);
-            diveLogFooter.OcGas1O2Percent = (int)(logData[offset + FOOTER_OC_GAS_1_O2PERCENT_OFFSET]);
-            diveLogFooter.OcGas2O2Percent = (int)(logData[offset + FOOTER_OC_GAS_2_O2PERCENT_OFFSET]);
-            diveLogFooter.OcGas3O2Percent = (int)(logData[offset + FOOTER_OC_GAS_3_O2PERCENT_OFFSET]);
-            diveLogFooter.OcGas4O2Percent = (int)(logData[offset + FOOTER_OC_GAS_4_O2PERCENT_OFFSET]);
-            diveLogFooter.CcGas0O2Percent = (int)(logData[offset + FOOTER_CC_GAS_0_O2PERCENT_OFFSET]);
-            diveLogFooter.CcGas1O2Percent = (int)(logData[offset + FOOTER_CC_GAS_1_O2PERCENT_OFFSET]);
-            diveLogFooter.CcGas2O2Percent = (int)(logData[offset + FOOTER_CC_GAS_2_O2PERCENT_OFFSET]);
-            diveLogFooter.CcGas3O2Percent = (int)(logData[offset + FOOTER_CC_GAS_3_O2PERCENT_OFFSET]);
-            diveLogFooter.CcGas4O2Percent = (int)(logData[offset + FOOTER_CC_GAS_4_O2PERCENT_OFFSET]);
-            diveLogFooter.OcGas0HePercent = (int)(logData[offset + FOOTER_OC_GAS_0_HEPERCENT_OFFSET]);
-            diveLogFooter.OcGas1HePercent = (int)(logData[offset + FOOTER_OC_GAS_1_HEPERCENT_OFFSET]);
+            diveLogFooter.OcGas0O2Percent = logData[offset + FOOTER_OC_GAS_0_O2PERCENT_OFFSET];
+            diveLogFooter.OcGas1O2Percent = logData[offset + FOOTER_OC_GAS_1_O2PERCENT_OFFSET];
+            diveLogFooter.OcGas2O2Percent = logData[offset + FOOTER_OC_GAS_2_O2PERCENT_OFFSET];
+            diveLogFooter.OcGas3O2Percent = logData[offset + FOOTER_OC_GAS_3_O2PERCENT_OFFSET];
+            diveLogFooter.OcGas4O2Percent = logData[offset + FOOTER_OC_GAS_4_O2PERCENT_OFFSET];
+            diveLogFooter.CcGas0O2Percent = logData[offset + FOOTER_CC_GAS_0_O2PERCENT_OFFSET];
+            diveLogFooter.CcGas1O2Percent = logData[offset + FOOTER_CC_GAS_1_O2PERCENT_OFFSET];
+            diveLogFooter.CcGas2O2Percent = logData[offset + FOOTER_CC_GAS_2_O2PERCENT_OFFSET];
+            diveLogFooter.CcGas3O2Percent = logData[offset + FOOTER_CC_GAS_3_O2PERCENT_OFFSET];
+            diveLogFooter.CcGas4O2Percent = logData[offset + FOOTER_CC_GAS_4_O2PERCENT_OFFSET];
+            diveLogFooter.OcGas0HePercent = logData[offset + FOOTER_OC_GAS_0_HEPERCENT_OFFSET];
+            diveLogFooter.OcGas1HePercent = logData[offset + FOOTER_OC_GAS_1_HEPERCENT_OFFSET];
             return diveLog;
         }
         private DiveLog.DataModel.DiveLog parseClosingRecord1(byte[] logData, uint offset, DiveLog.DataModel.DiveLog diveLog)
         {
             DiveLogFooter diveLogFooter = diveLog.DiveLogFooter;
 
-            diveLogFooter.OcGas2HePercent = (int)(logData[offset + FOOTER_OC_GAS_2_HEPERCENT_OFFSET]);
-            diveLogFooter.OcGas3HePercent = (int)(logData[offset + FOOTER_OC_GAS_3_HEPERCENT_OFFSET]);
-            diveLogFooter.OcGas4HePercent = (int)(logData[offset + FOOTER_OC_GAS_4_HEPERCENT_OFFSET]);
-            diveLogFooter.CcGas0HePercent = (int)(logData[offset + FOOTER_CC_GAS_0_HEPERCENT_OFFSET]);
-            diveLogFooter.CcGas1HePercent = (int)(logData[offset + FOOTER_CC_GAS_1_HEPERCENT_OFFSET]);
-            diveLogFooter.CcGas2HePercent = (int)(logData[offset + FOOTER_CC_GAS_2_HEPERCENT_OFFSET]);
-            diveLogFooter.CcGas3HePercent = (int)(logData[offset + FOOTER_CC_GAS_3_HEPERCENT_OFFSET]);
-            diveLogFooter.CcGas4HePercent = (int)(logData[offset + FOOTER_CC_GAS_4_HEPERCENT_OFFSET]);
-            diveLogFooter.SwitchUpSetting = (int)(logData[offset + FOOTER_SWITCH_UP_SETTING_OFFSET]);
-            diveLogFooter.SwitchUpDepth = (int)(logData[offset + FOOTER_SWITCH_UP_DEPTH_OFFSET]);
-            diveLogFooter.SwitchDownSetting = (int)(logData[offset + FOOTER_SWITCH_DOWN_SETTING_OFFSET]);
-            diveLogFooter.SwitchDownDepth = (int)(logData[offset + FOOTER_SWITCH_DOWN_DEPTH_OFFSET]);
-            diveLogFooter.O2SensorMode = (int)(logData[offset + FOOTER_O2_SENSOR_MODE_OFFSET]);
-            diveLogFooter.GradientFactorLow = (int)(logData[offset + FOOTER_GRADIENT_FACTOR_LOW]);
-            diveLogFooter.GradientFactorHigh = (int)(logData[offset + FOOTER_GRADIENT_FACTOR_HIGH]);
-            diveLogFooter.SurfacePressure = (int)(logData[offset + FOOTER_SURFACE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SURFACE_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogFooter.OcGas2HePercent = logData[offset + FOOTER_OC_GAS_2_HEPERCENT_OFFSET];
+            diveLogFooter.OcGas3HePercent = logData[offset + FOOTER_OC_GAS_3_HEPERCENT_OFFSET];
+            diveLogFooter.OcGas4HePercent = logData[offset + FOOTER_OC_GAS_4_HEPERCENT_OFFSET];
+            diveLogFooter.CcGas0HePercent = logData[offset + FOOTER_CC_GAS_0_HEPERCENT_OFFSET];
+            diveLogFooter.CcGas1HePercent = logData[offset + FOOTER_CC_GAS_1_HEPERCENT_OFFSET];
+            diveLogFooter.CcGas2HePercent = logData[offset + FOOTER_CC_GAS_2_HEPERCENT_OFFSET];
+            diveLogFooter.CcGas3HePercent = logData[offset + FOOTER_CC_GAS_3_HEPERCENT_OFFSET];
+            diveLogFooter.CcGas4HePercent = logData[offset + FOOTER_CC_GAS_4_HEPERCENT_OFFSET];
+            diveLogFooter.SwitchUpSetting = logData[offset + FOOTER_SWITCH_UP_SETTING_OFFSET];
+            diveLogFooter.SwitchUpDepth = logData[offset + FOOTER_SWITCH_UP_DEPTH_OFFSET];
+            diveLogFooter.SwitchDownSetting = logData[offset + FOOTER_SWITCH_DOWN_SETTING_OFFSET];
+            diveLogFooter.SwitchDownDepth = logData[offset + FOOTER_SWITCH_DOWN_DEPTH_OFFSET];
+            diveLogFooter.O2SensorMode = logData[offset + FOOTER_O2_SENSOR_MODE_OFFSET];
+            diveLogFooter.GradientFactorLow = logData[offset + FOOTER_GRADIENT_FACTOR_LOW];
+            diveLogFooter.GradientFactorHigh = logData[offset + FOOTER_GRADIENT_FACTOR_HIGH];
+            diveLogFooter.SurfacePressure = (logData[offset + FOOTER_SURFACE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SURFACE_PRESSURE_2ND_BYTE_OFFSET];
             // The rate words are signed 16-bit. For example, 0xFF38 gives -200.
             diveLogFooter.MaxDescentMbarPerMinute = (short)((logData[offset + FOOTER_MAX_DESCENT_RATE_BYTE_1] << 8) | logData[offset + FOOTER_MAX_DESCENT_RATE_BYTE_2]);
             diveLogFooter.AverageDescentMbarPerMinute = (short)((logData[offset + FOOTER_AVG_DESCENT_RATE_BYTE_1] << 8) | logData[offset + FOOTER_AVG_DESCENT_RATE_BYTE_2]);
@@ -1523,16 +1523,16 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             // The conservatism byte in this record is not read. The footer value is always 0.
             diveLogFooter.VpmbConservatism = 0;
             diveLogFooter.SolenoidDepthCompensation = (logData[offset + FOOTER_SOLENOID_DEPTH_COMPENSATION]) != 0 ? true : false;
-            diveLogFooter.OcMinimumPPO2 = (int)(logData[offset + FOOTER_OCSC_MINIMUM_PPO2] / 100);
-            diveLogFooter.OcMaximumPPO2 = (int)(logData[offset + FOOTER_OCSC_MAXIMUM_PPO2] / 100);
-            diveLogFooter.OcDecoPPO2 = (int)(logData[offset + FOOTER_OCSC_DECO_PPO2] / 100);
-            diveLogFooter.CcMinimumPPO2 = (int)(logData[offset + FOOTER_CC_MINIMUM_PPO2] / 100);
-            diveLogFooter.CcMaximumPPO2 = (int)(logData[offset + FOOTER_CC_MAXIMUM_PPO2] / 100);
+            diveLogFooter.OcMinimumPPO2 = logData[offset + FOOTER_OCSC_MINIMUM_PPO2] / 100;
+            diveLogFooter.OcMaximumPPO2 = logData[offset + FOOTER_OCSC_MAXIMUM_PPO2] / 100;
+            diveLogFooter.OcDecoPPO2 = logData[offset + FOOTER_OCSC_DECO_PPO2] / 100;
+            diveLogFooter.CcMinimumPPO2 = logData[offset + FOOTER_CC_MINIMUM_PPO2] / 100;
+            diveLogFooter.CcMaximumPPO2 = logData[offset + FOOTER_CC_MAXIMUM_PPO2] / 100;
             diveLogFooter.SensorDisplay = logData[offset + FOOTER_SENSOR_DISPLAY];
             diveLogFooter.DecoViolatedDisplayed = logData[offset + FOOTER_DECO_VIOLATED_MESSAGE] != 0;
-            diveLogFooter.LastStopDepth = (int)(logData[offset + FOOTER_LAST_STOP_DEPTH]);
-            diveLogFooter.EndDiveDelay = (int)((logData[offset + FOOTER_END_DIVE_DELAY_1ST_BYTE_OFFSET] << 8) + (logData[offset + FOOTER_END_DIVE_DELAY_2ND_BYTE_OFFSET]));
-            diveLogFooter.ClockFormat = (int)(logData[offset + FOOTER_CLOCK_FORMAT]);
+            diveLogFooter.LastStopDepth = logData[offset + FOOTER_LAST_STOP_DEPTH];
+            diveLogFooter.EndDiveDelay = (logData[offset + FOOTER_END_DIVE_DELAY_1ST_BYTE_OFFSET] << 8) + (logData[offset + FOOTER_END_DIVE_DELAY_2ND_BYTE_OFFSET]);
+            diveLogFooter.ClockFormat = logData[offset + FOOTER_CLOCK_FORMAT];
 
             return diveLog;
         }
@@ -1540,23 +1540,23 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
         {
             DiveLogFooter diveLogFooter = diveLog.DiveLogFooter;
 
-            diveLogFooter.TitleColor = (int)(logData[offset + FOOTER_TITLE_COLOUR]);
+            diveLogFooter.TitleColor = logData[offset + FOOTER_TITLE_COLOUR];
             diveLogFooter.ShowOCOnlyPPO2 = logData[offset + FOOTER_SHOW_PPO2_IN_OC_MODE] != 0;
-            diveLogFooter.Salinity = (int)(logData[offset + FOOTER_SALINITY_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SALINITY_2ND_BYTE_OFFSET];
-            diveLogFooter.Gfs = (int)(logData[offset + FOOTER_GFS_VALUE]);
+            diveLogFooter.Salinity = (logData[offset + FOOTER_SALINITY_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SALINITY_2ND_BYTE_OFFSET];
+            diveLogFooter.Gfs = logData[offset + FOOTER_GFS_VALUE];
             diveLogFooter.Sensor1Calibrated = Convert.ToBoolean(logData[offset + FOOTER_CALIBRATION_STATUS] & O2_SENSOR_1_MASK);
             diveLogFooter.Sensor2Calibrated = Convert.ToBoolean(logData[offset + FOOTER_CALIBRATION_STATUS] & O2_SENSOR_2_MASK);
             diveLogFooter.Sensor3Calibrated = Convert.ToBoolean(logData[offset + FOOTER_CALIBRATION_STATUS] & O2_SENSOR_3_MASK);
-            diveLogFooter.Sensor1CalibrationValue = (int)(logData[offset + FOOTER_SENSOR_1_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SENSOR_1_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
-            diveLogFooter.Sensor2CalibrationValue = (int)(logData[offset + FOOTER_SENSOR_2_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SENSOR_2_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
-            diveLogFooter.Sensor3CalibrationValue = (int)(logData[offset + FOOTER_SENSOR_3_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SENSOR_3_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
-            diveLogFooter.Sensor1ADCOffset = (int)(logData[offset + FOOTER_SENSOR_1_ADC_OFFSET]);
-            diveLogFooter.Sensor2ADCOffset = (int)(logData[offset + FOOTER_SENSOR_2_ADC_OFFSET]);
-            diveLogFooter.Sensor3ADCOffset = (int)(logData[offset + FOOTER_SENSOR_3_ADC_OFFSET]);
-            diveLogFooter.Co2TempEnabled = (int)(logData[offset + FOOTER_RMS_TEMP_ENABLED]);
-            diveLogFooter.Co2TempWarmupFlags = (int)(logData[offset + FOOTER_RMS_WARMUP_FLAGS]);
-            diveLogFooter.Co2TempReadyFlags = (int)(logData[offset + FOOTER_RMS_READY_FLAGS]);
-            diveLogFooter.Co2TempScrubberState = (int)(logData[offset + FOOTER_RMS_SCRUBBER_STATE]);
+            diveLogFooter.Sensor1CalibrationValue = (logData[offset + FOOTER_SENSOR_1_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SENSOR_1_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
+            diveLogFooter.Sensor2CalibrationValue = (logData[offset + FOOTER_SENSOR_2_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SENSOR_2_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
+            diveLogFooter.Sensor3CalibrationValue = (logData[offset + FOOTER_SENSOR_3_CALIBRATION_VALUE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_SENSOR_3_CALIBRATION_VALUE_2ND_BYTE_OFFSET];
+            diveLogFooter.Sensor1ADCOffset = logData[offset + FOOTER_SENSOR_1_ADC_OFFSET];
+            diveLogFooter.Sensor2ADCOffset = logData[offset + FOOTER_SENSOR_2_ADC_OFFSET];
+            diveLogFooter.Sensor3ADCOffset = logData[offset + FOOTER_SENSOR_3_ADC_OFFSET];
+            diveLogFooter.Co2TempEnabled = logData[offset + FOOTER_RMS_TEMP_ENABLED];
+            diveLogFooter.Co2TempWarmupFlags = logData[offset + FOOTER_RMS_WARMUP_FLAGS];
+            diveLogFooter.Co2TempReadyFlags = logData[offset + FOOTER_RMS_READY_FLAGS];
+            diveLogFooter.Co2TempScrubberState = logData[offset + FOOTER_RMS_SCRUBBER_STATE];
             diveLogFooter.Co2TempCurrentRct = System.Convert.ToInt32((logData[offset + FOOTER_CURRENT_RCT_IN_MINUTES_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_CURRENT_RCT_IN_MINUTES_2ND_BYTE_OFFSET]);
             diveLogFooter.Co2TempCurrentRst = System.Convert.ToInt32((logData[offset + FOOTER_CURRENT_RST_IN_MINUTES_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_CURRENT_RST_IN_MINUTES_2ND_BYTE_OFFSET]);
             diveLogFooter.Co2TempMinimumRct = System.Convert.ToInt32((logData[offset + FOOTER_MINIMUM_RCT_IN_MINUTES_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_MINIMUM_RCT_IN_MINUTES_2ND_BYTE_OFFSET]);
@@ -1574,21 +1574,21 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
         {
             DiveLogFooter diveLogFooter = diveLog.DiveLogFooter;
 
-            diveLogFooter.Mode = (int)(logData[offset + FOOTER_O2_DECOMPRESSION_MODE]);
-            diveLogFooter.Co2TempGender = (int)(logData[offset + FOOTER_REVO_CO2_TEMP_GENDER]);
+            diveLogFooter.Mode = logData[offset + FOOTER_O2_DECOMPRESSION_MODE];
+            diveLogFooter.Co2TempGender = logData[offset + FOOTER_REVO_CO2_TEMP_GENDER];
             diveLogFooter.Co2TempWeight = System.Convert.ToInt32((logData[offset + FOOTER_CO2_TEMP_WEIGHT_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_CO2_TEMP_WEIGHT_2ND_BYTE_OFFSET]);
             // Hundredths of a volt, the same as opening record 4.
             diveLogFooter.InternalBatteryVoltage_d100 = UnitFormatter.Round2DecimalPlaces((logData[offset + FOOTER_BATTERY_VOLTAGE_1ST_BYTE_OFFSET] << 8 | logData[offset + FOOTER_BATTERY_VOLTAGE_2ND_BYTE_OFFSET]) * 0.01f);
             diveLogFooter.BatteryGuageAvailable = (logData[offset + FOOTER_BATTERY_GUAGE_AVAILABLE]) != 0 ? true : false;
-            diveLogFooter.BatteryPercentage = (int)(logData[offset + FOOTER_BATTERY_PERCENTAGE]);
-            diveLogFooter.BatteryType = (int)(logData[offset + FOOTER_BATTERY_TYPE]);
-            diveLogFooter.BatterySetting = (int)(logData[offset + FOOTER_BATTERY_TYPE_SETTING]);
+            diveLogFooter.BatteryPercentage = logData[offset + FOOTER_BATTERY_PERCENTAGE];
+            diveLogFooter.BatteryType = logData[offset + FOOTER_BATTERY_TYPE];
+            diveLogFooter.BatterySetting = logData[offset + FOOTER_BATTERY_TYPE_SETTING];
             diveLogFooter.BatteryWarningLevel = System.Convert.ToInt32((logData[offset + FOOTER_BATTERY_WARNING_LEVEL_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_BATTERY_WARNING_LEVEL_2ND_BYTE_OFFSET]);
             diveLogFooter.BatteryCriticalLevel = System.Convert.ToInt32((logData[offset + FOOTER_BATTERY_CRITICAL_LEVEL_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_BATTERY_CRITICAL_LEVEL_2ND_BYTE_OFFSET]);
-            diveLogFooter.HSI_Trim_Location = (int)(logData[offset + FOOTER_HSI_TRIM_LOCATION_SETTING]);
-            diveLogFooter.LogVersion = (int)(logData[offset + FOOTER_LOG_VERSION]);
-            diveLogFooter.GasState = (int)((logData[offset + FOOTER_GAS_STATE_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_GAS_STATE_2ND_BYTE_OFFSET]);
-            diveLogFooter.TempUnitSystem = (int)(logData[offset + FOOTER_CURRENT_TEMPERATURE_UNITS]);
+            diveLogFooter.HSI_Trim_Location = logData[offset + FOOTER_HSI_TRIM_LOCATION_SETTING];
+            diveLogFooter.LogVersion = logData[offset + FOOTER_LOG_VERSION];
+            diveLogFooter.GasState = (logData[offset + FOOTER_GAS_STATE_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_GAS_STATE_2ND_BYTE_OFFSET];
+            diveLogFooter.TempUnitSystem = logData[offset + FOOTER_CURRENT_TEMPERATURE_UNITS];
             diveLogFooter.ErrorFlags2 = new List<bool>();
             diveLogFooter.ErrorFlags2.AddRange(DiveLogUtil.getErrorCodes(logData, offset + FOOTER_ERROR_FLAGS_2_1ST_BYTE_OFFSET));
             diveLogFooter.ErrorFlags2.AddRange(DiveLogUtil.getErrorCodes(logData, offset + FOOTER_ERROR_FLAGS_2_2ND_BYTE_OFFSET));
@@ -1602,9 +1602,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogFooter.ErrorAcks2.AddRange(DiveLogUtil.getErrorCodes(logData, offset + FOOTER_ERROR_ACKS_2_4TH_BYTE_OFFSET));
 
             diveLogFooter.AI_Mode = logData[offset + FOOTER_AI_MODE];
-            diveLogFooter.GTR_Mode = (int)(logData[offset + FOOTER_GTR_MODE]);
-            diveLogFooter.AI_Unit = (int)(logData[offset + FOOTER_AI_UNIT]);
-            diveLogFooter.Oem = (int)(logData[offset + FOOTER_UNUSED]);
+            diveLogFooter.GTR_Mode = logData[offset + FOOTER_GTR_MODE];
+            diveLogFooter.AI_Unit = logData[offset + FOOTER_AI_UNIT];
+            diveLogFooter.Oem = logData[offset + FOOTER_UNUSED];
 
             return diveLog;
         }
@@ -1617,21 +1617,21 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 logData[offset + FOOTER_AI_T1_SERIAL_NUMBER_2ND_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT) +
                 logData[offset + FOOTER_AI_T1_SERIAL_NUMBER_1ST_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT);
 
-            diveLogFooter.AI_T1_TankSize = (int)(logData[offset + FOOTER_AI_T1_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T1_TANK_SIZE_2ND_BYTE_OFFSET];
-            diveLogFooter.AI_T1_MaxPressure = (int)(logData[offset + FOOTER_AI_T1_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T1_MAX_PRESSURE_2ND_BYTE_OFFSET];
-            diveLogFooter.AI_T1_ReservePressure = (int)(logData[offset + FOOTER_AI_T1_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T1_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogFooter.AI_T1_TankSize = (logData[offset + FOOTER_AI_T1_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T1_TANK_SIZE_2ND_BYTE_OFFSET];
+            diveLogFooter.AI_T1_MaxPressure = (logData[offset + FOOTER_AI_T1_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T1_MAX_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogFooter.AI_T1_ReservePressure = (logData[offset + FOOTER_AI_T1_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T1_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
             diveLogFooter.AI_T2_SerialNumber =
                 logData[offset + FOOTER_AI_T2_SERIAL_NUMBER_3RD_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT) +//big endian..
                 logData[offset + FOOTER_AI_T2_SERIAL_NUMBER_2ND_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT) +
                 logData[offset + FOOTER_AI_T2_SERIAL_NUMBER_1ST_BYTE_OFFSET].ToString(HEXADECIMAL_FORMAT);
 
-            diveLogFooter.AI_T2_TankSize = (int)(logData[offset + FOOTER_AI_T2_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_TANK_SIZE_2ND_BYTE_OFFSET];
-            diveLogFooter.AI_T2_MaxPressure = (int)(logData[offset + FOOTER_AI_T2_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_MAX_PRESSURE_2ND_BYTE_OFFSET];
-            diveLogFooter.AI_T2_ReservePressure = (int)(logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogFooter.AI_T2_TankSize = (logData[offset + FOOTER_AI_T2_TANK_SIZE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_TANK_SIZE_2ND_BYTE_OFFSET];
+            diveLogFooter.AI_T2_MaxPressure = (logData[offset + FOOTER_AI_T2_MAX_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_MAX_PRESSURE_2ND_BYTE_OFFSET];
+            diveLogFooter.AI_T2_ReservePressure = (logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_1ST_BYTE_OFFSET] << 8) + logData[offset + FOOTER_AI_T2_RESERVE_PRESSURE_2ND_BYTE_OFFSET];
             // The SAC value is read as two bytes from this offset and divided by 100. For
             // example, 1234 gives 12.34.
             diveLogFooter.AverageSacPSIPerMin = (int)ParsingUtil.ParseWord(logData, offset + FOOTER_BLOCK5_AVERAGE_SAC_1ST_BYTE_OFFSET) / 100f;
-            diveLogFooter.Language = (int)(logData[offset + HEADER_LANGUAGE]);
+            diveLogFooter.Language = logData[offset + HEADER_LANGUAGE];
 
             return diveLog;
         }
@@ -1708,7 +1708,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             finalLog.SoftwareVersion = logData[offset + FINAL_LOG_SOFTWARE_VERSION];
             finalLog.ComputerModel = logData[offset + FINAL_LOG_COMPUTER_MODEL];
             finalLog.LogVersion = logData[offset + FINAL_LOG_LOG_VERSION];
-            finalLog.Product = (int)logData[offset + FINAL_LOG_PRODUCT];
+            finalLog.Product = logData[offset + FINAL_LOG_PRODUCT];
             // Features is 16 bits, high first.
             finalLog.Features = Convert.ToInt32((logData[offset + FINAL_LOG_FEATURES_1] << 8) | logData[offset + FINAL_LOG_FEATURES_2]);
             diveLog.FinalLog = finalLog;
