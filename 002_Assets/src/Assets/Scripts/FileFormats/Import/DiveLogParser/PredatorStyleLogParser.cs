@@ -477,7 +477,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
 				bool ignoreBlocks = false;
 				// One 16-byte-or-32-byte step size is used for every skip and every sample, so a
 				// selective dump advances 32 bytes per row and any other dump 16.
-				uint recordsInterval = (uint)((DiveLogUtil.isSelectiveDive(logData)) ? SELECTIVE_LOG_DATA_LENGTH : LOG_DATA_ROW_LENGTH);
+				uint recordsInterval = (DiveLogUtil.isSelectiveDive(logData)) ? SELECTIVE_LOG_DATA_LENGTH : LOG_DATA_ROW_LENGTH;
 
             // The scan limit starts at the 128 KiB ring size. A dump longer than that plus one
             // 128-byte final record is scanned up to its last 10 bytes instead.
@@ -592,7 +592,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
             // Unlike GetDiveLogs, this scan never goes past 128 KiB and does not leave out the
             // info-event area.
             int maxData = Math.Min(128 * 1024, logData.Length);
-            uint headerLength = (uint)((DiveLogUtil.isSelectiveDive(logData)) ? SELECTIVE_LOG_DATA_LENGTH : LOG_DATA_ROW_LENGTH);
+            uint headerLength = (DiveLogUtil.isSelectiveDive(logData)) ? SELECTIVE_LOG_DATA_LENGTH : LOG_DATA_ROW_LENGTH;
             int logVersion = DiveLogUtil.GetLogVersion(logData);
             List<uint> openMarks = new List<uint>();
             List<uint> closeMarks = new List<uint>();
@@ -755,7 +755,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
             // separate temperature unit.
             diveLogHeader.TempUnitSystem = decideTempUnitSystem(diveLogHeader.DepthUnitSystem);
             // The byte holds tenths of a volt: 37 gives 3.7 V.
-            diveLogHeader.InternalBatteryVoltage = (float)logData[offset + HEADER_INTERNAL_BATTERY_VOLTAGE_OFFSET] * 0.1f;
+            diveLogHeader.InternalBatteryVoltage = logData[offset + HEADER_INTERNAL_BATTERY_VOLTAGE_OFFSET] * 0.1f;
             diveLogHeader.InternalBatteryVoltage_d100 = diveLogHeader.InternalBatteryVoltage; // NOTE: Predator style computers are not using d100
             diveLogHeader.CnsPercent = Convert.ToInt32((logData[offset + HEADER_CNS_PERCENT_OFFSET_1ST_BYTE] << 8) | logData[offset + HEADER_CNS_PERCENT_OFFSET_2ND_BYTE]);
             // The timestamp is four bytes, most significant byte first.
@@ -884,7 +884,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
             diveLogFooter.MaxDiveDepth = Convert.ToInt32((logData[offset + FOOTER_MAXDIVEDEPTH_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_MAXDIVEDEPTH_2ND_BYTE_OFFSET]);
             // The dive time is stored in minutes and is turned into seconds here: 45 gives 2,700.
             diveLogFooter.DiveTimeInSeconds = (Convert.ToInt32((logData[offset + FOOTER_DIVETIME_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_DIVETIME_2ND_BYTE_OFFSET]) * 60);
-            diveLogFooter.InternalBatteryVoltage = (float)logData[offset + FOOTER_INTERNALBATTERYVOLTAGE_OFFSET] * 0.1f;
+            diveLogFooter.InternalBatteryVoltage = logData[offset + FOOTER_INTERNALBATTERYVOLTAGE_OFFSET] * 0.1f;
             diveLogFooter.CnsPercent = Convert.ToInt32((logData[offset + FOOTER_CNSPERCENT_1ST_BYTE_OFFSET] << 8) | logData[offset + FOOTER_CNSPERCENT_2ND_BYTE_OFFSET]);
             diveLogFooter.InternalBatteryVoltage_d100 = diveLogFooter.InternalBatteryVoltage; // NOTE: Predator style computers are not using d100
 
@@ -995,7 +995,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser
             diveLogSample.Depth = Convert.ToInt32((logData[offset + PREDATOR_FRMT_6_DEPTH_1ST_BYTE_OFFSET] << 8) | logData[offset + PREDATOR_FRMT_6_DEPTH_2ND_BYTE_OFFSET]) * 0.1f;
             diveLogSample.NextStopDepth = Convert.ToInt32((logData[offset + PREDATOR_FRMT_6_NEXTSTOPDEPTH_1ST_BYTE_OFFSET] << 8) | logData[offset + PREDATOR_FRMT_6_NEXTSTOPDEPTH_2ND_BYTE_OFFSET]);
             diveLogSample.TimeToSurface = Convert.ToInt32((logData[offset + PREDATOR_FRMT_6_TIMETOSURFACE_1ST_BYTE_OFFSET] << 8) | logData[offset + PREDATOR_FRMT_6_TIMETOSURFACE_2ND_BYTE_OFFSET]);
-            diveLogSample.AveragePPO2 = (float)logData[offset + PREDATOR_FRMT_6_AVERAGEPPO2_OFFSET] * 0.01f;
+            diveLogSample.AveragePPO2 = logData[offset + PREDATOR_FRMT_6_AVERAGEPPO2_OFFSET] * 0.01f;
             diveLogSample.CurrentGasO2Percent = logData[offset + PREDATOR_FRMT_6_CURRENTGASO2PERCENT_OFFSET];
             diveLogSample.CurrentGasHePercent = logData[offset + PREDATOR_FRMT_6_CURRENTGASHEPERCENT_OFFSET];
 

@@ -1310,14 +1310,14 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             finalLog.ComputerSerialNum = ParseSWByteUtil.GetFinalLogSerialNumber(logData, offset);
             // The next address is 24 bits, big-endian, from bytes 6–8.
             finalLog.NextEEPROMAddress = Convert.ToUInt32((uint)(logData[offset + FINAL_LOG_NEXT_EEPROM_ADDRESS_1] << 16) |
-                                         (uint)(logData[offset + FINAL_LOG_NEXT_EEPROM_ADDRESS_2] << 8) | (uint)logData[offset + FINAL_LOG_NEXT_EEPROM_ADDRESS_3]);
+                                         (uint)(logData[offset + FINAL_LOG_NEXT_EEPROM_ADDRESS_2] << 8) | logData[offset + FINAL_LOG_NEXT_EEPROM_ADDRESS_3]);
             finalLog.LogChecksum = logData[offset + FINAL_LOG_CHECKSUM];
             finalLog.SoftwareVersion = logData[offset + FINAL_LOG_SOFTWARE_VERSION];
             finalLog.ComputerModel = logData[offset + FINAL_LOG_COMPUTER_MODEL];
             finalLog.LogVersion = logData[offset + FINAL_LOG_LOG_VERSION];
             finalLog.Product = logData[offset + FINAL_LOG_PRODUCT];
             // Features is 16-bit big-endian from bytes 14–15.
-            finalLog.Features = Convert.ToInt32((uint)(logData[offset + FINAL_LOG_FEATURES_1] << 8) | (uint)logData[offset + FINAL_LOG_FEATURES_2]);
+            finalLog.Features = Convert.ToInt32((uint)(logData[offset + FINAL_LOG_FEATURES_1] << 8) | logData[offset + FINAL_LOG_FEATURES_2]);
             diveLog.FinalLog = finalLog;
             return diveLog;
         }

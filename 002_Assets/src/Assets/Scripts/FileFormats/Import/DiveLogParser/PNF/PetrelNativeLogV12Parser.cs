@@ -731,7 +731,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             header.Timestamp = (((uint)logData[offset + HEADER_TIME_STAMP_OFFSET_1ST_BYTE] << 24) |
                                 ((uint)logData[offset + HEADER_TIME_STAMP_OFFSET_2ND_BYTE] << 16) |
                                 ((uint)logData[offset + HEADER_TIME_STAMP_OFFSET_3RD_BYTE] << 8) |
-                                 (uint)logData[offset + HEADER_TIME_STAMP_OFFSET_4TH_BYTE]);
+                                 logData[offset + HEADER_TIME_STAMP_OFFSET_4TH_BYTE]);
             // One status byte packs all three sensors: bit 0 is sensor 1, bit 1 is sensor 2, bit 2
             // is sensor 3. A byte of 0x05 marks sensors 1 and 3.
             header.O2Sensor1Status = Convert.ToBoolean(logData[offset + HEADER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
@@ -1168,7 +1168,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLog.DiveLogFooter.Timestamp = (((uint)logData[offset + FOOTER_TIME_STAMP_OFFSET_1ST_BYTE] << 24) |
                                                ((uint)logData[offset + FOOTER_TIME_STAMP_OFFSET_2ND_BYTE] << 16) |
                                                ((uint)logData[offset + FOOTER_TIME_STAMP_OFFSET_3RD_BYTE] << 8) |
-                                                (uint)logData[offset + FOOTER_TIME_STAMP_OFFSET_4TH_BYTE]);
+                                                logData[offset + FOOTER_TIME_STAMP_OFFSET_4TH_BYTE]);
             diveLog.DiveLogFooter.O2Sensor1Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_1_MASK);
             diveLog.DiveLogFooter.O2Sensor2Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_2_MASK);
             diveLog.DiveLogFooter.O2Sensor3Status = Convert.ToBoolean(logData[offset + FOOTER_O2_SENSOR_STATUS_OFFSET] & O2_SENSOR_3_MASK);

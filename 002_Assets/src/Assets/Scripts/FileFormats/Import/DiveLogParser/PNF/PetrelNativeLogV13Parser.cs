@@ -1073,11 +1073,11 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 
             diveLogSample.CircuitSwitchType = Convert.ToInt32((logData[offset + GAS_OFFSET] >> 3) & CIRCUIT_MASK);
 
-            diveLogSample.CircuitSwitchType = ((int)(logData[offset + GAS_OFFSET] >> 3) & 0x01);
+            diveLogSample.CircuitSwitchType = ((logData[offset + GAS_OFFSET] >> 3) & 0x01);
 
-            diveLogSample.CircuitMode = ((int)(logData[offset + GAS_OFFSET] >> 4) & 0x01);
+            diveLogSample.CircuitMode = ((logData[offset + GAS_OFFSET] >> 4) & 0x01);
 
-            diveLogSample.CcrMode = ((int)(logData[offset + GAS_OFFSET] >> 5) & 0x01);
+            diveLogSample.CcrMode = ((logData[offset + GAS_OFFSET] >> 5) & 0x01);
 
             diveLogSample.Sensor1Millivolts = logData[offset + SENSOR1MILLIVOLTS_OFFSET];
 
@@ -1103,7 +1103,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             diveLogSample.CentralNervousSystemPercentage = (logData[offset + CENTRALNERVOUSSYSTEMPERCENTAGE_OFFSET]) ;
 
             // Battery voltage is in hundredths. For example, 0x0172 (370) becomes 3.70.
-            diveLogSample.BatteryVoltage = (float)(logData[offset + BATTERYVOLTAGE_OFFSET_MSB] << 8 | logData[offset + BATTERYVOLTAGE_OFFSET_LSB]) / 100.0f;
+            diveLogSample.BatteryVoltage = (logData[offset + BATTERYVOLTAGE_OFFSET_MSB] << 8 | logData[offset + BATTERYVOLTAGE_OFFSET_LSB]) / 100.0f;
 
             // Bytes 0x18 and 0x19 mean different things depending on the deco model. With
             // Multi_Deco_0 they hold the safe ascent depth; otherwise they hold the deco ceiling
@@ -1111,10 +1111,10 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             if (headerDecoModel == (int)DecoModel.Multi_Deco_0)
             {
                 var safeAscentInteger = (int)(logData[offset + SAFE_ASCENT_DEPTH_INTEGER]);
-                var safeAscentFraction = (float)(logData[offset + SAFE_ASCENT_DEPTH_FRACTION]) / 100.0f;
+                var safeAscentFraction = logData[offset + SAFE_ASCENT_DEPTH_FRACTION] / 100.0f;
                 // The fraction is subtracted, not added. For example, integer 12 and fraction 25
                 // give 11.75.
-                diveLogSample.SafeAscentDepth = (float)safeAscentInteger - safeAscentFraction;
+                diveLogSample.SafeAscentDepth = safeAscentInteger - safeAscentFraction;
             }
             else
             {
@@ -1235,7 +1235,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 // which gives -1.0.
                 diveLogSample.AscentRate = (Int16)((logData[offSet + 5] << 8) | logData[offSet + 6])/ 10.0f;
                 // Free-dive battery voltage is in tenths. For example, 37 becomes 3.7.
-                diveLogSample.BatteryVoltage = (float)(logData[offSet + 7]) / 10.0f;
+                diveLogSample.BatteryVoltage = logData[offSet + 7] / 10.0f;
                 ret.Add(diveLogSample);
                 offSet += subRecordSize;
             }

@@ -916,7 +916,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 
             // The calculated row count uses integer division, so a trailing partial record makes
             // it one less than parsedRowCount.
-            LogManager.Trace(string.Format("ParseLog calculatedRowCount[{0}] parsedRowCount[{1}] samples[{2}] unknown[{3}]", ((long) (byteData.Length / PNF_RECORD_SIZE)), parsedRowCount, parsedRecordCount, unknownRecordCount));
+            LogManager.Trace(string.Format("ParseLog calculatedRowCount[{0}] parsedRowCount[{1}] samples[{2}] unknown[{3}]", byteData.Length / PNF_RECORD_SIZE, parsedRowCount, parsedRecordCount, unknownRecordCount));
 
 
             diveLog.DiveLogRecords = diveLogSampleList;

@@ -328,7 +328,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Utility
 
                     for (int i = 0; i < patternLength; i++)
                     {
-                        byteList.Add((byte)0);
+                        byteList.Add(0);
                     }
                 }
             } while (true);

@@ -146,7 +146,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Utility
       {
         // Each byte becomes two uppercase hex digits. Example: 0x0A gives "0A", so the output is
         // always twice the length of the byte range.
-        temp = temp + ((Byte)logData[(int)logOffset + stringByteOffset]).ToString(HEXADECIMAL_FORMAT);
+        temp = temp + logData[(int)logOffset + stringByteOffset].ToString(HEXADECIMAL_FORMAT);
       }
       return temp;
     }
