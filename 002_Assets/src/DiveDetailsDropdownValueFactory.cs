@@ -64,8 +64,7 @@ public class DiveDetailsDropdownValueFactory
     /// </summary>
     private static List<string> LocalizeTermsFromDbKeys(List<string> dbKeys, Dictionary<string,string> customSwapDictionary = null)
     {
-        var list = dbKeys.Select(key => string.IsNullOrEmpty(key) ? key : ConvertKeyToLocalized(key,customSwapDictionary)).ToList();
-        return list;
+        return dbKeys.Select(key => string.IsNullOrEmpty(key) ? key : ConvertKeyToLocalized(key,customSwapDictionary)).ToList();
     }
 
     // Converts the dbKey to the localizationKey, custom dictionary can be passed to apply a custom change when localization requires the killing of duplicated keys as it is the case for Problems and Equipment Malfunctions.

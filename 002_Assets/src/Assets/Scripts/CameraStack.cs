@@ -32,8 +32,7 @@ namespace Assets.Scripts {
 
         public Vector3 GetMousePositionInRect(RectTransform targetRect) {
             var mouseWPos = GetMouseScreenToWorldConversion();
-            Vector3 localPos = targetRect.InverseTransformPoint(mouseWPos);
-            return localPos;
+            return targetRect.InverseTransformPoint(mouseWPos);
         }
 
         public Vector3 GetMouseScreenToWorldConversion() {

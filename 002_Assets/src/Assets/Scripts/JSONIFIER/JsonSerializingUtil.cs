@@ -11,8 +11,7 @@ namespace Assets.Scripts.JSONIFIER
         {
             try
             {
-                var str = JsonConvert.SerializeObject(item);
-                return str;
+                return JsonConvert.SerializeObject(item);
             }
             catch
             {

@@ -288,8 +288,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogUtils
         /// </summary>
         public static string GetGasAsString(int o2Gas, int h3Gas)
         {
-            string stringValue = $"{o2Gas:00}/{h3Gas:00}";
-            return stringValue;
+            return $"{o2Gas:00}/{h3Gas:00}";
         }
 
         /// <summary>

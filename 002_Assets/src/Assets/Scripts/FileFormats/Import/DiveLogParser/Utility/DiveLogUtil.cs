@@ -425,8 +425,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Utility
         {
             // Encodes SAC as hundredths, truncated toward zero, so it can share the status-code
             // tables. For example, 655.35f gives 65535 (0xFFFF).
-            int hundred = (int) (sacValue * 100);
-            return hundred;
+            return (int) (sacValue * 100);
         }
 
         protected static int ReverseEngineerAiSensorMessageCodeInt(int sensorBattery, int sensorPressure)
@@ -630,9 +629,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.Utility
 
             float ConvertedTankPressure = UnitConverter.ConvertTankUnits(psiPressure);
             // Invariant culture keeps '.' as the decimal separator whatever the device locale.
-            string pressureString = ConvertedTankPressure.ToString(CultureInfo.InvariantCulture);
-
-            return pressureString;
+            return ConvertedTankPressure.ToString(CultureInfo.InvariantCulture);
         }
         
         public static string GetTankTitleText(string defaultTitle, string userTankName, bool tankIsDcSupplied)
