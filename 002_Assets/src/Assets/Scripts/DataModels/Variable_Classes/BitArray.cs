@@ -112,9 +112,9 @@ namespace Assets.Scripts.DataModels.Variable_Classes
         public void WriteBit(bool bit)
         {
             byte numBit = (byte)(bit ? 1 : 0);
-            byte num1 = (byte)(7 - writeBitPosition);
+            byte bitShift = (byte)(7 - writeBitPosition);
 
-            UInt32 shiftedBit = Convert.ToUInt32(numBit << num1);
+            UInt32 shiftedBit = Convert.ToUInt32(numBit << bitShift);
 
             outstandigBits |= shiftedBit;
             writeBitPosition++;
@@ -155,14 +155,14 @@ namespace Assets.Scripts.DataModels.Variable_Classes
             return val;
         }
 
-        public void WriteBits(bool value, int num)
+        public void WriteBits(bool value, int count)
         {
-            if (num < 0)
+            if (count < 0)
             {
                 LogManager.Trace("Illegal argument in write bits", LogManager.LOGLEVEL.ERROR);
             }
 
-            while (num-- > 0)
+            while (count-- > 0)
             {
                 WriteBit(value);
             }
