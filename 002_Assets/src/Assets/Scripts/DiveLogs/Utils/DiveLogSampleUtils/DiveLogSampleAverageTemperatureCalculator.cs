@@ -38,10 +38,8 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
         /// <returns>The average, minimum and maximum temperature in the dive's measurement units (Celsius or Fahrenheit).</returns>
         public static (float averageTemp, float minTemp, float maxTemp) GetDiveTemperatures( DiveLog diveLog, List<DiveLogSample> diveLogSamples )
         {
-            // n holds the running sum of accepted temperatures and d holds how many readings were
-            // accepted.
-            float n = 0;
-            float d = 0;
+            float temperatureSum = 0;
+            float acceptedReadings = 0;
             float minTemp = float.MaxValue;
             float maxTemp = float.MinValue;
             
@@ -77,8 +75,8 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
                 int temp = ParsingUtil.CorrectByteForNegativeTemperature(r.WaterTemperature);
                 if (DiveLogEnvironmentUtils.TemperatureIsWithinSensorRange(temp, (DiveLogDepthUtil.DepthUnitsAreMetric(diveLog))))
                 {
-                    n += temp;
-                    d++;
+                    temperatureSum += temp;
+                    acceptedReadings++;
 
                     if (temp < minTemp)
                     {
@@ -92,7 +90,7 @@ namespace Assets.Scripts.DiveLogs.Utils.DiveLogSampleUtils
             }
             // If every sample is filtered out, the average is float.MinValue and the minimum and
             // maximum keep their sentinel values.
-            return (d > 0 ? n / d : float.MinValue, minTemp, maxTemp);
+            return (acceptedReadings > 0 ? temperatureSum / acceptedReadings : float.MinValue, minTemp, maxTemp);
         }
     }
 }
