@@ -31,10 +31,10 @@ namespace Assets.Scripts.DataModels.Variable_Classes
             // change the fields read from this event.
             _rawBytes = bytes;
 
-            uint temp = ParsingUtil.ParseQuad(_rawBytes, 4);
+            uint unixSeconds = ParsingUtil.ParseQuad(_rawBytes, 4);
             // FromUnixTimeSeconds gives a UTC time, and .DateTime returns it with Unspecified
             // kind.
-            TimeStamp = DateTimeOffset.FromUnixTimeSeconds(temp).DateTime;
+            TimeStamp = DateTimeOffset.FromUnixTimeSeconds(unixSeconds).DateTime;
         }
 
         public uint EventType => _rawBytes[1];
