@@ -1369,7 +1369,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
         private DiveLog.DataModel.DiveLog parseOpeningRecord8(byte[] logData, uint offset, DiveLog.DataModel.DiveLog diveLog)
         {
             //Block8 backtrack error skipping
-            string str = ParsingUtil.ParseAsciiToString(logData, offset, BLOCK8_PART_NUMBER_1, BLOCK8_PART_NUMBER_8);
+            string partNumber = ParsingUtil.ParseAsciiToString(logData, offset, BLOCK8_PART_NUMBER_1, BLOCK8_PART_NUMBER_8);
 
             var BLOCK8_DISPLAY_SCREEN_MODEL_VALUE = logData[offset + BLOCK8_DISPLAY_SCREEN_MODEL];
             var BLOCK8_MCU_MODEL_VALUE = logData[offset + BLOCK8_MCU_MODEL];
