@@ -115,9 +115,9 @@ namespace Assets.Scripts {
             _sessionLogger.OnLog += OnLog;
         }
 
-        private void OnLog(string obj)
+        private void OnLog(string message)
         {
-            CalraTo.LogManager.Trace("NewBluetoothLog: " + obj);
+            CalraTo.LogManager.Trace("NewBluetoothLog: " + message);
         }
 
         public string GetDebugLog()

@@ -127,9 +127,9 @@ namespace Assets.Scripts
             _sessionLogger.OnLog += OnLog;
         }
 
-        private void OnLog(string obj)
+        private void OnLog(string message)
         {
-            LogManager.Trace("NewBluetoothLog: " + obj);
+            LogManager.Trace("NewBluetoothLog: " + message);
         }
 
         public string GetDebugLog()
