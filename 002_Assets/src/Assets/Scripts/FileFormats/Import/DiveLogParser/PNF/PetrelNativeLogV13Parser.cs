@@ -1135,9 +1135,9 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             }
             else
             {
-                int w = Convert.ToInt32(logData[offset + WAI_GAS_TIME_REMAIN_SENSOR_OFFSET]);
-                diveLogSample.gasTimeData = DiveLogUtil.ParseGasTimeMessage(w);
-                diveLogSample.WAISensorGasTimeRemaining = w;
+                int gasTimeRemaining = Convert.ToInt32(logData[offset + WAI_GAS_TIME_REMAIN_SENSOR_OFFSET]);
+                diveLogSample.gasTimeData = DiveLogUtil.ParseGasTimeMessage(gasTimeRemaining);
+                diveLogSample.WAISensorGasTimeRemaining = gasTimeRemaining;
 
                 int s0 = Convert.ToInt32(logData[offset + WAI_SENSOR_0_1ST_BYTE_OFFSET] << 8  | logData[offset + WAI_SENSOR_0_2ND_BYTE_OFFSET]);
                 diveLogSample.sensor0_data = DiveLogUtil.ParseTankMessage(s0);
@@ -1195,10 +1195,10 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
          */
         private static Assets.Scripts.DiveLog.DataModel.DiveLogSample ParseSampleExtensionV13(byte[] logData, uint offset, Assets.Scripts.DiveLog.DataModel.DiveLogSample diveLogSample)
         {
-            int w = Convert.ToInt32(logData[offset + WAI_SENSOR_2_1ST_BYTE_OFFSET_EXT_SAMPLE] << 8 | logData[offset + WAI_SENSOR_2_2ST_BYTE_OFFSET_EXT_SAMPLE]);
-            diveLogSample.sensor2_data = DiveLogUtil.ParseTankMessage(w);
-            diveLogSample.WAISensor2Battery = WAIExtractBattery(w);
-            diveLogSample.WAISensor2Pressure = WAIExtractPressure(w);
+            int s2 = Convert.ToInt32(logData[offset + WAI_SENSOR_2_1ST_BYTE_OFFSET_EXT_SAMPLE] << 8 | logData[offset + WAI_SENSOR_2_2ST_BYTE_OFFSET_EXT_SAMPLE]);
+            diveLogSample.sensor2_data = DiveLogUtil.ParseTankMessage(s2);
+            diveLogSample.WAISensor2Battery = WAIExtractBattery(s2);
+            diveLogSample.WAISensor2Pressure = WAIExtractPressure(s2);
 
             int s3 = Convert.ToInt32(logData[offset + WAI_SENSOR_3_1ST_BYTE_OFFSET_EXT_SAMPLE] << 8 | logData[offset + WAI_SENSOR_3_2ST_BYTE_OFFSET_EXT_SAMPLE]);
             diveLogSample.sensor3_data = DiveLogUtil.ParseTankMessage(s3);
