@@ -112,8 +112,8 @@ namespace Assets.Scripts.ImportExport
                 // on the Desktop.
                 Debug.LogError("File Export Failed");
 
-                string p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), fileName);
-                ExportProcess(exportFormat, p, new List<DiveLog> { diveLog}, successAction, errorAction);
+                string desktopPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), fileName);
+                ExportProcess(exportFormat, desktopPath, new List<DiveLog> { diveLog}, successAction, errorAction);
 
             }
         }
