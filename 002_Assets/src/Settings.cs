@@ -356,8 +356,7 @@ public class Settings
         get { return PlayerPrefs.GetInt("LastTableSortColumnDirection") == 1; }
         set
         {
-            var vl = value ? 1 : 0;
-            PlayerPrefs.SetInt("LastTableSortColumnDirection", vl);
+            PlayerPrefs.SetInt("LastTableSortColumnDirection", value ? 1 : 0);
         }
     }
 
