@@ -1358,7 +1358,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 DiveLogUtil.getErrorCodes(logData, offset + BLOCK7_ERROR_ACKS3_BYTE_1));
             diveLog.DiveLogHeader.ExtendedDiveSampleIndicator =
                 logData[offset + BLOCK7_EXTENDED_DIVE_SAMPLES_INDICATOR];
-            var BLOCK7_VIBRATION_ENABLED_VALUE =
+            var vibrationEnabled =
                 logData[offset + BLOCK7_VIBRATION_ENABLED];
             return diveLog;
         }
@@ -1371,8 +1371,8 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
             //Block8 backtrack error skipping
             string partNumber = ParsingUtil.ParseAsciiToString(logData, offset, BLOCK8_PART_NUMBER_1, BLOCK8_PART_NUMBER_8);
 
-            var BLOCK8_DISPLAY_SCREEN_MODEL_VALUE = logData[offset + BLOCK8_DISPLAY_SCREEN_MODEL];
-            var BLOCK8_MCU_MODEL_VALUE = logData[offset + BLOCK8_MCU_MODEL];
+            var displayScreenModel = logData[offset + BLOCK8_DISPLAY_SCREEN_MODEL];
+            var mcuModel = logData[offset + BLOCK8_MCU_MODEL];
 
             return diveLog;
         }
@@ -1970,7 +1970,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 DiveLogUtil.getErrorCodes(logData, offset + BLOCK7_ERROR_ACKS3_BYTE_1));
             diveLog.DiveLogFooter.ExtendedDiveSampleIndicator =
                 logData[offset + BLOCK7_EXTENDED_DIVE_SAMPLES_INDICATOR];
-            var BLOCK7_VIBRATION_ENABLED_VALUE =
+            var vibrationEnabled =
                 logData[offset + BLOCK7_VIBRATION_ENABLED];
             return diveLog;
         }
