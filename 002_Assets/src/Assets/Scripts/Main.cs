@@ -299,11 +299,11 @@ namespace Assets.Scripts
             FindFirstObjectByType<CommandManager>()
                  .Init((path) =>
                        {
-                           var ret = LogData.ImportDiveUtil.ImportSwLogFile(cache, path);
+                           var importedIds = LogData.ImportDiveUtil.ImportSwLogFile(cache, path);
                            // Reloads the cache with the imported ids as a local change so
                            // listeners rebuild their views.
-                           cache.ReloadDives(ret, InvalidateEvent<string>.ChangeSources.Local);
-                           return ret;
+                           cache.ReloadDives(importedIds, InvalidateEvent<string>.ChangeSources.Local);
+                           return importedIds;
                        });
         }
 
