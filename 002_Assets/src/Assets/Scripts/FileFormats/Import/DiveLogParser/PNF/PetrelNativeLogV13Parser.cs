@@ -1210,7 +1210,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 
         private IEnumerable<Assets.Scripts.DiveLog.DataModel.DiveLogSample> parseFreeDiveSample(byte[] logData, uint startingOffset, int startingTime, int sampleRate, int headingTemperatureUnit)
         {
-            var ret = new List<Assets.Scripts.DiveLog.DataModel.DiveLogSample>();
+            var samples = new List<Assets.Scripts.DiveLog.DataModel.DiveLogSample>();
             // Four 8-byte sub-samples fill exactly one 32-byte record.
             var subRecordSize = 8U;
             var offSet = startingOffset;
@@ -1236,10 +1236,10 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 diveLogSample.AscentRate = (Int16)((logData[offSet + 5] << 8) | logData[offSet + 6])/ 10.0f;
                 // Free-dive battery voltage is in tenths. For example, 37 becomes 3.7.
                 diveLogSample.BatteryVoltage = logData[offSet + 7] / 10.0f;
-                ret.Add(diveLogSample);
+                samples.Add(diveLogSample);
                 offSet += subRecordSize;
             }
-            return ret;
+            return samples;
         }
 
         /// <summary>
