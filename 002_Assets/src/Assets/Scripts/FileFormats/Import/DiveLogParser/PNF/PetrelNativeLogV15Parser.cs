@@ -916,7 +916,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
 
             // The calculated row count uses integer division, so a trailing partial record makes
             // it one less than parsedRowCount.
-            LogManager.Trace(string.Format("ParseLog calculatedRowCount[{0}] parsedRowCount[{1}] samples[{2}] unknown[{3}]", ((long) (byteData.Length / PNF_RECORD_SIZE)), parsedRowCount, parsedRecordCount, unknownRecordCount));
+            LogManager.Trace(string.Format("ParseLog calculatedRowCount[{0}] parsedRowCount[{1}] samples[{2}] unknown[{3}]", byteData.Length / PNF_RECORD_SIZE, parsedRowCount, parsedRecordCount, unknownRecordCount));
 
 
             diveLog.DiveLogRecords = diveLogSampleList;
@@ -1358,7 +1358,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 DiveLogUtil.getErrorCodes(logData, offset + BLOCK7_ERROR_ACKS3_BYTE_1));
             diveLog.DiveLogHeader.ExtendedDiveSampleIndicator =
                 logData[offset + BLOCK7_EXTENDED_DIVE_SAMPLES_INDICATOR];
-            var BLOCK7_VIBRATION_ENABLED_VALUE =
+            var vibrationEnabled =
                 logData[offset + BLOCK7_VIBRATION_ENABLED];
             return diveLog;
         }
@@ -1369,10 +1369,10 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
         private DiveLog.DataModel.DiveLog parseOpeningRecord8(byte[] logData, uint offset, DiveLog.DataModel.DiveLog diveLog)
         {
             //Block8 backtrack error skipping
-            string str = ParsingUtil.ParseAsciiToString(logData, offset, BLOCK8_PART_NUMBER_1, BLOCK8_PART_NUMBER_8);
+            string partNumber = ParsingUtil.ParseAsciiToString(logData, offset, BLOCK8_PART_NUMBER_1, BLOCK8_PART_NUMBER_8);
 
-            var BLOCK8_DISPLAY_SCREEN_MODEL_VALUE = logData[offset + BLOCK8_DISPLAY_SCREEN_MODEL];
-            var BLOCK8_MCU_MODEL_VALUE = logData[offset + BLOCK8_MCU_MODEL];
+            var displayScreenModel = logData[offset + BLOCK8_DISPLAY_SCREEN_MODEL];
+            var mcuModel = logData[offset + BLOCK8_MCU_MODEL];
 
             return diveLog;
         }
@@ -1970,7 +1970,7 @@ namespace Assets.Scripts.FileFormats.Import.DiveLogParser.PNF
                 DiveLogUtil.getErrorCodes(logData, offset + BLOCK7_ERROR_ACKS3_BYTE_1));
             diveLog.DiveLogFooter.ExtendedDiveSampleIndicator =
                 logData[offset + BLOCK7_EXTENDED_DIVE_SAMPLES_INDICATOR];
-            var BLOCK7_VIBRATION_ENABLED_VALUE =
+            var vibrationEnabled =
                 logData[offset + BLOCK7_VIBRATION_ENABLED];
             return diveLog;
         }
