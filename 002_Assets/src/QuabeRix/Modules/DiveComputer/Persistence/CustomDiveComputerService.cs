@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CalraTo;
 using Assets.Scripts.Persistence;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 using QuabeRix.Neptune.NSQLLite;
 using QuabeRix.Modules.DiveComputer;
 using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
@@ -115,9 +116,9 @@ namespace QuabeRix.Modules.DiveComputer.Persistence
                     // the remaining rows still migrate.
                     var cachedLinkedDeive = Newtonsoft.Json.JsonConvert.DeserializeObject<CachedLinkedDevice>(storedDiveComputer.JsonData);
                     var customComputerData = customComputer.Data;
-                    var isBluetoothConnection = cachedLinkedDeive.ConnectionType == 2;
+                    var isBluetoothConnection = cachedLinkedDeive.ConnectionType == ConnectionType.BLUETOOTH_LOW_ENERGY;
                     var isQuickConnectSupported = QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentUtil.IsFullQuickConnctSupport(cachedLinkedDeive);
-                    // Auto-connect is enabled only for connection type 2; every other type is
+                    // Auto-connect is enabled only for Bluetooth LE; every other type is
                     // forced to 0.
                     customComputerData.AutoConnect = isBluetoothConnection ? DiveComputerContext.DefaultAutoConnect : 0;
                     // Auto-download needs both that connection type and full quick-connect

@@ -7,6 +7,7 @@ using QuabeRix.Modules.DiveComputer.Persistence;
 using QuabeRix.Modules.DiveComputer.Controllers.Customize;
 using QuabeRix.Modules.DiveComputer.Controllers;
 using QuabeRix.Modules.DiveComputer.Controllers.DiveComputerAgent.DCAgentComponents;
+using Assets.Scripts.Communication.DeviceCommunication.Discovery;
 
 
 namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Options
@@ -95,8 +96,8 @@ namespace QuabeRix.Modules.DiveComputer.DiveComputerWindow.Panels.Options
 
         private void OnAutoLogUpdate(bool state)
         {
-            // Skipped when both flags are off and the connection type is 2.
-            if (_dcAgent.CustomDiveComputer.AutoDownload == 0 && _dcAgent.CustomDiveComputer.AutoConnect == 0 && _dcAgent.CachedLinkedDevice.ConnectionType == 2)
+            // Skipped when both flags are off and the connection is Bluetooth LE.
+            if (_dcAgent.CustomDiveComputer.AutoDownload == 0 && _dcAgent.CustomDiveComputer.AutoConnect == 0 && _dcAgent.CachedLinkedDevice.ConnectionType == ConnectionType.BLUETOOTH_LOW_ENERGY)
             {
                 return;
             }
