@@ -119,7 +119,7 @@ namespace Enterprise.Tests
             }
         }
 
-        private static readonly string AppResources = Path.Combine(AppContext.BaseDirectory, "../../../../../002_Assets/Resources");
+        private static readonly string AppResources = Path.Combine(AppContext.BaseDirectory, "../../../../../Assets/Resources");
 
         private static TField Field<TField>(object owner, string name) =>
             (TField)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);

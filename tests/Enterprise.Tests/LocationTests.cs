@@ -168,8 +168,8 @@ namespace Enterprise.Tests
             EngineLoop.WireDepth = 8;
             Application.DataRoot = NewDir();
             var root = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "002_Assets", "Resources"))) root = Path.GetDirectoryName(root);
-            Application.ResourcesRoot = Path.Combine(root, "002_Assets", "Resources");
+            while (!Directory.Exists(Path.Combine(root, "Assets", "Resources"))) root = Path.GetDirectoryName(root);
+            Application.ResourcesRoot = Path.Combine(root, "Assets", "Resources");
             var repository = new DiveSiteRepository(NeptuneDiveSiteStoreInterface.CreateDiveSiteStore(Path.Combine(Application.DataRoot, "divesites.db")));
             var site = Site("Coral Garden", 49.3722, -123.2917);
             site.Location = "Horseshoe Bay";
