@@ -10,7 +10,7 @@ namespace Assets.QuabeRix.Modules.GPS.WaypointGroups.Views
 {
     /// <summary>
     /// One scroller row. Cells are recycled, so InitCell wires listeners only once, and the index
-    /// and callbacks are replaced on every SetWaypointGroup.
+    /// and callbacks are replaced and the highlight cleared on every SetWaypointGroup.
     /// </summary>
     internal class GPSWaypointGroupDisplayCell : MonoBehaviour
     {
@@ -38,6 +38,7 @@ namespace Assets.QuabeRix.Modules.GPS.WaypointGroups.Views
             InitCell();
 
             _cellIndex = cellIndex;
+            _colorHelper.SetSelected(false);
             // A null group gives an empty label instead of throwing.
             _label.text = waypointGroup?.Name ?? "";
             _cellClickedAction = cellSelectedAction;
