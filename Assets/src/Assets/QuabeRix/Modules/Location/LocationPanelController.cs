@@ -171,8 +171,8 @@ namespace Assets.QuabeRix.Modules.Location
             _locationMapWrapper.SetMapMovable(false);
             _locationMapWrapper.ToggleRenderTexture(true);
             _locationRightClickHandler.gameObject.SetActive(false);
-            _mapOverlayController.Refresh();
             _isFullScreen = false;
+            _mapOverlayController.Refresh();
         }
 
         /// <summary>
