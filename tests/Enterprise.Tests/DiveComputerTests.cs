@@ -237,6 +237,11 @@ namespace Enterprise.Tests
             }
         }
 
+        // Teric and Peregrine never take the time from the phone: no firmware version reaches their minimum.
+        [Fact]
+        public void NoPeregrineFirmwareTakesTheTimeFromThePhone() => Assert.Equal(int.MaxValue,
+            Assets.Scripts.Communication.DeviceCommunication.Helpers.FirmwareFeatureSupport.GetMinimumFWVersionAutoUpdateTimeSupportedFromModelName("Peregrine"));
+
         [Fact]
         public void App_Job5_TheStartupTextAndPictureAreSent_OptionsAndAboutOpen()
         {
@@ -276,5 +281,6 @@ namespace Enterprise.Tests
             var gateway = new QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer("405,12, D08F69C1, 10 Teric, 94, DF=1 0 0, UL=1 0 0 HT=0A-0A LANG=0");
             Assert.Equal((0x12, 0x10, "Teric"), (gateway.Id, gateway.ManufacturerId, gateway.Description));
         }
+
     }
 }

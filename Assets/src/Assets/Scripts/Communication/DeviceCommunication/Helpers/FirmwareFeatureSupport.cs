@@ -39,7 +39,7 @@ namespace Assets.Scripts.Communication.DeviceCommunication.Helpers
             { "NERD", 5 }, // 5 is correct
             { "Teric", int.MaxValue }, // This is definitive for Teric and Peregrine, there won't be another version that supports
             { "Predator", 5 }, // 5 is correct
-            { "Peregrine", int.MinValue }, // This is definitive for Teric and Peregrine, there won't be another version that supports
+            { "Peregrine", int.MaxValue }, // This is definitive for Teric and Peregrine, there won't be another version that supports
         };
 
         // This is the minimum firmware that supports selective dive log download
