@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -266,6 +267,14 @@ namespace Enterprise.Tests
             // options and about
             Assert.Contains("_autoConnectToggle", output);
             Assert.Contains("_serialNumberText: Serial number: 10000007", output);
+        }
+
+        // A computer whose reply asks for the Petrel 2 picture format gets 16-bit pixels and no colour table: the header says so.
+        [Fact]
+        public void StartupPictureHeaderDescribesThePixelsItCarries()
+        {
+            var payload = PasswordHashing.DiveComputerImageProcessor.ConfigureImageData(new byte[] { 1, 0, 0, 0, 0, 1 }, new Color32[0]);
+            Assert.Equal((2, payload.Length, 0), (payload[3], BinaryPrimitives.ReadInt32BigEndian(payload.AsSpan(8)), BinaryPrimitives.ReadInt32BigEndian(payload.AsSpan(12))));
         }
 
         // A paired computer is kept as its identity line and read back on the next start, and the DiveCAN device list
