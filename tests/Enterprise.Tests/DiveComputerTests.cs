@@ -1,8 +1,13 @@
 using System;
 using System.Buffers.Binary;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Assets.QuabeRix.Modules.Gases.GasPanel;
+using Assets.QuabeRix.TELBETEC.Common;
+using Assets.Scripts.DiveLogs.Utils.Gases.Models;
+using Assets.Scripts.QuabeRix.Modules.Gases.Util.Models;
 using UnityEngine;
 using Xunit;
 
@@ -291,5 +296,26 @@ namespace Enterprise.Tests
             Assert.Equal((0x12, 0x10, "Teric"), (gateway.Id, gateway.ManufacturerId, gateway.Description));
         }
 
+        // A rebreather cylinder's pressure is typed in the diver's tank unit and kept in PSI: 100 bar is 1450 psi.
+        [Fact]
+        public void CcrTankPressureTypedInBarIsKeptInPsi()
+        {
+            var (wire, unit) = (EngineLoop.WireSerializedFields, Settings.TankUnit);
+            EngineLoop.WireSerializedFields = true;
+            Settings.TankUnit = CalraTo.SettingDefinitions.TankUnits.Bar;
+            try
+            {
+                TankProfileData saved = null;
+                var widget = new GameObject("CcrTank").AddComponent<GasPanelCcrTankWidget>();
+                widget.Init(0, profile => saved = profile);
+                widget.DisplayTankData(new TankProfileData { CcrTankData = { new DiveLogTankData { StartPressurePSI = "3000", EndPressurePSI = "1500" } } });
+                widget.transform.Find("_startPressureInput").GetComponent<TELBETEC_InputField>().InputField.onEndEdit.Invoke("100");
+                Assert.Equal(1450, Math.Round(float.Parse(saved.CcrTankData[0].StartPressurePSI, CultureInfo.InvariantCulture)));
+            }
+            finally
+            {
+                (EngineLoop.WireSerializedFields, Settings.TankUnit) = (wire, unit);
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Assets.Scripts.DiveLogs;
 using Assets.Scripts.DiveLogs.Utils.Gases.Models;
@@ -66,13 +67,14 @@ namespace Assets.QuabeRix.Modules.Gases.GasPanel
             _startPressureInput.BindEditFunction(value =>
             {
                 // Edits write into the shared profile and save the whole profile each time; this
-                // needs DisplayTankData to have set _tankProfileData first.
-                _tankProfileData.CcrTankData[_tankIndex].StartPressurePSI = value;
+                // needs DisplayTankData to have set _tankProfileData first. The value is typed in the
+                // settings unit and stored in PSI.
+                _tankProfileData.CcrTankData[_tankIndex].StartPressurePSI = UnitConverter.ConvertUserGasInput_ToCultureInvariantPsiStringForStorage(value, Settings.TankUnit, CultureInfo.CurrentCulture);
                 _saveTankDataAction?.Invoke(_tankProfileData);
             });
             _endPressureInput.BindEditFunction(value =>
             {
-                _tankProfileData.CcrTankData[_tankIndex].EndPressurePSI = value;
+                _tankProfileData.CcrTankData[_tankIndex].EndPressurePSI = UnitConverter.ConvertUserGasInput_ToCultureInvariantPsiStringForStorage(value, Settings.TankUnit, CultureInfo.CurrentCulture);
                 _saveTankDataAction?.Invoke(_tankProfileData);
             });
         }
