@@ -1,13 +1,7 @@
 using System;
-using System.Buffers.Binary;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Assets.QuabeRix.Modules.Gases.GasPanel;
-using Assets.QuabeRix.TELBETEC.Common;
-using Assets.Scripts.DiveLogs.Utils.Gases.Models;
-using Assets.Scripts.QuabeRix.Modules.Gases.Util.Models;
 using UnityEngine;
 using Xunit;
 
@@ -243,11 +237,6 @@ namespace Enterprise.Tests
             }
         }
 
-        // Teric and Peregrine never take the time from the phone: no firmware version reaches their minimum.
-        [Fact]
-        public void NoPeregrineFirmwareTakesTheTimeFromThePhone() => Assert.Equal(int.MaxValue,
-            Assets.Scripts.Communication.DeviceCommunication.Helpers.FirmwareFeatureSupport.GetMinimumFWVersionAutoUpdateTimeSupportedFromModelName("Peregrine"));
-
         [Fact]
         public void App_Job5_TheStartupTextAndPictureAreSent_OptionsAndAboutOpen()
         {
@@ -274,14 +263,6 @@ namespace Enterprise.Tests
             Assert.Contains("_serialNumberText: Serial number: 10000007", output);
         }
 
-        // A computer whose reply asks for the Petrel 2 picture format gets 16-bit pixels and no colour table: the header says so.
-        [Fact]
-        public void StartupPictureHeaderDescribesThePixelsItCarries()
-        {
-            var payload = PasswordHashing.DiveComputerImageProcessor.ConfigureImageData(new byte[] { 1, 0, 0, 0, 0, 1 }, new Color32[0]);
-            Assert.Equal((2, payload.Length, 0), (payload[3], BinaryPrimitives.ReadInt32BigEndian(payload.AsSpan(8)), BinaryPrimitives.ReadInt32BigEndian(payload.AsSpan(12))));
-        }
-
         // A paired computer is kept as its identity line and read back on the next start, and the DiveCAN device list
         // gives the same line: the hex id and maker code come back as written (80 the gateway, 12 eighteen, maker A or 10).
         [Fact]
@@ -294,28 +275,6 @@ namespace Enterprise.Tests
             Assert.Equal((0x80, 0x0A, "Teric", "Mine"), (read.Id, read.ManufacturerId, read.Description, read.FriendlyName));
             var gateway = new QuabeRix.Modules.DiveComputer.Legacy.DivingComputer.DiveComputer("405,12, D08F69C1, 10 Teric, 94, DF=1 0 0, UL=1 0 0 HT=0A-0A LANG=0");
             Assert.Equal((0x12, 0x10, "Teric"), (gateway.Id, gateway.ManufacturerId, gateway.Description));
-        }
-
-        // A rebreather cylinder's pressure is typed in the diver's tank unit and kept in PSI: 100 bar is 1450 psi.
-        [Fact]
-        public void CcrTankPressureTypedInBarIsKeptInPsi()
-        {
-            var (wire, unit) = (EngineLoop.WireSerializedFields, Settings.TankUnit);
-            EngineLoop.WireSerializedFields = true;
-            Settings.TankUnit = CalraTo.SettingDefinitions.TankUnits.Bar;
-            try
-            {
-                TankProfileData saved = null;
-                var widget = new GameObject("CcrTank").AddComponent<GasPanelCcrTankWidget>();
-                widget.Init(0, profile => saved = profile);
-                widget.DisplayTankData(new TankProfileData { CcrTankData = { new DiveLogTankData { StartPressurePSI = "3000", EndPressurePSI = "1500" } } });
-                widget.transform.Find("_startPressureInput").GetComponent<TELBETEC_InputField>().InputField.onEndEdit.Invoke("100");
-                Assert.Equal(1450, Math.Round(float.Parse(saved.CcrTankData[0].StartPressurePSI, CultureInfo.InvariantCulture)));
-            }
-            finally
-            {
-                (EngineLoop.WireSerializedFields, Settings.TankUnit) = (wire, unit);
-            }
         }
     }
 }

@@ -166,18 +166,17 @@ namespace PasswordHashing
             byte format = diveComputerMessage[5];
 
             int lutLength   = 0;
-            // 320 × 240 = 76800, doubled below to 153600 bytes of 16-bit pixels.
+            // 320 × 240 = 76800. For Perdix it is doubled to 153600 bytes of 16-bit pixels.
             int IMAGE_DATA_SIZE = DIVECOMPUTER_STARTUP_IMAGE_WIDTH * DIVECOMPUTER_STARTUP_IMAGE_HEIGHT;
 
             switch (format)
             {
-                // SaveBitmap always gives 16-bit pixels and no lookup table, so a reply that selects
-                // the Petrel2 format is sent the Perdix header, which describes them.
-                case PETREL2_IMAGE_FORMAT:
                 case PERDIX_IMAGE_FORMAT:
-                    format = PERDIX_IMAGE_FORMAT;
                     lutLength = PERDIX_LUT_SIZE;
                     IMAGE_DATA_SIZE = IMAGE_DATA_SIZE * 2;
+                    break;
+                case PETREL2_IMAGE_FORMAT:
+                    lutLength = PETREL2_LUT_SIZE;
                     break;
             }
 
@@ -185,7 +184,8 @@ namespace PasswordHashing
 
             byte[] imageWidth = parseBytes(DIVECOMPUTER_STARTUP_IMAGE_WIDTH);
             byte[] imageHeight = parseBytes(DIVECOMPUTER_STARTUP_IMAGE_HEIGHT);
-            // Total length = pixels + header + LUT: 153600 + 16 + 0 = 153616.
+            // Total length = pixels + header + LUT. Petrel2: 76800 + 16 + 1024 = 77840. Perdix:
+            // 153600 + 16 + 0 = 153616.
             byte[] responseBytes = parseBytes(IMAGE_DATA_SIZE + IMAGE_HEADER_SIZE + lutLength);
             byte[] lutLengthBytes = parseBytes(lutLength);
 
