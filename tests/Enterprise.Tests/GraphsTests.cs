@@ -395,6 +395,29 @@ namespace Enterprise.Tests
             Assert.Contains("10:00", texts);
             Assert.True(package.RectLineBatchData.Points.Count >= 2 || package.PolygonInstructionsCount >= 2);
         }
+
+        // A drag of 10 s over two dives' depths, one sampled every minute and one every 10 s: the
+        // first has no stretch to average, so only the second dive's line gets its average.
+        [Fact]
+        public void DragAverageStaysOnItsOwnDiveLine()
+        {
+            var model = new PlotModel();
+            model.Axes.Add(new LinearAxis { Position = AxisPosition.Bottom, Minimum = 0, Maximum = 600 });
+            model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Minimum = 0, Maximum = 30 });
+            foreach (var (dive, step, depth) in new[] { ("1", 60, 10), ("2", 10, 20) })
+            {
+                var series = new LineSeries { Tag = GraphSeriesType.Depth, ToolTip = dive, Title = "Depth" + dive };
+                series.Points.AddRange(Enumerable.Range(0, 600 / step + 1).Select(i => new DataPoint(i * step, depth)));
+                model.Series.Add(series);
+            }
+            new VectrosityRenderInstructionFactory().GenerateInstructionPackage(model, 800, 400);
+            TrackerHitResult Hit(double time) => new() { Series = model.Series[0], DataPoint = new DataPoint(time, 10), Position = model.Axes[0].Transform(time, 10, model.Axes[1]) };
+
+            var text = Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.PanelInfoAssembly.GraphTrackerHitDataManager
+                .GetInterpretedDataBetweenResultsWithAverage(model, Hit(190), Hit(200), false);
+
+            Assert.Matches(@"Depth1: </color>10\.0 [^\n]*\n[^\n]*Depth2: </color>20\.0 [^\n]*\n +Average abbreviation: 20 ", text);
+        }
     
 
         // Each dive's series are moved to start at 0 alike: a Gf99 line without alert messages too,

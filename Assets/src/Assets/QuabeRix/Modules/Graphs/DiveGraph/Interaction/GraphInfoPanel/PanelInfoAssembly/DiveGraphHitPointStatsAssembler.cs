@@ -79,6 +79,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
                     var endHitPoint = dataPointSeries.GetNearestPointToX(0, dynamicHitResult.Position);
 
                     if (startHitPoint == null || endHitPoint == null) continue;
+                    // Stats are matched to the panel's lines by position, so a series gets an entry
+                    // exactly when the panel lists it at the hit its values are read at.
+                    if (!GraphInfoPanelSeriesUtil.SeriesPointsAreInRange(dynamicHitResult, dataPointSeries)) continue;
 
                     // Dragging right to left gives a start index above the end index. Swapping
                     // them keeps the loop running forward.
@@ -101,7 +104,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
                     }
 
                     // When both hits land on the same point, numPoints is 0 and 0/0 gives NaN. The
-                    // NaN check below then skips that series.
+                    // NaN check below then gives that series an empty entry.
                     var average = sum / numPoints;
 
                     var numberFormatLength = GetNumberFormatLengthForSeriesType(series);
@@ -109,9 +112,9 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
                     // Rounds to the same number of decimals the series uses on screen.
                     var roundedAverage = System.Math.Round(average, numberFormatLength);
 
-                    if (double.IsNaN(roundedAverage)) continue;
-
                     var graphType = GraphInfoPanelSeriesUtil.ConvertTagToSeriesType(series.Tag);
+                    if (double.IsNaN(roundedAverage)) { averageInfoForResult[graphType].Add(""); continue; }
+
                     var graphAxisUnit = GraphInfoPanelFormatUtil.FormatString(GraphSeriesDictionaries.SeriesAxisUnits[graphType]);
                     var averageString = $"{ScriptLocalization.common.average_abbreviation}: " +
                                         $"{roundedAverage} {graphAxisUnit}";
@@ -154,6 +157,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
                     var endHitPoint = dataPointSeries.GetNearestPointToX(0, dynamicHitResult.Position);
 
                     if (startHitPoint == null || endHitPoint == null) continue;
+                    if (!GraphInfoPanelSeriesUtil.SeriesPointsAreInRange(startHitResult, dataPointSeries)) continue;
 
                     if (startHitPoint.Index > endHitPoint.Index)
                     {
@@ -164,7 +168,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
                     }
 
                     // A max of 0 and a min of 1000000 mark that no value was taken. A range where
-                    // every value is 0 or less looks the same and is skipped.
+                    // every value is 0 or less looks the same and gets an empty entry.
                     var max = 0.0;
 
                     var min = 1000000.0;
@@ -176,15 +180,15 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.Interaction.GraphInfoPanel.Pa
                         min = currentPoint < min ? currentPoint : min;
                     }
 
+                    var graphType = GraphInfoPanelSeriesUtil.ConvertTagToSeriesType(series.Tag);
                     // Also catches an empty range, where start and end are the same point.
-                    if (max == 0.0 || min >= 1000000.0) continue;
+                    if (max == 0.0 || min >= 1000000.0) { maxMinDataDic[graphType].Add(""); continue; }
 
                     var numberFormatLength = GetNumberFormatLengthForSeriesType(series);
 
                     var roundedMax = System.Math.Round(max, numberFormatLength);
                     var roundedMin = System.Math.Round(min, numberFormatLength);
 
-                    var graphType = GraphInfoPanelSeriesUtil.ConvertTagToSeriesType(series.Tag);
                     var graphAxisUnit = GraphInfoPanelFormatUtil.FormatString(GraphSeriesDictionaries.SeriesAxisUnits[graphType]);
 
                     var maxMinString = $"{ScriptLocalization.common.maximum_abbreviation}: {roundedMax}," +
