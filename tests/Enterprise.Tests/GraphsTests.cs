@@ -418,6 +418,23 @@ namespace Enterprise.Tests
 
             Assert.Matches(@"Depth1: </color>10\.0 [^\n]*\n[^\n]*Depth2: </color>20\.0 [^\n]*\n +Average abbreviation: 20 ", text);
         }
+
+        // Two rebreather dives compared: each adds its diluent and oxygen lines, and the second
+        // dive's lines take the next dash style.
+        [Fact]
+        public void ComparedRebreatherDivesGetTheirOwnDashes()
+        {
+            var style = new GraphStyleContainer { SeriesColourMap = GraphSeriesDictionaries.GraphColourKeys.Values.Concat(GraphSeriesSubtypeDictionaries.SeriesSubtypeColourKeys.Values)
+                .Concat(GraphSeriesSubtypeDictionaries.TankPressureRateColours.Values).Distinct().ToDictionary(key => key, key => OxyColors.White) };
+            var model = new PlotModel();
+            foreach (var dive in new[] { "1", "2" })
+                new Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAssemblers.OxyplotSeriesAxisPressure().AddSeriesToPlotModel(GraphSeriesType.CCR,
+                    new Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphModels.SeriesModels.GraphPressureData { TankInfo = { new(), new() } }, model, style, dive);
+
+            var lines = model.Series.Cast<AiLineSeries>().ToList();
+            Assert.Equal(lines[0].Dashes, lines[1].Dashes);
+            Assert.NotEqual(lines[0].Dashes, lines[2].Dashes);
+        }
     
 
         // Each dive's series are moved to start at 0 alike: a Gf99 line without alert messages too,

@@ -17,7 +17,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAs
     {
         /// <summary>
         /// The count of existing series is divided by this, so one dive with four tank lines counts
-        /// as a single step of dash style.
+        /// as a single step of dash style; a CCR dive adds two lines, so its count is divided by 2.
         /// </summary>
         private readonly int tankCount = 4;
 
@@ -27,7 +27,7 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.OxyplotFramework.SeriesAxesAs
             if (valuesData == null) return;
 
             // For example, eight existing series over four tanks gives dash index 2 for this dive.
-            var numberOfExistingSeriesWithType = DiveGraphOxyPlotLineSeriesUtils.GetNumberOfExistingSeriesWithType(seriesType, plotModel, styleContainer) / tankCount;
+            var numberOfExistingSeriesWithType = DiveGraphOxyPlotLineSeriesUtils.GetNumberOfExistingSeriesWithType(seriesType, plotModel, styleContainer) / (seriesType == GraphSeriesType.CCR ? 2 : tankCount);
             for (int i = 0; i < valuesData.TankInfo.Count; i++)
             {
                 // Only 2 CCR tanks supported
