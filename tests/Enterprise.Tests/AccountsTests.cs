@@ -280,6 +280,14 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ADeletedItemKeepsItsDeletionDeltaToSendInAStoreKeyedByTheItemsId()
+        {
+            var store = new quaritor.Neptune.Stores.Memory.NeptuneCache<quaritor.Neptune.INeptuneId>();
+            new SyncDeltaCommitBehaviour(store).DeleteAsync(new BehaviourContext<dive_site>(), new List<string> { "site-1" }).Wait();
+            Assert.NotNull(store.GetAsync<StoreDelta>(new List<string> { "site-1" }).Result.Items.Single().Updates["deleted_at"]);
+        }
+
+        [Fact]
         public void ASiteSavedOnOneDeviceArrivesOnAnotherWhereMoreSitesThanAGetBatchWaitToBeSent()
         {
             var session = SignedIn("batches@example.com", "Abcdef1!");

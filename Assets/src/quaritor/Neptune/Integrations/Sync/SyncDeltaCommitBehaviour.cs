@@ -60,10 +60,10 @@ namespace quaritor.Neptune.Integrations.Sync
                 deltas.Add(delta);
             }
 
-            // The deletion deltas are committed before existing deltas for the same ids are
-            // removed.
-            await _store.CommitAsync(deltas);
+            // Existing deltas for the same ids are removed before the deletion deltas are
+            // committed, so a store that keys deltas by the record's id keeps the new ones.
             await _store.DeleteAsync<StoreDelta>(ids);
+            await _store.CommitAsync(deltas);
             OnCommit?.Invoke(deltas);
         }
     }
