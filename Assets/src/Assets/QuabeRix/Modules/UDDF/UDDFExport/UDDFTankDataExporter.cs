@@ -43,10 +43,9 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFExport
       if (CalraTo.UnitConverter.ConvertUserGasStringToValue(tankData.EndPressurePSI, out float endPressure))
       {
         result.tankpressureend = CalraTo.UnitConverter.PsiToPascal((int)endPressure);
+        // An empty or unparsed end pressure is left out rather than written as 0 Pa.
+        result.tankpressureendSpecified = result.tankpressureend >= 0;
       }
-      // The end pressure is always flagged as specified, because an unparsed value stays at its
-      // default of 0, which passes the >= 0 test.
-      result.tankpressureendSpecified = result.tankpressureend >= 0;
       return result;
     }
   }
