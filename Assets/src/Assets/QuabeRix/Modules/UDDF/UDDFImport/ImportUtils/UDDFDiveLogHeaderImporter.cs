@@ -30,9 +30,6 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
                 diveHeader.DiveNumber = 0;
             }
 
-            // Mode is still unset at this point, because SetDiveMode runs further down, so
-            // DisplayMode takes the default value of Mode and not the imported dive mode.
-            diveHeader.DisplayMode = diveHeader.Mode;
             // This is only a fallback guess based on the gases; SetDiveMode replaces it when a
             // sub-mode note is present.
             diveHeader.OCRecSubMode = GetOCRecSubMode(dive, referencedUddfDiveData);
@@ -43,6 +40,8 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
             diveHeader.Salinity = GetSalinity(diveUddf, dive);
             SetDepthAndTemp(diveHeader);
             SetDiveMode(diveHeader, diveUddf, referencedUddfDiveData);
+            // Taken once SetDiveMode has set Mode, so DisplayMode is the imported dive mode.
+            diveHeader.DisplayMode = diveHeader.Mode;
             SetHeaderComputerDetails(diveLog, diveHeader, referencedUddfDiveData);
             SetDiveTimeValues(diveHeader, diveUddf, dive, referencedUddfDiveData);
             SetDecoModel(diveHeader, dive, referencedUddfDiveData);
