@@ -119,17 +119,16 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
 
         private static void SetDecoValues(DiveLogSample sample, waypointType wayPoint)
         {
-            // Only the first mandatory stop is used. When there is none, the method returns early
-            // and the no-deco limit is left unset as well.
+            // Only the first mandatory stop is used. When there is none, the next stop is left
+            // unset, but the no-deco limit is still read.
             if (wayPoint.decostop != null && wayPoint.decostop.Any())
             {
                 var decoInfo = wayPoint.decostop.FirstOrDefault(stop => stop.kind == waypointTypeDecostopKind.mandatory);
-                if (decoInfo == null)
+                if (decoInfo != null)
                 {
-                    return;
+                    sample.NextStopDepth = (int)decoInfo.decodepth;
+                    sample.NextStopTime = (int)UnitConverter.SecondsToMinutes(decoInfo.duration);
                 }
-                sample.NextStopDepth = (int)decoInfo.decodepth;
-                sample.NextStopTime = (int)UnitConverter.SecondsToMinutes(decoInfo.duration);
             }
 
             // Integer division truncates, so 150 s becomes 2 minutes.
