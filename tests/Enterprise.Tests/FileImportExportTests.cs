@@ -151,6 +151,21 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void UddfExportLeavesOutATankEndPressureThatIsEmpty()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var (cache, ids) = StoredDives(dir);
+            var tanks = new Assets.Scripts.DiveLogs.Utils.Gases.Models.TankProfileData();
+            tanks.TankData.Add(new Assets.Scripts.QuabeRix.Modules.Gases.Util.Models.DiveLogTankData { StartPressurePSI = "3000" });
+            cache.GetDiveLog(ids[0]).DiveLogDetails.TankProfileData.Value = Assets.Scripts.DiveLogs.Utils.Gases.TankProfileSerializer.ConvertTankProfileToString(tanks);
+
+            var file = Assert.Single(ExportToFolder(ExportFormat.UDDF, cache, ids.Take(1).ToArray(), dir));
+
+            var tank = Assert.Single(System.Xml.Linq.XDocument.Load(file).Descendants(), e => e.Name.LocalName == "tankdata");
+            Assert.Equal(new[] { "tankpressurebegin" }, tank.Elements().Select(e => e.Name.LocalName).Where(name => name.StartsWith("tankpressure")));
+        }
+
+        [Fact]
         public void SourceFileExportStoresAgainAsTheSameDive()
         {
             var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -181,6 +196,26 @@ namespace Enterprise.Tests
 
             Assert.Equal(0.7f, diveLog.DiveLogHeader.LowPPO2Setpoint);
             Assert.Equal(12.5f, diveLog.DiveLogFooter.AverageSacPSIPerMin);
+        }
+
+        [Fact]
+        public void UddfDiveReadsBackItsDiveModeAndTheNoDecoLimitBesideASafetyStop()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            const string uddf = "<?xml version=\"1.0\" encoding=\"utf-8\"?><uddf xmlns=\"http://www.streit.cc/uddf/3.2/\" version=\"3.2.3\"><profiledata><repetitiongroup id=\"r1\">" +
+                "<dive id=\"d1\"><informationbeforedive><divenumber>11</divenumber><datetime>2024-03-01T09:00:00</datetime></informationbeforedive><samples>" +
+                "<waypoint><depth>3</depth><divetime>10</divetime><divemode type=\"apnea\"/><nodecotime>600</nodecotime></waypoint>" +
+                "<waypoint><depth>5</depth><divetime>20</divetime><decostop kind=\"safety\" decodepth=\"5\" duration=\"180\"/><nodecotime>540</nodecotime></waypoint>" +
+                "</samples><informationafterdive><greatestdepth>5</greatestdepth><diveduration>20</diveduration></informationafterdive></dive></repetitiongroup></profiledata></uddf>";
+
+            var dataService = NewDatabase(dir, "dives.db");
+            var id = dataService.UpsertLogData("uddf", Encoding.UTF8.GetBytes(uddf), "dive.uddf");
+
+            var header = dataService.GetDiveLog(id).DiveLogHeader;
+            Assert.Equal((CoreParserUtilities.Enums.DiveMode.Freedive, CoreParserUtilities.Enums.DiveMode.Freedive), (header.Mode, header.DisplayMode));
+            Assert.Equal(new[] { 10, 9 }, dataService.GetDiveLogRecordsWithRaw(id).Select(sample => sample.CurrentNoDecoLimit));
+            dataService.CloseConnection();
         }
 
         // The File menu from AppHost's typed lines (the app as README starts it).
