@@ -74,10 +74,11 @@ namespace Assets.Scripts.UI {
 
 			var dataService = new DataService(fromFilePath);
 			SQLiteConnection connection = dataService.Connection;
-			// The file is checked before copying so a non-Shearwater database shows a dialog and
-			// nothing is sanitized or imported.
+			// The file is checked before copying so a non-Shearwater database hides the progress,
+			// shows a dialog and nothing is sanitized or imported.
 			if (!TordefenDatabaseDescriminator.IsShearwaterDatabase(connection)) {
 				connection.Close();
+				HideLoadingBar(loadingDialogProgress);
 				CommonFileDialogues.ShowNotATordefenDatabase();
 				return;
 			}
