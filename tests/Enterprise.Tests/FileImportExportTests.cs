@@ -286,6 +286,26 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ImportFromAnAccountWhoseDatabaseIsNoLogbook_SaysSoAndClosesItsProgress()
+        {
+            var data = Path.Combine(NewFolder(), "app");
+            AppTests.RunApp("--desktop", data, AppTests.NewLocalAccount);
+            var users = Path.Combine(data, "persistent", "users");
+            File.WriteAllText(Path.Combine(users, "user_alpha.json"), File.ReadAllText(Path.Combine(users, "user_diver one.json")).Replace("diver one", "alpha"));
+            Directory.CreateDirectory(Path.Combine(users, "alpha"));
+            using (var other = new SQLite.SQLiteConnection(Path.Combine(users, "alpha", "dive_data.db"))) other.Execute("create table notes (text)");
+            const string overlay = "FAB_Frame_Desktop_OverlayPanel_ProfileStatus (Instantiated)/FrameDisplay/_gameObject/";
+
+            var run = AppTests.RunApp("--desktop", data, "frames 300", "click Main/HeaderMenu/ProfileButton/Button", "frames 20",
+                $"click \"{overlay}FAB_Frame_Desktop_ProfileStatusHome (Instantiated)/_manageAccountButton\"", $"click \"{overlay}FAB_Frame_Desktop_ManageUserAccount (Instantiated)/_importButton\"",
+                "click DialogManager/DialogRadioList/List/Option0", "click DialogManager/DialogRadioList/Buttons/AffirmativeButton", "frames 100", "tree", Ok, "frames 20", "tree");
+
+            var trees = run.Split("\nInternetVerifier\n").Skip(1).ToArray();
+            Assert.Contains("Body: " + I2.Loc.ScriptLocalization.file.info_not_compatible_database, trees[0]);
+            Assert.DoesNotContain("DialogProgress", trees[1]);
+        }
+
+        [Fact]
         public void FileMenu_ExportsEachFormatOfOneAndOfSeveralDives_AndUddfJsonAndDatabaseImportBackTheSameValues()
         {
             var dir = NewFolder();
