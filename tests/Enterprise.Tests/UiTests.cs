@@ -9,6 +9,9 @@ using Assets.QuabeRix.Modules.Location.LocationCore.Geolocations.DiveSites.Persi
 using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.ImportExport;
 using Assets.QuabeRix.Modules.OEMs.Albevia;
+using Assets.QuabeRix.TELBETEC.Animators;
+using Assets.QuabeRix.TELBETEC.ControlBar;
+using Assets.QuabeRix.TELBETEC.Overlays;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.GUI;
@@ -235,6 +238,32 @@ namespace Enterprise.Tests
             header.OverlayClosePanel.onClick.Invoke();
             Assert.All(views, v => Assert.False(v.IsOpen()));
             Assert.False(header.OverlayClosePanel.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ControlBar_EscapeWithAMenuOpenClosesOnlyTheMenu_TheNextEscapeLeaves()
+        {
+            var bar = new GameObject("ControlBar").AddComponent<TELBETEC_ControlBarForTextButtons>();
+            SetField(bar, bar.GetType(), "_controlButtons", new[] { new GameObject("Button0").AddComponent<TELBETEC_ControlBarTextButton>() });
+            bar.transform.Find("_backButton").gameObject.AddComponent<UnityEngine.UI.Image>();
+            var menu = new GameObject("Menu");
+            menu.transform.SetParent(bar.transform, false);
+            menu.AddComponent<TELBETEC_ScaleAnimator>();
+            SetField(bar.GetComponentInChildren<TELBETEC_OverlayController>(), typeof(TELBETEC_OverlayController), "_menuOverlays", new[] { menu.AddComponent<TELBETEC_MenuOverlay>() });
+            int exits = 0, passedOn = 0;
+            Action passOn = () => passedOn++;
+            TELBETEC_OverlayController.OverlayControllerBackButtonPressed += passOn;
+            bar.Init(new string[0]);
+            bar.SetExitAction(() => exits++);
+            bar.TextButtonPressed(0, true);
+            void Escape() { Input.Press(KeyCode.Escape); EngineLoop.RunFrame(); Input.Release(KeyCode.Escape); EngineLoop.RunFrame(); }
+
+            Escape();
+            Assert.False(menu.activeSelf);
+            Assert.Equal((0, 0), (exits, passedOn));
+            Escape();
+            TELBETEC_OverlayController.OverlayControllerBackButtonPressed -= passOn;
+            Assert.Equal((1, 0), (exits, passedOn));
         }
 
         [Fact]

@@ -22,6 +22,9 @@ namespace Assets.QuabeRix.TELBETEC.ControlBar
         public void Init(string[] labelScriptTerms)
         {
             _overlayController.Init(SetAllButtonsInactive);
+            // Escape is handled in this Update alone, so the overlay controller's own Update does
+            // not handle the same press a second time.
+            _overlayController.enabled = false;
             
             InitializeButtons();
             SetButtonScriptTerms(labelScriptTerms);
