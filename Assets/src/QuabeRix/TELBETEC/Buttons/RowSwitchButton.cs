@@ -28,15 +28,20 @@ namespace QuabeRix.TELBETEC.Buttons
         public void Awake()
         {
             _rowButton.onClick.AddListener(ToggleState);
+            _toggleSwitch.OnValueChanged += state =>
+            {
+                UpdateState(state);
+                OnValueChanged?.Invoke(state);
+            };
         }
 
         /// <summary>
-        /// OnValueChanged is raised only for a row tap; SetInitialState never raises it.
+        /// OnValueChanged is raised once for a tap on the row or on the switch itself;
+        /// SetInitialState never raises it.
         /// </summary>
         public void ToggleState()
         {
             UpdateState(!_toggleSwitch.CurrentValue);
-            OnValueChanged?.Invoke(_toggleSwitch.CurrentValue);
         }
 
         /// <summary>
