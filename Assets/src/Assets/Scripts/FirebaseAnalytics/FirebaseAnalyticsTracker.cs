@@ -15,7 +15,7 @@ namespace Assets.Scripts.FirebaseAnalytics
     internal static class FirebaseAnalyticsTracker
     {
         /// <summary>
-        /// Set only on login; until then no event passes the consent check in PushEvent.
+        /// Set only on login; until then no event or screen time passes the consent check.
         /// </summary>
         private static UserAccount ActiveUserAccount = default;
 
@@ -26,6 +26,12 @@ namespace Assets.Scripts.FirebaseAnalytics
 
         internal static void TrackActiveWindow(TrackableWindows trackableWindow)
         {
+            // Screen times go out in the same payloads as the events, so they need the same consent.
+            if (!(ActiveUserAccount?.Config?.AnalyticsAgreement?.IsGranted() ?? false))
+            {
+                return;
+            }
+
             FirebaseAnalyticsAPI.AddScreenViewEvent(FBParamDebugUtil.ModifyStringForDebugBuild(trackableWindow.ToString()));
         }
 

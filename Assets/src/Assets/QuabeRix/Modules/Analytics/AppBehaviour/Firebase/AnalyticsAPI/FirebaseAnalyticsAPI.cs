@@ -77,7 +77,7 @@ namespace Assets.QuabeRix.Modules.Analytics.AppBehaviour.Firebase.AnalyticsAPI
 
         /// <summary>
         /// Screen times are merged into the queue only when a send is due. The queue is then
-        /// emptied, so these events leave the queue even though nothing here posts the JSON.
+        /// emptied and the JSON posted; a failed post is not retried.
         /// </summary>
         private static void SendEventPayload(bool requestForcePush = false)
         {
@@ -93,6 +93,7 @@ namespace Assets.QuabeRix.Modules.Analytics.AppBehaviour.Firebase.AnalyticsAPI
 
             var mandatoryPayload = JsonConvert.SerializeObject(payload);
             if (_debugStatements) PrintDebugInfo("Payload = " + mandatoryPayload);
+            FBAPIPayloadSender.FirePayloadWebRequest(mandatoryPayload);
         }
 
         private static bool ShouldSendPayload(bool forceRequest)
