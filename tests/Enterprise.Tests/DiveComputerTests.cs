@@ -250,7 +250,8 @@ namespace Enterprise.Tests
                 "click " + customize + "_startupTextButton", "type " + dialog + "LineOneText Hello", "type " + dialog + "LineTwoText Diver",
                 "click " + dialog + "ConfirmButton", "frames 200", "click " + customize + "_startupTextButton", "frames 10", "tree",
                 "click " + customize + "_startupImageButton", "frames 10", "click " + cropper + "LoadImageButton", data + "-picture.png", "frames 20",
-                "click " + cropper + "CaptureButton", "frames 600", "tree", "lockai", "frames 100" });
+                "click " + cropper + "CaptureButton", "frames 600", "tree", "lockai", "frames 100",
+                "click " + More + "_optionsPanel/_autoConnectToggle/_toggleSwitch", "frames 20", "tree" });
 
             // the text the computer took is kept: the dialog opens with it
             Assert.Matches("LineOneText: Hello\\s+LineTwoText: Diver", output);
@@ -261,6 +262,9 @@ namespace Enterprise.Tests
             // options and about
             Assert.Contains("_autoConnectToggle", output);
             Assert.Contains("_serialNumberText: Serial number: 10000007", output);
+            // a tap on the auto-connect switch itself turns the row off
+            var autoConnect = output.Substring(output.LastIndexOf("_autoConnectToggle"));
+            Assert.StartsWith("_value: Off", autoConnect.Substring(autoConnect.IndexOf("_value: ")));
         }
 
         // A paired computer is kept as its identity line and read back on the next start, and the DiveCAN device list

@@ -23,7 +23,6 @@ using Assets.Scripts.UI.GUI.Desktop.HeaderMenu;
 using EnhancedUI.EnhancedScroller;
 using MaterialUI;
 using QuabeRix.Modules.DesktopPanels;
-using QuabeRix.TELBETEC.Buttons;
 using QuabeRix.TELBETEC.Widgets;
 using QuabeRix.TELBETEC.Widgets.Notification;
 using UnityEngine;
@@ -265,21 +264,6 @@ namespace Enterprise.Tests
             Escape();
             TELBETEC_OverlayController.OverlayControllerBackButtonPressed -= passOn;
             Assert.Equal((1, 0), (exits, passedOn));
-        }
-
-        [Fact]
-        public void RowSwitch_ATapOnTheSwitchItselfShowsAndReportsTheNewState()
-        {
-            var row = new GameObject("Row").AddComponent<RowSwitchButton>();
-            var reported = new List<bool>();
-            row.OnValueChanged += reported.Add;
-            row.SetInitialState(false);
-
-            row.GetComponentInChildren<SwitchButton>().OnPointerClick(null);
-            Assert.Equal(I2.Loc.ScriptLocalization.common.on, row.transform.Find("_value").GetComponent<TMPro.TextMeshProUGUI>().text);
-            // a tap on the row: reported once
-            row.transform.Find("_rowButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.Equal(new[] { true, false }, reported);
         }
 
         [Fact]
