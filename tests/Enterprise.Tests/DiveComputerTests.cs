@@ -97,9 +97,22 @@ namespace Enterprise.Tests
                 await Task.Delay(15000);
                 File.WriteAllText(data + "-devices.json", "[" + Classic + "," + Perdix + "," + Classic.Replace("1B:01", "1B:02").Replace("Classic", "Late") + "]");
             });
-            var output = RunApp(data, NewAccountOpensTheWindow, new[] { "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 700", "tree",
-                "click " + Scan + "#2", "frames 120", "type " + PinPrompt + "FirstInputField 9999", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500",
-                "click " + Scan + "#2", "frames 120", "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500", "tree" });
+            // the firmware list server takes the request and never answers: the computer is added all the same
+            var silentFirmwareServer = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silentFirmwareServer.Start();
+            Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)silentFirmwareServer.LocalEndpoint).Port + "/firmwareupdate.xml");
+            string output;
+            try
+            {
+                output = RunApp(data, NewAccountOpensTheWindow, new[] { "click FAB_Desktop_Panel_DiveComputerList (Instantiated)/_addButton", "frames 700", "tree",
+                    "click " + Scan + "#2", "frames 120", "type " + PinPrompt + "FirstInputField 9999", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500",
+                    "click " + Scan + "#2", "frames 120", "type " + PinPrompt + "FirstInputField 1234", "click " + PinPrompt + "Buttons/AffirmativeButton", "frames 500", "tree" });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SWC_FIRMWARE_URL", null);
+                silentFirmwareServer.Stop();
+            }
             await late;
 
             var scan = output.Substring(0, output.IndexOf("Pairing failed"));

@@ -5,11 +5,12 @@ using QuabeRix.Modules.DiveComputer.Firmware.FirmwareManager;
 namespace Assets.Scripts.Communication.Firmware
 {
     /// <summary>
-    /// Holds the last firmware fetch response, its manifest and the time the next fetch is due.
+    /// Holds the last firmware fetch response (an unsuccessful one with no firmware until the first fetch
+    /// ends), its manifest and the time the next fetch is due.
     /// </summary>
     public class FirmwareCacheModel
     {
-        public FirmwareInformationResponse LastFetchResponse;
+        public FirmwareInformationResponse LastFetchResponse = new FirmwareInformationResponse();
         public long NextFetchTime;
         public XDocument FirmwareManifestDocument;
     }
