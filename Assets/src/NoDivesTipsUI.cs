@@ -1,3 +1,5 @@
+using System;
+using Assets.Scripts.DiveLog.DataModel;
 using Assets.Scripts.Persistence.LocalCache;
 using Assets.Scripts.Profile;
 using Assets.Scripts.UI.ViewState;
@@ -24,23 +26,32 @@ public class NoDivesTipsUI : MonoBehaviour
         _selectionState = selectionState;
         
         // Cache changes, filter changes and profile switches can each change which tip applies.
-        _localCache.Invalidated += (_, _) =>
-        {
-            UpdateViewState();
-        };
+        _localCache.Invalidated += OnLocalCacheInvalidated;
 
-        _selectionState.OnFilterChanged += _ =>
-        {
-            UpdateViewState();
-        };
+        _selectionState.OnFilterChanged += OnFilterChanged;
 
-        ProfileController.OnProfileSwitch += (_, _) =>
-        {
-            UpdateViewState();
-        };
+        ProfileController.OnProfileSwitch += OnProfileSwitch;
         
         // Run once so visibility and text are right before any event fires.
         UpdateViewState();
+    }
+
+    private void OnLocalCacheInvalidated(object sender, InvalidateEvent<string> e) => UpdateViewState();
+
+    private void OnFilterChanged(Func<DiveLog, bool> filter) => UpdateViewState();
+
+    private void OnProfileSwitch(object sender, ProfileController.ProfileSwitchEvent e) => UpdateViewState();
+
+    private void OnDestroy()
+    {
+        // The cache, the selection and the profile switch outlive this object, so it leaves them.
+        if (_localCache == null)
+        {
+            return;
+        }
+        _localCache.Invalidated -= OnLocalCacheInvalidated;
+        _selectionState.OnFilterChanged -= OnFilterChanged;
+        ProfileController.OnProfileSwitch -= OnProfileSwitch;
     }
 
     /// <summary>

@@ -437,9 +437,9 @@ namespace SWC_Console
                             System.Console.WriteLine("Could not send: device [" + args[0] + "] is not in the list of connected devices.");
                             break;
                         }
-                        // An odd length is rejected because StringToByteArray reads two characters
-                        // at a time and would go past the end on the last character.
-                        if(args[1].Length % 2 != 0)
+                        // An odd length or a non-hex character is rejected because StringToByteArray
+                        // reads two hex digits at a time and throws on either.
+                        if(args[1].Length % 2 != 0 || !args[1].All(Uri.IsHexDigit))
                         {
                             System.Console.WriteLine("Frame data is invalid. Data must be hex digit pairs e.g., 34f354");
                             break;

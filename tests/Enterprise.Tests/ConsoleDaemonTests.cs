@@ -57,11 +57,12 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void HumanMode_OddLengthHexIsRefusedAndNothingIsSent()
+        public void HumanMode_OddLengthOrNonHexIsRefusedAndNothingIsSent()
         {
             using var console = new ConsoleRun();
             console.Send("connect " + Le + " 2", "Connected:");
             console.Send("sendframe " + Le + " 34f35", "Frame data is invalid");
+            console.Send("sendframe " + Le + " 34zz", "Frame data is invalid");
             console.Send("frames " + Le, "Frames ready to read: 0");
             console.Quit();
         }

@@ -28,9 +28,10 @@ namespace Enterprise.Tests
         }
 
         // A dive of 30 s, 12 m deep, three samples at 20 degrees.
-        private static DiveLog Dive(int number)
+        private static DiveLog Dive(int number, int decoModel = 0)
         {
             var diveLog = new DiveLog();
+            diveLog.DiveLogHeader.DecoModel = decoModel;
             diveLog.DiveLogHeader.ComputerSerialNumber = 0x1234;
             diveLog.DiveLogHeader.Timestamp = 1704067200u + (uint)number * 7200u;
             diveLog.DiveLogHeader.DiveNumber = number;
@@ -45,12 +46,12 @@ namespace Enterprise.Tests
         }
 
         // Two dives stored from their JSON log data, loaded into a cache.
-        private static (LocalCache cache, string[] ids) StoredDives(string dir)
+        private static (LocalCache cache, string[] ids) StoredDives(string dir, int decoModel = 0)
         {
             Directory.CreateDirectory(dir);
             var dataService = NewDatabase(dir, "dives.db");
             var ids = new[] { 4, 5 }.Select(number =>
-                dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Dive(number))), "dive.json")).ToArray();
+                dataService.UpsertLogData("sw-clouddb", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Dive(number, decoModel))), "dive.json")).ToArray();
             var cache = new LocalCache(dataService);
             var load = cache.LoadAllDivesAsync();
             while (!load.IsCompleted) UnityEngine.EngineLoop.RunFrame();
@@ -163,6 +164,23 @@ namespace Enterprise.Tests
 
             var tank = Assert.Single(System.Xml.Linq.XDocument.Load(file).Descendants(), e => e.Name.LocalName == "tankdata");
             Assert.Equal(new[] { "tankpressurebegin" }, tank.Elements().Select(e => e.Name.LocalName).Where(name => name.StartsWith("tankpressure")));
+        }
+
+        // A VPM dive goes out to UDDF and reads back as VPM, also when its deco model id holds more
+        // than the model's name.
+        [Fact]
+        public void UddfKeepsAVpmDivesDecoModel()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var (cache, ids) = StoredDives(dir, decoModel: 1);
+            var uddf = File.ReadAllText(Assert.Single(ExportToFolder(ExportFormat.UDDF, cache, ids.Take(1).ToArray(), dir)));
+
+            foreach (var (text, name) in new[] { (uddf, "back.db"), (uddf.Replace("\"vpm\"", "\"vpm-b\""), "longer.db") })
+            {
+                var dataService = NewDatabase(dir, name);
+                Assert.Equal(1, dataService.GetDiveLog(dataService.UpsertLogData("uddf", Encoding.UTF8.GetBytes(text), "dive.uddf")).DiveLogHeader.DecoModel);
+                dataService.CloseConnection();
+            }
         }
 
         [Fact]

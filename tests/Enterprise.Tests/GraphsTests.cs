@@ -460,6 +460,20 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { 0f, 60f }, gf99.SamplePoints.Select(p => p.x));
         }
 
+        // A dive's O2 sensor lines moved to start at 0: the series ends where its longest line ends,
+        // not where the first line ends.
+        [Fact]
+        public void MultiLineSeriesEndsWithItsLongestLine()
+        {
+            var sensors = new Assets.QuabeRix.Modules.Graphs.GraphCore.DataModels.LineGraphMultiSeriesListData
+                { MultiSeriesPoints = { new() { new Vector2(60, 1), new Vector2(120, 1) }, new() { new Vector2(60, 1), new Vector2(180, 1) } } };
+            var dives = new List<GraphableDataContainer> { new(new Dictionary<GraphSeriesType, object> { { GraphSeriesType.O2Sensor, sensors } }, "1") };
+
+            DiveGraphDataConverter.GetModifiedDataForDisplayType(dives, GraphDisplayType.Standard);
+
+            Assert.Equal(120f, sensors.LargestTimePoint);
+        }
+
         // Range of a dive sampled every 2 s and one every 3 s: the 3 s dive is resampled onto 2 s
         // between its own samples, so two dives whose depth equals their time average to that time.
         [Fact]

@@ -16,6 +16,12 @@ namespace QuabeRix.Modules.BannerService
             _gameObjectStore?.Add(this);
         }
 
+        private void OnDestroy()
+        {
+            // The store outlives the scene, so a destroyed service leaves it.
+            _gameObjectStore?.Remove(this);
+        }
+
         public void Show(string title, System.Action onBannerClicked=null, float durationSeconds = -1f)
         {
             _banner.Show(title);

@@ -1064,7 +1064,8 @@ namespace Assets.Scripts.UI.DeviceCommunication
                             DiveComputerDialogues.ShowDiagnosticDownloadComplete(filePath);
                         }, DialogManagerTool.QueuePriority.Medium
                     );
-                }
+                },
+                diagnostic: true
             );
         }
 
@@ -1073,7 +1074,8 @@ namespace Assets.Scripts.UI.DeviceCommunication
             List<ManifestRecord> manifestRecords,
             System.Func<ManifestRecord, Task<DiveComputerResponse<byte[]>>> communicatorDownloadDiveAsyncFunc,
             Action<ManifestRecord, byte[]> onDiveDownloadSuccesProcessAction,
-            Action<List<ManifestRecord>> onCompleteAction)
+            Action<List<ManifestRecord>> onCompleteAction,
+            bool diagnostic = false)
         {
             // The serial number is cast to uint here for naming Predator style log files.
             var serialNumber = (uint)computerModel.CachedLinkedDevice.SerialNumber;
@@ -1089,15 +1091,16 @@ namespace Assets.Scripts.UI.DeviceCommunication
             var didBTCMD = false;
             var skippedManifests = new List<ManifestRecord>();
             // Only PetrelNativeFormat returns skipped records; the PredatorLike path reports each
-            // failure itself and passes an empty list to onCompleteAction.
-            if (computerModel.SupportedLogFormat == LogSupportedFormat.PetrelNativeFormat)
+            // failure itself and passes an empty list to onCompleteAction. Diagnostic logs take
+            // the given download and save actions, whatever the log format.
+            if (diagnostic || computerModel.SupportedLogFormat == LogSupportedFormat.PetrelNativeFormat)
             {
                 skippedManifests = await DownloadSelectivePnfLogs(computerModel, manifestRecords,
                     communicatorDownloadDiveAsyncFunc, onDiveDownloadSuccesProcessAction);
                 didBTCMD = true;
             }
 
-            if (computerModel.SupportedLogFormat == LogSupportedFormat.PredatorLike)
+            if (!diagnostic && computerModel.SupportedLogFormat == LogSupportedFormat.PredatorLike)
             {
                 await DownloadSelectivePredatorLogs(computerModel, manifestRecords, serialNumber);
                 didBTCMD = true;

@@ -448,6 +448,8 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
             }
             _manifestCheckboxList = new ManifestCheckboxListVo() {ManifestRecordDtos = manifestRecordDtos};
             
+            // A new dialog lists the new dives alone, so the toggle starts from there.
+            _displayDownloadedDives = false;
             DiveDialogCheckboxList = DialogManager.ShowCheckboxList(_manifestCheckboxList.GetCheckboxListStrings(),
                 OnDivesSelectedButtonClick, LStr.common.ok, LStr.dive_list.dives, 
                 MaterialIconHelper.GetIcon(MaterialIconEnum.PLAYLIST_ADD), () => { // Empty lambda to show the cancel button
@@ -475,8 +477,9 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
         /// </summary>
         public void OnDivesSelectedButtonClick(bool[] selectedDives)
         {
-            var selectedManifestRecords = 
-                _manifestCheckboxList.GetCheckboxListManifestRecords().Where((t, i) => selectedDives[i]).ToList();
+            var selectedManifestRecords = (_displayDownloadedDives
+                ? _manifestCheckboxList.GetCheckboxListManifestRecordsWithExistingDives()
+                : _manifestCheckboxList.GetCheckboxListManifestRecords()).Where((t, i) => selectedDives[i]).ToList();
             // The counter restarts at zero and the first title shows counter + 1. With 3 dives
             // selected the dialog opens at "1/3", and each CommandComplete then raises the counter
             // and rewrites the title.
@@ -488,12 +491,15 @@ namespace QuabeRix.Modules.DiveComputer.Legacy
         }
 
         /// <summary>
-        /// Each call flips the flag and rebuilds the checkbox strings in the open dialog.
+        /// Each call flips the flag and rebuilds the checkbox strings in the open dialog: every dive,
+        /// or the new ones alone.
         /// </summary>
         public void ShowDownloadedDives()
         {
             _displayDownloadedDives = !_displayDownloadedDives;
-            DiveDialogCheckboxList.RepopulateList(_manifestCheckboxList.GetCheckboxListStrings());
+            DiveDialogCheckboxList.RepopulateList(_displayDownloadedDives
+                ? _manifestCheckboxList.GetCheckboxListStringsWithExistingDives()
+                : _manifestCheckboxList.GetCheckboxListStrings());
         }
 
         public void OnEnableAIButtonClick()

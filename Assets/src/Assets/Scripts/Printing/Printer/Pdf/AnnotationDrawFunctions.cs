@@ -71,9 +71,8 @@ namespace Assets.Scripts.Printing.Printer.Pdf
 
         public static void DrawTextForField(XGraphics xGraphics, FormField field, string value)
         {
-            // Only a flags value of exactly 0x1000 counts as multiline; any other flag combined
-            // with it takes the single-line path.
-            if ((int)field.Field.Flags == 0x1000) /* Multiline*/
+            // The multiline bit (0x1000) takes the wrapped path, whatever other flags are set.
+            if (((int)field.Field.Flags & 0x1000) != 0) /* Multiline*/
             {
                 DrawMultilineTextForField(xGraphics, field, value);
             }

@@ -43,14 +43,13 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
         /// </summary>
         public static string DecoModelToUDDFString(int model)
         {
-            // Values 1 and 2 both map to vpm-gf, so a dive exported as 1 and read back by
-            // GetDecoModelInt returns 2.
+            // Each value maps to an id that GetDecoModelInt reads back as the same value.
             switch (model)
             {
                 case 0:
                     return DECO_MODEL_CONTAIN_ZHL16C;
                 case 1:
-                    return DECO_MODEL_CONTAIN_VPMGF;
+                    return DECO_MODEL_CONTAIN_VPM;
                 case 2:
                     return DECO_MODEL_CONTAIN_VPMGF;
                 case 3:
@@ -65,27 +64,27 @@ namespace Assets.QuabeRix.Modules.UDDF.UDDFImport.ImportUtils
         /// </summary>
         public static int GetDecoModelInt(diveType dive)
         {
-            // The ref is matched by exact case-insensitive equality. A ref that only contains an
-            // id, such as "buehlmann-zhl16-gf", is found by GeDecoModelId but maps to -1 here.
+            // The ref is matched case-insensitively by the id it contains, as GeDecoModelId found
+            // it, so "buehlmann-zhl16-gf" maps to 0. The vpm-gs and vpm-gf ids are tried before vpm.
             var decoId = GeDecoModelId(dive);
 
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_BUEHL_ZHL16))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_BUEHL_ZHL16))
                 return 0;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_BUEHL))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_BUEHL))
                 return 0;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_ZHL16C))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_ZHL16C))
                 return 0;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_ZHL16B))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_ZHL16B))
                 return 0;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_VPMGS))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_VPMGS))
                 return 2;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_VPMGF))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_VPMGF))
                 return 2;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_VPM))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_VPM))
                 return 1;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_DCIEM))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_DCIEM))
                 return 3;
-            if (decoId.ToLower().Equals(DECO_MODEL_CONTAIN_RGBM))
+            if (decoId.ToLower().Contains(DECO_MODEL_CONTAIN_RGBM))
                 return -1;
             return -1;
         }

@@ -105,8 +105,8 @@ namespace Assets.QuabeRix.Modules.Graphs.DiveGraph.GraphAssembly.GraphDataAssemb
                 }
             }
 
-            // LargestTimePoint is read from the first sub-series, which assumes that it ends last.
-            dataSeriesList.LargestTimePoint = dataSeriesList.MultiSeriesPoints[0].LastOrDefault().x;
+            // LargestTimePoint is the end of the sub-series that ends last.
+            dataSeriesList.LargestTimePoint = dataSeriesList.MultiSeriesPoints.Max(points => points.IsNullOrEmpty() ? 0 : points.Last().x);
             return dataSeriesList;
         }
 
